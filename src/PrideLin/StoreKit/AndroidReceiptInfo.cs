@@ -1,0 +1,8 @@
+namespace PrideLin.StoreKit
+{
+    public class AndroidReceiptInfo
+    {
+        public string receiptJSON;
+        public string signature;
+    }
+}
