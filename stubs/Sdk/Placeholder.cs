@@ -1,0 +1,2 @@
+// Stand-ins for outside SDKs: placeholder.
+namespace Sdk { }
