@@ -152,6 +152,21 @@ public static class KoLogger
         if (onLogError != null) onLogError(formattedMessage);
     }
 
+    public static void Log(string category, string format, object arg0, params object[] args)
+    {
+        Log(category, string.Format(format, [arg0, .. args]));
+    }
+
+    public static void LogWarning(string category, string format, object arg0, params object[] args)
+    {
+        LogWarning(category, string.Format(format, [arg0, .. args]));
+    }
+
+    public static void LogError(string category, string format, object arg0, params object[] args)
+    {
+        LogError(category, string.Format(format, [arg0, .. args]));
+    }
+
     /// <summary>
     /// Exceptions are not stored in any list; they only reach the console and onLogException.
     /// </summary>

@@ -39,7 +39,7 @@ namespace EndlessEngine
 			foreach (Component iComponent in components)
 			{
 				Type type = iComponent.GetType();
-				if (type == typeof(Transform) || type == typeof(EsGameObjectCleaner) || _typesToKeep.Contains(type))
+				if (type == typeof(Transform) || type == typeof(EsGameObjectCleaner) || _typesToKeep.Exists(t => t.Type == type))
 					continue;
 
 				DestroyImmediate(iComponent);

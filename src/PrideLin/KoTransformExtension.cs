@@ -100,7 +100,7 @@ namespace PrideLin
 			tpTransform.localEulerAngles = lEuler;
 		}
 
-		public static void SetParentAndResetTransform(this Transform tpTransform, Transform pParent, bool pResetTransform, bool pResetScale = false)
+		public static void SetParentAndResetTransform(this Transform tpTransform, Transform pParent, bool pResetTransform = true, bool pResetScale = false)
 		{
 			// SetParent keeps the world pose by default, so without a reset the object stays where
 			// it was in the world.

@@ -10,7 +10,7 @@ namespace PrideLin
     /// </summary>
     public static class KoUIUtils
     {
-        public static void SelectItem(GameObject pItem, BaseEventData pEventData = null)
+        public static void SelectItem(this GameObject pItem, BaseEventData pEventData = null)
         {
             // Only components on the item itself are found, not on its children.
             Component[] selectableComponents = pItem.GetComponents(typeof(KoISelectableItem));
@@ -21,7 +21,7 @@ namespace PrideLin
             }
         }
 
-        public static void DeselectItem(GameObject pItem, BaseEventData pEventData = null)
+        public static void DeselectItem(this GameObject pItem, BaseEventData pEventData = null)
         {
             Component[] deselectableComponents = pItem.GetComponents(typeof(KoIDeSelectableItem));
 

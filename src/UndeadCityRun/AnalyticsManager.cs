@@ -429,9 +429,9 @@ namespace UndeadCityRun
 
         void SendEvent(string eventId, Dictionary<string, string> parameters)
         {
-            if (Flurry.Get != null)
+            if (KoFlurry.Get != null)
             {
-                Flurry.Get.LogEvent(eventId, parameters);
+                KoFlurry.Get.LogEventWithParameters(eventId, parameters);
             }
 
             if (UDCrash.Exists)

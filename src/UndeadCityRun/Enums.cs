@@ -7,18 +7,6 @@ namespace UndeadCityRun
 	}
 
 
-	/// <summary>
-	/// None is the zero value, so a zombie left at the default carries no item.
-	/// </summary>
-	public enum E_ZombieItemType
-	{
-		None,
-		FirstAidKit,
-		Ammo,
-		CharacterToken
-	}
-
-
 	public enum E_ZombieType
 	{
 		Regular,

@@ -1,4 +1,4 @@
-using UndeadCityRun.EndlessEngine;
+using EndlessEngine;
 using System;
 
 namespace UndeadCityRun

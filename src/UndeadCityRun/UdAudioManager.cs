@@ -201,14 +201,14 @@ namespace UndeadCityRun
             zombieTypes[(int)E_ZombieType.Tall] = "Tall Zombie";
             zombieTypes[(int)E_ZombieType.Armor] = "Armor Zombie";
             zombieTypes[(int)E_ZombieType.Shooter] = "Shooter Zombie";
-            zombieTypes[(int)E_ZombieType.Flying] = "Flying Zombie";
+            zombieTypes[(int)E_ZombieType.Fly] = "Flying Zombie";
             zombieTypes[(int)E_ZombieType.Crawler] = "Crawler Zombie";
 
             weaponTypes[(int)E_WeaponSound.Default] = DEFAULT_CHARACTER;
             weaponTypes[(int)E_WeaponSound.Wood] = "Wood Weapon";
-            weaponTypes[(int)E_WeaponSound.Hollow] = "Hollow Metal Weapon";
-            weaponTypes[(int)E_WeaponSound.Solid] = "Solid Metal Weapon";
-            weaponTypes[(int)E_WeaponSound.Light] = "Light Metal Weapon";
+            weaponTypes[(int)E_WeaponSound.HollowMetal] = "Hollow Metal Weapon";
+            weaponTypes[(int)E_WeaponSound.SolidMetal] = "Solid Metal Weapon";
+            weaponTypes[(int)E_WeaponSound.LightMetal] = "Light Metal Weapon";
             weaponTypes[(int)E_WeaponSound.Glass] = "Glass Weapon";
             weaponTypes[(int)E_WeaponSound.Plastic] = "Plastic Weapon";
             weaponTypes[(int)E_WeaponSound.Rubber] = "Rubber Weapon";
@@ -265,8 +265,7 @@ namespace UndeadCityRun
             environmentalFilenames[(int)Sound.ZombieBreath] = "Vox_Zombie_Run_Breath_Loop_01";
             environmentalFilenames[(int)Sound.ZombieAmbient] = "Vox_Zombie_Ambient_Loop_01";
 
-            shooterTypes[(int)E_ShooterType.Bazooka] = BAZOOKA;
-            shooterTypes[(int)E_ShooterType.RPG] = BAZOOKA;
+            Array.Fill(shooterTypes, BAZOOKA);
 
             humanTypes[(int)E_HumanType.Boy] = "Human Male";
             humanTypes[(int)E_HumanType.Girl] = "Human Female";

@@ -291,7 +291,7 @@ namespace UndeadCityRun
                     tempIndex += 1;
                 }
 
-                currentCharacterSettings = characterSettings[tempIndex];
+                KoSingletonPrefab<UdGameManager>.Instance.currentCharacterSettings = currentCharacterSettings = characterSettings[tempIndex];
 
                 SetEntryToCharacter();
 
@@ -319,7 +319,7 @@ namespace UndeadCityRun
                     tempIndex -= 1;
                 }
 
-                currentCharacterSettings = characterSettings[tempIndex];
+                KoSingletonPrefab<UdGameManager>.Instance.currentCharacterSettings = currentCharacterSettings = characterSettings[tempIndex];
 
                 SetEntryToCharacter();
 
@@ -348,8 +348,7 @@ namespace UndeadCityRun
         {
             if (IsReadyToRun())
             {
-                // The index must be in range and matches CurrentCharacter; unlike Next and
-                // Previous, this also updates the game manager's current settings.
+                // The index must be in range and matches CurrentCharacter.
                 currentCharacterSettings = characterSettings[index];
 
                 //set this charcter as the current character

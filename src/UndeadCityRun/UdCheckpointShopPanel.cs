@@ -76,7 +76,7 @@ namespace UndeadCityRun
 		private GameObject[] _storeItems;
 		
 		[SerializeField]
-		private UdStoreItemBase[] _powerupButtons;
+		private UdItemToBuyBase[] _powerupButtons;
 
 		[SerializeField]
 		private Button _ammoButton;

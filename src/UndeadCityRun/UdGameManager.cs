@@ -1214,7 +1214,7 @@ namespace UndeadCityRun
 			}
 		}
 
-		public void BeginIncreaseSpeed(float pValue, bool pDisplaySpeedLines)
+		public void BeginIncreaseSpeed(float pValue, bool pDisplaySpeedLines = false)
 		{
 			// The speed is reset to the curve value before the boost is added, so boosts never
 			// stack. Speed = curve + pValue. The curve stays paused until EndIncreaseSpeed.
@@ -1255,7 +1255,7 @@ namespace UndeadCityRun
             }
         }
 
-		public void EndIncreaseSpeed(bool pDisplaySpeedLines)
+		public void EndIncreaseSpeed(bool pDisplaySpeedLines = false)
 		{
 			KoSingletonComponent<EsLevelManager>.Instance.SplineMover.Speed = _playerSpeedIncreaser.CurrentValue;
 

@@ -192,13 +192,13 @@ namespace UndeadCityRun
         {
             if(Input.GetKeyDown(KeyCode.Escape) && !this.backButtonLock.IsLocked)
             {
-                // In any state other than MainMenu, MurderVan or Paused, the back button closes
+                // In any state other than Run, MurderVan or Paused, the back button closes
                 // the top panel instead of pausing.
-                if (UdGameManager.Instance.currentGameState != E_GameState.MainMenu && UdGameManager.Instance.currentGameState != E_GameState.MurderVan && UdGameManager.Instance.currentGameState != E_GameState.Paused)
+                if (UdGameManager.Instance.currentGameState != E_GameState.Run && UdGameManager.Instance.currentGameState != E_GameState.MurderVan && UdGameManager.Instance.currentGameState != E_GameState.Paused)
                 {
                     CloseQueue();
                 }
-                else if (UdGameManager.Instance.currentGameState == E_GameState.MainMenu || UdGameManager.Instance.currentGameState == E_GameState.MurderVan)
+                else if (UdGameManager.Instance.currentGameState == E_GameState.Run || UdGameManager.Instance.currentGameState == E_GameState.MurderVan)
                 {
                     DoPause();
                 }
@@ -1025,7 +1025,7 @@ namespace UndeadCityRun
             _hudPlayer.UpdateDurability(pAmount, pAnimate);
         }
 
-        public void UpdateAmmo(int pAmount, bool pAnimate, bool pWarn)
+        public void UpdateAmmo(int pAmount, bool pAnimate = false, bool pWarn = false)
         {
             _hudPlayer.UpdateAmmo(pAmount, pAnimate, pWarn);
         }

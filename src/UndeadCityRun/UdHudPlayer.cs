@@ -106,7 +106,7 @@ namespace UndeadCityRun
 
                 switch (Specialweapon)
                 {
-                    case E_SpecialWeaponType.RollerBlade:
+                    case E_SpecialWeaponType.RollerBlades:
                         _weaponIcon.sprite = _rollerBladeSprite;
                         break;
                 }

@@ -104,18 +104,18 @@ namespace UndeadCityRun
 
             UdPlayerData _PlayerData = KoSingletonPrefab<UdPlayerData>.Instance;
             UdGameManager _GameManager = KoSingletonPrefab<UdGameManager>.Instance;
-            // Classic mode sets HasDoneTutorial and reloads the gun. Every other mode sets
+            // Human mode sets HasDoneTutorial and reloads the gun. Every other mode sets
             // HasDoneZombieTutorial instead.
-            if (_GameManager.GameMode == E_GameMode.CLASSIC)
+            if (_GameManager.GameMode == E_GameMode.Human)
             {
                 Debug.LogError("SETTING TUTORIAL DONE");
-                _PlayerData.HasDoneTutorial = true;
+                _PlayerData.HasDoneTutorial = (int)E_Boolean.True;
                 
                 KoSingletonPrefab<UdGameManager>.Instance.Character.Gun.Reload(true);
             }
             else
             {
-                _PlayerData.HasDoneZombieTutorial = true;
+                _PlayerData.HasDoneZombieTutorial = (int)E_Boolean.True;
             }
 
             // With pReactivate false, the fade ends by destroying this HUD object.

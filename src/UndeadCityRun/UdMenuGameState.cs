@@ -7,7 +7,7 @@ namespace UndeadCityRun
 	{
 		public void Enter()
         {
-            if (KoSingletonPrefab<UdGameManager>.Instance.GameMode == E_GameMode.Classic)
+            if (KoSingletonPrefab<UdGameManager>.Instance.GameMode == E_GameMode.Human)
             {
                 // Shows the first-time camera until the tutorial flag equals True.
                 if (KoSingletonPrefab<UdPlayerData>.Instance.HasDoneTutorial != (int)E_Boolean.True)

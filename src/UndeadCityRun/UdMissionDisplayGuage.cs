@@ -183,7 +183,7 @@ namespace UndeadCityRun
         public void DrainGauge(float drainTime)
         {
             DisplayGuage(false);
-            if (KoSingletonPrefab<UdPlayerData>.Instance.RewardMode == E_RewardMode.Currency )
+            if (KoSingletonPrefab<UdPlayerData>.Instance.RewardMode == E_RewardMode.Cash)
             {
                 // The reward is rounded to the nearest whole number for the event, so 12.5 is sent
                 // as 12.

@@ -131,7 +131,7 @@ namespace UndeadCityRun
             if (missionProgress.completion(stage) >= 1.0f)
             {
                 // only want to award main currency coins if we are using ZA coins
-                if (KoSingletonPrefab<UdPlayerData>.Instance.RewardMode == E_RewardMode.MainCurrency)
+                if (KoSingletonPrefab<UdPlayerData>.Instance.RewardMode == E_RewardMode.Cash)
                 {
                     KoSingletonComponent<UdRewardManager>.Instance.Award(missionProgress.mission.stages[stage].rewardId, "Mission Reward", missionProgress.mission.missionId + "-" + stage);
                 }

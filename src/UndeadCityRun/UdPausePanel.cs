@@ -98,7 +98,7 @@ namespace UndeadCityRun
             Activate(true);
 
             _mainPanel.alpha = 1.0f;
-            KoSingletonComponent<UdHudManager>.Instance.ShowHudInGame();
+            KoSingletonComponent<UdHudManager>.Instance.ShowHudInGame(true, true, true);
             if (pIsTuto)
             {
                 // On a tutorial run the tutorial is opened and then ended straight away; otherwise

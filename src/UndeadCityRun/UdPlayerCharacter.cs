@@ -145,7 +145,7 @@ namespace UndeadCityRun
 			   _brainDrain.StartIncrease();
 
 			   // The boombox is fired once at startup, aimed at the centre with 100 damage.
-			   _boombox.Shoot(false, 100, 0, 0, 0, E_BulletPosition.Center);
+			   _boombox.Shoot(false, 100, 0, 0, 0, E_BulletPosition.Center, null, false);
 			   _titaniumLight.enabled = false;
 			   _isDead = false;
 
@@ -381,7 +381,7 @@ namespace UndeadCityRun
 			   	KoSingletonComponent<UdHudManager>.Instance.PickWeapon(_weapon);
 		   }
 		   
-		   public void DropWeapon(bool pCheckGun, bool pGiveInvinciblity)
+		   public void DropWeapon(bool pCheckGun, bool pGiveInvinciblity = true)
 		   {
 			   _weaponTrigger.enabled = false;
 			   
@@ -608,7 +608,7 @@ namespace UndeadCityRun
 		   	
 		   public void DrawGun(bool isShopping = false)
 		   {
-			   if(KoSingletonPrefab<UdGameManager>.Instance.currentGameState == E_GameState.Running
+			   if(KoSingletonPrefab<UdGameManager>.Instance.currentGameState == E_GameState.Run
 			   || KoSingletonPrefab<UdGameManager>.Instance.currentGameState == E_GameState.Checkpoint) 
 			   {
 				   // Drawing the gun with an empty magazine is refused, and the ammo display is
@@ -638,7 +638,7 @@ namespace UndeadCityRun
 		   {
 			   UdGameManager manager = KoSingletonPrefab<UdGameManager>.Instance;
 
-			   if(manager.currentGameState == E_GameState.Menu && manager.GameMode == E_GameMode.Normal)
+			   if(manager.currentGameState == E_GameState.Menu && manager.GameMode == E_GameMode.Human)
 				{
 					manager.StartCoroutine(WaitForGunThenActivateForMenu());   
 				}

@@ -366,9 +366,9 @@ public class UdPlayerData : KoSingletonPrefab<UdPlayerData>, ISavableSystem
     {
         get 
         { 
-            // Any mode other than SURVIVOR reads the zombie tutorial flag, so this never returns
+            // Any mode other than Human reads the zombie tutorial flag, so this never returns
             // the murder van flag.
-            return (UdGameManager.Instance.GameMode == UdGameManager.EGameMode.SURVIVOR) ? _hasDoneTutorial : _hasDoneZombieTutorial;
+            return (UdGameManager.Instance.GameMode == E_GameMode.Human) ? _hasDoneTutorial : _hasDoneZombieTutorial;
         }
     }
     

@@ -261,7 +261,7 @@ namespace UndeadCityRun
 
             if (!_hasBeenDropped)
             {
-                character.DropWeaponPowerUp(true);
+                character.DropWeaponPowerUp(true, true);
             }
 
             Deactivate();

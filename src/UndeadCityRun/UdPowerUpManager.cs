@@ -268,7 +268,7 @@ namespace UndeadCityRun
         void DeactivateSpecialWeapon(UdSpecialWeapon pWeapon, UdHudPowerUp pHud)
         {
             //Remove it from the activated powerups
-            _activatedSpecialWeapons.Remove(pWeapon.WeaponType);
+            _activatedSpecialWeapons.Remove((E_SpecialWeaponType)pWeapon.WeaponType);
 
             pHud.Empty();
             pHud.gameObject.SetActive(false);

@@ -330,7 +330,7 @@ namespace UndeadCityRun
         /// Counts kills and awards cash only outside Zombie mode, and both are doubled during a
         /// double kill.
         /// </summary>
-        public void KillZombie(string zombieName, Vector3 pPosition, bool pShowText)
+        public void KillZombie(string zombieName, Vector3 pPosition, bool pShowText = true)
         {
             if (!_enabled) return;
             if (KoSingletonPrefab<UdGameManager>.Instance.GameMode != E_GameMode.Zombie)

@@ -27,7 +27,7 @@ namespace UndeadCityRun
         {
             KoPooledObject pooledHighlight = null;
             // Any weapon type other than ONE_HANDED_WEAPON gets the two-handed highlight.
-            if (_weaponType == E_WeaponType.ONE_HANDED_WEAPON)
+            if (_weaponType == E_WeaponType.OneHanded)
             {
                 pooledHighlight = KoSingletonComponent<UdFxManager>.Instance.OneHandedHighlight.Spawn<KoPooledObject>(transform, true);
             }

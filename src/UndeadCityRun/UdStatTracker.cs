@@ -225,10 +225,10 @@ namespace UndeadCityRun {
                             if (usedWeapon.IsSpecial) {
                                 IncrementStat("ZombiesKilledWithSpecial", zombiesKilled);
                             }
-                            else if (usedWeapon.WeaponType == E_WeaponType.OneHand) {
+                            else if (usedWeapon.WeaponType == (int)E_WeaponType.OneHanded) {
                                 IncrementStat("ZombiesKilledWithOneHand", zombiesKilled);
                                 IncrementStat("ZombiesKilledWithMelee", zombiesKilled);
-                            } else if (usedWeapon.WeaponType == E_WeaponType.TwoHand) {
+                            } else if (usedWeapon.WeaponType == (int)E_WeaponType.TwoHanded) {
                                 IncrementStat("ZombiesKilledWithTwoHand", zombiesKilled);
                                 IncrementStat("ZombiesKilledWithMelee", zombiesKilled);
                             }

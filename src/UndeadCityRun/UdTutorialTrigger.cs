@@ -60,11 +60,11 @@ namespace UndeadCityRun
                 _TutorialStep = "Use Weapon";
             } else
             {
-                // No gesture flag: input and time are restored at once. Classic mode hides the
+                // No gesture flag: input and time are restored at once. Human mode hides the
                 // tutorial and shows missions instead of ending it. Other modes end it here.
                 KoSingleton<EsInputManager>.Instance.InputAuthority = null;
                 Time.timeScale = 1F;
-                if (KoSingletonPrefab<UdGameManager>.Instance.GameMode == E_GameMode.CLASSIC)
+                if (KoSingletonPrefab<UdGameManager>.Instance.GameMode == E_GameMode.Human)
                 {
                     _Tutorial.gameObject.SetActive(false);
                     KoSingletonComponent<UdHudManager>.Instance.ShowMissions(true);

@@ -52,7 +52,7 @@ namespace UndeadCityRun
                 // 1, capped at 4, so picks 1 to 4 give 2 to 4 and every armoured zombie starts
                 // with at least one piece.
                 int health = 1;
-                if(_zombieType == E_ZombieType.Armor || _zombieType == E_ZombieType.Tall || _zombieType == E_ZombieType.Normal)
+                if(_zombieType == E_ZombieType.Armor || _zombieType == E_ZombieType.Tall || _zombieType == E_ZombieType.Regular)
                 {
                     var odds = KoSingletonPrefab<UdGameManager>.Instance.ZombieHealthOdds;
                     health = odds.Pick();

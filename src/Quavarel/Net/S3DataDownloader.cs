@@ -317,7 +317,7 @@ namespace Quavarel.Net
 			// This also runs with no connection, so loading carries on from cached or built-in
 			// data.
 			IsLoaded = true;
-			SetLoadResponse();
+			SetLoadResponse(true);
 		}
 		
 		public override int /* KoDataDownloader.LoadPrority */ LoadPrority
@@ -809,7 +809,7 @@ namespace Quavarel.Net
 				
 				// The version is the build version plus the entry's subversion, so raising the
 				// subversion forces a new download.
-				if (IsFileVersionNewer(key, version))
+				if (IsFileVersionNewer(key, version, false))
 				{
 					_texturesDownloadingCount++;
 					

@@ -9,6 +9,7 @@ using Quavarel.Extensions;
 
 namespace Quavarel.Utils
 {
+    using PlayFab = global::PlayFab;
     /// <summary>
     /// Admin helper that keeps one stored callback per kind of request. A second request of the
     /// same kind sent before the first reply replaces that callback, so both replies go to the

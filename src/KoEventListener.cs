@@ -1,0 +1,6 @@
+/// <summary>
+/// Marks a script that registers handlers with KoEvents, so they can be removed by script.
+/// </summary>
+public interface KoEventListener
+{
+}

@@ -1,0 +1,7 @@
+namespace PrideLin
+{
+    public interface KoISelectableItem
+    {
+        void Select();
+    }
+}

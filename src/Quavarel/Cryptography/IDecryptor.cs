@@ -1,0 +1,7 @@
+namespace Quavarel.Cryptography
+{
+    public interface IDecryptor
+    {
+        string Decrypt(string data);
+    }
+}

@@ -1,0 +1,7 @@
+namespace Quavarel.Cryptography
+{
+    public interface IEncryptor
+    {
+        string Encrypt(string data);
+    }
+}

@@ -1,0 +1,6 @@
+namespace Quavarel.UI
+{
+    public interface IUIPanel
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Quavarel.UI
+{
+    public enum UIEntityType
+    {
+        Panel,
+        Popup,
+        Tab
+    }
+}

@@ -1,0 +1,149 @@
+// Stand-in for the Google Play billing plug-in (GoogleIAB): answers unpaid; only a test's StandInGrantPurchase owns a product.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using Sdk;
+
+public class GooglePurchase
+{
+    public string orderId;
+    public string productId;
+    public long purchaseTime;
+    public string purchaseToken;
+    public string developerPayload;
+    public string originalJson;
+    public string signature;
+}
+
+public class GoogleSkuInfo
+{
+    public string productId;
+    public string title;
+    public string description;
+    public string price;
+}
+
+public static class GoogleIABManager
+{
+    public static event Action billingSupportedEvent;
+    public static event Action<string> billingNotSupportedEvent;
+    public static event Action<List<GooglePurchase>, List<GoogleSkuInfo>> queryInventorySucceededEvent;
+    public static event Action<string> queryInventoryFailedEvent;
+    public static event Action<GooglePurchase> purchaseSucceededEvent;
+    public static event Action<string, int> purchaseFailedEvent;
+    public static event Action<GooglePurchase> consumePurchaseSucceededEvent;
+    public static event Action<string> consumePurchaseFailedEvent;
+
+    internal static void RaiseBillingSupported()
+    {
+        StandInDispatcher.Post(() => billingSupportedEvent?.Invoke());
+    }
+
+    internal static void RaiseQueryInventorySucceeded(List<GooglePurchase> purchases, List<GoogleSkuInfo> skus)
+    {
+        StandInDispatcher.Post(() => queryInventorySucceededEvent?.Invoke(purchases, skus));
+    }
+
+    internal static void RaisePurchaseFailed(string message, int response)
+    {
+        StandInDispatcher.Post(() => purchaseFailedEvent?.Invoke(message, response));
+    }
+
+    internal static void RaiseConsume(GooglePurchase purchase, string error)
+    {
+        StandInDispatcher.Post(() =>
+        {
+            if (purchase != null)
+            {
+                consumePurchaseSucceededEvent?.Invoke(purchase);
+            }
+            else
+            {
+                consumePurchaseFailedEvent?.Invoke(error);
+            }
+        });
+    }
+}
+
+public static class GoogleIAB
+{
+    private const int RESPONSE_USER_CANCELED = 1;
+    private const int RESPONSE_ITEM_ALREADY_OWNED = 7;
+
+    private static readonly List<GooglePurchase> owned = new List<GooglePurchase>();
+
+    public static void enableLogging(bool shouldEnable)
+    {
+    }
+
+    public static void init(string publicKey)
+    {
+        GoogleIABManager.RaiseBillingSupported();
+    }
+
+    /// <summary>
+    /// Reports each SKU asked for (no store here, so no title, description or price) and the ones the player owns.
+    /// </summary>
+    public static void queryInventory(string[] skus)
+    {
+        List<GoogleSkuInfo> infos = skus.Select(sku => new GoogleSkuInfo { productId = sku, title = string.Empty, description = string.Empty, price = string.Empty }).ToList();
+        GoogleIABManager.RaiseQueryInventorySucceeded(owned.Where(purchase => skus.Contains(purchase.productId)).ToList(), infos);
+    }
+
+    /// <summary>
+    /// No payment can be made here: the purchase fails (as already owned when a test granted it).
+    /// </summary>
+    public static void purchaseProduct(string sku, string developerPayload = "")
+    {
+        if (owned.Exists(purchase => purchase.productId == sku))
+        {
+            GoogleIABManager.RaisePurchaseFailed("Item already owned", RESPONSE_ITEM_ALREADY_OWNED);
+        }
+        else
+        {
+            GoogleIABManager.RaisePurchaseFailed("No payment can be made here", RESPONSE_USER_CANCELED);
+        }
+    }
+
+    public static void consumeProduct(string sku)
+    {
+        GooglePurchase purchase = owned.Find(p => p.productId == sku);
+        owned.Remove(purchase);
+        GoogleIABManager.RaiseConsume(purchase, purchase == null ? "Item not owned: " + sku : null);
+    }
+
+    /// <summary>
+    /// Test hook: makes the player own a product, unsigned (so no receipt check accepts it).
+    /// </summary>
+    public static GooglePurchase StandInGrantPurchase(string productId)
+    {
+        GooglePurchase purchase = new GooglePurchase
+        {
+            orderId = "standin." + Guid.NewGuid().ToString("N"),
+            productId = productId,
+            purchaseTime = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(),
+            purchaseToken = Guid.NewGuid().ToString("N"),
+            developerPayload = string.Empty,
+            signature = string.Empty
+        };
+        purchase.originalJson = new JObject
+        {
+            ["orderId"] = purchase.orderId,
+            ["productId"] = productId,
+            ["purchaseTime"] = purchase.purchaseTime,
+            ["purchaseState"] = 0,
+            ["purchaseToken"] = purchase.purchaseToken
+        }.ToString(Newtonsoft.Json.Formatting.None);
+        owned.Add(purchase);
+        return purchase;
+    }
+
+    /// <summary>
+    /// Test hook: forgets every granted purchase.
+    /// </summary>
+    public static void StandInReset()
+    {
+        owned.Clear();
+    }
+}

@@ -1,0 +1,147 @@
+// Stand-in for the Google Play Games plug-in (and the Play services Status type it names): answers as a signed-out player unless a test signs one in.
+using System;
+using Sdk;
+using UnityEngine.SocialPlatforms;
+
+namespace GooglePlayGames.BasicApi
+{
+    public class PlayGamesClientConfiguration
+    {
+        public class Builder
+        {
+            public PlayGamesClientConfiguration Build()
+            {
+                return new PlayGamesClientConfiguration();
+            }
+        }
+    }
+}
+
+namespace GooglePlayGames.Native.PInvoke
+{
+    public class PlatformConfiguration
+    {
+    }
+}
+
+namespace GooglePlayGames.Native.Cwrapper
+{
+    public static class Types
+    {
+    }
+}
+
+namespace GooglePlayGames
+{
+    public class PlayGamesPlatform
+    {
+        private sealed class LocalUser : ILocalUser
+        {
+            public string userId;
+            public string userName;
+            public bool signedIn;
+
+            public string id
+            {
+                get { return signedIn ? userId : string.Empty; }
+            }
+
+            public bool authenticated
+            {
+                get { return signedIn; }
+            }
+
+            public IUserProfile[] friends
+            {
+                get { return new IUserProfile[0]; }
+            }
+
+            /// <summary>
+            /// Succeeds on a later frame only for the player a test signed in.
+            /// </summary>
+            public void Authenticate(Action<bool> callback)
+            {
+                StandInDispatcher.Post(() =>
+                {
+                    signedIn = userId != null;
+                    callback?.Invoke(signedIn);
+                });
+            }
+
+            public void LoadFriends(Action<bool> callback)
+            {
+                StandInDispatcher.Post(() => callback?.Invoke(signedIn));
+            }
+        }
+
+        private static PlayGamesPlatform instance;
+        private readonly LocalUser user = new LocalUser();
+
+        public static bool DebugLogEnabled { get; set; }
+
+        public static PlayGamesPlatform Instance
+        {
+            get { return instance ?? (instance = new PlayGamesPlatform()); }
+        }
+
+        public ILocalUser localUser
+        {
+            get { return user; }
+        }
+
+        public static void InitializeInstance(BasicApi.PlayGamesClientConfiguration configuration)
+        {
+            if (instance == null)
+            {
+                instance = new PlayGamesPlatform();
+            }
+        }
+
+        public static PlayGamesPlatform Activate()
+        {
+            return Instance;
+        }
+
+        /// <summary>
+        /// Test hook: the Google player on the device (null id: nobody); the game still has to authenticate.
+        /// </summary>
+        public static void StandInSignIn(string userId, string userName)
+        {
+            Instance.user.userId = userId;
+            Instance.user.userName = userName;
+            Instance.user.signedIn = false;
+        }
+
+        public void Authenticate(Action<bool> callback)
+        {
+            user.Authenticate(callback);
+        }
+
+        public bool IsAuthenticated()
+        {
+            return user.signedIn;
+        }
+
+        public string GetUserId()
+        {
+            return user.id;
+        }
+
+        public string GetUserDisplayName()
+        {
+            return user.signedIn ? user.userName : string.Empty;
+        }
+
+        public void SignOut()
+        {
+            user.signedIn = false;
+        }
+    }
+}
+
+namespace Com.Google.Android.Gms.Common.Api
+{
+    public class Status
+    {
+    }
+}

@@ -1,0 +1,47 @@
+// Stand-ins for plug-ins the game only reports to (Crittercism, RateMyApp) and for DOTween, which it imports without starting any tween.
+using System;
+
+public static class CrittercismAndroid
+{
+    public static void Init(string appId)
+    {
+    }
+
+    public static void LogHandledException(Exception exception)
+    {
+    }
+
+    public static void SetUsername(string username)
+    {
+    }
+
+    public static void SetValue(string value, string key)
+    {
+    }
+
+    public static void LeaveBreadcrumb(string breadcrumb)
+    {
+    }
+}
+
+public static class RateMyApp
+{
+    public static void SetShowAlertThreshold(int threshold)
+    {
+    }
+
+    public static void Setup(string appId, string title, string message, string okText, string cancelText, string neverText)
+    {
+    }
+
+    public static void ShowRateAppAlert(bool force)
+    {
+    }
+}
+
+namespace DG.Tweening
+{
+    public static class DOTween
+    {
+    }
+}

@@ -1,0 +1,55 @@
+// Stand-in for the PlayFab SDK: settings, error type and error codes.
+using System.Collections.Generic;
+using System.Text;
+
+namespace PlayFab
+{
+    public static class PlayFabSettings
+    {
+        public static string TitleId;
+        public static string DeveloperSecretKey;
+    }
+
+    public enum PlayFabErrorCode
+    {
+        Unknown,
+        Success,
+        InvalidParams,
+        AccountNotFound,
+        AccountBanned,
+        InvalidUsernameOrPassword,
+        InvalidEmailOrPassword,
+        UsernameNotAvailable,
+        EmailAddressNotAvailable,
+        NameNotAvailable,
+        LinkedAccountAlreadyClaimed,
+        NotAuthenticated,
+        ExpiredAuthToken,
+        ServiceUnavailable,
+        ItemNotFound,
+        NoRemainingUses,
+        UsersAlreadyFriends,
+        InvalidReceipt
+    }
+
+    public class PlayFabError
+    {
+        public int HttpCode;
+        public PlayFabErrorCode Error;
+        public string ErrorMessage;
+        public Dictionary<string, List<string>> ErrorDetails;
+
+        public string GenerateErrorReport()
+        {
+            StringBuilder report = new StringBuilder(ErrorMessage);
+            if (ErrorDetails != null)
+            {
+                foreach (KeyValuePair<string, List<string>> detail in ErrorDetails)
+                {
+                    report.Append("\n").Append(detail.Key).Append(": ").Append(string.Join(", ", detail.Value));
+                }
+            }
+            return report.ToString();
+        }
+    }
+}

@@ -1,0 +1,110 @@
+// Stand-in for the Unity engine: UnityEvent and UnityAction.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+
+    public delegate void UnityAction<T0>(T0 arg0);
+
+    /// <summary>A listener stored with the event's serialized data: a method name on a target object.</summary>
+    [Serializable]
+    public class PersistentCall
+    {
+        public Object target;
+        public string methodName;
+    }
+
+    [Serializable]
+    public abstract class UnityEventBase
+    {
+        [SerializeField]
+        private List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
+
+        public int GetPersistentEventCount()
+        {
+            return m_PersistentCalls == null ? 0 : m_PersistentCalls.Count;
+        }
+
+        protected void InvokePersistent(params object[] args)
+        {
+            if (m_PersistentCalls == null)
+            {
+                return;
+            }
+            foreach (PersistentCall call in m_PersistentCalls.ToArray())
+            {
+                if (call == null || call.target == null || string.IsNullOrEmpty(call.methodName))
+                {
+                    continue;
+                }
+                const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+                MethodInfo method = null;
+                foreach (MethodInfo m in call.target.GetType().GetMethods(flags))
+                {
+                    int count = m.GetParameters().Length;
+                    if (m.Name == call.methodName && (count == args.Length || (count == 0 && method == null)))
+                    {
+                        method = m;
+                    }
+                }
+                if (method != null)
+                {
+                    method.Invoke(call.target, method.GetParameters().Length == 0 ? null : args);
+                }
+            }
+        }
+    }
+
+    [Serializable]
+    public class UnityEvent : UnityEventBase
+    {
+        private readonly List<UnityAction> listeners = new List<UnityAction>();
+
+        public void AddListener(UnityAction call)
+        {
+            listeners.Add(call);
+        }
+
+        public void RemoveListener(UnityAction call)
+        {
+            listeners.RemoveAll(l => l == call);
+        }
+
+        public void Invoke()
+        {
+            InvokePersistent();
+            foreach (UnityAction listener in listeners.ToArray())
+            {
+                listener();
+            }
+        }
+    }
+
+    [Serializable]
+    public abstract class UnityEvent<T0> : UnityEventBase
+    {
+        private readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
+
+        public void AddListener(UnityAction<T0> call)
+        {
+            listeners.Add(call);
+        }
+
+        public void RemoveListener(UnityAction<T0> call)
+        {
+            listeners.RemoveAll(l => l == call);
+        }
+
+        public void Invoke(T0 arg0)
+        {
+            InvokePersistent(arg0);
+            foreach (UnityAction<T0> listener in listeners.ToArray())
+            {
+                listener(arg0);
+            }
+        }
+    }
+}
