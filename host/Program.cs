@@ -1,4 +1,4 @@
-// The start: does the engine's part (loads the first scene, runs frames, feeds input).
+// The start: does the engine's part (loads the first scene, runs frames, feeds input from standard input).
 using System;
 
 namespace Host
@@ -7,7 +7,21 @@ namespace Host
     {
         public static int Main(string[] args)
         {
-            Console.WriteLine("host: the game is not yet built into the start.");
+            var runner = new HostRunner();
+            runner.Boot();
+            string line;
+            while ((line = Console.ReadLine()) != null)
+            {
+                Console.WriteLine("> " + line);
+                if (!runner.Command(line))
+                {
+                    break;
+                }
+            }
+            if (!runner.Quit)
+            {
+                runner.Command("quit");
+            }
             return 0;
         }
     }

@@ -51,7 +51,7 @@ namespace PrideLin
             {
                 // Android reads StreamingAssets from inside the jar, so the URL points into the
                 // package instead of the file system.
-                return Application.platform == RuntimePlatform.Android ? string.Format("jar:file://{0}!/assets/", Application.dataPath) : string.Format("file:://{0}/", Application.streamingAssetsPath);
+                return Application.platform == RuntimePlatform.Android ? string.Format("jar:file://{0}!/assets/", Application.dataPath) : string.Format("file://{0}/", Application.streamingAssetsPath);
             }
         }
 

@@ -157,7 +157,8 @@ namespace UndeadCityRun
 			if(achievement.currentStage > 0 && !KoSingletonPrefab<UdPlayerData>.Instance.isMissionCompleted(achievement.mission.missionId, achievement.currentStage - 1))
 			{
 				shouldComplete = true;
-				stageToComplete = achievement.currentStage - 1;
+				// The lowest unrecorded stage first, so a jump over several stages records each one.
+				stageToComplete = KoSingletonPrefab<UdPlayerData>.Instance.nextStage(achievement.mission.missionId, false);
 			}
 			else if (achievement.completion() >= 1)
 			{
@@ -180,6 +181,10 @@ namespace UndeadCityRun
 
                     achievementStatusChanged = true;
                     SaveIfNotInGameplay();
+                    if (stageToComplete < achievement.currentStage - 1)
+                    {
+                        CheckCompletion(achievement);
+                    }
 			}
 		}
 				

@@ -621,12 +621,9 @@ public class UdPlayerData : KoSingletonPrefab<UdPlayerData>, ISavableSystem
         {
             inventory[itemType] -= numItem;
             result = true;
+            // Only a made deduction is announced: the stat tracker counts it as spent.
+            KoEvents.DispatchEvent(INVENTORY_CHANGE, itemType, -1 * numItem, false);
         }
-
-        // The change event fires with the negative amount even when the subtraction was refused
-        // for lack of items. Listeners should not treat it as a confirmed deduction. The return
-        // value tells which case occurred.
-        KoEvents.DispatchEvent(INVENTORY_CHANGE, itemType, -1 * numItem, false);
 
         return result;
     }

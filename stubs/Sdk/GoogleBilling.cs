@@ -35,6 +35,18 @@ public static class GoogleIABManager
     public static event Action<GooglePurchase> consumePurchaseSucceededEvent;
     public static event Action<string> consumePurchaseFailedEvent;
 
+    internal static void Forget()
+    {
+        billingSupportedEvent = null;
+        billingNotSupportedEvent = null;
+        queryInventorySucceededEvent = null;
+        queryInventoryFailedEvent = null;
+        purchaseSucceededEvent = null;
+        purchaseFailedEvent = null;
+        consumePurchaseSucceededEvent = null;
+        consumePurchaseFailedEvent = null;
+    }
+
     internal static void RaiseBillingSupported()
     {
         StandInDispatcher.Post(() => billingSupportedEvent?.Invoke());
@@ -140,10 +152,11 @@ public static class GoogleIAB
     }
 
     /// <summary>
-    /// Test hook: forgets every granted purchase.
+    /// Test hook: forgets every granted purchase and every listener of the billing events.
     /// </summary>
     public static void StandInReset()
     {
         owned.Clear();
+        GoogleIABManager.Forget();
     }
 }

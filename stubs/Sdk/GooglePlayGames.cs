@@ -33,7 +33,7 @@ namespace GooglePlayGames.Native.Cwrapper
 
 namespace GooglePlayGames
 {
-    public class PlayGamesPlatform
+    public class PlayGamesPlatform : ISocialPlatform
     {
         private sealed class LocalUser : ILocalUser
         {
@@ -99,6 +99,7 @@ namespace GooglePlayGames
 
         public static PlayGamesPlatform Activate()
         {
+            UnityEngine.Social.Active = Instance;
             return Instance;
         }
 

@@ -87,9 +87,7 @@ namespace Quavarel.Utils
 		public void LinkCustomID(string customID, System.Action<bool> callback = null)
 		{
 			callbacks[RequestType.LinkCustomID] = callback;
-			// Unlike the login calls, this one is not started as a coroutine; the client call is
-			// invoked directly.
-			ClientAPI.LinkCustomID(customID, OnLinkCallback);
+			StartCoroutine(ClientAPI.LinkCustomID(customID, OnLinkCallback));
 		}
 
 		protected void OnLoginCallback(string playFabID, PlayFabError error)

@@ -163,7 +163,8 @@ namespace UnityEngine
         public static WWW LoadFromCacheOrDownload(string url, int version) => new WWW(url, version);
 
         public string url { get; }
-        public bool isDone => Time.frame > startFrame && fetch.IsCompleted;
+        // The game clock runs faster than real time, so a frame that finds the fetch unfinished waits for it.
+        public bool isDone => Time.frame > startFrame && (fetch.IsCompleted || fetch.Wait(TimeSpan.FromSeconds(30)));
         public string error => isDone ? fetch.Result.error : null;
         public byte[] bytes => isDone ? fetch.Result.data ?? new byte[0] : new byte[0];
 

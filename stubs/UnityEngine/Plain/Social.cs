@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Social with a local user who is never signed in (every request answers false).
+// Stand-in for the Unity engine: Social, whose local user is the activated platform's, else one never signed in (every request answers false).
 using System;
 using UnityEngine.SocialPlatforms;
 
@@ -18,6 +18,11 @@ namespace UnityEngine.SocialPlatforms
         void Authenticate(Action<bool> callback);
 
         void LoadFriends(Action<bool> callback);
+    }
+
+    public interface ISocialPlatform
+    {
+        ILocalUser localUser { get; }
     }
 }
 
@@ -55,9 +60,12 @@ namespace UnityEngine
 
         private static readonly ILocalUser user = new SignedOutUser();
 
+        // The platform a plug-in activates; without one the local user stays signed out.
+        public static ISocialPlatform Active { get; set; }
+
         public static ILocalUser localUser
         {
-            get { return user; }
+            get { return Active != null ? Active.localUser : user; }
         }
 
         public static void ReportProgress(string achievementID, double progress, Action<bool> callback)

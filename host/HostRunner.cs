@@ -1,0 +1,203 @@
+// Does the engine's part for the program and the tests: registers the scenes, loads Bootstrap, runs frames, feeds input.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Reflection;
+using System.Text;
+using Host.Scenes;
+using UnityEngine;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+
+namespace Host
+{
+    public class HostRunner
+    {
+        // Frames every command advances after its input.
+        public const int FramesPerCommand = 3;
+
+        private readonly TextWriter output;
+
+        public HostRunner(TextWriter output = null)
+        {
+            this.output = output ?? Console.Out;
+        }
+
+        public bool Quit => Engine.QuitRequested;
+
+        public static void RegisterScenes()
+        {
+            Engine.RegisterScene(BootstrapScene.Name, BootstrapScene.Build);
+            Engine.RegisterScene(MainMenuScene.Name, MainMenuScene.Build);
+            Engine.RegisterScene(CobbleScene.Name, CobbleScene.Build);
+        }
+
+        // Loads the first scene as Unity does at launch, then runs its first frame.
+        public void Boot()
+        {
+            Engine.Reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+            RegisterScenes();
+            Engine.LoadScene(BootstrapScene.Name);
+            Engine.Step();
+        }
+
+        public void Frames(int count)
+        {
+            for (int i = 0; i < count && !Quit; i++)
+            {
+                Engine.Step();
+            }
+        }
+
+        // Runs one input line; returns false for "quit".
+        public bool Command(string line)
+        {
+            string[] words = (line ?? string.Empty).Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0)
+            {
+                Frames(FramesPerCommand);
+                return true;
+            }
+            switch (words[0].ToLowerInvariant())
+            {
+                case "left": Key(KeyCode.LeftArrow); break;
+                case "right": Key(KeyCode.RightArrow); break;
+                case "up": Key(KeyCode.UpArrow); break;
+                case "down": Key(KeyCode.DownArrow); break;
+                case "space": Key(KeyCode.Space); break;
+                case "escape": Key(KeyCode.Escape); break;
+                case "tap": Tap(); break;
+                case "swipe": Swipe(words.Length > 1 ? words[1] : string.Empty); break;
+                case "click": Click(words.Length > 1 ? words[1] : string.Empty); break;
+                case "type": Type(words.Length > 1 ? words[1] : string.Empty, words.Length > 2 ? words[2] : string.Empty); break;
+                case "wait":
+                    float seconds;
+                    if (words.Length > 1 && float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out seconds))
+                    {
+                        Engine.RunSeconds(seconds);
+                    }
+                    else
+                    {
+                        output.WriteLine("host: wait needs seconds");
+                    }
+                    break;
+                case "screen": output.Write(Screen()); break;
+                case "quit":
+                    Application.Quit();
+                    return false;
+                default:
+                    output.WriteLine("host: unknown command \"" + words[0] + "\"");
+                    break;
+            }
+            Frames(FramesPerCommand);
+            return !Quit;
+        }
+
+        private void Key(KeyCode key)
+        {
+            Input.StandInPress(key);
+            Engine.Step();
+            Input.StandInRelease(key);
+        }
+
+        private static Touch TouchAt(Vector2 position, Vector2 delta, TouchPhase phase)
+        {
+            return new Touch { position = position, phase = phase };
+        }
+
+        private void Tap()
+        {
+            var center = new Vector2(UnityEngine.Screen.width / 2f, UnityEngine.Screen.height / 2f);
+            Input.StandInSetTouches(new[] { TouchAt(center, Vector2.zero, TouchPhase.Began) });
+            Engine.Step();
+            Input.StandInSetTouches(new[] { TouchAt(center, Vector2.zero, TouchPhase.Ended) });
+            Engine.Step();
+        }
+
+        // A finger moving a quarter of the screen width over three frames.
+        private void Swipe(string direction)
+        {
+            Vector2 step;
+            switch (direction.ToLowerInvariant())
+            {
+                case "left": step = new Vector2(-1f, 0f); break;
+                case "right": step = new Vector2(1f, 0f); break;
+                case "up": step = new Vector2(0f, 1f); break;
+                case "down": step = new Vector2(0f, -1f); break;
+                default:
+                    output.WriteLine("host: swipe left|right|up|down");
+                    return;
+            }
+            step *= UnityEngine.Screen.width / 12f;
+            Vector2 position = new Vector2(UnityEngine.Screen.width / 2f, UnityEngine.Screen.height / 2f);
+            Input.StandInSetTouches(new[] { TouchAt(position, Vector2.zero, TouchPhase.Began) });
+            Engine.Step();
+            for (int i = 0; i < 3; i++)
+            {
+                position += step;
+                Input.StandInSetTouches(new[] { TouchAt(position, step, TouchPhase.Moved) });
+                Engine.Step();
+            }
+            Input.StandInSetTouches(new[] { TouchAt(position, Vector2.zero, TouchPhase.Ended) });
+            Engine.Step();
+        }
+
+        // Presses the active, interactable Button on the object of that name.
+        public bool Click(string name)
+        {
+            foreach (Button button in UnityEngine.Object.FindObjectsOfType<Button>())
+            {
+                if (button.gameObject.name == name && button.enabled && button.interactable)
+                {
+                    button.onClick.Invoke();
+                    return true;
+                }
+            }
+            output.WriteLine("host: no active button \"" + name + "\"");
+            return false;
+        }
+
+        // Types into the active InputField of that name and ends the edit.
+        public bool Type(string name, string text)
+        {
+            foreach (InputField field in UnityEngine.Object.FindObjectsOfType<InputField>())
+            {
+                if (field.gameObject.name == name && field.enabled)
+                {
+                    field.text = text;
+                    object endEdit = typeof(InputField).GetProperty("onEndEdit")?.GetValue(field)
+                        ?? typeof(InputField).GetField("onEndEdit")?.GetValue(field);
+                    endEdit?.GetType().GetMethod("Invoke", new[] { typeof(string) })?.Invoke(endEdit, new object[] { text });
+                    return true;
+                }
+            }
+            output.WriteLine("host: no active input field \"" + name + "\"");
+            return false;
+        }
+
+        // The texts of the active UI and the names of its buttons: a plain stand-in for the renderer.
+        public static string Screen()
+        {
+            var text = new StringBuilder();
+            text.AppendLine("--- screen (" + Engine.ActiveScene + ") ---");
+            foreach (Text label in UnityEngine.Object.FindObjectsOfType<Text>())
+            {
+                if (label.enabled && !string.IsNullOrEmpty(label.text))
+                {
+                    text.AppendLine("  " + label.gameObject.name + ": " + label.text);
+                }
+            }
+            var buttons = new List<string>();
+            foreach (Button button in UnityEngine.Object.FindObjectsOfType<Button>())
+            {
+                if (button.enabled)
+                {
+                    buttons.Add(button.interactable ? button.gameObject.name : "(" + button.gameObject.name + ")");
+                }
+            }
+            text.AppendLine("  buttons: " + string.Join(", ", buttons));
+            return text.ToString();
+        }
+    }
+}

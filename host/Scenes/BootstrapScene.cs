@@ -1,0 +1,149 @@
+// The "Bootstrap" scene: the persistent managers and loaders, the input sources, the splash with load progress, the intro.
+using System;
+using System.Collections.Generic;
+using EndlessEngine;
+using PrideLin;
+using PrideLin.Social;
+using PrideLin.StoreKit;
+using Quavarel.Managers;
+using Quavarel.Net;
+using UndeadCityRun;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Host.Scenes
+{
+    public static class BootstrapScene
+    {
+        public const string Name = "Bootstrap";
+
+        public static void Build()
+        {
+            var scene = new SceneKit();
+
+            // One persistent object holds every loader and manager, so the Cobble scene's sweep of loaders takes
+            // them all and a reloaded Bootstrap starts fresh.
+            GameObject managers = scene.Root("Managers");
+            SceneKit.Add<KoLoader>(managers);
+            SceneKit.Add<KoSocialManager>(managers);
+            S3DataDownloader downloader = SceneKit.Add<S3DataDownloader>(managers);
+            SceneKit.Set(downloader, "urlPrefixFormat", StaticDataServer.Url);
+            downloader.canDownloadTextures = true;
+            downloader.canDownloadAssetBundles = true;
+            KoDownloadInjector injector = SceneKit.Add<KoDownloadInjector>(managers);
+            SceneKit.Set(injector, "downloader", downloader);
+            SceneKit.Set(injector, "downloaderPriority", downloader.LoadPrority);
+            SceneKit.Add<EsStaticData>(managers);
+            SceneKit.Add<UdTimLoader>(managers);
+            SceneKit.Add<UdSerializationManager>(managers);
+            SceneKit.Add<UdShopManager>(managers);
+            // The Kongregate plug-in sends its events to the object named "Kongregate".
+            KoKongregateMobileManager kongregate = SceneKit.Add<KoKongregateMobileManager>(SceneKit.Child(managers, "Kongregate"));
+            UdPlayFabManager playFab = SceneKit.Add<UdPlayFabManager>(managers);
+            SceneKit.Set(playFab, "mobileManager", kongregate);
+
+            SceneKit.Add<KoAssetLoader>(managers);
+            SceneKit.Add<KoAssetBundleLoader>(managers);
+            SceneKit.Add<KoLocalizationManager>(managers).DefaultLang = Resources.Load<KoStaticDataDatabase>("Localization/Default");
+            SceneKit.Add<UdPlayerData>(managers);
+            UdGameManager game = SceneKit.Add<UdGameManager>(managers);
+            SceneKit.Set(game, "_playerSpeedIncreaser", SceneKit.Add<EsCurveIncreaser>(managers));
+            SceneKit.Set(game, "_playerPrefab", Resources.Load<GameObject>("Prefabs/Player"));
+            SceneKit.Set(game, "_levelData", Resources.Load<EsLevelData>("Data/Level"));
+            SceneKit.Set(game, "_zombieLevelData", Resources.Load<EsLevelData>("Data/Level"));
+            SceneKit.Set(game, "_zombieController", Resources.Load<RuntimeAnimatorController>("Animators/ZombiePlayer"));
+            SceneKit.Set(game, "_menuArtTile", SceneKit.Child(managers, "MenuArtTile"));
+            SceneKit.Add<UdStatTracker>(managers);
+            SceneKit.Add<UDCrash>(managers);
+
+            UdZombiePoolManager zombies = SceneKit.Add<UdZombiePoolManager>(managers);
+            var zombiePools = new List<KoPool>();
+            foreach (E_ZombieType type in Enum.GetValues(typeof(E_ZombieType)))
+            {
+                zombiePools.Add(Pool(managers, "Prefabs/Zombies/" + type, 1));
+            }
+            SceneKit.Set(zombies, "_zombiePools", zombiePools.ToArray());
+
+            SceneKit.Add<EsLevelManager>(managers);
+            SceneKit.Add<EsTileSpawner>(managers);
+            UdFxManager fx = SceneKit.Add<UdFxManager>(managers);
+            SceneKit.Set(fx, "_zombieSmashFxs", new[] { Pool(managers, "Prefabs/Fx/Fx", 1) });
+            foreach (string field in new[] { "_meleeImpact", "_smokeFx", "_blastMarks", "_oneHandedHighlight", "_twoHandedHighlight",
+                "_bronzeHighlight", "_silverHighlight", "_goldHightlight", "_specialHandedHighlight", "_powerUpHandedHighlight",
+                "_cashHighlight", "_ammoHighlight" })
+            {
+                SceneKit.Set(fx, field, Pool(managers, "Prefabs/Fx/Fx", 1));
+            }
+            UdZombieItemSpawnerManager items = SceneKit.Add<UdZombieItemSpawnerManager>(managers);
+            SceneKit.Set(items, "_cashPool", Pool(managers, "Prefabs/Pickups/Cash", 2));
+            SceneKit.Set(items, "_ammoPool", Pool(managers, "Prefabs/Pickups/Ammo", 1));
+            foreach (string field in new[] { "_johnTokenPool", "_hipsterTokenPool", "_hockeyTokenPool" })
+            {
+                SceneKit.Set(items, field, Pool(managers, "Prefabs/Pickups/Token", 1));
+            }
+            UdHumanMeatSpawnerManager humans = SceneKit.Add<UdHumanMeatSpawnerManager>(managers);
+            SceneKit.Set(humans, "_humanPools", new[] { Pool(managers, "Prefabs/Human", 1) });
+            SceneKit.Add<UdRunBonusManager>(managers);
+            SceneKit.Add<UdRewardManager>(managers);
+            SceneKit.Add<UdTokenManager>(managers);
+            SceneKit.Add<UdPowerUpManager>(managers);
+            SceneKit.Add<UdScoreManager>(managers);
+            SceneKit.Add<UdUnityAdsManager>(managers);
+            AnalyticsManager analytics = SceneKit.Add<AnalyticsManager>(managers);
+            SceneKit.Set(analytics, "kongManager", kongregate);
+            SceneKit.Add<Ko_StoreManager>(managers);
+            UdAudioManager audio = SceneKit.Add<UdAudioManager>(managers);
+            SceneKit.Set(audio, "_soundPool", Pool(managers, "Prefabs/Sound", 4));
+            SceneKit.Add<KoFlurry>(managers);
+
+            // The input sources register once with the input manager and stay for the whole game.
+            SceneKit.Add<EsKeyboardInput>(managers);
+            SceneKit.Add<EsSwipeInput>(managers);
+            SceneKit.Add<EsSwipeJumpInput>(managers);
+            SceneKit.Add<EsTapInput>(managers);
+            SceneKit.Add<EsDoubleTapInput>(managers);
+            SceneKit.Add<EsHoldTapInput>(managers);
+            SceneKit.Add<EsTiltInput>(managers);
+            foreach (MonoBehaviour behaviour in managers.GetComponents<MonoBehaviour>())
+            {
+                SceneKit.Wire(behaviour);
+            }
+
+            // The splash overlay (persistent) with the load progress readout.
+            GameObject splash = scene.Root("Splash");
+            SceneKit.Add<RectTransform>(splash);
+            SceneKit.Add<Canvas>(splash);
+            UdSplashImage splashImage = SceneKit.Add<UdSplashImage>(splash);
+            SceneKit.Set(splashImage, "splashImageGroup", SceneKit.Add<CanvasGroup>(splash));
+            GameObject normal = SceneKit.Child(splash, "NormalSplash");
+            SceneKit.Set(splashImage, "normalSplash", normal);
+            SceneKit.Set(splashImage, "normalSplashImage", SceneKit.Add<Image>(normal));
+            GameObject zombie = SceneKit.Child(splash, "ZombieSplash", false);
+            SceneKit.Set(splashImage, "zombieSpash", zombie);
+            SceneKit.Set(splashImage, "zombieSplashImage", SceneKit.Add<Image>(zombie));
+            GameObject progress = SceneKit.Child(splash, "LoadProgress");
+            SceneKit.Set(splashImage, "loadProgress", progress);
+            UdLoadingProgress loading = SceneKit.Add<UdLoadingProgress>(progress);
+            SceneKit.Set(loading, "loadingProgressText", SceneKit.Label(progress, "LoadingText", "0%"));
+            SceneKit.Set(loading, "loadingProgressSlider", SceneKit.Add<Slider>(SceneKit.Child(progress, "LoadingSlider")));
+            SceneKit.Wire(loading);
+
+            // The intro waits for the player data, then loads the menu.
+            GameObject intro = scene.Root("Intro");
+            UdIntro launcher = SceneKit.Add<UdIntro>(intro);
+            SceneKit.Set(launcher, "_scene", MainMenuScene.Name);
+            SceneKit.Wire(launcher);
+
+            scene.Done();
+        }
+
+        // A pool of the prefab at that Resources path (left empty when the data holds none).
+        public static KoPool Pool(GameObject parent, string prefabPath, int count)
+        {
+            KoPool pool = SceneKit.Add<KoPool>(SceneKit.Child(parent, prefabPath.Substring(prefabPath.LastIndexOf('/') + 1) + "Pool"));
+            SceneKit.Set(pool, "_objectToPool", Resources.Load<GameObject>(prefabPath));
+            SceneKit.Set(pool, "_startCount", count);
+            return pool;
+        }
+    }
+}

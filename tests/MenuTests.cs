@@ -1,0 +1,80 @@
+// Settings toggles and the popups of the menus.
+using System.Collections.Generic;
+using PrideLin;
+using UndeadCityRun;
+using UnityEngine;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests
+{
+    public class MenuTests : GameTest
+    {
+        private sealed class Ear : KoEventListener
+        {
+        }
+
+        [Fact]
+        public void AudioTogglesMuteAndPlayTheirButtonSound()
+        {
+            new GameObject("Audio").AddComponent<KoAudioManager>();
+            var go = new GameObject("MusicToggle");
+            Toggle toggle = go.AddComponent<Toggle>();
+            go.AddComponent<KoMusicToggle>();
+            UdToggleAudio sound = go.AddComponent<UdToggleAudio>();
+            sound.OnSound = UdAudioManager.ButtonSound.Select;
+            sound.OffSound = UdAudioManager.ButtonSound.GoBack;
+            var sfx = new GameObject("SfxToggle");
+            Toggle sfxToggle = sfx.AddComponent<Toggle>();
+            sfx.AddComponent<KoSFXToggle>();
+            Engine.Step();
+            var heard = new List<object>();
+            KoEvents.RegisterEventListener(UdAudioManager.BUTTON_AUDIO, new Ear(), e => heard.Add(e.GetObjectAtIndex<UdAudioManager.ButtonSound>(1)));
+
+            Assert.False(toggle.isOn);
+            toggle.isOn = true;
+            Assert.False(KoAudioManager.Instance.isMusicOn);
+            toggle.isOn = false;
+            Assert.True(KoAudioManager.Instance.isMusicOn);
+            Assert.Equal(new object[] { UdAudioManager.ButtonSound.Select, UdAudioManager.ButtonSound.GoBack }, heard);
+            sfxToggle.isOn = true;
+            Assert.False(KoAudioManager.Instance.isSFXOn);
+            Assert.True(KoAudioManager.Instance.isMusicOn);
+        }
+
+        [Fact]
+        public void PopupsCloseLastFirstAndResultsReplaceTheWaitScreen()
+        {
+            UdHudManager hud = new GameObject("Hud").AddComponent<UdHudManager>();
+            var go = new GameObject("Popups");
+            go.SetActive(false);
+            UdPopupManager popups = go.AddComponent<UdPopupManager>();
+            popups.redeemScreenPrefab = new GameObject("Redeem");
+            popups.ratePrefab = new GameObject("Rate");
+            popups.purchaseInProgressPrefab = new GameObject("Buying");
+            popups.purchaseFailedPrefab = new GameObject("Failed");
+            go.SetActive(true);
+
+            GameObject redeem = popups.ShowPopup(UdPopupManager.REDEEM);
+            GameObject rate = popups.ShowPopup(UdPopupManager.RATE);
+            Assert.Same(popups.transform, rate.transform.parent);
+            hud.CloseQueue();
+            Engine.Step();
+            Assert.True(rate == null);
+            Assert.False(redeem == null);
+            hud.CloseQueue();
+            Engine.Step();
+            Assert.True(redeem == null);
+
+            GameObject buying = popups.ShowPopup(UdPopupManager.PURCHASE_IN_PROGRESS);
+            hud.CloseQueue();
+            Engine.Step();
+            Assert.False(buying == null);
+            Assert.NotNull(popups.ShowPopup(UdPopupManager.PURCHASE_FAILED));
+            Engine.Step();
+            Assert.True(buying == null);
+            Assert.Null(popups.ShowPopup("no such popup"));
+        }
+    }
+}

@@ -1,0 +1,60 @@
+// Saving jobs (J6, J9): progress saved to SaveFormat001.dat and loaded back, with backups and a fresh profile as fallbacks.
+using System.IO;
+using PlayFab;
+using Quavarel;
+using UndeadCityRun;
+using UnityEngine.StandIn;
+using Xunit;
+
+namespace Tests
+{
+    public class SavingTests : GameTest
+    {
+        private string SaveFile => Path.Combine(DataPath, "SaveFormat001.dat");
+
+        // A restart of the program: every object goes, the files and the cloud stay.
+        internal static void Restart()
+        {
+            Engine.Reset();
+            KoEvents.Shutdown();
+            PlayFabStandIn.Reload();
+            Boot.Start();
+        }
+
+        [Fact]
+        public void ProgressSavedIsLoadedAfterARestart()
+        {
+            Boot.Start();
+            UdPlayerData.Instance.AddItem(UdPlayerData.COINS, 250);
+            Assert.True(UdSerializationManager.Get.Save());
+            string json = KoTextTools.Unzip(File.ReadAllText(SaveFile));
+            Assert.Contains("\"GameVersion\":\"0.1.2\"", json);
+
+            Restart();
+            Assert.False(UdSerializationManager.Get.IsFirstRun);
+            Assert.Equal(250, UdPlayerData.Instance.NumItem(UdPlayerData.COINS));
+        }
+
+        [Fact]
+        public void CorruptSaveFallsBackToTheBackupThenToAFreshProfile()
+        {
+            Boot.Start();
+            UdPlayerData.Instance.AddItem(UdPlayerData.COINS, 40);
+            UdSerializationManager.Get.Save(1);
+            UdPlayerData.Instance.AddItem(UdPlayerData.COINS, 60);
+            UdSerializationManager.Get.Save();
+            File.WriteAllText(SaveFile, "not a save");
+            PlayFabStandIn.Reset();
+
+            Restart();
+            Assert.Equal(40, UdPlayerData.Instance.NumItem(UdPlayerData.COINS));
+
+            File.WriteAllText(SaveFile, "not a save");
+            File.WriteAllText(SaveFile + ".bak1", KoTextTools.Zip("[1, 2"));
+            PlayFabStandIn.Reset();
+            Restart();
+            Assert.True(UdSerializationManager.Get.IsFirstRun);
+            Assert.Equal(0, UdPlayerData.Instance.NumItem(UdPlayerData.COINS));
+        }
+    }
+}
