@@ -6,6 +6,7 @@ using System.IO;
 using System.Reflection;
 using System.Text;
 using Host.Scenes;
+using UndeadCityRun;
 using UnityEngine;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
@@ -82,8 +83,12 @@ namespace Host
                         output.WriteLine("host: wait needs seconds");
                     }
                     break;
-                case "screen": output.Write(Screen()); break;
+                case "screen":
+                    output.Write(Screen());
+                    output.WriteLine(Status());
+                    break;
                 case "quit":
+                    output.WriteLine(Status());
                     Application.Quit();
                     return false;
                 default:
@@ -91,7 +96,35 @@ namespace Host
                     break;
             }
             Frames(FramesPerCommand);
+            ReportState();
             return !Quit;
+        }
+
+        private E_GameState? lastState;
+
+        // The game logs no line when its state changes, so the host does.
+        private void ReportState()
+        {
+            UdGameManager game = UdGameManager.Instance;
+            if (game != null && game.currentGameState != lastState)
+            {
+                output.WriteLine("host: game state " + (lastState?.ToString() ?? "-") + " -> " + game.currentGameState);
+                lastState = game.currentGameState;
+            }
+        }
+
+        // One line of what the run holds: state, mode, distance, score, and whether time stands still (tutorial step).
+        public static string Status()
+        {
+            UdGameManager game = UdGameManager.Instance;
+            UdScoreManager score = UdScoreManager.Instance;
+            if (game == null || score == null)
+            {
+                return "host: no game yet";
+            }
+            return string.Format(CultureInfo.InvariantCulture, "host: state {0}, mode {1}, distance {2:0.0}, score {3}{4}",
+                game.currentGameState, game.GameMode, score.TotalDistanceTraveled, score.TotalScore,
+                Time.timeScale == 0f ? ", time stopped (waiting for a gesture)" : string.Empty);
         }
 
         private void Key(KeyCode key)

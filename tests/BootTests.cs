@@ -1,21 +1,25 @@
-// Boot and data jobs (J1-J5): the Bootstrap persistent objects, the loader order, the static-data download, data lookups.
+// Boot and data jobs (J1-J5): the program's boot, the loader order, the static-data download, assets, data lookups, localisation.
 using System;
+using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
+using System.Linq;
 using System.Runtime.CompilerServices;
 using EndlessEngine;
+using Host;
+using Host.Scenes;
 using PrideLin;
-using PrideLin.Social;
+using Quavarel;
 using Quavarel.Managers;
 using Quavarel.Net;
 using UndeadCityRun;
 using UnityEngine;
 using UnityEngine.StandIn;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Tests
 {
-    // The Bootstrap scene's persistent loaders and managers, as the scene holds them, run until loading ends.
+    // The program's boot (host's runner: Bootstrap scene, loaders, then the menu), run until loading ends.
     internal static class Boot
     {
         public static string Assets([CallerFilePath] string file = "")
@@ -23,63 +27,156 @@ namespace Tests
             return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(file), "..", "assets"));
         }
 
-        public static void Start(float seconds = 20f)
+        // serverUrl, when given, points the static-data downloader elsewhere before it starts (e.g. a dead port).
+        public static HostRunner Start(string serverUrl = null, float seconds = 30f)
         {
-            Environment.SetEnvironmentVariable("UNITY_ASSETS_PATH", Assets());
-            Engine.Reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-            var root = new GameObject("Managers");
-            root.SetActive(false);
-            root.AddComponent<KoLoader>();
-            var assets = root.AddComponent<KoAssetLoader>();
-            root.AddComponent<KoAssetBundleLoader>();
-            assets.downloader = root.AddComponent<S3DataDownloader>();
-            Set(assets.downloader, "urlPrefixFormat", "file://" + Assets() + "/Server/");
-            root.AddComponent<EsStaticData>();
-            root.AddComponent<KoLocalizationManager>();
-            root.AddComponent<UdGameManager>();
-            var kong = new GameObject("Kongregate").AddComponent<KoKongregateMobileManager>();
-            Set(root.AddComponent<UdPlayFabManager>(), "mobileManager", kong);
-            root.AddComponent<UdShopManager>();
-            root.AddComponent<UdRewardManager>();
-            root.AddComponent<UdSerializationManager>();
-            root.AddComponent<UdPlayerData>();
-            root.SetActive(true);
+            var runner = new HostRunner(TextWriter.Null);
+            runner.Boot();
+            if (serverUrl != null)
+            {
+                SceneKit.Set(S3DataDownloader.Get, "urlPrefixFormat", serverUrl);
+            }
             for (float t = 0; t < seconds; t += 0.5f)
             {
                 Engine.RunSeconds(0.5f);
-                if (!KoLoader.Get.IsLoading && UdPlayerData.Instance.Initialized)
+                if (!KoLoader.Get.IsLoading && UdPlayerData.Instance != null && UdPlayerData.Instance.Initialized)
                 {
                     break;
                 }
             }
-        }
-
-        // Sets a serialized field as the scene file holds it.
-        public static void Set(object target, string field, object value)
-        {
-            for (Type t = target.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                if (f != null)
-                {
-                    f.SetValue(target, value);
-                    return;
-                }
-            }
-            throw new MissingFieldException(target.GetType().Name, field);
+            return runner;
         }
     }
 
     public class BootTests : GameTest
     {
+        private const string DeadServer = "http://127.0.0.1:9/";
+
         [Fact]
-        public void BootLoadsEveryLoadableAndTheStaticData()
+        public void BootRunsTheLoadersByPriorityAndShowsProgressThenTheMenu()
+        {
+            var loaded = new List<string>();
+            var shown = new List<string>();
+            Action<LogType, string> log = Engine.Log;
+            Engine.Log = (type, text) =>
+            {
+                if (text.StartsWith("[KoLoader] Loading ", StringComparison.Ordinal))
+                {
+                    loaded.Add(text.Substring(19));
+                }
+            };
+            try
+            {
+                new HostRunner(TextWriter.Null).Boot();
+                var progress = (Text)SceneKit.Get(UnityEngine.Object.FindObjectsOfType<UdLoadingProgress>().Single(), "loadingProgressText");
+                for (int i = 0; i < 300 && Engine.ActiveScene != "Main Menu"; i++)
+                {
+                    Engine.RunSeconds(0.1f);
+                    if (shown.LastOrDefault() != progress.text)
+                    {
+                        shown.Add(progress.text);
+                    }
+                }
+            }
+            finally
+            {
+                Engine.Log = log;
+            }
+            string[] expected = { "KoSocialManager", "S3DataDownloader", "EsStaticData", "UdTimLoader", "UdPlayFabManager",
+                "UdSerializationManager", "UdShopManager" };
+            Assert.Equal(expected, loaded.Where(expected.Contains));
+            Assert.Equal("Main Menu", Engine.ActiveScene);
+            Assert.False(KoLoader.Get.IsLoading);
+            Assert.Equal(KoLoader.Get.LoaderProgress.totalSteps, KoLoader.Get.LoaderProgress.currentStepIndex);
+            Assert.True(EsStaticData.Instance.DataLoaded);
+            Assert.True(shown.Count > 2, string.Join(" ", shown));
+            Assert.Equal("100%", shown.Last());
+        }
+
+        [Fact]
+        public void StaticDataIsCachedThenServedFromTheCacheAndResourcesWhenTheServerIsDown()
         {
             Boot.Start();
-            Assert.False(KoLoader.Get.IsLoading);
-            Assert.True(EsStaticData.Instance.DataLoaded);
-            Assert.True(UdSerializationManager.Get.DataLoaded);
-            Assert.True(UdPlayerData.Instance.Initialized);
+            string served = File.ReadAllText(Path.Combine(Boot.Assets(), "Server", "StaticData", "MenuShowcases.json"));
+            Assert.True(S3DataDownloader.Get.IsConnectionAvailable());
+            Assert.Equal(served, S3DataDownloader.Get.GetFileText("MenuShowcases"));
+            Assert.True(File.Exists(Path.Combine(DataPath, "MenuShowcases.bin")));
+            Assert.True(PlayerPrefs.HasKey("AssetBundleCatalogue"));
+
+            SavingTests.Restart(DeadServer);
+            Assert.False(S3DataDownloader.Get.IsConnectionAvailable());
+            Assert.Equal(served, S3DataDownloader.Get.GetFileText("MenuShowcases"));
+
+            File.Delete(Path.Combine(DataPath, "MenuShowcases.bin"));
+            SavingTests.Restart(DeadServer);
+            Assert.Null(S3DataDownloader.Get.GetFileText("MenuShowcases"));
+            Assert.NotEmpty(KoAssetLoader.Instance.LoadStaticDataAsList<MenuShowcaseData>("MenuShowcases"));
+        }
+
+        [Fact]
+        public void ZippedFolderUnzipsToItsFiles()
+        {
+            string folder = Path.Combine(DataPath, "zip");
+            Directory.CreateDirectory(Path.Combine(folder, "sub"));
+            File.WriteAllText(Path.Combine(folder, "a.json"), "{\"a\":1}");
+            File.WriteAllText(Path.Combine(folder, "sub", "b.json"), "[2]");
+            string zip = Path.Combine(DataPath, "data.zip");
+
+            Assert.True(KoAssetLoader.ZipDirectory(folder, zip));
+            List<KoZippedFile> files = KoAssetLoader.UnzipFile(zip);
+            Assert.Equal(new[] { "a.json|{\"a\":1}", "sub/b.json|[2]" }, files.Select(f => f.name + "|" + f.source).OrderBy(s => s));
+            Assert.Null(KoAssetLoader.UnzipFile(Path.Combine(DataPath, "missing.zip")));
+        }
+
+        [Fact]
+        public void GameDataAnswersKeyLookupsAndSettingsTablesAreKeyed()
+        {
+            Boot.Start();
+            Assert.Contains("en", EsStaticData.Instance.GetStringList("languages"));
+            Assert.Null(EsStaticData.Instance.GetStringList("no such key"));
+            UdSettings settings = UdGameManager.Instance.Settings;
+            Assert.NotEmpty(settings.CharacterSettings);
+            foreach (KeyValuePair<string, UdCharacterSettings> pair in settings.CharacterSettings)
+            {
+                Assert.Equal(pair.Key, pair.Value.IdName);
+                Assert.Same(pair.Value, settings.GetCharacterSettings(pair.Value.Index));
+            }
+            Assert.Null(settings.GetCharacterSettings(999));
+        }
+
+        [Fact]
+        public void LocalisationTranslatesReplacesFormatsAndRetranslatesOnALanguageChange()
+        {
+            Boot.Start();
+            KoLocalizationManager loc = KoLocalizationManager.Instance;
+            Assert.Equal("Yes", loc.Translate("ui_yes"));
+            Assert.Equal("no_such_key", loc.Translate("no_such_key"));
+            Assert.Equal("3 tokens", loc.TranslateWithReplacements("cost_token_label", "count", "3"));
+            Assert.Equal("1,234,567", loc.Format(1234567));
+
+            var label = new GameObject("Label");
+            label.AddComponent<Text>();
+            label.AddComponent<KoLocalizedString>().Key = "ui_yes";
+            Engine.Step();
+            Assert.Equal("Yes", label.GetComponent<Text>().text);
+
+            // A language the data lacks is refused; the current one stays.
+            UdPlayerData.Instance.Language = "xx";
+            Assert.Equal("en", UdPlayerData.Instance.Language);
+
+            loc.LoadLanguage(Language(("culture", "de-DE"), ("ui_yes", "Ja"), ("ui_hello", "Hallo {name}"), ("ui_hello_female", "Hallo Frau {name}")));
+            Assert.Equal("Ja", label.GetComponent<Text>().text);
+            Assert.Equal("1.234.567", loc.Format(1234567));
+            Assert.Equal("Hallo Frau Ann", loc.TranslateWithReplacements(loc.GetGenderedStringId("ui_hello", CharacterGender.Female), "name", "Ann"));
+            Assert.Equal("Hallo {name}", loc.TranslateWithGender("ui_hello", CharacterGender.Male));
+        }
+
+        private static KoStaticDataDatabase Language(params (string key, string value)[] entries)
+        {
+            var db = ScriptableObject.CreateInstance<KoStaticDataDatabase>();
+            var list = (List<KoStaticDataValue>)SceneKit.Get(db, "staticDataList");
+            list.AddRange(entries.Select(e => new KoStaticDataValue { key = e.key, value = e.value }));
+            return db;
         }
     }
 }

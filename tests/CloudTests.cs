@@ -1,9 +1,12 @@
-// Cloud jobs (J7, J8, J10, J11): sign-in, cloud save and which copy wins, display name, redeem codes.
+// Cloud jobs (J7, J8, J10, J11, J12): sign-in, cloud save and which copy wins, display name, redeem codes, leaderboards.
 using System;
 using System.IO;
+using System.Linq;
+using Host.Scenes;
 using PlayFab;
 using PrideLin;
 using UndeadCityRun;
+using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
 using RedeemResult = UndeadCityRun.UdRewardManager.RedeemResult;
@@ -92,6 +95,64 @@ namespace Tests
             Assert.Equal(RedeemResult.Expired, rewards.RedeemCode("old"));
             Assert.Equal(RedeemResult.InvalidCode, rewards.RedeemCode("nope"));
             Assert.Equal(100, UdPlayerData.Instance.NumItem(UdPlayerData.COINS));
+        }
+    
+        [Fact]
+        public void EndOfRunScoreReachesTheGlobalAndFriendsBoards()
+        {
+            try
+            {
+                KongregateAPI.StandInSignIn(7, "rival");
+                Boot.Start();
+                int best = SubmitScore(500);
+                string rival = UdPlayFabManager.Instance.playfabID;
+                KongregateAPI.StandInSignIn(0, null);
+                SavingTests.Restart();
+                int mine = SubmitScore(300);
+                SubmitScore(100);
+                string[] expected = { KoLocalizationManager.Instance.Format(best), KoLocalizationManager.Instance.Format(mine) };
+
+                UdLeaderboard board = Board();
+                Assert.Equal(expected, Rows(board));
+                UdPlayFabManager.Instance.AddFriend(rival);
+                board.showFriendScores();
+                Engine.RunSeconds(1f);
+                Assert.Equal(expected, Rows(board));
+            }
+            finally
+            {
+                KongregateAPI.StandInSignIn(0, null);
+            }
+        }
+
+        // A run's raw score, sent as the end of a run sends it; returns the final score.
+        private static int SubmitScore(int score)
+        {
+            SceneKit.Set(UdScoreManager.Instance, "_unmodifiedScore", score * 1f);
+            UdScoreManager.Instance.SendLeaderboardScore();
+            Engine.RunSeconds(1f);
+            Assert.False(UdScoreManager.Instance.IsSendingLeaderboardScore);
+            return UdScoreManager.Instance.FinalScore();
+        }
+
+        private static UdLeaderboard Board()
+        {
+            var go = new GameObject("Leaderboard");
+            go.SetActive(false);
+            UdLeaderboard board = go.AddComponent<UdLeaderboard>();
+            SceneKit.Wire(board);
+            var row = new GameObject("Row");
+            SceneKit.Wire(row.AddComponent<UdLeaderboardEntry>());
+            SceneKit.Set(board, "entryTemplate", row.GetComponent<UdLeaderboardEntry>());
+            go.SetActive(true);
+            Engine.RunSeconds(1f);
+            return board;
+        }
+
+        private static string[] Rows(UdLeaderboard board)
+        {
+            var layout = (Component)SceneKit.Get(board, "layoutGroup");
+            return layout.GetComponentsInChildren<UdLeaderboardEntry>().Select(e => e.scoreText.text).ToArray();
         }
     }
 }

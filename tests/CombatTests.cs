@@ -59,6 +59,12 @@ namespace Tests
             SceneKit.Wire(hudGo.AddComponent<UdHudManager>());
             root.AddComponent<UdFxManager>();
             root.AddComponent<CurvedWorld_Controller>();
+            var zombiePools = new List<KoPool>();
+            foreach (E_ZombieType type in Enum.GetValues(typeof(E_ZombieType)))
+            {
+                zombiePools.Add(Pool(root, type.ToString(), Resources.Load<GameObject>("Prefabs/Zombies/" + type)));
+            }
+            SceneKit.Set(root.AddComponent<UdZombiePoolManager>(), "_zombiePools", zombiePools.ToArray());
             foreach (MonoBehaviour behaviour in root.GetComponents<MonoBehaviour>())
             {
                 SceneKit.Wire(behaviour);
@@ -78,13 +84,42 @@ namespace Tests
             {
                 types[(string)bonus["powerupType"]] = (string)bonus["valueType"];
             }
-            UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/Player"));
+            UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/ChasingZombies"));
+            EsLevelManager.Instance.SpawnPlayerPrefab(Resources.Load<GameObject>("Prefabs/Player"));
+            EsLevelManager.Instance.SplineMover.gameObject.SetActive(true);
             Engine.Step();
             ((UdScoreUI)SceneKit.Get(hud, "_score")).StartRun();
             Score.StartRun();
             Score.Enabled = true;
             UdPlayerData.Instance.BaseCreditMultiplier = 1;
             SceneKit.Set(game, "_currentGameState", E_GameState.Run);
+        }
+
+        // The character's art and gun as OnCharacterLoaded/OnGunLoaded leave them: a gun of the given settings, holstered.
+        public static UdGun Gun(int ammo, int ammoPack = 1, bool autoDrop = true)
+        {
+            UdCharacterInfo info = Template<UdCharacterInfo>(Player.gameObject).GetComponent<UdCharacterInfo>();
+            info.gameObject.SetActive(true);
+            SceneKit.Set(Player, "_characterInfo", info);
+            Player.GetComponent<UdPlayerAnimatorController>().SetRunCycle(new List<int> { 0 });
+            Player.GetComponent<UdPlayerAnimatorController>().Init(info.gameObject.AddComponent<Animator>());
+            var go = new GameObject("Gun");
+            go.SetActive(false);
+            UdGun gun = go.AddComponent<UdGun>();
+            SceneKit.Wire(gun);
+            GameObject bullet = Template<UdBullet>(go);
+            bullet.AddComponent<SphereCollider>().isTrigger = true;
+            SceneKit.Set(gun.GetComponentInChildren<KoPool>(true), "_objectToPool", bullet);
+            var settings = new UdGunSettings();
+            SceneKit.Set(settings, "_ammo", ammo);
+            SceneKit.Set(settings, "_ammoPack", ammoPack);
+            SceneKit.Set(settings, "_autoDrop", autoDrop);
+            go.SetActive(true);
+            go.SetActive(false);
+            gun.Init(settings);
+            gun.Reload(false);
+            SceneKit.Set(Player, "_gun", gun);
+            return gun;
         }
 
         public static KoPool Pool(GameObject parent, string name, GameObject prefab)
@@ -173,6 +208,89 @@ namespace Tests
 
             Assert.Equal(2, CombatRig.Score.ZombieThisRunKilled);
             Assert.Equal(2, CombatRig.Score.RunCash);
+        }
+        [Theory]
+        [InlineData(E_ZombieType.Regular, 4, 4)]
+        [InlineData(E_ZombieType.Armor, 1, 2)]
+        [InlineData(E_ZombieType.Armor, 4, 4)]
+        [InlineData(E_ZombieType.Runner, 4, 1)]
+        public void SpawnerTakesZombieFromItsPoolWithHealthFromTheOdds(E_ZombieType type, int picked, int health)
+        {
+            CombatRig.Build(data =>
+            {
+                foreach (UdZombieHealthOdds odds in data.ZombieSettings.ZombieHealthOdds)
+                {
+                    odds.HealthOdds.Clear();
+                    odds.HealthOdds.AddRange(new[] { 0, 0, 0, 0 });
+                    odds.HealthOdds[picked - 1] = 1;
+                }
+            });
+            var go = new GameObject("Spawner");
+            go.SetActive(false);
+            UdZombieSpawner spawner = go.AddComponent<UdZombieSpawner>();
+            SceneKit.Set(spawner, "_zombieType", type);
+            go.SetActive(true);
+            Engine.Step();
+
+            UdZombie zombie = UnityEngine.Object.FindObjectsOfType<UdZombie>()[0];
+            Assert.Same(spawner, zombie.spawner);
+            Assert.Equal(type, zombie.ZombieType);
+            Assert.Equal(health, zombie.Health);
+            Assert.Same(EsLevelManager.Instance.WorldParent, zombie.transform.parent);
+        }
+
+        // A survived bite starts the beaten cooldown: a second zombie at once is switched off unfought;
+        // after it, a bite at 1 health kills the player, and later zombies are switched off too.
+        [Fact]
+        public void BiteHurtsThenCooldownSparesThenLastBiteKills()
+        {
+            CombatRig.Build();
+            CombatRig.Gun(1);
+            SceneKit.Set(CombatRig.Player, "_currentHealth", 2);
+            UdZombie first = CombatRig.Zombie(E_ZombieType.Regular, 1);
+
+            CombatRig.Game.ResolveCombat(first, false, false);
+            Assert.Equal(1, (int)SceneKit.Get(CombatRig.Player, "_currentHealth"));
+            Assert.False(first.BodyCollider.enabled);
+
+            CombatRig.Game.ResolveCombat(CombatRig.Zombie(E_ZombieType.Regular, 1), false, false);
+            Assert.Equal(1, (int)SceneKit.Get(CombatRig.Player, "_currentHealth"));
+
+            Engine.RunSeconds(1.2f);
+            UdZombie killer = CombatRig.Zombie(E_ZombieType.Regular, 1);
+            CombatRig.Game.ResolveCombat(killer, false, false);
+            Assert.Equal(E_GameState.Dead, CombatRig.Game.currentGameState);
+            Assert.Equal(E_DeathType.Zombie, CombatRig.Game.LastDeathType);
+
+            UdZombie late = CombatRig.Zombie(E_ZombieType.Regular, 1);
+            CombatRig.Game.ResolveCombat(late, false, false);
+            Assert.False(late.BodyCollider.enabled);
+            Assert.Equal(0, CombatRig.Score.ZombieThisRunKilled);
+        }
+
+        [Fact]
+        public void CashPickupPaysCashToAddTimesCharacterBonus()
+        {
+            CombatRig.Build(data => SceneKit.Set(data.GameplaySettings, "_cashToAdd", 10));
+            CombatRig.Game.currentCharacterSettings.BonusType = UdCharacterSettings.CharacterBonusType.COIN_COLLECTED_MULTIPLIER;
+            CombatRig.Game.currentCharacterSettings.BonusAmount = 1.5f;
+
+            CombatRig.PickUp<UdCashPickUp>();
+
+            Assert.Equal(15, CombatRig.Score.RunCash);
+        }
+
+        // PLAYER_MOVED (sent by the player physics each step) scores metres at the player's multiplier.
+        [Fact]
+        public void DistanceScoresPerMeterAtTheMultiplier()
+        {
+            CombatRig.Build(data => SceneKit.Set(data.GameplaySettings, "_scorePerMeter", 2f));
+            UdPlayerData.Instance.ScoreMultiplier = 150;
+
+            KoEvents.DispatchEvent("PLAYER_MOVED", CombatRig.Player.gameObject, 100f, 1f);
+
+            Assert.Equal(100f, CombatRig.Score.TotalDistanceTraveled);
+            Assert.Equal(300, CombatRig.Score.FinalScore());
         }
     }
 }

@@ -37,5 +37,20 @@ namespace Tests
             Engine.RunSeconds(3f);
             Assert.Equal(0, CombatRig.Score.Bonus);
         }
+        // A shield in hand kills even an armoured zombie outright (ResolveCombat's power-up branch).
+        [Fact]
+        public void ShieldKillsArmouredZombieOutright()
+        {
+            CombatRig.Build();
+            CombatRig.Gun(1);
+            CombatRig.PickUp<UdShield>();
+            Assert.True(CombatRig.Player.HasShield);
+            UdZombie zombie = CombatRig.Zombie(E_ZombieType.Armor, 4);
+
+            CombatRig.Game.ResolveCombat(zombie, true, false);
+
+            Assert.IsType<UdDeadState>(zombie.State);
+            Assert.Equal(E_GameState.Run, CombatRig.Game.currentGameState);
+        }
     }
 }

@@ -1,5 +1,7 @@
-// Saving jobs (J6, J9): progress saved to SaveFormat001.dat and loaded back, with backups and a fresh profile as fallbacks.
+// Saving jobs (J6, J9): progress saved to SaveFormat001.dat and loaded back, with backups and a fresh profile as fallbacks;
+// clear save and restart through "Cobble"; quitting.
 using System.IO;
+using Host;
 using PlayFab;
 using Quavarel;
 using UndeadCityRun;
@@ -13,12 +15,12 @@ namespace Tests
         private string SaveFile => Path.Combine(DataPath, "SaveFormat001.dat");
 
         // A restart of the program: every object goes, the files and the cloud stay.
-        internal static void Restart()
+        internal static void Restart(string serverUrl = null)
         {
             Engine.Reset();
             KoEvents.Shutdown();
             PlayFabStandIn.Reload();
-            Boot.Start();
+            Boot.Start(serverUrl);
         }
 
         [Fact]
@@ -55,6 +57,38 @@ namespace Tests
             Restart();
             Assert.True(UdSerializationManager.Get.IsFirstRun);
             Assert.Equal(0, UdPlayerData.Instance.NumItem(UdPlayerData.COINS));
+        }
+    
+        [Fact]
+        public void ClearSaveRestartsThroughCobbleWithAFreshProfileLocallyAndInTheCloud()
+        {
+            HostRunner runner = Boot.Start();
+            UdPlayerData.Instance.AddItem(UdPlayerData.COINS, 90);
+            UdSerializationManager.Get.SaveToLocalAndCloud();
+            Engine.RunSeconds(1f);
+
+            runner.Command("click ClearSaveButton");
+            Assert.Equal("Cobble", Engine.ActiveScene);
+            Assert.False(File.Exists(SaveFile));
+            Engine.RunSeconds(3f);
+            Assert.Equal("Bootstrap", Engine.ActiveScene);
+            runner.Command("wait 20");
+            Assert.Equal("Main Menu", Engine.ActiveScene);
+            Assert.True(UdSerializationManager.Get.IsFirstRun);
+            Assert.Equal(0, UdPlayerData.Instance.NumItem(UdPlayerData.COINS));
+        }
+
+        [Fact]
+        public void BackOnTheMenuAsksThenQuits()
+        {
+            HostRunner runner = Boot.Start();
+            Engine.RunSeconds(3f);
+            runner.Command("escape");
+            Assert.True(runner.Click("QuitNo"));
+            Assert.False(runner.Quit);
+            runner.Command("escape");
+            Assert.False(runner.Command("click QuitYes"));
+            Assert.True(runner.Quit);
         }
     }
 }

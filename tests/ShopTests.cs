@@ -1,13 +1,10 @@
 // J28 shop and J29 real-money purchase, through the game's managers as the boot joins them.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using EndlessEngine;
 using Host.Scenes;
 using PrideLin;
-using PrideLin.StoreKit;
 using Quavarel.Managers;
 using UndeadCityRun;
 using UnityEngine;
@@ -17,20 +14,15 @@ using Xunit;
 
 namespace Tests
 {
-    // The economy's managers as the boot has them: static data and settings from their bundles, player data
-    // loaded by the serialization manager through the loader, the store behind the billing stand-in.
+    // The economy's managers as the host's boot joins them, up to the main menu.
     internal sealed class Economy : KoEventListener
     {
         public readonly List<string> Events = new List<string>();
         public readonly List<string> Errors = new List<string>();
         public UdPlayerData Player;
 
-        public static Economy Boot(Action before = null, [System.Runtime.CompilerServices.CallerFilePath] string here = "")
+        public static Economy Boot(Action before = null)
         {
-            if (Environment.GetEnvironmentVariable("UNITY_ASSETS_PATH") == null)
-            {
-                Environment.SetEnvironmentVariable("UNITY_ASSETS_PATH", Path.Combine(Path.GetDirectoryName(here), "..", "assets"));
-            }
             var world = new Economy();
             GoogleIAB.StandInReset();
             before?.Invoke();
@@ -41,65 +33,15 @@ namespace Tests
                     world.Errors.Add(message);
                 }
             };
-            EsStaticData data = Make<EsStaticData>();
-            foreach (var bundle in new[] { ("stats", "assets/data/stats/", new[] { "staticDataDB:staticdatadb", "statsDB:statsdb", "achievementDB:achievementdb",
-                "missionDB:missiondb", "rewardDB:rewarddb", "powerupDB:powerupsdb", "storeDB:purchasablesdb" }),
-                ("audio", "assets/data/audio/", new[] { "soundDB:sounddb", "voEventDB:audioeventdb" }) })
+            new Host.HostRunner(TextWriter.Null).Boot();
+            for (int i = 0; i < 60 && !(Engine.ActiveScene == "Main Menu" && UdGameManager.Instance.PlayerArtIsLoaded); i++)
             {
-                foreach (KeyValuePair<string, UnityEngine.Object> asset in Bundles(bundle, data))
-                {
-                    SceneKit.Set(data, asset.Key, asset.Value);
-                }
+                Engine.RunSeconds(0.5f);
             }
-            data.StartCoroutine((IEnumerator)typeof(EsStaticData).GetMethod("WaitForPersistentDataLoaded", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(data, null));
-            SceneKit.Set(Make<KoAssetLoader>(), "_loadType", E_LoadType.Local);
-            UdGameManager game = Make<UdGameManager>();
-            game.AsyncSettingsLoadedHandler((UdSettings)Bundles(("data", "assets/data/", new[] { "_settings:settings" }), game)["_settings"], true, null, true);
-            Make<KoLocalizationManager>();
-            Make<UdPopupManager>();
-            Make<Ko_StoreManager>();
-            Make<UdRewardManager>();
-            Make<UdTokenManager>();
-            Make<UdScoreManager>();
-            Make<UdStatTracker>();
-            Make<UdChallengeManager>();
-            Make<UdAchievementManager>();
-            world.Player = Make<UdPlayerData>();
-            SceneKit.Set(Make<UdPlayFabManager>(), "mobileManager", new GameObject("Kongregate").AddComponent<PrideLin.Social.KoKongregateMobileManager>());
-            Make<UdShopManager>();
-            new GameObject("Serialization").AddComponent<UdSerializationManager>();
-            for (int i = 0; i < 900 && !(world.Player.Initialized && KoLoader.Get != null && !KoLoader.Get.IsLoading); i++)
-            {
-                Engine.Step();
-            }
+            world.Player = UdPlayerData.Instance;
             Assert.True(world.Player.Initialized, string.Join("\n", world.Errors));
             Engine.RunSeconds(0.5f);
             return world;
-        }
-
-        private static T Make<T>() where T : Component
-        {
-            return new GameObject(typeof(T).Name).AddComponent<T>();
-        }
-
-        // Assets of bundles, each "field:file" loaded as the type of that field of the owner.
-        private static Dictionary<string, UnityEngine.Object> Bundles((string bundle, string path, string[] names) b, Component owner)
-        {
-            var found = new Dictionary<string, UnityEngine.Object>();
-            var www = new WWW("file://" + Path.Combine(Application.streamingAssetsPath, b.bundle));
-            while (!www.isDone)
-            {
-                Engine.Step();
-            }
-            AssetBundle loaded = www.assetBundle;
-            foreach (string entry in b.names)
-            {
-                string[] pair = entry.Split(':');
-                Type type = owner.GetType().GetField(pair[0], BindingFlags.Instance | BindingFlags.NonPublic).FieldType;
-                found[pair[0]] = loaded.LoadAsset(b.path + pair[1] + ".asset", type);
-            }
-            loaded.Unload(false);
-            return found;
         }
 
         public void Listen(params string[] names)

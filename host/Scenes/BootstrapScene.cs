@@ -54,6 +54,8 @@ namespace Host.Scenes
             SceneKit.Set(game, "_zombieController", Resources.Load<RuntimeAnimatorController>("Animators/ZombiePlayer"));
             SceneKit.Set(game, "_menuArtTile", SceneKit.Child(managers, "MenuArtTile"));
             SceneKit.Add<UdStatTracker>(managers);
+            SceneKit.Add<UdChallengeManager>(managers);
+            SceneKit.Add<UdAchievementManager>(managers);
             SceneKit.Add<UDCrash>(managers);
 
             UdZombiePoolManager zombies = SceneKit.Add<UdZombiePoolManager>(managers);
@@ -94,6 +96,7 @@ namespace Host.Scenes
             SceneKit.Add<Ko_StoreManager>(managers);
             UdAudioManager audio = SceneKit.Add<UdAudioManager>(managers);
             SceneKit.Set(audio, "_soundPool", Pool(managers, "Prefabs/Sound", 4));
+            SceneKit.Set(audio, "mainMixer", Resources.Load<UnityEngine.Audio.AudioMixer>("Audio/MainMixer"));
             SceneKit.Add<KoFlurry>(managers);
 
             // The input sources register once with the input manager and stay for the whole game.

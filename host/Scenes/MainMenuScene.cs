@@ -19,6 +19,8 @@ namespace Host.Scenes
 
             // The zombies chasing the player, with their camera (the scene's instance of the prefab).
             SceneKit.Place(Resources.Load<GameObject>("Prefabs/ChasingZombies"), scene.Root("ChasingZombies"));
+            // The Curved World bend; the game points its pivot at the main camera when a level starts.
+            SceneKit.Add<VacuumShaders.CurvedWorld.CurvedWorld_Controller>(scene.Root("CurvedWorld"));
 
             // The menu canvas; the HUD destroys it when a run starts, so its singletons live with this scene only.
             GameObject menu = scene.Root("MainMenu");
@@ -35,7 +37,8 @@ namespace Host.Scenes
             LandingPage page = SceneKit.Add<LandingPage>(landing);
             GameObject highscore = SceneKit.Child(landing, "Highscore");
             SceneKit.Set(page, "highscore", highscore);
-            GameObject highscoreText = SceneKit.Child(highscore, "HighscoreText");
+            // The label sits beside the highscore panel: the page looks it up again after hiding the panel for a zero score.
+            GameObject highscoreText = SceneKit.Child(landing, "HighscoreText");
             SceneKit.Add<Text>(highscoreText);
             SceneKit.Set(page, "highscoreText", SceneKit.Add<KoLocalizedString>(highscoreText));
             SceneKit.Set(page, "wheelButton", SceneKit.ButtonNamed(landing, "WheelButton"));
@@ -54,6 +57,9 @@ namespace Host.Scenes
             SceneKit.ButtonNamed(closeGame, "QuitYes").onClick.AddListener(closeScreen.CloseGame);
             SceneKit.ButtonNamed(closeGame, "QuitNo").onClick.AddListener(closeScreen.Close);
             mainMenu.closeGame = closeGame;
+            // The settings' clear-save screen: its button restarts the game through "Cobble" with the saves reset.
+            GameObject clearSave = SceneKit.Child(menu, "ClearSave");
+            SceneKit.ButtonNamed(clearSave, "ClearSaveButton").onClick.AddListener(SceneKit.Add<ClearSaveScreen>(clearSave).ClearSave);
             mainMenu.shopButton = SceneKit.ButtonNamed(menu, "ShopButton");
             mainMenu.shopButton.onClick.AddListener(() => mainMenu.SwapMenu(E_MainMenuScreen.Store));
             SceneKit.Wire(mainMenu);
@@ -71,18 +77,38 @@ namespace Host.Scenes
             SceneKit.Set(hudManager, "_floatingVest", BootstrapScene.Pool(hud, "Prefabs/UI/FloatingVest", 1));
             GameObject checkpoint = SceneKit.Child(hud, "CheckpointPanel");
             UdCheckpointPanel checkpointPanel = SceneKit.Add<UdCheckpointPanel>(checkpoint);
-            SceneKit.Set(checkpointPanel, "_panels", new UdPanelBase[]
-            {
-                SceneKit.Add<UdMissionsPanel>(SceneKit.Child(checkpoint, "MissionsPanel")),
-                SceneKit.Add<UdCheckpointRewardPanel>(SceneKit.Child(checkpoint, "RewardPanel"))
-            });
-            SceneKit.Set(checkpointPanel, "_shopPanel", SceneKit.Add<UdCheckpointShopPanel>(SceneKit.Child(checkpoint, "ShopPanel")));
+            // Each checkpoint screen steps on with its continue button; the shop's close button ends shopping.
+            UdMissionsPanel missions = SceneKit.Add<UdMissionsPanel>(SceneKit.Child(checkpoint, "MissionsPanel"));
+            missions.cpPanel = checkpointPanel;
+            Button missionsContinue = SceneKit.ButtonNamed(missions.gameObject, "MissionsContinue");
+            SceneKit.Set(missions, "_continueButton", missionsContinue);
+            missions.continueButton = missionsContinue.gameObject;
+            missionsContinue.onClick.AddListener(missions.Continue);
+            UdCheckpointRewardPanel reward = SceneKit.Add<UdCheckpointRewardPanel>(SceneKit.Child(checkpoint, "RewardPanel"));
+            SceneKit.ButtonNamed(reward.gameObject, "RewardContinue").onClick.AddListener(checkpointPanel.ContinueCP);
+            SceneKit.Set(checkpointPanel, "_panels", new UdPanelBase[] { missions, reward });
+            UdCheckpointShopPanel shop = SceneKit.Add<UdCheckpointShopPanel>(SceneKit.Child(checkpoint, "ShopPanel"));
+            SceneKit.ButtonNamed(shop.gameObject, "ShopClose").onClick.AddListener(checkpointPanel.Close);
+            SetShopItems(shop);
+            SceneKit.Set(checkpointPanel, "_shopPanel", shop);
             foreach (UdPanelBase panel in checkpoint.GetComponentsInChildren<UdPanelBase>(true))
             {
                 SceneKit.Wire(panel);
             }
             SceneKit.Set(hudManager, "_checkpointPanel", checkpointPanel);
+            // The pause button in the HUD and the resume button of the pause menu both toggle the pause.
+            Button pause = SceneKit.ButtonNamed(hud, "PauseButton");
+            SceneKit.Add<UdPauseButton>(pause.gameObject);
+            SceneKit.Set(hudManager, "_pauseButton", SceneKit.Add<CanvasGroup>(pause.gameObject));
+            SceneKit.Set(hudManager, "_pauseButtonGO", pause.gameObject);
+            GameObject pauseMenu = SceneKit.Child(hud, "PauseMenu", false);
+            SceneKit.Add<UdPauseButton>(SceneKit.ButtonNamed(pauseMenu, "ResumeButton").gameObject);
+            SceneKit.Set(hudManager, "_pauseMenu", pauseMenu);
             SceneKit.Wire(hudManager);
+            // The end-run panel's buttons go back to the menu, the second straight into a new run.
+            UdEndRunPanel endRun = (UdEndRunPanel)SceneKit.Get(hudManager, "_endRunPanel");
+            ((Button)SceneKit.Get(endRun, "_homeButton")).onClick.AddListener(() => hudManager.ReturnToMainMenu(false));
+            ((Button)SceneKit.Get(endRun, "_playAgainButton")).onClick.AddListener(() => hudManager.ReturnToMainMenu(true));
             // The end-run and save-me panels show only when a run ends.
             foreach (string panel in new[] { "_endRunPanel", "_zombieEndRunPanel", "_saveMePanel" })
             {
@@ -90,6 +116,37 @@ namespace Host.Scenes
             }
 
             scene.Done();
+        }
+
+        // One store item per E_CheckpointPowerups, in its order, with a buy button named "<item>Buy".
+        private static void SetShopItems(UdCheckpointShopPanel shop)
+        {
+            var items = new System.Collections.Generic.List<GameObject>();
+            var buys = new System.Collections.Generic.List<UdItemToBuyBase>();
+            foreach (string kind in new[] { "Ammo", "Weapon", "Boombox", "Shield", "Wheels", "DoubleKill", "Random" })
+            {
+                GameObject item = SceneKit.Child(shop.gameObject, kind + "Item");
+                Button buy = SceneKit.ButtonNamed(item, kind + "Buy");
+                UdItemToBuyBase toBuy = kind == "Weapon" ? SceneKit.Add<UdStoreWeapon>(item) : kind == "Wheels" ? SceneKit.Add<UdStoreSpecialWeapon>(item)
+                    : kind == "Ammo" || kind == "Random" ? null : (UdItemToBuyBase)SceneKit.Add<UdStorePowerUp>(item);
+                if (toBuy is UdStorePowerUp)
+                {
+                    SceneKit.Set(toBuy, "_powerUpType", System.Enum.Parse(typeof(E_PowerUpType), kind));
+                }
+                if (toBuy != null)
+                {
+                    SceneKit.Set(toBuy, "_buyButton", buy);
+                    SceneKit.Wire(toBuy);
+                    buys.Add(toBuy);
+                }
+                else if (kind == "Ammo")
+                {
+                    SceneKit.Set(shop, "_ammoButton", buy);
+                }
+                items.Add(item);
+            }
+            SceneKit.Set(shop, "_storeItems", items.ToArray());
+            SceneKit.Set(shop, "_powerupButtons", buys.ToArray());
         }
 
         // The popup prefabs, from Resources/Prefabs/Popups/<field name>.

@@ -210,9 +210,9 @@ namespace UndeadCityRun
         }
         private void BuyCharacter()
         {
-            // Always spends coins, even for token-priced characters; when coins run short, a
+            // Spends coins, or the character's tokens for a token-priced one; when coins run short, a
             // coin-pack popup opens with the price.
-            if (KoSingletonPrefab<UdPlayerData>.Instance.SubtactItem("coins", _characterSettings.Price))
+            if (KoSingletonPrefab<UdPlayerData>.Instance.SubtactItem(_characterSettings.PriceType == UdCharacterSettings.CharacterPriceType.TOKENS ? _characterSettings.Name + "_token" : "coins", _characterSettings.Price))
             {
                 KoSingletonPrefab<UdPlayerData>.Instance.AddItem(_characterSettings.Name, 1, false);
                 KoSingletonPrefab<UdPlayerData>.Instance.setLastZombieModePlaytime(_characterSettings.IdName, System.DateTime.MinValue);

@@ -121,6 +121,7 @@ namespace UndeadCityRun
             }
 
             // Resets so the next screen waits for its own ContinueCP call.
+            toShop = false;
             Resources.UnloadUnusedAssets();
             panel.Hide();
             _currentScreenIndex++;

@@ -466,6 +466,7 @@ namespace UndeadCityRun
 		   {
 			   _playerAnimatorController.BeAttacked();
 			   _playerImpactFx.Play();
+			   _beatenCooldownCoroutine.Start(BeatenCooldown());
 		   }
 		   
 		   public void Shoot(int pBlendValue = 0)

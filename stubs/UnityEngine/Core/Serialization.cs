@@ -340,6 +340,11 @@ namespace UnityEngine.StandIn
                 {
                     return ctor.Invoke(new[] { Read(values, ps[0].ParameterType, depth + 1) });
                 }
+                // A vector, quaternion or colour given as its numbers ([x, y, z]).
+                if (ps.Length == values.Count && Array.TrueForAll(ps, q => q.ParameterType == typeof(float)))
+                {
+                    return ctor.Invoke(Array.ConvertAll(values.ToObject<float[]>(), v => (object)v));
+                }
             }
             return null;
         }

@@ -1,0 +1,154 @@
+// J34 characters and tokens, J35 language, J36 audio: through the booted game and its main menu.
+using System.IO;
+using System.Linq;
+using Host;
+using PrideLin;
+using UndeadCityRun;
+using UnityEngine;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests
+{
+    public class CharacterTests : GameTest
+    {
+        private readonly HostRunner host = new HostRunner(TextWriter.Null);
+
+        // Boots to the main menu with the menu character's art loaded.
+        private UdPlayerData Boot()
+        {
+            host.Boot();
+            for (int i = 0; i < 60 && !(Engine.ActiveScene == "Main Menu" && UdGameManager.Instance.PlayerArtIsLoaded); i++)
+            {
+                Engine.RunSeconds(0.5f);
+            }
+            Assert.True(UdGameManager.Instance.PlayerArtIsLoaded);
+            return UdPlayerData.Instance;
+        }
+
+        private static bool Interactable(string name)
+        {
+            return Object.FindObjectsOfType<Button>().Single(b => b.gameObject.name == name).interactable;
+        }
+
+        private static string Text(string name)
+        {
+            return Object.FindObjectsOfType<Text>().Single(t => t.gameObject.name == name).text;
+        }
+
+        // J34: next/previous choose the character the run reads; a locked one cannot launch until bought for coins.
+        [Fact]
+        public void CarouselChoosesTheRunCharacterAndALockedOneIsBoughtForCoins()
+        {
+            UdPlayerData player = Boot();
+            Assert.True(host.Click("NextButton"));
+            host.Frames(2);
+            Assert.Equal("John", UdGameManager.Instance.currentCharacterSettings.Name);
+            Assert.Equal("John", player.CurrentCharacterId);
+            Assert.False(Interactable("PlayButton"));
+            Assert.False(Interactable("BuyButton"));
+
+            player.AddItem("coins", 500);
+            host.Frames(1);
+            Assert.True(host.Click("BuyButton"));
+            host.Frames(1);
+            Assert.Equal(1, player.NumItem("John"));
+            Assert.Equal(0, player.NumItem("coins"));
+            Assert.True(Interactable("PlayButton"));
+
+            host.Frames(10);
+            Assert.True(host.Click("PreviousButton"));
+            Assert.Equal("Sheriff", UdGameManager.Instance.currentCharacterSettings.Name);
+            Assert.Equal(0, player.CurrentCharacter);
+        }
+
+        // J34: a token character is bought with its tokens (not coins); its tokens stop dropping once the count is full.
+        [Fact]
+        public void TokenCharacterIsBoughtWithItsTokensAndFullTokensStopDropping()
+        {
+            UdPlayerData player = Boot();
+            UdCharacterTokenSettings token;
+            Assert.True(UdTokenManager.Instance.RollTokenWithoutEmptyWeights(out token));
+            Assert.Equal("Hipster", token.CharacterName);
+            host.Click("NextButton");
+            host.Frames(10);
+            host.Click("NextButton");
+            host.Frames(2);
+            Assert.Equal("Hipster", UdGameManager.Instance.currentCharacterSettings.Name);
+            Assert.Equal("0 / 3", Text("Price"));
+            player.AddItem("coins", 100);
+            player.AddItem("Hipster_token", 3);
+            host.Frames(1);
+
+            Assert.True(UdTokenManager.Instance.MaxTokenReached("Hipster"));
+            Assert.False(UdTokenManager.Instance.RollTokenWithoutEmptyWeights(out token));
+            Assert.True(host.Click("BuyButton"));
+            Assert.Equal(1, player.NumItem("Hipster"));
+            Assert.Equal(0, player.NumItem("Hipster_token"));
+            Assert.Equal(100, player.NumItem("coins"));
+        }
+    
+
+        // J35: a language button switches the language and the menu texts re-translate; one the data lacks changes nothing.
+        [Fact]
+        public void LanguageButtonRetranslatesTheMenuAndIgnoresALanguageTheDataLacks()
+        {
+            UdPlayerData player = Boot();
+            foreach (string code in new[] { "fr", "de" })
+            {
+                var go = new GameObject("Language_" + code);
+                go.SetActive(false);
+                go.AddComponent<Button>();
+                Host.Scenes.SceneKit.Set(go.AddComponent<UdLanguageButton>(), "languageCode", code);
+                go.SetActive(true);
+            }
+            var label = new GameObject("PlayLabel");
+            label.AddComponent<Text>();
+            label.AddComponent<KoLocalizedString>().Key = "ui_play";
+            host.Frames(1);
+            Assert.Equal("Play", label.GetComponent<Text>().text);
+
+            Assert.True(host.Click("Language_fr"));
+            host.Command("wait 1");
+            Assert.Equal("fr", player.Language);
+            Assert.Equal("Jouer", label.GetComponent<Text>().text);
+
+            Assert.True(host.Click("Language_de"));
+            host.Command("wait 1");
+            Assert.Equal("fr", player.Language);
+            Assert.Equal("Jouer", label.GetComponent<Text>().text);
+        }
+    
+
+        // J36: an obstacle hit plays the event's sound for the obstacle's kind (default without one); a dispatcher's
+        // zombie loop plays on its object until the level ends.
+        [Fact]
+        public void ObstacleHitPlaysItsKindsSoundAndADispatcherLoopStopsAtLevelEnd()
+        {
+            Boot();
+            var metal = new GameObject("Crate");
+            metal.AddComponent<UdObstacleAudio>().obstacleSound = E_ObstacleSound.Metal;
+            var hitMetal = new GameObject("HitMetal");
+            var hitPlain = new GameObject("HitPlain");
+            KoEvents.DispatchEvent("PLAYER_CRASHED", metal, hitMetal, false);
+            Engine.RunSeconds(0.2f);
+            KoEvents.DispatchEvent("PLAYER_CRASHED", new GameObject("Wall"), hitPlain, false);
+            var ambient = new GameObject("Horde");
+            ambient.SetActive(false);
+            UdAudioDispatcher dispatcher = ambient.AddComponent<UdAudioDispatcher>();
+            dispatcher.soundToPlay = UdAudioManager.Sound.ZombieAmbient;
+            dispatcher.looping = true;
+            ambient.SetActive(true);
+            Engine.RunSeconds(0.2f);
+
+            Assert.Equal("sfx_hit_obstacle", hitPlain.GetComponent<AudioSource>().clip.name);
+            AudioSource loop = ambient.GetComponent<AudioSource>();
+            Assert.Equal("Vox_Zombie_Ambient_Loop_01", loop.clip.name);
+            Assert.True(loop.loop && loop.isPlaying);
+            KoEvents.DispatchEvent("LEVEL_END");
+            Engine.RunSeconds(0.5f);
+            Assert.False(loop.isPlaying);
+        }
+    }
+}
