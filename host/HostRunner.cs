@@ -113,7 +113,7 @@ namespace Host
             }
         }
 
-        // One line of what the run holds: state, mode, distance, score, and whether time stands still (tutorial step).
+        // One line of what the run holds: state, mode, distance, score, the player's move and lane, and whether time stands still (tutorial step).
         public static string Status()
         {
             UdGameManager game = UdGameManager.Instance;
@@ -122,8 +122,12 @@ namespace Host
             {
                 return "host: no game yet";
             }
-            return string.Format(CultureInfo.InvariantCulture, "host: state {0}, mode {1}, distance {2:0.0}, score {3}{4}",
-                game.currentGameState, game.GameMode, score.TotalDistanceTraveled, score.TotalScore,
+            EndlessEngine.EsLevelManager level = EndlessEngine.EsLevelManager.Instance;
+            string player = level == null || level.PlayerPhysic == null || level.PlayerPhysic.State == null ? string.Empty
+                : string.Format(CultureInfo.InvariantCulture, ", player {0} at x {1:0.0}", level.PlayerPhysic.State.GetType().Name,
+                    level.SplineMover.transform.position.x);
+            return string.Format(CultureInfo.InvariantCulture, "host: state {0}, mode {1}, distance {2:0.0}, score {3}{4}{5}",
+                game.currentGameState, game.GameMode, score.TotalDistanceTraveled, score.TotalScore, player,
                 Time.timeScale == 0f ? ", time stopped (waiting for a gesture)" : string.Empty);
         }
 

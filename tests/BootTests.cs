@@ -128,6 +128,16 @@ namespace Tests
             Assert.Null(KoAssetLoader.UnzipFile(Path.Combine(DataPath, "missing.zip")));
         }
 
+        // The menu's landing page shows the played character's face, a sprite found by name in its atlas.
+        [Fact]
+        public void LandingPageShowsTheCharacterFaceFromItsAtlas()
+        {
+            Boot.Start().Command("wait 3");
+            LandingPage page = UnityEngine.Object.FindObjectsOfType<LandingPage>().Single();
+            Assert.Equal("character_face_sheriff", ((Image)SceneKit.Get(page, "_characterImage")).sprite?.name);
+            Assert.Null(KoAssetLoader.LoadSpriteFromAtlas(LandingPage.ATLAS_PATH, "character_face_nobody"));
+        }
+
         [Fact]
         public void GameDataAnswersKeyLookupsAndSettingsTablesAreKeyed()
         {

@@ -1,4 +1,4 @@
-// Settings toggles and the popups of the menus.
+// Settings toggles, the popups of the menus and the HUD's floating text.
 using System.Collections.Generic;
 using PrideLin;
 using UndeadCityRun;
@@ -75,6 +75,27 @@ namespace Tests
             Engine.Step();
             Assert.True(buying == null);
             Assert.Null(popups.ShowPopup("no such popup"));
+        }
+
+        // J41: the HUD's floating text shows the value, fades out on its way and goes back to its pool for the next one.
+        [Fact]
+        public void FloatingTextFadesAndReturnsToItsPool()
+        {
+            Economy world = Economy.Boot();
+            UdHudManager hud = UdHudManager.Instance;
+
+            hud.ShowFloatingText("+3", Vector3.zero, Vector3.up);
+            Engine.Step();
+            KoFloatingText[] shown = Object.FindObjectsOfType<KoFloatingText>();
+            Assert.True(shown.Length == 1, string.Join("\n", world.Errors));
+            Assert.Equal("+3", shown[0].GetComponent<Text>().text);
+            Assert.Equal(1f, shown[0].GetComponent<CanvasGroup>().alpha);
+
+            Engine.RunSeconds(2.5f);
+            Assert.Empty(Object.FindObjectsOfType<KoFloatingText>());
+            Assert.Equal(0f, shown[0].GetComponent<CanvasGroup>().alpha);
+            hud.ShowFloatingText("+4", Vector3.zero, Vector3.up);
+            Assert.Same(shown[0], Object.FindObjectsOfType<KoFloatingText>()[0]);
         }
     }
 }

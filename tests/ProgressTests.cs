@@ -1,9 +1,13 @@
-// J30 missions, J31 achievements, J32 stats, J33 rewards, through the game's managers and events.
+// J30 missions, J31 achievements, J32 stats, J33 rewards and the bonus wheel, through the game's managers and events.
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using EndlessEngine;
+using Host.Scenes;
 using PrideLin;
 using UndeadCityRun;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Tests
@@ -86,6 +90,67 @@ namespace Tests
 
             Assert.Equal(2, world.Player.BaseCreditMultiplier);
             Assert.Equal(300, world.Player.NumItem("coins"));
+        }
+
+        private static readonly List<string> Slots = new List<string> { "Common", "Common", "Uncommon", "Common", "Rare", "Common", "Uncommon", "Uncommon" };
+
+        // J33: the landing page's spin plays a rewarded ad and opens the wheel; the spin points the arrow at the slot it
+        // awards, which becomes the run's bonus (a reward bonus pays through the reward manager) and replaces the wheel.
+        [Fact]
+        public void BonusWheelAwardsTheSlotTheArrowStopsOn()
+        {
+            Supersonic.StandInSetAvailable(true);
+            Economy world = Economy.Boot();
+            world.Player.HasDoneTutorial = 1;
+            LandingPage page = ((GameObject[])SceneKit.Get(UnityEngine.Object.FindObjectsOfType<UdMainMenu>()[0], "_menus"))[0].GetComponent<LandingPage>();
+            page.gameObject.SetActive(true);
+            GameObject popup = SceneKit.Child(page.gameObject, "WheelPopup", false);
+            UdBonusWheel wheel = popup.AddComponent<UdBonusWheel>();
+            SceneKit.Wire(wheel);
+            SceneKit.Set(wheel, "rarities", Slots);
+            for (int i = 0; i < Slots.Count; i++)
+            {
+                ((List<Image>)SceneKit.Get(wheel, "bonusIcons")).Add(SceneKit.Add<Image>(SceneKit.Child(popup, "Icon" + i)));
+                ((List<Text>)SceneKit.Get(wheel, "bonusIconText")).Add(SceneKit.Label(popup, "IconText" + i));
+            }
+            // Eased out as a wheel slows down: the last frame, a little before the end of the curve, is then on target.
+            SceneKit.Set(wheel, "spinMotion", new AnimationCurve(new Keyframe(0f, 0f, 2f, 2f), new Keyframe(1f, 1f, 0f, 0f)));
+            SceneKit.Set(page, "wheelPopup", popup);
+
+            page.OnClickSpinWheel();
+            world.Run(1f);
+            Assert.True(popup.activeInHierarchy, string.Join("\n", world.Errors));
+            UdRunBonusManager runBonus = UdRunBonusManager.Instance;
+            var bonuses = (List<string>)SceneKit.Get(wheel, "bonuses");
+            Assert.Equal(Slots, bonuses.Select(b => runBonus.RunBonuses[b].rarity));
+            Assert.Equal(Slots.Count, bonuses.Distinct().Count());
+
+            wheel.Spin();
+            world.Run(7f);
+
+            int slot = bonuses.IndexOf(runBonus.RunBonusPowerup);
+            Assert.InRange(slot, 0, Slots.Count - 1);
+            float off = (((RectTransform)SceneKit.Get(wheel, "ArrowPivot")).localRotation.eulerAngles.z + slot * 45f) % 360f;
+            Assert.True(off < 1f || off > 359f, "arrow off its slot by " + off);
+            Assert.Equal(runBonus.RunBonuses[runBonus.RunBonusPowerup].rewardId == "coins_250" ? 250 : 0, world.Player.NumItem("coins"));
+            Assert.Equal(1f, world.Player.getStatVal("LuckyWheelSpins"));
+            Assert.True(((Button)SceneKit.Get(wheel, "claimButton")).gameObject.activeSelf);
+            Assert.True(((GameObject)SceneKit.Get(page, "bonusContainerImage")).activeSelf);
+            Assert.False(((Button)SceneKit.Get(page, "wheelButton")).gameObject.activeSelf);
+        }
+
+        // J33: the run's bonus gives its value by its value type to its own type; any other type gets its neutral value.
+        [Theory]
+        [InlineData("shield_duration", "shield_duration", 1.25f)]
+        [InlineData("coin_multiplier", "coin_multiplier", 0.5f)]
+        [InlineData("ranged_bullets", "ranged_bullets", 2f)]
+        [InlineData("ranged_bullets", "shield_duration", 1f)]
+        [InlineData("", "zombie_coins", 0f)]
+        public void RunBonusAppliesOnlyToItsOwnType(string active, string type, float expected)
+        {
+            Economy.Boot();
+            UdRunBonusManager.Instance.RunBonusPowerup = active;
+            Assert.Equal(expected, UdRunBonusManager.Instance.GetBonusValueIfActive(type), 3);
         }
     }
 }

@@ -1,5 +1,6 @@
-// Ads through the ad stand-in, social sign-in and the rate prompt.
+// Ads through the ad stand-in, social sign-in (Google Play, Facebook, Kongregate) and the rate prompt.
 using System.Collections.Generic;
+using Facebook.Unity;
 using GooglePlayGames;
 using PrideLin;
 using PrideLin.Social;
@@ -107,6 +108,80 @@ namespace Tests
             Assert.Null(stars[1].sprite);
             Assert.False(((GameObject)Host.Scenes.SceneKit.Get(rate, "rateUsRoot")).activeSelf);
             Assert.True(((GameObject)Host.Scenes.SceneKit.Get(rate, "emailUsRoot")).activeSelf);
+        }
+
+        // J38: a Facebook sign-in loads the user; the score manager then posts the higher local best, which the graph keeps.
+        [Fact]
+        public void FacebookLoginPostsTheHigherLocalBestScore()
+        {
+            try
+            {
+                Economy world = Economy.Boot();
+                string id = System.Guid.NewGuid().ToString("N");
+                FB.StandInSignIn(id, "Ann Lee");
+                world.Player.setStatVal("HighScore", 500);
+                world.Listen(KoFacebookManager.CONNECTED_TO_FB_EVENT, KoFacebookManager.LOGIN_COMPLETE, KoFacebookManager.USER_LOADED);
+
+                KoFacebookManager.Get.Login();
+                world.Run(2f);
+
+                Assert.Equal(new[] { KoFacebookManager.CONNECTED_TO_FB_EVENT, KoFacebookManager.LOGIN_COMPLETE, KoFacebookManager.USER_LOADED }, world.Events);
+                FBFriend user = KoFacebookManager.Get.GetUser();
+                Assert.Equal(id, user.id);
+                Assert.Equal("Ann Lee", user.name);
+                user.LoadScore();
+                world.Run(1f);
+                Assert.Equal(500, KoFacebookManager.Get.GetUser().score);
+            }
+            finally
+            {
+                FB.StandInSignIn(null, null);
+            }
+        }
+
+        // J38: signed out, a Facebook call turns into a login that fails; nobody is loaded.
+        [Fact]
+        public void FacebookCallSignedOutEndsInAFailedLogin()
+        {
+            Engine.Reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+            var heard = new List<string>();
+            foreach (string name in new[] { KoFacebookManager.FAILED_TO_CONNECT_TO_FB, KoFacebookManager.LOGIN_COMPLETE, KoFacebookManager.USER_LOADED })
+            {
+                KoEvents.RegisterEventListener(name, new Ear(), e => heard.Add(name));
+            }
+            KoFacebookManager.Get.GetFriends();
+            Engine.RunSeconds(1f);
+            Assert.Equal(new[] { KoFacebookManager.FAILED_TO_CONNECT_TO_FB, KoFacebookManager.LOGIN_COMPLETE }, heard);
+            Assert.False(KoFacebookManager.Get.IsLoggedIn());
+            Assert.Null(KoFacebookManager.Get.GetUser());
+            Assert.Empty(KoFacebookManager.Get.Friends);
+        }
+
+        // J38: the PlayFab login goes through the signed-in Kongregate user: another user on the same device gets another account.
+        [Fact]
+        public void KongregateUserHasItsOwnPlayFabAccount()
+        {
+            try
+            {
+                KongregateAPI.StandInSignIn(42, "Kong");
+                Economy.Boot();
+                string first = UdPlayFabManager.Get.playfabID;
+                Assert.False(string.IsNullOrEmpty(first));
+                Assert.Equal("Kong", UdPlayFabManager.Get.GetDefaultShortDisplayName());
+
+                KongregateAPI.StandInSignIn(43, "Other");
+                Engine.Reset();
+                KoEvents.Shutdown();
+                PlayFab.PlayFabStandIn.Reload();
+                Economy.Boot();
+                Assert.True(UdPlayFabManager.Get.IsLoggedIn);
+                Assert.NotEqual(first, UdPlayFabManager.Get.playfabID);
+                Assert.Equal("Other", UdPlayFabManager.Get.GetDefaultShortDisplayName());
+            }
+            finally
+            {
+                KongregateAPI.StandInSignIn(0, null);
+            }
         }
     }
 }

@@ -98,6 +98,11 @@ namespace Host.Scenes
             SceneKit.Set(audio, "_soundPool", Pool(managers, "Prefabs/Sound", 4));
             SceneKit.Set(audio, "mainMixer", Resources.Load<UnityEngine.Audio.AudioMixer>("Audio/MainMixer"));
             SceneKit.Add<KoFlurry>(managers);
+            // Facebook, with the permissions the game asks for: the friends list and posting scores.
+            var facebookPermissions = new FBPermissions();
+            SceneKit.Set(facebookPermissions, "UserFriends", true);
+            SceneKit.Set(facebookPermissions, "PublishActions", true);
+            SceneKit.Set(SceneKit.Add<KoFacebookManager>(managers), "permissions", facebookPermissions);
 
             // The input sources register once with the input manager and stay for the whole game.
             SceneKit.Add<EsKeyboardInput>(managers);

@@ -28,6 +28,13 @@ namespace UnityEngine.Events
             return m_PersistentCalls == null ? 0 : m_PersistentCalls.Count;
         }
 
+        // As Unity's event system does with a handler that throws: the exception is logged, the event's
+        // remaining listeners are skipped and the program goes on.
+        protected static void Logged(Exception e)
+        {
+            Debug.LogException(e is TargetInvocationException && e.InnerException != null ? e.InnerException : e);
+        }
+
         protected void InvokePersistent(params object[] args)
         {
             if (m_PersistentCalls == null)
@@ -75,10 +82,17 @@ namespace UnityEngine.Events
 
         public void Invoke()
         {
-            InvokePersistent();
-            foreach (UnityAction listener in listeners.ToArray())
+            try
             {
-                listener();
+                InvokePersistent();
+                foreach (UnityAction listener in listeners.ToArray())
+                {
+                    listener();
+                }
+            }
+            catch (Exception e)
+            {
+                Logged(e);
             }
         }
     }
@@ -100,10 +114,17 @@ namespace UnityEngine.Events
 
         public void Invoke(T0 arg0)
         {
-            InvokePersistent(arg0);
-            foreach (UnityAction<T0> listener in listeners.ToArray())
+            try
             {
-                listener(arg0);
+                InvokePersistent(arg0);
+                foreach (UnityAction<T0> listener in listeners.ToArray())
+                {
+                    listener(arg0);
+                }
+            }
+            catch (Exception e)
+            {
+                Logged(e);
             }
         }
     }

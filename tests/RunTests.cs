@@ -1,0 +1,233 @@
+// J13 menu level, J14 track, J15 start a run, J16 moving, J17 spawners on tiles, J27 tutorial and pause: through the booted game.
+using System.IO;
+using System.Linq;
+using EndlessEngine;
+using Host;
+using Host.Scenes;
+using PrideLin;
+using UndeadCityRun;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+namespace Tests
+{
+    public class RunTests : GameTest, KoEventListener
+    {
+        private readonly HostRunner host = new HostRunner(TextWriter.Null);
+
+        private static UdGameManager Game => UdGameManager.Instance;
+        private static EsLevelManager Level => EsLevelManager.Instance;
+        private static Vector3 Mover => Level.SplineMover.transform.position;
+
+        // Boots to the main menu; a returning player (tutorial done) gets the level past the tutorial zone.
+        private void Boot(bool returning)
+        {
+            if (returning)
+            {
+                KoEvents.RegisterEventListener(UdPlayerData.PLAYER_DATA_LOADED, this, e => UdPlayerData.Instance.HasDoneTutorial = 1);
+            }
+            host.Boot();
+            // The level has started once the menu state has switched its camera on; the character is ready in its menu pose.
+            for (int i = 0; i < 60 && !(Engine.ActiveScene == "Main Menu" && Game.PlayerArtIsLoaded && EsCamera.ActiveInstance != null
+                && Game.PlayerAnimator.GetCurrentAnimatorStateInfo(0).IsName("HoldGun")); i++)
+            {
+                Engine.RunSeconds(0.5f);
+            }
+            Assert.True(Game.PlayerArtIsLoaded);
+        }
+
+        // Starts a run as the play button does and waits until the start animation hands over to the Run state.
+        private void Start(bool returning = true)
+        {
+            Boot(returning);
+            Assert.True(host.Click("PlayButton"));
+            for (int i = 0; i < 20 && Game.currentGameState != E_GameState.Run; i++)
+            {
+                Engine.RunSeconds(0.1f);
+            }
+            Assert.Equal(E_GameState.Run, Game.currentGameState);
+        }
+
+        private static E_CameraType ActiveCamera => (E_CameraType)SceneKit.Get(EsCamera.ActiveInstance, "_cameraType");
+
+        // J13: the level and character wait in the menu; a new player faces the tutorial track with the first-time camera.
+        [Theory]
+        [InlineData(false, "tutorial Plain", E_CameraType.Menu_FTUE)]
+        [InlineData(true, "straight Plain", E_CameraType.Menu)]
+        public void MenuPlacesTheCharacterOnTheLevel(bool returning, string firstTile, E_CameraType camera)
+        {
+            Boot(returning);
+            Assert.Equal(E_GameState.Menu, Game.currentGameState);
+            Assert.Equal(firstTile, Level.Path.GetTile(0).TileGO.name);
+            Assert.Equal(camera, ActiveCamera);
+            Assert.Contains("CharacterName: Sheriff", HostRunner.Screen());
+            Assert.Same(Camera.main.transform, VacuumShaders.CurvedWorld.CurvedWorld_Controller.get.pivotPoint);
+        }
+
+        // J14: tiles stream ahead and are recycled behind, the path staying at the level's start tile count.
+        [Fact]
+        public void TrackStreamsTilesAsThePlayerRuns()
+        {
+            Start();
+            GameObject first = Level.Path.GetTile(0).TileGO;
+            int count = Level.Path.TilesCount;
+            host.Command("wait 10");
+            Assert.Equal(count, Level.Path.TilesCount);
+            Assert.True(first == null);
+            Assert.True(Mover.z > Level.Path.GetTile(0).TileGO.transform.position.z);
+        }
+
+        // J14: the zone picker sends a checkpoint ("Turn") after the set number of zones.
+        [Fact]
+        public void ZonePickerPacesTheCheckpoint()
+        {
+            Start();
+            var picker = new UdZonePicker();
+            int turn = Level.GetZoneForName("Turn");
+            int[] picks = Enumerable.Range(0, Game.ZonesBeforeCheckpoint + 1).Select(i => picker.PickZone(true)).ToArray();
+            Assert.DoesNotContain(turn, picks.Take(picks.Length - 1));
+            Assert.Equal(turn, picks.Last());
+        }
+
+        // J15: the play button starts the run: run camera, the run moves forward, speed ramps up, distance and score count.
+        [Fact]
+        public void PlayButtonStartsARun()
+        {
+            Start();
+            Assert.Equal(E_CameraType.Run, ActiveCamera);
+            float z = Mover.z, speed = Level.SplineMover.Speed;
+            host.Command("wait 6");
+            Assert.True(Mover.z - z > 60f);
+            Assert.True(Level.SplineMover.Speed > speed);
+            // Distance counts once the missions intro has faded out (about 3 s).
+            Assert.True(UdScoreManager.Instance.TotalDistanceTraveled > 20f);
+            Assert.True(UdScoreManager.Instance.TotalScore > 0);
+        }
+
+        // J16: lane changes stop at the edge lane.
+        [Fact]
+        public void LaneChangeStopsAtTheEdgeLane()
+        {
+            Start();
+            host.Command("left");
+            host.Command("wait 0.5");
+            Assert.Equal(-2.5f, Mover.x, 2);
+            host.Command("left");
+            host.Command("wait 0.5");
+            Assert.Equal(-2.5f, Mover.x, 2);
+            host.Command("right");
+            host.Command("right");
+            host.Command("wait 1");
+            Assert.Equal(2.5f, Mover.x, 2);
+        }
+
+        // J16: a jump while ducking leaves the duck and rises, then lands back into running.
+        [Fact]
+        public void JumpWhileDuckingJumps()
+        {
+            Start();
+            EsPlayerPhysic body = Level.PlayerPhysic;
+            host.Command("down");
+            Assert.IsType<UdDuckState>(body.State);
+            host.Command("up");
+            Assert.IsType<UdJumpState>(body.State);
+            host.Command("wait 0.2");
+            Assert.True(body.transform.position.y > 0.5f);
+            host.Command("wait 2");
+            Assert.IsType<UdRunState>(body.State);
+            Assert.Equal(E_GameState.Run, Game.currentGameState);
+        }
+
+        // J16: an obstacle met head-on kills; one met from the side while changing lane is a near miss.
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void ObstacleFromTheFrontKillsFromTheSideIsANearMiss(bool front)
+        {
+            Start();
+            host.Command("wait 3.5");
+            Assert.False(Level.PlayerPhysic.IsNearMissing);
+            var obstacle = new GameObject("Crate") { layer = LayerMask.NameToLayer("Obstacle") };
+            obstacle.transform.SetParent(Level.WorldParent);
+            BoxCollider box = obstacle.AddComponent<BoxCollider>();
+            box.center = new Vector3(0f, 1f, 0f);
+            box.size = front ? new Vector3(1.5f, 2f, 1f) : new Vector3(1f, 2f, 12f);
+            obstacle.transform.position = Mover + (front ? new Vector3(0f, 0f, 6f) : new Vector3(-2.5f, 0f, 5f));
+            if (!front)
+            {
+                host.Command("left");
+            }
+            host.Command("wait 1");
+            Assert.Equal(front ? E_GameState.Dead : E_GameState.Run, Game.currentGameState);
+            Assert.Equal(!front, Level.PlayerPhysic.IsNearMissing);
+            Assert.False(box.enabled);
+        }
+
+        // J17: a spawner on a tile places its row of pick-ups from the named pool.
+        [Fact]
+        public void SpawnerOnATileLaysOutItsPoolRow()
+        {
+            Boot(true);
+            EsStraightSpawner spawner = Level.Path.GetTile(0).TileGO.GetComponentInChildren<EsStraightSpawner>();
+            KoPooledObject[] pawns = spawner.GetComponentsInChildren<KoPooledObject>();
+            Assert.Equal(5, pawns.Length);
+            Assert.All(pawns, p => Assert.Equal("Cash", p.gameObject.name.Replace("(Clone)", "")));
+            Assert.Equal(2f, pawns[1].transform.position.z - pawns[0].transform.position.z, 3);
+            Assert.Equal(spawner.transform.position.x, pawns[4].transform.position.x, 3);
+        }
+
+        // J27: a tutorial step stops time until its own gesture; another gesture does nothing; the last step ends the tutorial.
+        [Fact]
+        public void TutorialStepWaitsForItsGesture()
+        {
+            Start(false);
+            host.Command("wait 2");
+            Assert.Equal(0f, Time.timeScale);
+            host.Command("right");
+            Assert.Equal(0f, Time.timeScale);
+            Assert.Equal(0f, Mover.x, 2);
+            host.Command("left");
+            Assert.Equal(1f, Time.timeScale);
+            foreach (string gesture in new[] { "right", "up", "down" })
+            {
+                host.Command("wait 2");
+                Assert.Equal(0f, Time.timeScale);
+                host.Command(gesture);
+            }
+            host.Command("wait 6");
+            Assert.Equal(1, UdPlayerData.Instance.HasDoneTutorial);
+            Assert.Equal(E_GameState.Run, Game.currentGameState);
+        }
+
+        // J27: pausing (back button, pause button, or the app coming back) freezes the run; resuming counts down, then runs on.
+        [Theory]
+        [InlineData("escape")]
+        [InlineData("click PauseButton")]
+        [InlineData("app")]
+        public void PauseFreezesTheRunAndResumeCountsDown(string pause)
+        {
+            Start();
+            host.Command("wait 3.5");
+            if (pause == "app")
+            {
+                Engine.SetPaused(true);
+                Engine.SetPaused(false);
+            }
+            else
+            {
+                host.Command(pause);
+            }
+            Assert.Equal(E_GameState.Paused, Game.currentGameState);
+            float z = Mover.z;
+            host.Command("wait 2");
+            Assert.Equal(z, Mover.z);
+            host.Command("click ResumeButton");
+            host.Command("wait 2");
+            Assert.Equal(E_GameState.Paused, Game.currentGameState);
+            host.Command("wait 1.5");
+            Assert.Equal(E_GameState.Run, Game.currentGameState);
+            Assert.True(Mover.z > z);
+        }
+    }
+}
