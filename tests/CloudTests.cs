@@ -191,7 +191,7 @@ namespace Tests
         }
 
         // The dashboard: accounts register and log in by email and see their role; an admin promotes another account
-        // found by email; a lower role may not promote, an unknown email is reported, a wrong password keeps the session.
+        // found by email; a lower role may not promote, an unknown email is reported, a wrong password shows no role.
         [Fact]
         public void DashboardRegistersLogsInAndPromotesRoles()
         {

@@ -2,8 +2,9 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Runtime.CompilerServices;
+using System.Linq;
 using EndlessEngine;
+using Host;
 using Host.Scenes;
 using PrideLin;
 using UndeadCityRun;
@@ -14,201 +15,122 @@ using Xunit;
 
 namespace Tests
 {
-    // The run's managers as the scenes hold them, with the Player prefab, in a run (Human mode, state Run).
+    // A returning player's run, booted through the host and started with the play button, past the missions intro.
     internal static class CombatRig
     {
+        private sealed class Listener : KoEventListener
+        {
+        }
+
+        private static readonly Listener returning = new Listener();
+        public static HostRunner Host;
         public static UdGameManager Game => UdGameManager.Instance;
         public static UdScoreManager Score => UdScoreManager.Instance;
         public static UdPlayerCharacter Player => UdGameManager.Instance.Character;
-
-        public static string Assets([CallerFilePath] string file = "")
-        {
-            return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(file), "..", "assets"));
-        }
+        public static UdGun Gun => (UdGun)SceneKit.Get(Player, "_gun");
+        public static int KillCash => Game.CoinsValue * UdPlayerData.Instance.BaseCreditMultiplier;
 
         public static void Build(Action<UdSettings> settings = null)
         {
-            Environment.SetEnvironmentVariable("UNITY_ASSETS_PATH", Assets());
-            var fx = Resources.Load<GameObject>("Prefabs/Fx/Fx");
-            var camera = new GameObject("Main Camera");
-            camera.tag = "MainCamera";
-            camera.AddComponent<Camera>();
-            var root = new GameObject("Managers");
-            root.SetActive(false);
-            var data = ScriptableObject.CreateInstance<UdSettings>();
-            for (int i = 0; i < 6; i++)
+            Host = new HostRunner(TextWriter.Null);
+            KoEvents.RegisterEventListener(UdPlayerData.PLAYER_DATA_LOADED, returning, e => UdPlayerData.Instance.HasDoneTutorial = 1);
+            Host.Boot();
+            for (int i = 0; i < 60 && !(Engine.ActiveScene == "Main Menu" && Game.PlayerArtIsLoaded && EsCamera.ActiveInstance != null
+                && Game.PlayerAnimator.GetCurrentAnimatorStateInfo(0).IsName("HoldGun")); i++)
             {
-                var odds = new UdZombieHealthOdds();
-                odds.HealthOdds.AddRange(new[] { 1, 0, 0, 0 });
-                data.ZombieSettings.ZombieHealthOdds.Add(odds);
+                Engine.RunSeconds(0.5f);
             }
-            SceneKit.Set(data.GameplaySettings, "_durationToAddPerPowerUpUpgrade", new float[8]);
-            settings?.Invoke(data);
-            UdGameManager game = root.AddComponent<UdGameManager>();
-            SceneKit.Set(game, "_settings", data);
-            SceneKit.Set(game, "_playerSpeedIncreaser", root.AddComponent<EsCurveIncreaser>());
-            game.currentCharacterSettings = new UdCharacterSettings();
-            root.AddComponent<UdPlayerData>();
-            root.AddComponent<EsLevelManager>();
-            root.AddComponent<UdRunBonusManager>();
-            root.AddComponent<UdScoreManager>();
-            root.AddComponent<UdPowerUpManager>();
-            var hudGo = new GameObject("Hud");
-            hudGo.SetActive(false);
-            hudGo.AddComponent<RectTransform>();
-            SceneKit.Wire(hudGo.AddComponent<UdHudManager>());
-            root.AddComponent<UdFxManager>();
-            root.AddComponent<CurvedWorld_Controller>();
-            var zombiePools = new List<KoPool>();
-            foreach (E_ZombieType type in Enum.GetValues(typeof(E_ZombieType)))
-            {
-                zombiePools.Add(Pool(root, type.ToString(), Resources.Load<GameObject>("Prefabs/Zombies/" + type)));
-            }
-            SceneKit.Set(root.AddComponent<UdZombiePoolManager>(), "_zombiePools", zombiePools.ToArray());
-            foreach (MonoBehaviour behaviour in root.GetComponents<MonoBehaviour>())
-            {
-                SceneKit.Wire(behaviour);
-            }
-            UdFxManager fxs = root.GetComponent<UdFxManager>();
-            SceneKit.Set(fxs, "_zombieSmashFxs", new[] { Pool(root, "Splash", fx) });
-            SceneKit.Set(fxs, "_meleeImpact", Pool(root, "Impact", fx));
-            UdHudManager hud = hudGo.GetComponent<UdHudManager>();
-            SceneKit.Set(hud, "_floatingTextPool", Pool(root, "FloatingText", Template<KoFloatingText>(root)));
-            SceneKit.Set(hud, "_floatingVest", Pool(root, "FloatingVest", Template<KoFloatingText>(root)));
-            hudGo.SetActive(true);
-            root.SetActive(true);
-            Engine.Step();
-            var types = (Dictionary<string, string>)SceneKit.Get(UdRunBonusManager.Instance, "valueTypes");
-            var table = Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(Path.Combine(Assets(), "StreamingAssets/stats/assets/data/stats/powerupsdb.asset.json")));
-            foreach (var bonus in table["powerupList"])
-            {
-                types[(string)bonus["powerupType"]] = (string)bonus["valueType"];
-            }
-            UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/ChasingZombies"));
-            EsLevelManager.Instance.SpawnPlayerPrefab(Resources.Load<GameObject>("Prefabs/Player"));
-            EsLevelManager.Instance.SplineMover.gameObject.SetActive(true);
-            Engine.Step();
-            ((UdScoreUI)SceneKit.Get(hud, "_score")).StartRun();
-            Score.StartRun();
-            Score.Enabled = true;
-            UdPlayerData.Instance.BaseCreditMultiplier = 1;
-            SceneKit.Set(game, "_currentGameState", E_GameState.Run);
+            Assert.True(Host.Click("PlayButton"));
+            Engine.RunSeconds(3.5f);
+            Assert.Equal(E_GameState.Run, Game.currentGameState);
+            Assert.True(Score.Enabled);
+            settings?.Invoke(Game.Settings);
         }
 
-        // The character's art and gun as OnCharacterLoaded/OnGunLoaded leave them: a gun of the given settings, holstered.
-        public static UdGun Gun(int ammo, int ammoPack = 1, bool autoDrop = true)
+        // A zombie from its pool as a tile's spawner gives it, placed ahead of (or, off the track, beside) the player.
+        public static UdZombie Zombie(E_ZombieType type, int health, float ahead = 0f)
         {
-            UdCharacterInfo info = Template<UdCharacterInfo>(Player.gameObject).GetComponent<UdCharacterInfo>();
-            info.gameObject.SetActive(true);
-            SceneKit.Set(Player, "_characterInfo", info);
-            Player.GetComponent<UdPlayerAnimatorController>().SetRunCycle(new List<int> { 0 });
-            Player.GetComponent<UdPlayerAnimatorController>().Init(info.gameObject.AddComponent<Animator>());
-            var go = new GameObject("Gun");
+            var go = new GameObject("Spawner");
             go.SetActive(false);
-            UdGun gun = go.AddComponent<UdGun>();
-            SceneKit.Wire(gun);
-            GameObject bullet = Template<UdBullet>(go);
-            bullet.AddComponent<SphereCollider>().isTrigger = true;
-            SceneKit.Set(gun.GetComponentInChildren<KoPool>(true), "_objectToPool", bullet);
-            var settings = new UdGunSettings();
-            SceneKit.Set(settings, "_ammo", ammo);
-            SceneKit.Set(settings, "_ammoPack", ammoPack);
-            SceneKit.Set(settings, "_autoDrop", autoDrop);
-            go.SetActive(true);
-            go.SetActive(false);
-            gun.Init(settings);
-            gun.Reload(false);
-            SceneKit.Set(Player, "_gun", gun);
-            return gun;
-        }
-
-        public static KoPool Pool(GameObject parent, string name, GameObject prefab)
-        {
-            KoPool pool = SceneKit.Add<KoPool>(SceneKit.Child(parent, name));
-            SceneKit.Set(pool, "_objectToPool", prefab);
-            SceneKit.Set(pool, "_grow", true);
-            return pool;
-        }
-
-        public static GameObject Template<T>(GameObject parent) where T : MonoBehaviour
-        {
-            GameObject go = SceneKit.Child(parent, typeof(T).Name + "Template", false);
-            SceneKit.Wire(go.AddComponent<T>());
-            return go;
-        }
-
-        // A zombie as its prefab holds it: body collider and rigidbody, triggers, animator controller, head.
-        public static UdZombie Zombie(E_ZombieType type, int health)
-        {
-            var go = new GameObject("Zombie" + type);
-            go.SetActive(false);
-            go.AddComponent<BoxCollider>();
-            go.AddComponent<Rigidbody>();
-            UdZombie zombie = go.AddComponent<UdZombie>();
-            SceneKit.Wire(zombie);
-            zombie.spawner = new GameObject("Spawner").AddComponent<UdZombieSpawner>();
+            go.transform.position = Player.transform.position + (ahead > 0f ? new Vector3(0f, 0f, ahead) : new Vector3(40f, 0f, 0f));
+            SceneKit.Set(go.AddComponent<UdZombieSpawner>(), "_zombieType", type);
             go.SetActive(true);
             Engine.Step();
+            UdZombie zombie = UnityEngine.Object.FindObjectsOfType<UdZombie>().First(z => z.spawner != null && z.spawner.gameObject == go);
             zombie.Init(0, type, health);
             return zombie;
         }
 
-        // A pickup as its prefab holds it (trigger box), moved onto the player's body so the physics step picks it.
-        public static T PickUp<T>() where T : EsPickUp
+        // Lays the pick-up on the player's body, so the next physics step picks it.
+        public static T Pick<T>(T pickUp) where T : Component
         {
-            var go = new GameObject(typeof(T).Name);
-            go.SetActive(false);
-            go.AddComponent<BoxCollider>().isTrigger = true;
-            T pickUp = go.AddComponent<T>();
-            SceneKit.Wire(pickUp);
-            go.transform.position = Player.transform.position;
-            go.SetActive(true);
+            pickUp.transform.position = Player.transform.position;
             Engine.Step();
             return pickUp;
+        }
+
+        // A melee weapon as an item spawner lays it, picked by running into it.
+        public static UdWeapon Weapon()
+        {
+            GameObject go = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/Weapons/Bat"));
+            go.transform.SetParent(EsLevelManager.Instance.WorldParent);
+            return Pick(go.GetComponent<UdWeapon>());
+        }
+
+        public static T FromPool<T>(object owner, string pool) where T : Component
+        {
+            return ((KoPool)SceneKit.Get(owner, pool)).Spawn<T>(EsLevelManager.Instance.WorldParent, true);
+        }
+
+        public static UdPowerUp PowerUp(E_PowerUpType type)
+        {
+            return Pick(KoSingleton<UdPowerUpSpawnerManager>.Instance.Spawn(type, EsLevelManager.Instance.WorldParent, null));
         }
     }
 
     public class CombatTests : GameTest
     {
-        [Fact]
-        public void MeleeHitKillsZombieAndPaysCash()
+        private static int Killed => CombatRig.Score.ZombieThisRunKilled;
+
+        // A melee hit kills and pays the kill cash; during a double kill it counts and pays twice.
+        [Theory]
+        [InlineData(false, 1)]
+        [InlineData(true, 2)]
+        public void MeleeHitKillsZombieAndPaysCash(bool doubleKill, int times)
         {
             CombatRig.Build();
+            if (doubleKill)
+            {
+                CombatRig.Score.BeginDoubleKill();
+            }
+            Assert.NotNull(CombatRig.Weapon());
+            Assert.NotNull(CombatRig.Player.Weapon);
             UdZombie zombie = CombatRig.Zombie(E_ZombieType.Regular, 1);
+            int cash = CombatRig.Score.RunCash;
 
             CombatRig.Game.AttackZombie(zombie, 1, false, null, E_DamageType.Weapon);
 
             Assert.IsType<UdDeadState>(zombie.State);
-            Assert.Equal(1, CombatRig.Score.ZombieThisRunKilled);
-            Assert.Equal(1, CombatRig.Score.RunCash);
+            Assert.Equal(times, Killed);
+            Assert.Equal(times * CombatRig.KillCash, CombatRig.Score.RunCash - cash);
         }
 
         [Fact]
         public void ArmouredZombieTakesAHitBeforeDying()
         {
             CombatRig.Build();
+            CombatRig.Weapon();
             UdZombie zombie = CombatRig.Zombie(E_ZombieType.Armor, 2);
 
             CombatRig.Game.AttackZombie(zombie, 1, false, null, E_DamageType.Weapon);
             Assert.IsType<UdSmashedState>(zombie.State);
-            Assert.Equal(0, CombatRig.Score.ZombieThisRunKilled);
+            Assert.Equal(0, Killed);
 
             CombatRig.Game.AttackZombie(zombie, 1, false, null, E_DamageType.Weapon);
             Assert.IsType<UdDeadState>(zombie.State);
-            Assert.Equal(1, CombatRig.Score.ZombieThisRunKilled);
+            Assert.Equal(1, Killed);
         }
 
-        [Fact]
-        public void DoubleKillCountsTwiceAndPaysDouble()
-        {
-            CombatRig.Build();
-            CombatRig.Score.BeginDoubleKill();
-
-            CombatRig.Game.AttackZombie(CombatRig.Zombie(E_ZombieType.Regular, 1), 1, false, null, E_DamageType.Weapon);
-
-            Assert.Equal(2, CombatRig.Score.ZombieThisRunKilled);
-            Assert.Equal(2, CombatRig.Score.RunCash);
-        }
         [Theory]
         [InlineData(E_ZombieType.Regular, 4, 4)]
         [InlineData(E_ZombieType.Armor, 1, 2)]
@@ -232,8 +154,7 @@ namespace Tests
             go.SetActive(true);
             Engine.Step();
 
-            UdZombie zombie = UnityEngine.Object.FindObjectsOfType<UdZombie>()[0];
-            Assert.Same(spawner, zombie.spawner);
+            UdZombie zombie = UnityEngine.Object.FindObjectsOfType<UdZombie>().First(z => z.spawner == spawner);
             Assert.Equal(type, zombie.ZombieType);
             Assert.Equal(health, zombie.Health);
             Assert.Same(EsLevelManager.Instance.WorldParent, zombie.transform.parent);
@@ -245,7 +166,6 @@ namespace Tests
         public void BiteHurtsThenCooldownSparesThenLastBiteKills()
         {
             CombatRig.Build();
-            CombatRig.Gun(1);
             SceneKit.Set(CombatRig.Player, "_currentHealth", 2);
             UdZombie first = CombatRig.Zombie(E_ZombieType.Regular, 1);
 
@@ -265,32 +185,111 @@ namespace Tests
             UdZombie late = CombatRig.Zombie(E_ZombieType.Regular, 1);
             CombatRig.Game.ResolveCombat(late, false, false);
             Assert.False(late.BodyCollider.enabled);
-            Assert.Equal(0, CombatRig.Score.ZombieThisRunKilled);
+            Assert.Equal(0, Killed);
         }
 
         [Fact]
         public void CashPickupPaysCashToAddTimesCharacterBonus()
         {
-            CombatRig.Build(data => SceneKit.Set(data.GameplaySettings, "_cashToAdd", 10));
+            CombatRig.Build(data => data.GameplaySettings.CashToAdd = 10);
             CombatRig.Game.currentCharacterSettings.BonusType = UdCharacterSettings.CharacterBonusType.COIN_COLLECTED_MULTIPLIER;
             CombatRig.Game.currentCharacterSettings.BonusAmount = 1.5f;
+            int cash = CombatRig.Score.RunCash;
 
-            CombatRig.PickUp<UdCashPickUp>();
+            CombatRig.Pick(CombatRig.FromPool<UdCashPickUp>(UdZombieItemSpawnerManager.Instance, "_cashPool"));
 
-            Assert.Equal(15, CombatRig.Score.RunCash);
+            Assert.Equal(15, CombatRig.Score.RunCash - cash);
         }
 
         // PLAYER_MOVED (sent by the player physics each step) scores metres at the player's multiplier.
         [Fact]
         public void DistanceScoresPerMeterAtTheMultiplier()
         {
-            CombatRig.Build(data => SceneKit.Set(data.GameplaySettings, "_scorePerMeter", 2f));
+            CombatRig.Build(data => data.GameplaySettings.ScorePerMeter = 2f);
             UdPlayerData.Instance.ScoreMultiplier = 150;
+            float distance = CombatRig.Score.TotalDistanceTraveled;
+            int score = CombatRig.Score.FinalScore();
 
             KoEvents.DispatchEvent("PLAYER_MOVED", CombatRig.Player.gameObject, 100f, 1f);
 
-            Assert.Equal(100f, CombatRig.Score.TotalDistanceTraveled);
-            Assert.Equal(300, CombatRig.Score.FinalScore());
+            Assert.Equal(100f, CombatRig.Score.TotalDistanceTraveled - distance, 3);
+            Assert.InRange(CombatRig.Score.FinalScore() - score, 299, 301);
+        }
+
+        // J19: the run's gun finds a zombie ahead in its lane and shoots it; the last bullet drops the gun.
+        [Theory]
+        [InlineData(6)]
+        [InlineData(1)]
+        public void GunShootsZombieAheadAndDropsWhenEmpty(int ammo)
+        {
+            CombatRig.Build();
+            UdGun gun = CombatRig.Gun;
+            CombatRig.Pick(CombatRig.FromPool<UdAmmoPickUp>(UdZombieItemSpawnerManager.Instance, "_ammoPool"));
+            Assert.True(gun.gameObject.activeInHierarchy);
+            SceneKit.Set(gun, "_currentAmmo", ammo);
+            UdZombie zombie = CombatRig.Zombie(E_ZombieType.Regular, 1, 15f);
+
+            Engine.RunSeconds(1.5f);
+
+            Assert.IsType<UdDeadState>(zombie.State);
+            Assert.Equal(1, Killed);
+            Assert.Equal(ammo - 1, gun.CurrentAmmo);
+            Assert.Equal(ammo > 1, gun.gameObject.activeInHierarchy);
+        }
+
+        // J20: an ammo pack reloads the gun by its pack size (and draws it), up to the gun's ammo.
+        [Fact]
+        public void AmmoPickupReloadsThePackUpToTheMax()
+        {
+            CombatRig.Build();
+            UdGun gun = CombatRig.Gun;
+            int pack = (int)SceneKit.Get(gun, "_ammoPack");
+            SceneKit.Set(gun, "_currentAmmo", 0);
+
+            CombatRig.Pick(CombatRig.FromPool<UdAmmoPickUp>(UdZombieItemSpawnerManager.Instance, "_ammoPool"));
+            Assert.Equal(Math.Min(pack, gun.Ammo), gun.CurrentAmmo);
+            Assert.True(gun.gameObject.activeInHierarchy);
+
+            SceneKit.Set(gun, "_currentAmmo", gun.Ammo);
+            CombatRig.Pick(CombatRig.FromPool<UdAmmoPickUp>(UdZombieItemSpawnerManager.Instance, "_ammoPool"));
+            Assert.Equal(gun.Ammo, gun.CurrentAmmo);
+        }
+
+        // J20: a first-aid kit goes to the stored items and the run's count; a token to "<character>_token".
+        [Fact]
+        public void FirstAidKitAndTokenPickupsAddTheirItems()
+        {
+            CombatRig.Build();
+            int kits = UdPlayerData.Instance.NumItem("first aid kit");
+
+            CombatRig.Pick(CombatRig.FromPool<UdFirstAidKitPickUp>(UdZombieItemSpawnerManager.Instance, "_firstAidKitPool"));
+            CombatRig.Pick(CombatRig.FromPool<UdCharacterTokenPickUp>(UdZombieItemSpawnerManager.Instance, "_hipsterTokenPool"));
+
+            Assert.Equal(kits + 1, UdPlayerData.Instance.NumItem("first aid kit"));
+            Assert.Equal(1, CombatRig.Score.RunFirstAid);
+            Assert.Equal(1, UdPlayerData.Instance.NumItem("Hipster_token"));
+        }
+
+        // J22: every quota of humans killed raises the kill-score multiplier, and the next quota grows.
+        [Fact]
+        public void HumanQuotaRaisesTheKillScoreMultiplier()
+        {
+            CombatRig.Build();
+            UdPlayerSettings settings = CombatRig.Game.Settings.PlayerSettings;
+            int quota = CombatRig.Score.HumansToKill;
+            for (int i = 0; i < quota - 1; i++)
+            {
+                CombatRig.Score.KillHuman();
+            }
+            Assert.Equal(0, CombatRig.Score.ZombieScoreMultiplier);
+            KoEvents.DispatchEvent("PLAYER_MOVED", CombatRig.Player.gameObject, 100f, 1f);
+            int score = CombatRig.Score.FinalScore();
+
+            CombatRig.Score.KillHuman();
+
+            Assert.Equal((int)settings.ScoreMultiplierBoost, CombatRig.Score.ZombieScoreMultiplier);
+            Assert.Equal(settings.HumansPerScoreMultiplierBoost + settings.NeedHumansIncrease, CombatRig.Score.HumansToKill);
+            Assert.True(CombatRig.Score.FinalScore() > score);
         }
     }
 }

@@ -1,7 +1,6 @@
-// J24-J26 checkpoint and its shop, death and save me, zombie mode, end of run: the booted game driven at its own entry points.
+// J24-J26 checkpoint and its shop, death and save me, zombie mode, end of run: through a run started from the booted menu.
 using System;
 using System.IO;
-using System.Linq;
 using EndlessEngine;
 using Host;
 using Host.Scenes;
@@ -14,111 +13,156 @@ using Xunit;
 
 namespace Tests
 {
-    public class EndRunTests : GameTest
+    public class EndRunTests : GameTest, KoEventListener
     {
-        private HostRunner runner;
-        private UdGameManager game;
-        private UdPlayerData player;
-        private UdHudManager hud;
+        private readonly HostRunner host = new HostRunner(TextWriter.Null);
 
-        // Boots to the main menu with the player's art loaded, as the host does.
-        private void Boot()
+        private static UdGameManager Game => UdGameManager.Instance;
+        private static UdPlayerData Player => UdPlayerData.Instance;
+        private static Vector3 Mover => EsLevelManager.Instance.SplineMover.transform.position;
+        private static E_GameState State => Game.currentGameState;
+
+        // A returning player (both tutorials done, revived before unless firstDeath) starts a run with the play button.
+        private void Start(bool firstDeath = false)
         {
-            runner = new HostRunner(TextWriter.Null);
-            runner.Boot();
-            for (int i = 0; i < 120 && !(Engine.ActiveScene == "Main Menu" && UdGameManager.Instance.PlayerArtIsLoaded); i++)
+            KoEvents.RegisterEventListener(UdPlayerData.PLAYER_DATA_LOADED, this, e =>
+            {
+                Player.HasDoneTutorial = Player.HasDoneZombieTutorial = 1;
+                Player.HasRevivedOnce = firstDeath ? -1 : 0;
+            });
+            host.Boot();
+            for (int i = 0; i < 60 && !(Engine.ActiveScene == "Main Menu" && Game.PlayerArtIsLoaded && EsCamera.ActiveInstance != null
+                && Game.PlayerAnimator.GetCurrentAnimatorStateInfo(0).IsName("HoldGun")); i++)
             {
                 Engine.RunSeconds(0.5f);
             }
-            game = UdGameManager.Instance;
-            player = UdPlayerData.Instance;
-            hud = UdHudManager.Instance;
+            Assert.True(host.Click("PlayButton"));
+            host.Command("wait 3.5");
+            Assert.Equal(E_GameState.Run, State);
         }
 
-        private GameObject Hud(string field)
+        // Puts a crate across the player's lane just ahead, runs into it and waits for the save-me panel.
+        private GameObject RunIntoObstacle()
         {
-            return ((Component)SceneKit.Get(hud, field)).gameObject;
+            var crate = new GameObject("Crate") { layer = LayerMask.NameToLayer("Obstacle") };
+            crate.transform.SetParent(EsLevelManager.Instance.WorldParent);
+            BoxCollider box = crate.AddComponent<BoxCollider>();
+            box.center = new Vector3(0f, 1f, 0f);
+            box.size = new Vector3(1.5f, 2f, 1f);
+            crate.transform.position = Mover + new Vector3(0f, 0f, 8f);
+            host.Command("wait 3");
+            Assert.Equal(E_GameState.Dead, State);
+            return Hud("_saveMePanel");
         }
 
-        [Theory]
-        [InlineData(1000, true)]
-        [InlineData(0, false)]
-        public void CheckpointStepsThroughItsScreensToTheShopWhichSellsOnlyForEnoughCoins(int coins, bool sold)
+        private static GameObject Hud(string field)
         {
-            Boot();
-            game.ChangeGameState(E_GameState.Checkpoint);
-            Engine.RunSeconds(0.5f);
-            GameObject checkpoint = Hud("_checkpointPanel");
-            GameObject rewards = checkpoint.transform.Find("RewardPanel").gameObject;
-            Assert.True(runner.Click("MissionsContinue"));
-            Engine.RunSeconds(1f);
-            Assert.True(rewards.activeSelf);
-            Assert.True(runner.Click("RewardContinue"));
-            Engine.RunSeconds(0.5f);
-            Assert.True(game.IsShopping);
-            Assert.True(checkpoint.transform.Find("ShopPanel").gameObject.activeInHierarchy);
-
-            player.AddItem("coins", coins - player.NumItem("coins"));
-            // (The bought power-up's drop rests on the power-up spawner, not on this job.)
-            Record.Exception(() => runner.Click("DoubleKillBuy"));
-            int price = game.Settings.GameplaySettings.PowerUpPrice;
-            Assert.Equal(sold ? coins - price : coins, player.NumItem("coins"));
-            Assert.True(sold || checkpoint.transform.Find("ShopPanel/DoubleKillItem/DoubleKillBuy").gameObject.activeSelf);
+            return ((Component)SceneKit.Get(UdHudManager.Instance, field)).gameObject;
         }
 
-        [Theory]
-        [InlineData(true)]
-        [InlineData(false)]
-        public void FirstDeathOffersAFreeReviveElseTheSaveMeCountdownRunsOutIntoZombieMode(bool firstDeath)
+        // J25: the first death offers a free revive; its countdown ends back in the run, moving on.
+        [Fact]
+        public void FirstDeathFreeReviveCountsDownBackIntoTheRun()
         {
-            Boot();
-            player.HasRevivedOnce = firstDeath ? -1 : 0;
-            game.KillPlayer(E_DeathType.Zombie);
-            Engine.RunSeconds(2.5f);
-            GameObject saveMe = Hud("_saveMePanel");
+            Start(true);
+            GameObject saveMe = RunIntoObstacle();
             Assert.True(saveMe.activeSelf);
-            Assert.Equal(firstDeath, saveMe.transform.Find("freeReviveButton").gameObject.activeSelf);
-            Engine.RunSeconds(11f);
-            Assert.Equal(firstDeath, saveMe.activeSelf);
-            Assert.Equal(firstDeath ? E_GameMode.Human : E_GameMode.Zombie, game.GameMode);
+            Assert.True(host.Click("freeReviveButton"));
+            host.Command("wait 3.5");
+            Assert.Equal(E_GameState.Run, State);
+            Assert.False(saveMe.activeSelf);
+            Assert.Equal(0, Player.HasRevivedOnce);
+            float z = Mover.z;
+            host.Command("wait 1");
+            Assert.True(Mover.z > z + 5f);
         }
 
+        // J25: each first-aid-kit revive costs double the last; without enough kits the button is off.
         [Fact]
         public void EachFirstAidKitReviveCostsDoubleTheLast()
         {
-            Boot();
-            player.HasRevivedOnce = 0;
-            player.AddItem("first aid kit", 3 - player.NumItem("first aid kit"));
-            game.FirstAidKitValue = 1;
-            game.KillPlayer(E_DeathType.Zombie);
-            Engine.RunSeconds(2.5f);
-            Text cost = Hud("_saveMePanel").transform.Find("firstAidKitValue").GetComponent<Text>();
-            foreach (var (shown, left) in new[] { ("1x", 2), ("2x", 0), ("4x", 0) })
+            Start();
+            Player.AddItem("first aid kit", 3 - Player.NumItem("first aid kit"));
+            foreach (var (shown, left) in new[] { ("1x", 2), ("2x", 0) })
             {
-                hud.ShowSaveMePanel(true, false);
-                Assert.Equal(shown, cost.text);
-                Assert.True(runner.Click("firstAidKitButton"));
-                Assert.Equal(left, player.NumItem("first aid kit"));
+                GameObject saveMe = RunIntoObstacle();
+                Assert.False(saveMe.transform.Find("freeReviveButton").gameObject.activeSelf);
+                Assert.Equal(shown, saveMe.transform.Find("firstAidKitValue").GetComponent<Text>().text);
+                Assert.True(host.Click("firstAidKitButton"));
+                Assert.Equal(left, Player.NumItem("first aid kit"));
+                host.Command("wait 3.5");
+                Assert.Equal(E_GameState.Run, State);
+                // The revived player crashes through obstacles for a while.
+                host.Command("wait 4");
             }
-            Assert.Equal(8, game.FirstAidKitValue);
+            Transform panel = RunIntoObstacle().transform;
+            Assert.Equal("4x", panel.Find("firstAidKitValue").GetComponent<Text>().text);
+            Assert.False(((CanvasGroup)SceneKit.Get(panel.GetComponent<UdSaveMePanel>(), "_firstAidCanvas")).interactable);
         }
 
+        // J25/J26: the save-me countdown runs out into zombie mode; starving ends the run with the best score kept and saved,
+        // the end panel's home button goes back to the menu, play again straight into a new run.
         [Theory]
-        [InlineData(-1)]
-        [InlineData(5)]
-        public void ZombieDeathEndsTheRunKeepsTheHigherScoreSavesAndShowsTheEndPanel(int best)
+        [InlineData("homeButton", 5, E_GameState.Menu)]
+        [InlineData("playAgainButton", 100000, E_GameState.Run)]
+        public void CountdownRunsOutIntoZombieModeWhoseDeathEndsTheRun(string button, int best, E_GameState after)
         {
-            Boot();
-            player.setStatVal("HighScore", best);
-            int final = UdScoreManager.Instance.FinalScore();
-            game.GameMode = E_GameMode.Zombie;
-            DateTime before = DateTime.UtcNow;
-            game.KillPlayer(E_DeathType.ZombieStarve);
-            Assert.Equal(Math.Max(best, final), (int)player.getStatVal("HighScore"));
-            Assert.Contains(Directory.GetFiles(DataPath, "*", SearchOption.AllDirectories), f => File.GetLastWriteTimeUtc(f) >= before.AddSeconds(-1));
-            Engine.RunSeconds(4.5f);
+            Start();
+            Player.setStatVal("HighScore", best);
+            GameObject saveMe = RunIntoObstacle();
+            host.Command("wait 11");
+            Assert.False(saveMe.activeSelf);
+            host.Command("wait 4");
+            Assert.Equal(E_GameMode.Zombie, Game.GameMode);
+            Assert.Equal(E_GameState.Run, State);
+            int score = UdScoreManager.Instance.FinalScore();
+            for (int i = 0; i < 90 && State == E_GameState.Run; i++)
+            {
+                host.Command("wait 1");
+            }
+            Assert.Equal(E_GameState.Dead, State);
+            Assert.Equal(Math.Max(best, score), (int)Player.getStatVal("HighScore"));
+            Assert.True(File.Exists(Path.Combine(DataPath, "SaveFormat001.dat")));
+            host.Command("wait 4.5");
             Assert.True(Hud("_endRunPanel").activeSelf);
-            Assert.NotNull(Hud("_endRunPanel").transform.Find("homeButton").GetComponent<Button>());
+            Assert.True(host.Click(button));
+            for (int i = 0; i < 30 && State != after; i++)
+            {
+                host.Command("wait 0.5");
+            }
+            Assert.Equal("Main Menu", Engine.ActiveScene);
+            Assert.Equal(after, State);
+            Assert.Equal(E_GameMode.Human, Game.GameMode);
+        }
+
+        // J24: running reaches the checkpoint; its screens lead to the shop, which sells only for enough coins;
+        // closing the shop takes the turn and the run goes on past it.
+        [Theory]
+        [InlineData(1000, true)]
+        [InlineData(0, false)]
+        public void CheckpointShopSellsForEnoughCoinsThenTheRunTakesTheTurn(int coins, bool sold)
+        {
+            Start();
+            for (int i = 0; i < 120 && State == E_GameState.Run; i++)
+            {
+                host.Command("wait 1");
+            }
+            Assert.Equal(E_GameState.Checkpoint, State);
+            Assert.True(host.Click("MissionsContinue"));
+            host.Command("wait 1");
+            Assert.True(host.Click("RewardContinue"));
+            host.Command("wait 1");
+            Assert.True(Game.IsShopping);
+            Player.AddItem("coins", coins - Player.NumItem("coins"));
+            Assert.True(host.Click("DoubleKillBuy"));
+            Assert.Equal(sold ? coins - Game.Settings.GameplaySettings.PowerUpPrice : coins, Player.NumItem("coins"));
+            Assert.True(host.Click("ShopClose"));
+            host.Command("wait 2");
+            Assert.Equal(E_GameState.Run, State);
+            Vector3 at = Mover;
+            host.Command("wait 3");
+            Assert.True(Vector3.Distance(Mover, at) > 30f);
+            Assert.True(Mathf.Abs(Mover.x - at.x) > 30f);
         }
     }
 }

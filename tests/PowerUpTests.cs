@@ -1,4 +1,5 @@
 // Power-ups (J21): picked through the pickup trigger, timed by UdPowerUpManager with character and run bonuses.
+using System;
 using EndlessEngine;
 using UndeadCityRun;
 using UnityEngine.StandIn;
@@ -14,11 +15,12 @@ namespace Tests
             CombatRig.Build();
             CombatRig.Game.currentCharacterSettings.BonusType = UdCharacterSettings.CharacterBonusType.DOUBLE_KILL_DURATION;
             CombatRig.Game.currentCharacterSettings.BonusAmount = 5;
+            float duration = UdPowerUpManager.Instance.GetBaseDuration(E_PowerUpType.DoubleKill) + 5;
 
-            CombatRig.PickUp<UdDoubleKill>();
+            CombatRig.PowerUp(E_PowerUpType.DoubleKill);
             Assert.Equal(1, CombatRig.Score.Bonus);
 
-            Engine.RunSeconds(14f);
+            Engine.RunSeconds(duration - 1f);
             Assert.Equal(1, CombatRig.Score.Bonus);
             Engine.RunSeconds(2f);
             Assert.Equal(0, CombatRig.Score.Bonus);
@@ -28,22 +30,23 @@ namespace Tests
         public void SecondPickupOfSameTypeRestartsTheTimer()
         {
             CombatRig.Build();
-            CombatRig.PickUp<UdDoubleKill>();
-            Engine.RunSeconds(8f);
+            float duration = UdPowerUpManager.Instance.GetBaseDuration(E_PowerUpType.DoubleKill);
+            CombatRig.PowerUp(E_PowerUpType.DoubleKill);
+            Engine.RunSeconds(duration - 2f);
 
-            CombatRig.PickUp<UdDoubleKill>();
-            Engine.RunSeconds(8f);
+            CombatRig.PowerUp(E_PowerUpType.DoubleKill);
+            Engine.RunSeconds(duration - 1f);
             Assert.Equal(1, CombatRig.Score.Bonus);
-            Engine.RunSeconds(3f);
+            Engine.RunSeconds(2f);
             Assert.Equal(0, CombatRig.Score.Bonus);
         }
+
         // A shield in hand kills even an armoured zombie outright (ResolveCombat's power-up branch).
         [Fact]
         public void ShieldKillsArmouredZombieOutright()
         {
             CombatRig.Build();
-            CombatRig.Gun(1);
-            CombatRig.PickUp<UdShield>();
+            CombatRig.PowerUp(E_PowerUpType.Shield);
             Assert.True(CombatRig.Player.HasShield);
             UdZombie zombie = CombatRig.Zombie(E_ZombieType.Armor, 4);
 
@@ -51,6 +54,26 @@ namespace Tests
 
             Assert.IsType<UdDeadState>(zombie.State);
             Assert.Equal(E_GameState.Run, CombatRig.Game.currentGameState);
+        }
+
+        // J21: two power-ups overlap: a boombox picked during a double kill runs its own timer, and each ends on its own.
+        [Fact]
+        public void TwoDifferentPowerUpsRunSideBySide()
+        {
+            CombatRig.Build();
+            float doubleKill = UdPowerUpManager.Instance.GetBaseDuration(E_PowerUpType.DoubleKill);
+            float boombox = UdPowerUpManager.Instance.GetBaseDuration(E_PowerUpType.Boombox);
+            CombatRig.PowerUp(E_PowerUpType.DoubleKill);
+            CombatRig.PowerUp(E_PowerUpType.Boombox);
+            Assert.Equal(1, CombatRig.Score.Bonus);
+            Assert.True(CombatRig.Player.Boombox.gameObject.activeSelf);
+
+            Engine.RunSeconds(Math.Min(doubleKill, boombox) + 0.5f);
+            Assert.Equal(doubleKill > boombox, CombatRig.Score.Bonus == 1);
+            Assert.Equal(boombox > doubleKill, CombatRig.Player.Boombox.gameObject.activeSelf);
+            Engine.RunSeconds(Math.Abs(doubleKill - boombox) + 0.5f);
+            Assert.Equal(0, CombatRig.Score.Bonus);
+            Assert.False(CombatRig.Player.Boombox.gameObject.activeSelf);
         }
     }
 }

@@ -24,6 +24,7 @@ namespace Tests
         {
             Supersonic.StandInSetAvailable(available);
             var go = new GameObject("Managers");
+            go.AddComponent<Quavarel.Managers.KoLoader>();
             go.AddComponent<KoAudioManager>();
             UdUnityAdsManager ads = go.AddComponent<UdUnityAdsManager>();
             ads.adStartedCallback = () => calls.Add("started music " + KoAudioManager.Instance.isMusicOn);
@@ -73,6 +74,7 @@ namespace Tests
         public void SocialSignInRunsThroughTheLoader(string id, string name, bool signedIn)
         {
             PlayGamesPlatform.StandInSignIn(id, name);
+            new GameObject("Loader").AddComponent<Quavarel.Managers.KoLoader>();
             new GameObject("GooglePlay").AddComponent<GooglePlayManager>();
             KoSocialManager social = new GameObject("Social").AddComponent<KoSocialManager>();
             Engine.RunSeconds(1f);

@@ -79,9 +79,18 @@ namespace Host.Scenes
             UdZombieItemSpawnerManager items = SceneKit.Add<UdZombieItemSpawnerManager>(managers);
             SceneKit.Set(items, "_cashPool", Pool(managers, "Prefabs/Pickups/Cash", 2));
             SceneKit.Set(items, "_ammoPool", Pool(managers, "Prefabs/Pickups/Ammo", 1));
-            foreach (string field in new[] { "_johnTokenPool", "_hipsterTokenPool", "_hockeyTokenPool" })
+            // A token pick-up adds the item named after its object: "<character>_token".
+            foreach (string character in new[] { "John", "Hipster", "Hockey" })
             {
-                SceneKit.Set(items, field, Pool(managers, "Prefabs/Pickups/Token", 1));
+                SceneKit.Set(items, "_" + character.ToLowerInvariant() + "TokenPool", Pool(managers, "Prefabs/Pickups/" + character + "_token", 1));
+            }
+            SceneKit.Set(items, "_firstAidKitPool", Pool(managers, "Prefabs/Pickups/FirstAidKit", 1));
+            // The power-up pools register with UdPowerUpSpawnerManager (item spawners, checkpoint shop) by type.
+            foreach (E_PowerUpType type in new[] { E_PowerUpType.Boombox, E_PowerUpType.DoubleKill, E_PowerUpType.Shield })
+            {
+                UdPowerUpPool pool = SceneKit.Add<UdPowerUpPool>(SceneKit.Child(managers, type + "PowerUpPool"));
+                SceneKit.Set(pool, "_objectToPool", Resources.Load<GameObject>("Prefabs/PowerUps/" + type));
+                SceneKit.Set(pool, "_powerUpType", type);
             }
             UdHumanMeatSpawnerManager humans = SceneKit.Add<UdHumanMeatSpawnerManager>(managers);
             SceneKit.Set(humans, "_humanPools", new[] { Pool(managers, "Prefabs/Human", 1) });

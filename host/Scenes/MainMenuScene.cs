@@ -105,6 +105,8 @@ namespace Host.Scenes
             SceneKit.Add<UdPauseButton>(SceneKit.ButtonNamed(pauseMenu, "ResumeButton").gameObject);
             SceneKit.Set(hudManager, "_pauseMenu", pauseMenu);
             SceneKit.Wire(hudManager);
+            // The flash is a coloured screen overlay: the HUD tints its Image.
+            SceneKit.Add<Image>(((Component)SceneKit.Get(hudManager, "_flash")).gameObject);
             // The end-run panel's buttons go back to the menu, the second straight into a new run.
             UdEndRunPanel endRun = (UdEndRunPanel)SceneKit.Get(hudManager, "_endRunPanel");
             ((Button)SceneKit.Get(endRun, "_homeButton")).onClick.AddListener(() => hudManager.ReturnToMainMenu(false));
