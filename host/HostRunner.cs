@@ -69,6 +69,13 @@ namespace Host
                 case "space": Key(KeyCode.Space); break;
                 case "escape": Key(KeyCode.Escape); break;
                 case "tap": Tap(); break;
+                case "tilt":
+                    float tilt;
+                    if (words.Length > 1 && float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out tilt))
+                    {
+                        Input.StandInSetAcceleration(new Vector3(tilt, 0f, 0f));
+                    }
+                    break;
                 case "swipe": Swipe(words.Length > 1 ? words[1] : string.Empty); break;
                 case "click": Click(words.Length > 1 ? words[1] : string.Empty); break;
                 case "type": Type(words.Length > 1 ? words[1] : string.Empty, words.Length > 2 ? words[2] : string.Empty); break;

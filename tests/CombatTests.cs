@@ -30,10 +30,14 @@ namespace Tests
         public static UdGun Gun => (UdGun)SceneKit.Get(Player, "_gun");
         public static int KillCash => Game.CoinsValue * UdPlayerData.Instance.BaseCreditMultiplier;
 
-        public static void Build(Action<UdSettings> settings = null)
+        public static void Build(Action<UdSettings> settings = null, Action<UdPlayerData> player = null)
         {
             Host = new HostRunner(TextWriter.Null);
-            KoEvents.RegisterEventListener(UdPlayerData.PLAYER_DATA_LOADED, returning, e => UdPlayerData.Instance.HasDoneTutorial = 1);
+            KoEvents.RegisterEventListener(UdPlayerData.PLAYER_DATA_LOADED, returning, e =>
+            {
+                UdPlayerData.Instance.HasDoneTutorial = 1;
+                player?.Invoke(UdPlayerData.Instance);
+            });
             Host.Boot();
             for (int i = 0; i < 60 && !(Engine.ActiveScene == "Main Menu" && Game.PlayerArtIsLoaded && EsCamera.ActiveInstance != null
                 && Game.PlayerAnimator.GetCurrentAnimatorStateInfo(0).IsName("HoldGun")); i++)
@@ -235,6 +239,63 @@ namespace Tests
             Assert.Equal(1, Killed);
             Assert.Equal(ammo - 1, gun.CurrentAmmo);
             Assert.Equal(ammo > 1, gun.gameObject.activeInHierarchy);
+        }
+
+        // A shot bullet still in the world when the end panel's home clears the level goes back to its pool (it crashed once in
+        // UdMovingBullet.ReturnToPool); the menu comes back.
+        [Fact]
+        public void ClearingTheLevelAfterShootingReturnsToTheMenu()
+        {
+            CombatRig.Build();
+            CombatRig.Pick(CombatRig.FromPool<UdAmmoPickUp>(UdZombieItemSpawnerManager.Instance, "_ammoPool"));
+            int ammo = CombatRig.Gun.CurrentAmmo;
+            CombatRig.Zombie(E_ZombieType.Regular, 1, 15f);
+            for (int i = 0; i < 90 && CombatRig.Gun.CurrentAmmo == ammo; i++)
+            {
+                Engine.Step();
+            }
+            Assert.NotEmpty(UnityEngine.Object.FindObjectsOfType<UdBullet>());
+
+            UdHudManager.Instance.ReturnToMainMenu(false);
+            for (int i = 0; i < 30 && CombatRig.Game.currentGameState != E_GameState.Menu; i++)
+            {
+                Engine.RunSeconds(0.5f);
+            }
+
+            Assert.Equal(E_GameState.Menu, CombatRig.Game.currentGameState);
+        }
+
+        // J23: running on reaches the VAN_START zone; its van pick-up (built from the equipped armour, guns and wheels) turns the
+        // run into the van: tilt steers it, and when its time ends the run goes on on the secondary path ("AfterVan").
+        [Fact]
+        public void VanPickupDrivesTiltsShootsAndEndsOnTheSecondaryPath()
+        {
+            CombatRig.Build(null, data => { data.EquippedVanArmor = "armour_1"; data.EquippedVanGuns = "gatlinggun"; });
+            EsSplineMover mover = EsLevelManager.Instance.SplineMover;
+            for (int i = 0; i < 120 && CombatRig.Game.currentGameState != E_GameState.MurderVan; i++)
+            {
+                Engine.RunSeconds(0.5f);
+            }
+            Assert.Equal(E_GameState.MurderVan, CombatRig.Game.currentGameState);
+            Assert.NotNull(UdMurderVan._vanObject.GetComponentInChildren<UdMurderVanHeadlights>());
+            EsPath path = EsLevelManager.Instance.Path;
+            Engine.RunSeconds(3.5f);
+            Assert.NotNull(EsLevelManager.Instance.SecondaryPath);
+
+            Input.StandInSetAcceleration(new Vector3(0.4f, 0f, 0f));
+            Engine.RunSeconds(0.3f);
+            Input.StandInSetAcceleration(Vector3.zero);
+            Assert.True(mover.FreeLaneOffset > 0.5f);
+            Assert.NotNull(UdMurderVan._vanObject.GetComponentInChildren<UdMurderVanGun>());
+
+            for (int i = 0; i < 60 && CombatRig.Game.currentGameState != E_GameState.Run; i++)
+            {
+                Engine.RunSeconds(0.5f);
+            }
+            Assert.Equal(E_GameState.Run, CombatRig.Game.currentGameState);
+            Assert.NotSame(path, EsLevelManager.Instance.Path);
+            Assert.Null(EsLevelManager.Instance.SecondaryPath);
+            Assert.False(UdMurderVan._vanObject.activeSelf);
         }
 
         // J20: an ammo pack reloads the gun by its pack size (and draws it), up to the gun's ammo.

@@ -143,7 +143,7 @@ namespace Tests
         public void CheckpointShopSellsForEnoughCoinsThenTheRunTakesTheTurn(int coins, bool sold)
         {
             Start();
-            for (int i = 0; i < 120 && State == E_GameState.Run; i++)
+            for (int i = 0; i < 120 && (State == E_GameState.Run || State == E_GameState.MurderVan); i++)
             {
                 host.Command("wait 1");
             }
