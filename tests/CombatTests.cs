@@ -23,6 +23,7 @@ namespace Tests
         }
 
         private static readonly Listener returning = new Listener();
+        public static readonly KoEventListener Events = new Listener();
         public static HostRunner Host;
         public static UdGameManager Game => UdGameManager.Instance;
         public static UdScoreManager Score => UdScoreManager.Instance;
@@ -49,6 +50,8 @@ namespace Tests
             Assert.Equal(E_GameState.Run, Game.currentGameState);
             Assert.True(Score.Enabled);
             settings?.Invoke(Game.Settings);
+            // The player runs straight on: the level's randomly chosen obstacle zones would end longer runs.
+            Game.ObstacleInvunrability = 1000;
         }
 
         // A zombie from its pool as a tile's spawner gives it, placed ahead of (or, off the track, beside) the player.
@@ -84,6 +87,24 @@ namespace Tests
         public static T FromPool<T>(object owner, string pool) where T : Component
         {
             return ((KoPool)SceneKit.Get(owner, pool)).Spawn<T>(EsLevelManager.Instance.WorldParent, true);
+        }
+
+        // What a tile's item spawner lays when its odds pick only that kind of item.
+        public static T Item<T>(E_ItemType kind) where T : Component
+        {
+            var go = new GameObject("ItemSpawner");
+            go.SetActive(false);
+            go.transform.SetParent(EsLevelManager.Instance.WorldParent);
+            go.transform.position = Player.transform.position + new Vector3(40f, 0f, 0f);
+            UdItemSpawner spawner = go.AddComponent<UdItemSpawner>();
+            SceneKit.Set(spawner, "_itemTypeOdds", Enumerable.Range(0, 4).Select(i => i == (int)kind ? 1 : 0).ToArray());
+            foreach (string odds in new[] { "_weaponsOdds", "_specialWeaponsOdds", "_powerUpsOdds" })
+            {
+                SceneKit.Set(spawner, odds, new[] { 1 });
+            }
+            go.SetActive(true);
+            Engine.Step();
+            return go.GetComponentInChildren<T>();
         }
 
         public static UdPowerUp PowerUp(E_PowerUpType type)
@@ -266,11 +287,14 @@ namespace Tests
         }
 
         // J23: running on reaches the VAN_START zone; its van pick-up (built from the equipped armour, guns and wheels) turns the
-        // run into the van: tilt steers it, and when its time ends the run goes on on the secondary path ("AfterVan").
+        // run into the van: its gun shoots a zombie ahead in the next lane (it threw on every non-zombie collider in its range),
+        // tilt steers it, and when its time ends the run goes on on the secondary path ("AfterVan").
         [Fact]
         public void VanPickupDrivesTiltsShootsAndEndsOnTheSecondaryPath()
         {
             CombatRig.Build(null, data => { data.EquippedVanArmor = "armour_1"; data.EquippedVanGuns = "gatlinggun"; });
+            int fired = 0;
+            KoEvents.RegisterEventListener("VAN_WEAPON_FIRES", CombatRig.Events, e => fired++);
             EsSplineMover mover = EsLevelManager.Instance.SplineMover;
             for (int i = 0; i < 120 && CombatRig.Game.currentGameState != E_GameState.MurderVan; i++)
             {
@@ -281,12 +305,16 @@ namespace Tests
             EsPath path = EsLevelManager.Instance.Path;
             Engine.RunSeconds(3.5f);
             Assert.NotNull(EsLevelManager.Instance.SecondaryPath);
+            UdZombie zombie = CombatRig.Zombie(E_ZombieType.Regular, 1, 30f);
+            zombie.transform.position += new Vector3(2.5f, 0f, 0f);
+            Engine.RunSeconds(0.6f);
+            Assert.IsType<UdDeadState>(zombie.State);
+            Assert.NotEqual(0, fired);
 
             Input.StandInSetAcceleration(new Vector3(0.4f, 0f, 0f));
             Engine.RunSeconds(0.3f);
             Input.StandInSetAcceleration(Vector3.zero);
             Assert.True(mover.FreeLaneOffset > 0.5f);
-            Assert.NotNull(UdMurderVan._vanObject.GetComponentInChildren<UdMurderVanGun>());
 
             for (int i = 0; i < 60 && CombatRig.Game.currentGameState != E_GameState.Run; i++)
             {

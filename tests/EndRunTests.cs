@@ -22,9 +22,12 @@ namespace Tests
         private static Vector3 Mover => EsLevelManager.Instance.SplineMover.transform.position;
         private static E_GameState State => Game.currentGameState;
 
-        // A returning player (both tutorials done, revived before unless firstDeath) starts a run with the play button.
-        private void Start(bool firstDeath = false)
+        // A returning player (both tutorials done, revived before unless firstDeath) starts a run with the play button,
+        // on a track without the level's obstacle tiles and, unless humans, without the zombie level's humans.
+        private void Start(bool firstDeath = false, bool humans = false)
         {
+            RunTests.OffTrack("Data/Level", "Obstacles");
+            RunTests.OffTrack("Data/ZombieLevel", humans ? "ZombieRoad" : "Humans");
             KoEvents.RegisterEventListener(UdPlayerData.PLAYER_DATA_LOADED, this, e =>
             {
                 Player.HasDoneTutorial = Player.HasDoneZombieTutorial = 1;
@@ -135,6 +138,29 @@ namespace Tests
             Assert.Equal(E_GameMode.Human, Game.GameMode);
         }
 
+        // J25: in zombie mode the player eats the level's humans: the brains meter rises and the human counts.
+        [Fact]
+        public void ZombieModeEatsAHuman()
+        {
+            Start(humans: true);
+            RunIntoObstacle();
+            host.Command("wait 15");
+            Assert.Equal(E_GameMode.Zombie, Game.GameMode);
+            int eaten = 0;
+            KoEvents.RegisterEventListener("HUMAN_EATEN", this, e => eaten++);
+            float before = 0f;
+            for (int i = 0; i < 150 && eaten == 0 && State == E_GameState.Run; i++)
+            {
+                before = Brains;
+                host.Command("wait 0.2");
+            }
+            Assert.Equal(1, eaten);
+            Assert.True(Brains > before);
+            Assert.Equal(1, UdScoreManager.Instance.HumanThisRunKilled);
+        }
+
+        private static float Brains => (float)SceneKit.Get(Game.Character, "_currentBrains");
+
         // J24: running reaches the checkpoint; its screens lead to the shop, which sells only for enough coins;
         // closing the shop takes the turn and the run goes on past it.
         [Theory]
@@ -148,6 +174,7 @@ namespace Tests
                 host.Command("wait 1");
             }
             Assert.Equal(E_GameState.Checkpoint, State);
+            Assert.Contains("ProgressText: ", HostRunner.Screen());
             Assert.True(host.Click("MissionsContinue"));
             host.Command("wait 1");
             Assert.True(host.Click("RewardContinue"));
@@ -156,6 +183,7 @@ namespace Tests
             Player.AddItem("coins", coins - Player.NumItem("coins"));
             Assert.True(host.Click("DoubleKillBuy"));
             Assert.Equal(sold ? coins - Game.Settings.GameplaySettings.PowerUpPrice : coins, Player.NumItem("coins"));
+            Assert.Equal(!sold, HostRunner.Screen().Contains("BuyCoinPack"));
             Assert.True(host.Click("ShopClose"));
             host.Command("wait 2");
             Assert.Equal(E_GameState.Run, State);

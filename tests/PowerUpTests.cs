@@ -1,7 +1,10 @@
 // Power-ups (J21): picked through the pickup trigger, timed by UdPowerUpManager with character and run bonuses.
 using System;
+using System.Linq;
 using EndlessEngine;
+using PrideLin;
 using UndeadCityRun;
+using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
 
@@ -74,6 +77,34 @@ namespace Tests
             Engine.RunSeconds(Math.Abs(doubleKill - boombox) + 0.5f);
             Assert.Equal(0, CombatRig.Score.Bonus);
             Assert.False(CombatRig.Player.Boombox.gameObject.activeSelf);
+        }
+
+        // J19: an item spawner's special weapon (the RollerBlades tier pools roller blades and pushers): the blades speed the
+        // run up until their timer runs out; the pusher blocks jumping while held.
+        [Fact]
+        public void SpecialWeaponsFromItemSpawnersSpeedUpTimeOutAndBlockJumps()
+        {
+            CombatRig.Build();
+            EsSplineMover mover = EsLevelManager.Instance.SplineMover;
+            UdSpecialWeapon[] specials = { CombatRig.Item<UdSpecialWeapon>(E_ItemType.SpecialWeapon), CombatRig.Item<UdSpecialWeapon>(E_ItemType.SpecialWeapon) };
+            float speed = mover.Speed;
+            float duration = UdPowerUpManager.Instance.GetSpecialBaseDuration(E_SpecialWeaponType.RollerBlades) + UdPowerUpManager.Instance.GetSpecialUpgradeDuration();
+
+            UdSpecialWeapon blades = CombatRig.Pick(specials.OfType<UdRollerBlades>().Single());
+            Assert.Same(blades, CombatRig.Player.Weapon);
+            Assert.Equal(speed + 5f, mover.Speed, 1);
+            Engine.RunSeconds(duration - 1f);
+            Assert.Same(blades, CombatRig.Player.Weapon);
+            for (int i = 0; i < 20 && CombatRig.Player.Weapon != null; i++)
+            {
+                Engine.RunSeconds(0.5f);
+            }
+            Assert.Null(CombatRig.Player.Weapon);
+            Assert.True(mover.Speed < speed + 1f);
+
+            UdSpecialWeapon pusher = CombatRig.Pick(specials.OfType<UdPusher>().Single());
+            Assert.Same(pusher, CombatRig.Player.Weapon);
+            Assert.False(KoSingleton<EsInputManager>.Instance.IsInputEnabled("swipe_jump"));
         }
     }
 }

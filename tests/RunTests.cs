@@ -21,8 +21,9 @@ namespace Tests
         private static Vector3 Mover => Level.SplineMover.transform.position;
 
         // Boots to the main menu; a returning player (tutorial done) gets the level past the tutorial zone.
-        private void Boot(bool returning)
+        private void Boot(bool returning, params string[] offTrack)
         {
+            OffTrack("Data/Level", offTrack.Length > 0 ? offTrack : new[] { "Obstacles" });
             if (returning)
             {
                 KoEvents.RegisterEventListener(UdPlayerData.PLAYER_DATA_LOADED, this, e => UdPlayerData.Instance.HasDoneTutorial = 1);
@@ -37,10 +38,19 @@ namespace Tests
             Assert.True(Game.PlayerArtIsLoaded);
         }
 
-        // Starts a run as the play button does and waits until the start animation hands over to the Run state.
-        private void Start(bool returning = true)
+        // The tests choose their track: the named zones of that level data are never picked (Resources keeps the loaded asset).
+        internal static void OffTrack(string level, params string[] zones)
         {
-            Boot(returning);
+            foreach (EsZone zone in Resources.Load<EsLevelData>(level).Zones.Where(z => zones.Contains(z.Name)))
+            {
+                zone.DifficultyLevels = new bool[zone.DifficultyLevels.Length];
+            }
+        }
+
+        // Starts a run as the play button does and waits until the start animation hands over to the Run state.
+        private void Start(bool returning = true, params string[] offTrack)
+        {
+            Boot(returning, offTrack);
             Assert.True(host.Click("PlayButton"));
             for (int i = 0; i < 20 && Game.currentGameState != E_GameState.Run; i++)
             {
@@ -162,6 +172,32 @@ namespace Tests
             Assert.Equal(front ? E_GameState.Dead : E_GameState.Run, Game.currentGameState);
             Assert.Equal(!front, Level.PlayerPhysic.IsNearMissing);
             Assert.False(box.enabled);
+        }
+
+        // J17: the obstacle tile (here right after the two start tiles) lays a barrier across the middle lane and a zombie in
+        // the left one; running on into the barrier kills, a lane change to the right passes it.
+        [Theory]
+        [InlineData(false, E_GameState.Dead)]
+        [InlineData(true, E_GameState.Run)]
+        public void ObstacleTileKillsUnlessDodged(bool dodge, E_GameState after)
+        {
+            Start(true, "StraightLong", "AfterVan");
+            GameObject tile = Level.Path.GetTile(2).TileGO;
+            Assert.StartsWith("obstacles", tile.name);
+            Collider barrier = tile.GetComponentsInChildren<Collider>().Single(c => c.gameObject.layer == LayerMask.NameToLayer("Obstacle"));
+            Transform zombieSide = tile.GetComponentInChildren<UdZombieSpawner>().transform;
+            Assert.Contains(Object.FindObjectsOfType<UdZombie>(), z => z.spawner.transform == zombieSide);
+            if (dodge)
+            {
+                // Away from the zombie's lane (a mirrored tile has it on the right).
+                host.Command(zombieSide.localPosition.x < 0f ? "right" : "left");
+            }
+            for (int i = 0; i < 60 && Game.currentGameState == E_GameState.Run && barrier.transform.position.z > Mover.z - 3f; i++)
+            {
+                host.Command("wait 0.25");
+            }
+            Assert.Equal(after, Game.currentGameState);
+            Assert.Equal(!dodge, !barrier.enabled);
         }
 
         // J17: a spawner on a tile places its row of pick-ups from the named pool.

@@ -50,7 +50,7 @@ namespace Host.Scenes
             SceneKit.Set(game, "_playerSpeedIncreaser", SceneKit.Add<EsCurveIncreaser>(managers));
             SceneKit.Set(game, "_playerPrefab", Resources.Load<GameObject>("Prefabs/Player"));
             SceneKit.Set(game, "_levelData", Resources.Load<EsLevelData>("Data/Level"));
-            SceneKit.Set(game, "_zombieLevelData", Resources.Load<EsLevelData>("Data/Level"));
+            SceneKit.Set(game, "_zombieLevelData", Resources.Load<EsLevelData>("Data/ZombieLevel"));
             SceneKit.Set(game, "_zombieController", Resources.Load<RuntimeAnimatorController>("Animators/ZombiePlayer"));
             SceneKit.Set(game, "_menuArtTile", SceneKit.Child(managers, "MenuArtTile"));
             SceneKit.Add<UdStatTracker>(managers);
@@ -92,6 +92,11 @@ namespace Host.Scenes
                 SceneKit.Set(pool, "_objectToPool", Resources.Load<GameObject>("Prefabs/PowerUps/" + type));
                 SceneKit.Set(pool, "_powerUpType", type);
             }
+            // Item spawners' special weapons: the RollerBlades tier (its one spawner pools roller blades and pushers).
+            GameObject specials = SceneKit.Child(managers, "SpecialWeapons");
+            UdSpecialWeaponSpawner special = SceneKit.Add<UdSpecialWeaponSpawner>(specials);
+            SceneKit.Set(special, "_weaponPools", new[] { Pool(specials, "Prefabs/Weapons/RollerBlades", 1), Pool(specials, "Prefabs/Weapons/Pusher", 1) });
+            SceneKit.Set(SceneKit.Add<UdSpecialWeaponTierSpawner>(specials), "_spawners", new UdWeaponSpawnerBase[] { special });
             UdHumanMeatSpawnerManager humans = SceneKit.Add<UdHumanMeatSpawnerManager>(managers);
             SceneKit.Set(humans, "_humanPools", new[] { Pool(managers, "Prefabs/Human", 1) });
             SceneKit.Add<UdRunBonusManager>(managers);

@@ -80,6 +80,8 @@ namespace Host.Scenes
             // Each checkpoint screen steps on with its continue button; the shop's close button ends shopping.
             UdMissionsPanel missions = SceneKit.Add<UdMissionsPanel>(SceneKit.Child(checkpoint, "MissionsPanel"));
             missions.cpPanel = checkpointPanel;
+            SceneKit.Set(missions, "missionTab", Resources.Load<GameObject>("UI/MissionTab"));
+            SceneKit.Set(missions, "_missionPanel", SceneKit.Child(missions.gameObject, "Tabs").transform);
             Button missionsContinue = SceneKit.ButtonNamed(missions.gameObject, "MissionsContinue");
             SceneKit.Set(missions, "_continueButton", missionsContinue);
             missions.continueButton = missionsContinue.gameObject;
@@ -104,9 +106,18 @@ namespace Host.Scenes
             GameObject pauseMenu = SceneKit.Child(hud, "PauseMenu", false);
             SceneKit.Add<UdPauseButton>(SceneKit.ButtonNamed(pauseMenu, "ResumeButton").gameObject);
             SceneKit.Set(hudManager, "_pauseMenu", pauseMenu);
+            // The pause menu's missions panel lists the missions with the same tab prefab.
+            UdMissionsPanel pauseMissions = SceneKit.Add<UdMissionsPanel>(SceneKit.Child(hud, "PauseMissionsPanel"));
+            pauseMissions.cpPanel = checkpointPanel;
+            SceneKit.Set(pauseMissions, "missionTab", Resources.Load<GameObject>("UI/MissionTab"));
+            SceneKit.Set(pauseMissions, "_missionPanel", SceneKit.Child(pauseMissions.gameObject, "Tabs").transform);
+            SceneKit.Wire(pauseMissions);
+            SceneKit.Set(hudManager, "_pauseMissionsPanel", pauseMissions);
             SceneKit.Wire(hudManager);
             // The flash is a coloured screen overlay: the HUD tints its Image.
             SceneKit.Add<Image>(((Component)SceneKit.Get(hudManager, "_flash")).gameObject);
+            // The zombie HUD's brain meter pulses through its container's Animator when a human is eaten.
+            SceneKit.Add<Animator>((GameObject)SceneKit.Get(SceneKit.Get(hudManager, "_hudZombie"), "brainometerContainer"));
             // The end-run panel's buttons go back to the menu, the second straight into a new run.
             UdEndRunPanel endRun = (UdEndRunPanel)SceneKit.Get(hudManager, "_endRunPanel");
             ((Button)SceneKit.Get(endRun, "_homeButton")).onClick.AddListener(() => hudManager.ReturnToMainMenu(false));

@@ -248,13 +248,13 @@ namespace UndeadCityRun
         }
 
         /// <summary>
-        /// GetComponent can return null for colliders without a UdZombie. Such entries are skipped
-        /// by the health check, which would then dereference null.
+        /// GetComponent returns null for colliders without a UdZombie (ground, pick-ups, a zombie's
+        /// own triggers); those are left out, else the health check would dereference null.
         /// </summary>
         private void OnTriggerEnter(Collider collider)
         {
             UdZombie zombie = collider.gameObject.GetComponent<UdZombie>();
-            if (!zombies.Contains(zombie))
+            if (zombie != null && !zombies.Contains(zombie))
                 zombies.Add(zombie);
         }
 

@@ -7,9 +7,9 @@ using Sdk;
 
 public class GooglePurchase
 {
-    public string orderId;
+    internal string orderId;
     public string productId;
-    public long purchaseTime;
+    internal long purchaseTime;
     public string purchaseToken;
     public string developerPayload;
     public string originalJson;

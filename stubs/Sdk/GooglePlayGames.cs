@@ -26,7 +26,7 @@ namespace GooglePlayGames.Native.PInvoke
 
 namespace GooglePlayGames.Native.Cwrapper
 {
-    public static class Types
+    internal static class Types
     {
     }
 }

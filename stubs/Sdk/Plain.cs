@@ -41,7 +41,7 @@ public static class RateMyApp
 
 namespace DG.Tweening
 {
-    public static class DOTween
+    internal static class DOTween
     {
     }
 }

@@ -38,7 +38,7 @@ namespace SimpleJSON
         /// <summary>
         /// A plain value's text; empty for null, arrays and objects.
         /// </summary>
-        public string Value
+        internal string Value
         {
             get { return token is JValue && token.Type != JTokenType.Null ? (string)token : string.Empty; }
         }

@@ -8,7 +8,7 @@ public class SupersonicPlacement
     private readonly string rewardName;
     private readonly int rewardAmount;
 
-    public SupersonicPlacement(string placementName, string rewardName, int rewardAmount)
+    internal SupersonicPlacement(string placementName, string rewardName, int rewardAmount)
     {
         this.placementName = placementName;
         this.rewardName = rewardName;
@@ -59,7 +59,7 @@ public static class SupersonicEvents
 
 public class Supersonic
 {
-    public const string DEFAULT_PLACEMENT = "DefaultRewardedVideo";
+    internal const string DEFAULT_PLACEMENT = "DefaultRewardedVideo";
 
     private static bool available;
 

@@ -12,9 +12,8 @@ namespace PlayFab.ClientModels
 
     public enum CloudScriptRevisionOption
     {
-        Live,
-        Latest,
-        Specific
+        Live = 0,
+        Specific = 2
     }
 
     public class PlayFabResultCommon<TRequest>

@@ -1,6 +1,5 @@
 // Stand-in for the PlayFab SDK: settings, error type and error codes.
 using System.Collections.Generic;
-using System.Text;
 
 namespace PlayFab
 {
@@ -13,7 +12,6 @@ namespace PlayFab
     public enum PlayFabErrorCode
     {
         Unknown,
-        Success,
         InvalidParams,
         AccountNotFound,
         AccountBanned,
@@ -38,18 +36,5 @@ namespace PlayFab
         public PlayFabErrorCode Error;
         public string ErrorMessage;
         public Dictionary<string, List<string>> ErrorDetails;
-
-        public string GenerateErrorReport()
-        {
-            StringBuilder report = new StringBuilder(ErrorMessage);
-            if (ErrorDetails != null)
-            {
-                foreach (KeyValuePair<string, List<string>> detail in ErrorDetails)
-                {
-                    report.Append("\n").Append(detail.Key).Append(": ").Append(string.Join(", ", detail.Value));
-                }
-            }
-            return report.ToString();
-        }
     }
 }

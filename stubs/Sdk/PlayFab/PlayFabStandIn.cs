@@ -114,7 +114,7 @@ namespace PlayFab
         /// <summary>
         /// Test hook standing for the console: adds an item to a catalogue (null names the primary catalogue).
         /// </summary>
-        public static void AddCatalogItem(string catalogVersion, CatalogItem item)
+        internal static void AddCatalogItem(string catalogVersion, CatalogItem item)
         {
             string key = catalogVersion ?? string.Empty;
             if (!State.Catalogs.ContainsKey(key))
@@ -128,7 +128,7 @@ namespace PlayFab
         /// <summary>
         /// Test hook standing for the console: grants an item to a player's inventory and returns its instance id.
         /// </summary>
-        public static string GrantItem(string playFabId, string itemId, int? remainingUses = null)
+        internal static string GrantItem(string playFabId, string itemId, int? remainingUses = null)
         {
             ItemInstance item = new ItemInstance
             {
@@ -144,7 +144,7 @@ namespace PlayFab
         /// <summary>
         /// Test hook standing for the console: publishes a title news item.
         /// </summary>
-        public static void AddNews(string title, string body)
+        internal static void AddNews(string title, string body)
         {
             State.News.Add(new TitleNewsItem { Timestamp = DateTime.UtcNow, NewsId = Guid.NewGuid().ToString("N"), Title = title, Body = body });
             Save();

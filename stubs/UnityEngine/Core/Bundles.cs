@@ -39,7 +39,7 @@ namespace UnityEngine
 
         public T LoadAsset<T>(string name) where T : Object => (T)LoadAsset(name, typeof(T));
 
-        public Object LoadAsset(string name, Type type)
+        internal Object LoadAsset(string name, Type type)
         {
             if (destroyed)
             {

@@ -12,7 +12,7 @@ namespace UnityEngine.StandIn
         private static bool pendingAdditive;
 
         // Real seconds one frame lasts on the game clock; scaled frame time is FrameDelta * Time.timeScale.
-        public static float FrameDelta { get; set; } = 1f / 30f;
+        internal static float FrameDelta { get; set; } = 1f / 30f;
 
         // Receives every Debug/engine log line; by default prints to the console.
         public static Action<LogType, string> Log { get; set; } = DefaultLog;
@@ -20,7 +20,7 @@ namespace UnityEngine.StandIn
         public static string ActiveScene { get; private set; } = string.Empty;
         public static bool QuitRequested { get; internal set; }
         public static NetworkReachability Reachability { get; set; } = NetworkReachability.NotReachable;
-        public static SystemLanguage Language { get; set; } = SystemLanguage.English;
+        internal static SystemLanguage Language { get; set; } = SystemLanguage.English;
 
         private static void DefaultLog(LogType type, string message)
         {

@@ -6,8 +6,8 @@ namespace UnityEngine
     public static class Mathf
     {
         private const float PI = (float)Math.PI;
-        public const float Deg2Rad = PI / 180f;
-        public const float Rad2Deg = 180f / PI;
+        internal const float Deg2Rad = PI / 180f;
+        internal const float Rad2Deg = 180f / PI;
 
         public static float Abs(float f) => Math.Abs(f);
         public static int Abs(int value) => Math.Abs(value);
@@ -27,9 +27,6 @@ namespace UnityEngine
         public static int Max(int a, int b) => a > b ? a : b;
 
         public static float Clamp(float value, float min, float max) =>
-            value < min ? min : (value > max ? max : value);
-
-        public static int Clamp(int value, int min, int max) =>
             value < min ? min : (value > max ? max : value);
 
         public static float Clamp01(float value) => value < 0f ? 0f : (value > 1f ? 1f : value);

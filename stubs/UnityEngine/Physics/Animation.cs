@@ -8,7 +8,7 @@ namespace UnityEngine
     public class RuntimeAnimatorController : Object
     {
         [Serializable]
-        public class State
+        internal class State
         {
             public string name;
             // Trigger parameter that enters this state from any state (consumed on entry).
@@ -23,8 +23,8 @@ namespace UnityEngine
             public List<string> behaviours = new List<string>();
         }
 
-        public string defaultState;
-        public List<State> states = new List<State>();
+        internal string defaultState;
+        internal List<State> states = new List<State>();
 
         internal State Find(string stateName)
         {
@@ -190,7 +190,7 @@ namespace UnityEngine
             new AnimatorStateInfo((current ?? controller?.Default)?.name);
 
         // Called by the frame loop once per frame.
-        public static void StandInUpdateAll(float dt)
+        internal static void StandInUpdateAll(float dt)
         {
             foreach (Animator a in Object.FindObjectsOfType<Animator>())
             {

@@ -51,7 +51,7 @@ namespace UnityEngine
     public class SphereCollider : Collider
     {
         public Vector3 center;
-        public float radius = 0.5f;
+        internal float radius = 0.5f;
 
         internal override Vector3 LocalCenter => center;
 

@@ -16,9 +16,6 @@ namespace UnityEngine
 
         public int value;
 
-        public static implicit operator int(LayerMask mask) => mask.value;
-        public static implicit operator LayerMask(int mask) => new LayerMask { value = mask };
-
         public static int NameToLayer(string layerName)
         {
             if (!string.IsNullOrEmpty(layerName))

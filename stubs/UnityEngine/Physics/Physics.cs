@@ -14,8 +14,8 @@ namespace UnityEngine
 
     public struct Ray
     {
-        public Vector3 origin;
-        public Vector3 direction;
+        internal Vector3 origin;
+        internal Vector3 direction;
 
         public Ray(Vector3 origin, Vector3 direction)
         {
@@ -27,8 +27,8 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Vector3 point;
-        public Vector3 normal;
-        public float distance;
+        internal Vector3 normal;
+        internal float distance;
         public Collider collider;
     }
 
@@ -144,7 +144,7 @@ namespace UnityEngine
 
         // Called by the frame loop after FixedUpdate: moves the bodies, then sends contact messages
         // and pushes dynamic bodies out of solid colliders along the axis of least overlap.
-        public static void StandInSimulate(float dt)
+        internal static void StandInSimulate(float dt)
         {
             foreach (Rigidbody rb in Object.FindObjectsOfType<Rigidbody>())
             {

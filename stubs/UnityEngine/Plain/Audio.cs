@@ -24,9 +24,7 @@ namespace UnityEngine
 
     public enum AudioRolloffMode
     {
-        Logarithmic = 0,
-        Linear = 1,
-        Custom = 2
+        Logarithmic = 0
     }
 
     /// <summary>Plays for the clip's length at its pitch (in real time), or until Stop when looping.</summary>

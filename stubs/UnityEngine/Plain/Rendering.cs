@@ -7,10 +7,7 @@ namespace UnityEngine.Rendering
 {
     public enum AmbientMode
     {
-        Skybox = 0,
-        Trilight = 1,
-        Flat = 3,
-        Custom = 4
+        Flat = 3
     }
 }
 
@@ -202,9 +199,7 @@ namespace UnityEngine
 
     public enum LightShadows
     {
-        None = 0,
-        Hard = 1,
-        Soft = 2
+        None = 0
     }
 
     public sealed class Light : Behaviour
@@ -222,7 +217,6 @@ namespace UnityEngine
     public enum FogMode
     {
         Linear = 1,
-        Exponential = 2,
         ExponentialSquared = 3
     }
 
@@ -251,8 +245,6 @@ namespace UnityEngine
 
     public enum LightmapsMode
     {
-        NonDirectional = 0,
-        CombinedDirectional = 1,
         SeparateDirectional = 2
     }
 

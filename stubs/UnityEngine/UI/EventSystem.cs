@@ -57,14 +57,14 @@ namespace UnityEngine.EventSystems
 
     public class BaseEventData
     {
-        public BaseEventData(EventSystem eventSystem)
+        internal BaseEventData(EventSystem eventSystem)
         {
         }
     }
 
     public class PointerEventData : BaseEventData
     {
-        public PointerEventData(EventSystem eventSystem) : base(eventSystem)
+        internal PointerEventData(EventSystem eventSystem) : base(eventSystem)
         {
         }
 

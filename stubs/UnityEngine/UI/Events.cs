@@ -11,7 +11,7 @@ namespace UnityEngine.Events
 
     /// <summary>A listener stored with the event's serialized data: a method name on a target object.</summary>
     [Serializable]
-    public class PersistentCall
+    internal class PersistentCall
     {
         public Object target;
         public string methodName;
@@ -30,12 +30,12 @@ namespace UnityEngine.Events
 
         // As Unity's event system does with a handler that throws: the exception is logged, the event's
         // remaining listeners are skipped and the program goes on.
-        protected static void Logged(Exception e)
+        private protected static void Logged(Exception e)
         {
             Debug.LogException(e is TargetInvocationException && e.InnerException != null ? e.InnerException : e);
         }
 
-        protected void InvokePersistent(params object[] args)
+        private protected void InvokePersistent(params object[] args)
         {
             if (m_PersistentCalls == null)
             {
