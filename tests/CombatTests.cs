@@ -39,12 +39,7 @@ namespace Tests
                 UdPlayerData.Instance.HasDoneTutorial = 1;
                 player?.Invoke(UdPlayerData.Instance);
             });
-            Host.Boot();
-            for (int i = 0; i < 60 && !(Engine.ActiveScene == "Main Menu" && Game.PlayerArtIsLoaded && EsCamera.ActiveInstance != null
-                && Game.PlayerAnimator.GetCurrentAnimatorStateInfo(0).IsName("HoldGun")); i++)
-            {
-                Engine.RunSeconds(0.5f);
-            }
+            GameTest.BootToMenu(Host);
             Assert.True(Host.Click("PlayButton"));
             Engine.RunSeconds(3.5f);
             Assert.Equal(E_GameState.Run, Game.currentGameState);

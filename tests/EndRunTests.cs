@@ -33,12 +33,7 @@ namespace Tests
                 Player.HasDoneTutorial = Player.HasDoneZombieTutorial = 1;
                 Player.HasRevivedOnce = firstDeath ? -1 : 0;
             });
-            host.Boot();
-            for (int i = 0; i < 60 && !(Engine.ActiveScene == "Main Menu" && Game.PlayerArtIsLoaded && EsCamera.ActiveInstance != null
-                && Game.PlayerAnimator.GetCurrentAnimatorStateInfo(0).IsName("HoldGun")); i++)
-            {
-                Engine.RunSeconds(0.5f);
-            }
+            GameTest.BootToMenu(host);
             Assert.True(host.Click("PlayButton"));
             host.Command("wait 3.5");
             Assert.Equal(E_GameState.Run, State);

@@ -28,13 +28,7 @@ namespace Tests
             {
                 KoEvents.RegisterEventListener(UdPlayerData.PLAYER_DATA_LOADED, this, e => UdPlayerData.Instance.HasDoneTutorial = 1);
             }
-            host.Boot();
-            // The level has started once the menu state has switched its camera on; the character is ready in its menu pose.
-            for (int i = 0; i < 60 && !(Engine.ActiveScene == "Main Menu" && Game.PlayerArtIsLoaded && EsCamera.ActiveInstance != null
-                && Game.PlayerAnimator.GetCurrentAnimatorStateInfo(0).IsName("HoldGun")); i++)
-            {
-                Engine.RunSeconds(0.5f);
-            }
+            GameTest.BootToMenu(host);
             Assert.True(Game.PlayerArtIsLoaded);
         }
 

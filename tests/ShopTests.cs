@@ -33,11 +33,7 @@ namespace Tests
                     world.Errors.Add(message);
                 }
             };
-            new Host.HostRunner(TextWriter.Null).Boot();
-            for (int i = 0; i < 60 && !(Engine.ActiveScene == "Main Menu" && UdGameManager.Instance.PlayerArtIsLoaded); i++)
-            {
-                Engine.RunSeconds(0.5f);
-            }
+            GameTest.BootToMenu(new Host.HostRunner(TextWriter.Null));
             world.Player = UdPlayerData.Instance;
             Assert.True(world.Player.Initialized, string.Join("\n", world.Errors));
             Engine.RunSeconds(0.5f);

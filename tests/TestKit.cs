@@ -2,6 +2,9 @@
 using System;
 using System.IO;
 using System.Runtime.CompilerServices;
+using EndlessEngine;
+using Host;
+using UndeadCityRun;
 using UnityEngine.StandIn;
 using Xunit;
 
@@ -11,6 +14,7 @@ namespace Tests
 {
     public abstract class GameTest : IDisposable
     {
+        private static readonly Action<UnityEngine.LogType, string> DefaultLog = Engine.Log;
         protected readonly string DataPath;
 
         protected GameTest() : this(null)
@@ -32,8 +36,21 @@ namespace Tests
             Supersonic.StandInSetAvailable(false);
         }
 
+        // Boots through the host and waits until the menu's level has started (its camera is on) and the character
+        // stands ready in its menu pose.
+        internal static void BootToMenu(HostRunner host)
+        {
+            host.Boot();
+            for (int i = 0; i < 60 && !(Engine.ActiveScene == "Main Menu" && UdGameManager.Instance.PlayerArtIsLoaded && EsCamera.ActiveInstance != null
+                && UdGameManager.Instance.PlayerAnimator.GetCurrentAnimatorStateInfo(0).IsName("HoldGun")); i++)
+            {
+                Engine.RunSeconds(0.5f);
+            }
+        }
+
         public virtual void Dispose()
         {
+            Engine.Log = DefaultLog;
             Engine.Reset();
             KoEvents.Shutdown();
             try { Directory.Delete(DataPath, true); } catch (IOException) { }
