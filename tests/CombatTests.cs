@@ -346,8 +346,15 @@ namespace Tests
             CombatRig.Build();
             int kits = UdPlayerData.Instance.NumItem("first aid kit");
 
-            CombatRig.Pick(CombatRig.FromPool<UdFirstAidKitPickUp>(UdZombieItemSpawnerManager.Instance, "_firstAidKitPool"));
-            CombatRig.Pick(CombatRig.FromPool<UdCharacterTokenPickUp>(UdZombieItemSpawnerManager.Instance, "_hipsterTokenPool"));
+            // Dropped as a killed zombie drops its item.
+            Transform drop = new GameObject("Drop").transform;
+            drop.SetParent(EsLevelManager.Instance.WorldParent);
+            Assert.True(UdZombieItemSpawnerManager.Instance.Spawn(drop, E_ZombieItemType.FirstAidKit, null));
+            Assert.True(UdZombieItemSpawnerManager.Instance.Spawn(drop, E_ZombieItemType.CharacterToken, null));
+            foreach (UdIZombiePickUp pickUp in drop.GetComponentsInChildren<UdIZombiePickUp>())
+            {
+                CombatRig.Pick((Component)pickUp);
+            }
 
             Assert.Equal(kits + 1, UdPlayerData.Instance.NumItem("first aid kit"));
             Assert.Equal(1, CombatRig.Score.RunFirstAid);

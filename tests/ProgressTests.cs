@@ -43,7 +43,8 @@ namespace Tests
             Assert.Empty(world.Player.CompletedMissions);
         }
 
-        // J31: one stat jump past two stages records both, so the first stage can be claimed and the next follows.
+        // J31: a stat jump past two stages records the lowest first and the next on the following update, so the first
+        // stage can be claimed and the next follows.
         [Fact]
         public void AchievementJumpingOverAStageRecordsEachStage()
         {
@@ -51,8 +52,10 @@ namespace Tests
             world.Listen(UdAchievementManager.ACHIEVEMENT_CLAIMABLE);
 
             KoEvents.DispatchEvent("PLAYER_MOVED", null, 15000f, 1f);
-
             Assert.True(world.Player.isMissionCompleted("distance_achievement", 0));
+            Assert.False(world.Player.isMissionCompleted("distance_achievement", 1));
+            KoEvents.DispatchEvent("PLAYER_MOVED", null, 1f, 1f);
+
             Assert.True(world.Player.isMissionCompleted("distance_achievement", 1));
             Assert.False(world.Player.isMissionCompleted("distance_achievement", 2));
             Assert.Equal(2, world.Events.Count);

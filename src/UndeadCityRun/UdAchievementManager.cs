@@ -157,7 +157,7 @@ namespace UndeadCityRun
 			if(achievement.currentStage > 0 && !KoSingletonPrefab<UdPlayerData>.Instance.isMissionCompleted(achievement.mission.missionId, achievement.currentStage - 1))
 			{
 				shouldComplete = true;
-				// The lowest unrecorded stage first, so a jump over several stages records each one.
+				// The lowest unrecorded stage first, so a jump over several stages records each one in turn.
 				stageToComplete = KoSingletonPrefab<UdPlayerData>.Instance.nextStage(achievement.mission.missionId, false);
 			}
 			else if (achievement.completion() >= 1)
@@ -181,10 +181,6 @@ namespace UndeadCityRun
 
                     achievementStatusChanged = true;
                     SaveIfNotInGameplay();
-                    if (stageToComplete < achievement.currentStage - 1)
-                    {
-                        CheckCompletion(achievement);
-                    }
 			}
 		}
 				

@@ -143,8 +143,7 @@ namespace UndeadCityRun
         string[] vanGunTypes = new string[VAN_GUN_TYPE_LENGTH];
         string[] obstacleTypes = new string[OBSTACLE_TYPE_LENGTH];
         /// <summary>
-        /// Only Bazooka and RPG are filled, and both map to the same name. Any other shooter type
-        /// gives a null name to PlayAudioEvent.
+        /// Every shooter type maps to the bazooka sound.
         /// </summary>
         string[] shooterTypes = new string[SHOOTER_TYPE_LENGTH];
         string[] humanTypes = new string[HUMAN_TYPE_LENGTH];

@@ -210,8 +210,8 @@ namespace UndeadCityRun
         }
         private void BuyCharacter()
         {
-            // Spends coins, or the character's tokens for a token-priced one; when coins run short, a
-            // coin-pack popup opens with the price.
+            // Spends coins, or the character's tokens for a token-priced one; when the price can't be
+            // met, a coin-pack popup opens with the price.
             if (KoSingletonPrefab<UdPlayerData>.Instance.SubtactItem(_characterSettings.PriceType == UdCharacterSettings.CharacterPriceType.TOKENS ? _characterSettings.Name + "_token" : "coins", _characterSettings.Price))
             {
                 KoSingletonPrefab<UdPlayerData>.Instance.AddItem(_characterSettings.Name, 1, false);

@@ -30,9 +30,9 @@ namespace UndeadCityRun
 			{
 					E_ZombieItemType.CharacterToken, pCollider.gameObject										                                   
 			});
-			// The token item is keyed by the object's name (less the pool clone's suffix), so prefab
-			// names must match the item ids.
-			KoSingletonPrefab<UdPlayerData>.Instance.AddItem(name.Replace("(Clone)", ""), 1);
+			// The token item is keyed by the object's name, so prefab names must match the item
+			// ids.
+			KoSingletonPrefab<UdPlayerData>.Instance.AddItem(name, 1);
 			
 			ReturnToPool();
 		}

@@ -248,8 +248,8 @@ namespace UndeadCityRun
         }
 
         /// <summary>
-        /// GetComponent returns null for colliders without a UdZombie (ground, pick-ups, a zombie's
-        /// own triggers); those are left out, else the health check would dereference null.
+        /// GetComponent returns null for colliders without a UdZombie; those are left out, else the
+        /// health check would dereference null.
         /// </summary>
         private void OnTriggerEnter(Collider collider)
         {

@@ -26,7 +26,7 @@ namespace UndeadCityRun
         private void Start()
         {
             KoPooledObject pooledHighlight = null;
-            // Any weapon type other than ONE_HANDED_WEAPON gets the two-handed highlight.
+            // Any weapon type other than OneHanded gets the two-handed highlight.
             if (_weaponType == E_WeaponType.OneHanded)
             {
                 pooledHighlight = KoSingletonComponent<UdFxManager>.Instance.OneHandedHighlight.Spawn<KoPooledObject>(transform, true);
