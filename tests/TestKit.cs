@@ -34,6 +34,13 @@ namespace Tests
             UnityEngine.Social.Active = null;
             GooglePlayGames.PlayGamesPlatform.StandInSignIn(null, null);
             Supersonic.StandInSetAvailable(false);
+            // The game makes its coroutine launcher once a process (its static constructor); the engine reset took it.
+            if (PrideLin.KoCoroutineLauncher.Instance == null)
+            {
+                var launcher = new UnityEngine.GameObject("Coroutine Launcher").AddComponent<PrideLin.KoCoroutineLauncher>();
+                UnityEngine.Object.DontDestroyOnLoad(launcher.gameObject);
+                typeof(PrideLin.KoCoroutineLauncher).GetField("_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, launcher);
+            }
         }
 
         // Boots through the host and waits until the menu's level has started (its camera is on) and the character

@@ -97,6 +97,16 @@ namespace Host.Scenes
             UdSpecialWeaponSpawner special = SceneKit.Add<UdSpecialWeaponSpawner>(specials);
             SceneKit.Set(special, "_weaponPools", new[] { Pool(specials, "Prefabs/Weapons/RollerBlades", 1), Pool(specials, "Prefabs/Weapons/Pusher", 1) });
             SceneKit.Set(SceneKit.Add<UdSpecialWeaponTierSpawner>(specials), "_spawners", new UdWeaponSpawnerBase[] { special });
+            // Item spawners' melee weapons: one tier spawner per E_WeaponType, each with one weapon spawner.
+            foreach (E_WeaponType type in new[] { E_WeaponType.OneHanded, E_WeaponType.TwoHanded })
+            {
+                GameObject tier = SceneKit.Child(managers, type + "Weapons");
+                UdWeaponSpawner weapons = SceneKit.Add<UdWeaponSpawner>(tier);
+                SceneKit.Set(weapons, "_weaponPools", new[] { Pool(tier, type == E_WeaponType.OneHanded ? "Prefabs/Weapons/Machete" : "Prefabs/Weapons/Sledgehammer", 1) });
+                UdWeaponTierSpawner tierSpawner = SceneKit.Add<UdWeaponTierSpawner>(tier);
+                SceneKit.Set(tierSpawner, "_weaponType", type);
+                SceneKit.Set(tierSpawner, "_spawners", new UdWeaponSpawnerBase[] { weapons });
+            }
             UdHumanMeatSpawnerManager humans = SceneKit.Add<UdHumanMeatSpawnerManager>(managers);
             SceneKit.Set(humans, "_humanPools", new[] { Pool(managers, "Prefabs/Human", 1) });
             SceneKit.Add<UdRunBonusManager>(managers);

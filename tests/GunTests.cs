@@ -1,0 +1,142 @@
+// Guns other than the revolver (laser, bazooka's bombshell, crossbow's arrow) and melee weapons from item spawners (J19).
+using System.Collections;
+using System.Linq;
+using EndlessEngine;
+using Host.Scenes;
+using UndeadCityRun;
+using UnityEngine;
+using UnityEngine.StandIn;
+using Xunit;
+
+namespace Tests
+{
+    public class GunTests : GameTest
+    {
+        private static int Killed => CombatRig.Score.ZombieThisRunKilled;
+
+        // A run whose character carries that gun (set on the character's settings before its art and gun load), drawn by an
+        // ammo pick-up with the given ammo.
+        private static UdGun Armed(string gun, int ammo)
+        {
+            CombatRig.Build(null, data => CombatRig.Game.StartCoroutine(Carry(gun)));
+            UdGun drawn = CombatRig.Gun;
+            Assert.Equal(gun, CombatRig.Player.GunName);
+            CombatRig.Pick(CombatRig.FromPool<UdAmmoPickUp>(UdZombieItemSpawnerManager.Instance, "_ammoPool"));
+            Assert.True(drawn.gameObject.activeInHierarchy);
+            SceneKit.Set(drawn, "_currentAmmo", ammo);
+            return drawn;
+        }
+
+        private static IEnumerator Carry(string gun)
+        {
+            while (CombatRig.Game.Settings == null)
+            {
+                yield return null;
+            }
+            CombatRig.Game.Settings.CharacterSettings["Sheriff"].Gun = gun;
+        }
+
+        // The beam is a trigger along the lane: it kills every zombie in it (a bullet stops at the first), lasts half the
+        // cooldown, and then the laser gun is put away even with ammo left.
+        [Fact]
+        public void LaserBeamKillsEveryZombieInTheLaneThenIsPutAway()
+        {
+            UdGun gun = Armed("Laser Gun", 3);
+            UdZombie near = CombatRig.Zombie(E_ZombieType.Regular, 1, 12f);
+            UdZombie far = CombatRig.Zombie(E_ZombieType.Regular, 1, 20f);
+
+            Engine.RunSeconds(1.5f);
+
+            Assert.IsType<UdDeadState>(near.State);
+            Assert.IsType<UdDeadState>(far.State);
+            Assert.Equal(2, Killed);
+            Assert.Equal(2, gun.CurrentAmmo);
+            Assert.False(gun.gameObject.activeInHierarchy);
+        }
+
+        // A zombie ahead for an arrow to reach its body. Its trigger children (sight, combat) reach out towards the
+        // player, and the stand-in, without the project's layer matrix, lets projectiles meet them: the zombie dies there and
+        // the projectile flies on without ever touching its (then disabled) body. So they are off here.
+        private static UdZombie Target(int health, float ahead)
+        {
+            UdZombie zombie = CombatRig.Zombie(E_ZombieType.Regular, health, ahead);
+            foreach (BoxCollider trigger in zombie.GetComponentsInChildren<BoxCollider>().Where(c => c.isTrigger))
+            {
+                trigger.enabled = false;
+            }
+            return zombie;
+        }
+
+        // An arrow kills outright and sticks where it hit; the runner touching it takes it back as one shot.
+        [Fact]
+        public void StuckArrowGivesTheShotBack()
+        {
+            UdGun gun = Armed("Crossbow", 3);
+            UdZombie zombie = Target(3, 15f);
+            Engine.RunSeconds(1f);
+            Assert.IsType<UdDeadState>(zombie.State);
+            UdArrow arrow = Object.FindObjectsOfType<UdArrow>().Single(a => a.gameObject.activeInHierarchy);
+            Assert.Equal(2, gun.CurrentAmmo);
+            Vector3 stuck = arrow.transform.position;
+            Engine.Step();
+            Assert.Equal(stuck, arrow.transform.position);
+
+            CombatRig.Pick(arrow);
+
+            Assert.False(arrow.gameObject.activeInHierarchy);
+            Assert.Equal(3, gun.CurrentAmmo);
+            Assert.True(gun.gameObject.activeInHierarchy);
+        }
+
+        // The crossbow's shots are counted apart from its ammo: the last shot puts it away, and that arrow's hit starts the count
+        // again for the next crossbow.
+        [Fact]
+        public void LastCrossbowShotPutsItAwayWithAmmoLeft()
+        {
+            UdGun gun = Armed("Crossbow", 3);
+            CombatRig.Game.Settings.GameplaySettings.CrossboxShots = 1;
+            UdArrow.ResetShots();
+            UdZombie zombie = CombatRig.Zombie(E_ZombieType.Regular, 1, 15f);
+
+            Engine.RunSeconds(1.5f);
+
+            Assert.IsType<UdDeadState>(zombie.State);
+            Assert.Equal(2, gun.CurrentAmmo);
+            Assert.False(gun.gameObject.activeInHierarchy);
+            Assert.Equal(1, UdArrow.SCurrentShotNumber);
+        }
+
+        // An item spawner's weapon comes from the tier spawner of the rolled hand type, with that type's "Tier 1" damage; its
+        // hits come from its melee tier (no tier entry: bronze, one hit) and each zombie hit uses one until it breaks.
+        [Theory]
+        [InlineData(E_WeaponType.OneHanded, "Machete", 1, 1)]
+        [InlineData(E_WeaponType.TwoHanded, "Sledgehammer", 2, 2)]
+        public void ItemSpawnerWeaponHitsByItsTierUntilItBreaks(E_WeaponType type, string name, int hits, int damages)
+        {
+            CombatRig.Build();
+            var go = new GameObject("ItemSpawner");
+            go.SetActive(false);
+            go.transform.SetParent(EsLevelManager.Instance.WorldParent);
+            go.transform.position = CombatRig.Player.transform.position + new Vector3(40f, 0f, 0f);
+            UdItemSpawner spawner = go.AddComponent<UdItemSpawner>();
+            SceneKit.Set(spawner, "_itemTypeOdds", new[] { 0, 1, 0, 0 });
+            SceneKit.Set(spawner, "_weaponsOdds", type == E_WeaponType.OneHanded ? new[] { 1, 0 } : new[] { 0, 1 });
+            go.SetActive(true);
+            Engine.Step();
+            UdWeapon weapon = go.GetComponentInChildren<UdWeapon>();
+            Assert.Equal(name, weapon.name);
+            Assert.Equal(damages, weapon.Damages);
+
+            CombatRig.Pick(weapon);
+            for (int i = 0; i < hits; i++)
+            {
+                Assert.Same(weapon, CombatRig.Player.Weapon);
+                UdZombie zombie = CombatRig.Zombie(E_ZombieType.Regular, damages);
+                CombatRig.Game.ResolveCombat(zombie, false, false);
+                Engine.RunSeconds(1f);
+                Assert.IsType<UdDeadState>(zombie.State);
+            }
+            Assert.Null(CombatRig.Player.Weapon);
+        }
+    }
+}
