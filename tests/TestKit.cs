@@ -1,6 +1,7 @@
 // Shared set-up for the tests: one engine at a time, a fresh data folder and a clean cloud for each test.
 using System;
 using System.IO;
+using System.Reflection;
 using System.Runtime.CompilerServices;
 using EndlessEngine;
 using Host;
@@ -34,12 +35,35 @@ namespace Tests
             UnityEngine.Social.Active = null;
             GooglePlayGames.PlayGamesPlatform.StandInSignIn(null, null);
             Supersonic.StandInSetAvailable(false);
+            Facebook.Unity.FB.StandInSignIn(null, null);
+            KongregateAPI.StandInSignIn(0, null);
+            GoogleIAB.StandInReset();
+            Engine.Reachability = UnityEngine.NetworkReachability.NotReachable;
+            ForgetQuit();
             // The game makes its coroutine launcher once a process (its static constructor); the engine reset took it.
             if (PrideLin.KoCoroutineLauncher.Instance == null)
             {
                 var launcher = new UnityEngine.GameObject("Coroutine Launcher").AddComponent<PrideLin.KoCoroutineLauncher>();
                 UnityEngine.Object.DontDestroyOnLoad(launcher.gameObject);
                 typeof(PrideLin.KoCoroutineLauncher).GetField("_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, launcher);
+            }
+        }
+
+        // A quit (Application.Quit) leaves the singletons' static quitting flags set, as a process that ends would.
+        private static void ForgetQuit()
+        {
+            foreach (Type type in typeof(UdGameManager).Assembly.GetTypes())
+            {
+                for (Type t = type.BaseType; t != null; t = t.BaseType)
+                {
+                    if (t.IsGenericType && !t.ContainsGenericParameters)
+                    {
+                        foreach (string flag in new[] { "isApplicationQuitting", "_isApplicationQuiting" })
+                        {
+                            t.GetField(flag, BindingFlags.NonPublic | BindingFlags.Static)?.SetValue(null, false);
+                        }
+                    }
+                }
             }
         }
 
