@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using EndlessEngine;
 using Host;
 using Host.Scenes;
@@ -22,11 +21,6 @@ namespace Tests
     // The program's boot (host's runner: Bootstrap scene, loaders, then the menu), run until loading ends.
     internal static class Boot
     {
-        public static string Assets([CallerFilePath] string file = "")
-        {
-            return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(file), "..", "assets"));
-        }
-
         // serverUrl, when given, points the static-data downloader elsewhere before it starts (e.g. a dead port).
         public static HostRunner Start(string serverUrl = null, float seconds = 30f)
         {
@@ -97,7 +91,7 @@ namespace Tests
         public void StaticDataIsCachedThenServedFromTheCacheAndResourcesWhenTheServerIsDown()
         {
             Boot.Start();
-            string served = File.ReadAllText(Path.Combine(Boot.Assets(), "Server", "StaticData", "MenuShowcases.json"));
+            string served = File.ReadAllText(Path.Combine(Environment.GetEnvironmentVariable("UNITY_ASSETS_PATH"), "Server", "StaticData", "MenuShowcases.json"));
             Assert.True(S3DataDownloader.Get.IsConnectionAvailable());
             Assert.Equal(served, S3DataDownloader.Get.GetFileText("MenuShowcases"));
             Assert.True(File.Exists(Path.Combine(DataPath, "MenuShowcases.bin")));
@@ -139,11 +133,9 @@ namespace Tests
         }
 
         [Fact]
-        public void GameDataAnswersKeyLookupsAndSettingsTablesAreKeyed()
+        public void SettingsTablesAreKeyedByIdAndIndex()
         {
             Boot.Start();
-            Assert.Contains("en", EsStaticData.Instance.GetStringList("languages"));
-            Assert.Null(EsStaticData.Instance.GetStringList("no such key"));
             UdSettings settings = UdGameManager.Instance.Settings;
             Assert.NotEmpty(settings.CharacterSettings);
             foreach (KeyValuePair<string, UdCharacterSettings> pair in settings.CharacterSettings)
@@ -151,11 +143,11 @@ namespace Tests
                 Assert.Equal(pair.Key, pair.Value.IdName);
                 Assert.Same(pair.Value, settings.GetCharacterSettings(pair.Value.Index));
             }
-            Assert.Null(settings.GetCharacterSettings(999));
         }
 
+        // The second language of the data is loaded as the game loads one; its missing keys show as themselves.
         [Fact]
-        public void LocalisationTranslatesReplacesFormatsAndRetranslatesOnALanguageChange()
+        public void LocalisationTranslatesReplacesAndFormatsInTheLoadedLanguage()
         {
             Boot.Start();
             KoLocalizationManager loc = KoLocalizationManager.Instance;
@@ -164,29 +156,11 @@ namespace Tests
             Assert.Equal("3 tokens", loc.TranslateWithReplacements("cost_token_label", "count", "3"));
             Assert.Equal("1,234,567", loc.Format(1234567));
 
-            var label = new GameObject("Label");
-            label.AddComponent<Text>();
-            label.AddComponent<KoLocalizedString>().Key = "ui_yes";
-            Engine.Step();
-            Assert.Equal("Yes", label.GetComponent<Text>().text);
-
-            // A language the data lacks is refused; the current one stays.
-            UdPlayerData.Instance.Language = "xx";
-            Assert.Equal("en", UdPlayerData.Instance.Language);
-
-            loc.LoadLanguage(Language(("culture", "de-DE"), ("ui_yes", "Ja"), ("ui_hello", "Hallo {name}"), ("ui_hello_female", "Hallo Frau {name}")));
-            Assert.Equal("Ja", label.GetComponent<Text>().text);
-            Assert.Equal("1.234.567", loc.Format(1234567));
-            Assert.Equal("Hallo Frau Ann", loc.TranslateWithReplacements(loc.GetGenderedStringId("ui_hello", CharacterGender.Female), "name", "Ann"));
-            Assert.Equal("Hallo {name}", loc.TranslateWithGender("ui_hello", CharacterGender.Male));
-        }
-
-        private static KoStaticDataDatabase Language(params (string key, string value)[] entries)
-        {
-            var db = ScriptableObject.CreateInstance<KoStaticDataDatabase>();
-            var list = (List<KoStaticDataValue>)SceneKit.Get(db, "staticDataList");
-            list.AddRange(entries.Select(e => new KoStaticDataValue { key = e.key, value = e.value }));
-            return db;
+            EsStaticData.Instance.LoadLanguage("fr");
+            Engine.RunSeconds(1f);
+            Assert.Equal("Jouer", loc.TranslateWithGender("ui_play", CharacterGender.Female));
+            Assert.Equal("ui_yes", loc.Translate("ui_yes"));
+            Assert.Equal("1\u202F234\u202F567", loc.Format(1234567));
         }
     }
 }

@@ -18,11 +18,7 @@ namespace Tests
         // Boots to the main menu with the menu character's art loaded.
         private UdPlayerData Boot()
         {
-            host.Boot();
-            for (int i = 0; i < 60 && !(Engine.ActiveScene == "Main Menu" && UdGameManager.Instance.PlayerArtIsLoaded); i++)
-            {
-                Engine.RunSeconds(0.5f);
-            }
+            BootToMenu(host);
             Assert.True(UdGameManager.Instance.PlayerArtIsLoaded);
             return UdPlayerData.Instance;
         }
@@ -88,7 +84,6 @@ namespace Tests
             Assert.Equal(0, player.NumItem("Hipster_token"));
             Assert.Equal(100, player.NumItem("coins"));
         }
-    
 
         // J35: a language button switches the language and the menu texts re-translate; one the data lacks changes nothing.
         [Fact]
@@ -119,7 +114,6 @@ namespace Tests
             Assert.Equal("fr", player.Language);
             Assert.Equal("Jouer", label.GetComponent<Text>().text);
         }
-    
 
         // J36: an obstacle hit plays the event's sound for the obstacle's kind (default without one); a dispatcher's
         // zombie loop plays on its object until the level ends.
@@ -149,6 +143,24 @@ namespace Tests
             KoEvents.DispatchEvent("LEVEL_END");
             Engine.RunSeconds(0.5f);
             Assert.False(loop.isPlaying);
+        }
+
+        // J36: the menu plays its music track on the music source; a zombie-attack audio event from the test-zombie
+        // button plays on the character after the event's delay.
+        [Fact]
+        public void MenuMusicPlaysAndAnAudioEventWaitsItsDelay()
+        {
+            Boot();
+            AudioSource music = KoAudioManager.Instance.musicSource;
+            Assert.Equal("UDC_Music_Drone_Intro_Loop_01", music.clip.name);
+            Assert.True(music.isPlaying && music.loop);
+
+            GameObject character = UdGameManager.Instance.Character.gameObject;
+            KoEvents.DispatchEvent(UdAudioManager.BUTTON_AUDIO, null, UdAudioManager.ButtonSound.TestZombie);
+            Engine.RunSeconds(0.1f);
+            Assert.DoesNotContain(character.GetComponents<AudioSource>(), s => s.clip != null && s.clip.name == "sfx_zombie_attack");
+            Engine.RunSeconds(0.2f);
+            Assert.Contains(character.GetComponents<AudioSource>(), s => s.clip != null && s.clip.name == "sfx_zombie_attack");
         }
     }
 }

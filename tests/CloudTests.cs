@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using EndlessEngine;
 using Host;
 using Host.Scenes;
 using PlayFab;
@@ -21,12 +22,23 @@ namespace Tests
 {
     public class CloudTests : GameTest
     {
-        private string SaveFile => Path.Combine(DataPath, "SaveFormat001.dat");
+        private static string SaveFile => SavingTests.SaveFile;
 
-        private void DropLocalSaves()
+        private static void DropLocalSaves()
         {
             File.Delete(SaveFile);
             File.Delete(SaveFile + ".bak1");
+        }
+
+        // A menu screen as a scene holds it: its fields filled, then woken.
+        private static T Screen<T>() where T : Component
+        {
+            var go = new GameObject(typeof(T).Name);
+            go.SetActive(false);
+            T screen = go.AddComponent<T>();
+            SceneKit.Wire(screen);
+            go.SetActive(true);
+            return screen;
         }
 
         [Fact]
@@ -117,15 +129,24 @@ namespace Tests
             Assert.Equal(5, UdPlayerData.Instance.NumItem(UdPlayerData.COINS));
         }
 
+        // The name typed is sent with the UUID and shown again after a restart; the same name again is refused.
         [Fact]
         public void DisplayNameIsSentWithTheUuid()
         {
             Boot.Start();
-            UdPlayFabManager.Instance.SetDisplayNameIfDifferent("Rick");
+            SetDisplayNameScreen screen = Screen<SetDisplayNameScreen>();
+            Text desc = (Text)SceneKit.Get(screen, "descLabel");
+            Input(screen, "displayNameInput").text = "Rick";
+            screen.SetDisplayName();
             Engine.RunSeconds(1f);
+            Assert.Equal("Name changed", desc.text);
+            Assert.Equal("Rick", UdPlayerData.Instance.desiredDisplayName);
+            screen.SetDisplayName();
+            Assert.Equal("Could not change the name", desc.text);
 
             SavingTests.Restart();
             Assert.Equal("Rick--" + UdPlayerData.UUID, UdPlayFabManager.Instance.TitleInfo.DisplayName);
+            Assert.Equal("Rick", Input(Screen<SetDisplayNameScreen>(), "displayNameInput").text);
         }
 
         [Fact]
@@ -136,13 +157,21 @@ namespace Tests
             PlayFabStandIn.SetTitleData("RedeemCodes", "[" + Code("BRAINS", "null") + "," +
                 Code("OLD", "{\"isUsablable\":true,\"startDate\":\"2001-01-01T00:00:00\",\"endDate\":\"2001-02-01T00:00:00\"}") + "]");
             Boot.Start();
-            UdRewardManager rewards = UdRewardManager.Get;
+            RedeemScreen screen = Screen<RedeemScreen>();
+            string Claim(string typed)
+            {
+                Input(screen, "codeInputField").text = typed;
+                screen.OnCodeChanged();
+                screen.ClaimCode();
+                return ((Text)SceneKit.Get(screen, "descLabel")).text;
+            }
 
-            Assert.Equal(RedeemResult.Successful, rewards.RedeemCode("brains"));
+            Assert.Equal("Code redeemed!", Claim("brains"));
             Assert.Equal(100, UdPlayerData.Instance.NumItem(UdPlayerData.COINS));
-            Assert.Equal(RedeemResult.AlreadyClaimed, rewards.RedeemCode("BRAINS"));
-            Assert.Equal(RedeemResult.Expired, rewards.RedeemCode("old"));
-            Assert.Equal(RedeemResult.InvalidCode, rewards.RedeemCode("nope"));
+            foreach (var (code, shown) in new[] { ("Brains", "Code already claimed"), ("old", "Code expired"), ("nope", "Invalid code") })
+            {
+                Assert.Equal(shown, Claim(code));
+            }
             Assert.Equal(100, UdPlayerData.Instance.NumItem(UdPlayerData.COINS));
         }
     
@@ -210,7 +239,7 @@ namespace Tests
                 Input(dash, "emailInput").text = email ?? Input(dash, "emailInput").text;
                 Input(dash, "passwordInput").text = password ?? Input(dash, "passwordInput").text;
                 Input(dash, "actionUserEmail").text = target ?? string.Empty;
-                SceneKit.Set(roles, "m_Value", role);
+                roles.value = role;
                 output.text = "-";
                 action();
                 Engine.RunSeconds(0.5f);
@@ -242,7 +271,7 @@ namespace Tests
                 KongregateAPI.StandInSignIn(0, null);
                 SavingTests.Restart();
                 int mine = SubmitScore(300);
-                SubmitScore(100);
+                Assert.True(best > mine && mine > SubmitScore(100));
                 string[] expected = { KoLocalizationManager.Instance.Format(best), KoLocalizationManager.Instance.Format(mine) };
 
                 UdLeaderboard board = Board();
@@ -258,10 +287,12 @@ namespace Tests
             }
         }
 
-        // A run's raw score, sent as the end of a run sends it; returns the final score.
-        private static int SubmitScore(int score)
+        // A run that scores the distance moved, sent as the end of a run sends it; returns the final score.
+        private static int SubmitScore(float metres)
         {
-            SceneKit.Set(UdScoreManager.Instance, "_unmodifiedScore", score * 1f);
+            UdHudManager.Instance.StartRun();
+            UdScoreManager.Instance.Enabled = true;
+            KoEvents.DispatchEvent(EsPlayerPhysic.PLAYER_MOVED, UdGameManager.Instance.gameObject, metres, 1f);
             UdScoreManager.Instance.SendLeaderboardScore();
             Engine.RunSeconds(1f);
             Assert.False(UdScoreManager.Instance.IsSendingLeaderboardScore);

@@ -22,7 +22,6 @@ namespace Tests
         {
         }
 
-        private static readonly Listener returning = new Listener();
         public static readonly KoEventListener Events = new Listener();
         public static HostRunner Host;
         public static UdGameManager Game => UdGameManager.Instance;
@@ -31,26 +30,23 @@ namespace Tests
         public static UdGun Gun => (UdGun)SceneKit.Get(Player, "_gun");
         public static int KillCash => Game.CoinsValue * UdPlayerData.Instance.BaseCreditMultiplier;
 
+        // The settings are changed as soon as they load; the track has none of the level's obstacle tiles (they would end
+        // longer runs).
         public static void Build(Action<UdSettings> settings = null, Action<UdPlayerData> player = null)
         {
             Host = new HostRunner(TextWriter.Null);
-            KoEvents.RegisterEventListener(UdPlayerData.PLAYER_DATA_LOADED, returning, e =>
+            GameTest.OffTrack("Data/Level", "Obstacles");
+            GameTest.StartRun(Host, player, settings);
+            for (int i = 0; i < 40 && !Score.Enabled; i++)
             {
-                UdPlayerData.Instance.HasDoneTutorial = 1;
-                player?.Invoke(UdPlayerData.Instance);
-            });
-            GameTest.BootToMenu(Host);
-            Assert.True(Host.Click("PlayButton"));
-            Engine.RunSeconds(3.5f);
-            Assert.Equal(E_GameState.Run, Game.currentGameState);
+                Engine.RunSeconds(0.1f);
+            }
             Assert.True(Score.Enabled);
-            settings?.Invoke(Game.Settings);
-            // The player runs straight on: the level's randomly chosen obstacle zones would end longer runs.
-            Game.ObstacleInvunrability = 1000;
         }
 
-        // A zombie from its pool as a tile's spawner gives it, placed ahead of (or, off the track, beside) the player.
-        public static UdZombie Zombie(E_ZombieType type, int health, float ahead = 0f)
+        // A zombie from its pool as a tile's spawner gives it (with health from the odds unless given), placed ahead of (or,
+        // off the track, beside) the player.
+        public static UdZombie Zombie(E_ZombieType type, int health = 0, float ahead = 0f)
         {
             var go = new GameObject("Spawner");
             go.SetActive(false);
@@ -59,7 +55,10 @@ namespace Tests
             go.SetActive(true);
             Engine.Step();
             UdZombie zombie = UnityEngine.Object.FindObjectsOfType<UdZombie>().First(z => z.spawner != null && z.spawner.gameObject == go);
-            zombie.Init(0, type, health);
+            if (health > 0)
+            {
+                zombie.Init(0, type, health);
+            }
             return zombie;
         }
 
@@ -121,7 +120,7 @@ namespace Tests
             CombatRig.Build();
             if (doubleKill)
             {
-                CombatRig.Score.BeginDoubleKill();
+                CombatRig.PowerUp(E_PowerUpType.DoubleKill);
             }
             Assert.NotNull(CombatRig.Weapon());
             Assert.NotNull(CombatRig.Player.Weapon);
@@ -167,14 +166,8 @@ namespace Tests
                     odds.HealthOdds[picked - 1] = 1;
                 }
             });
-            var go = new GameObject("Spawner");
-            go.SetActive(false);
-            UdZombieSpawner spawner = go.AddComponent<UdZombieSpawner>();
-            SceneKit.Set(spawner, "_zombieType", type);
-            go.SetActive(true);
-            Engine.Step();
+            UdZombie zombie = CombatRig.Zombie(type);
 
-            UdZombie zombie = UnityEngine.Object.FindObjectsOfType<UdZombie>().First(z => z.spawner == spawner);
             Assert.Equal(type, zombie.ZombieType);
             Assert.Equal(health, zombie.Health);
             Assert.Same(EsLevelManager.Instance.WorldParent, zombie.transform.parent);
@@ -185,8 +178,7 @@ namespace Tests
         [Fact]
         public void BiteHurtsThenCooldownSparesThenLastBiteKills()
         {
-            CombatRig.Build();
-            SceneKit.Set(CombatRig.Player, "_currentHealth", 2);
+            CombatRig.Build(data => data.CharacterSettings["Sheriff"].Health = data.CharacterSettings["Sheriff"].StartHealth = 2);
             UdZombie first = CombatRig.Zombie(E_ZombieType.Regular, 1);
 
             CombatRig.Game.ResolveCombat(first, false, false);
@@ -242,11 +234,11 @@ namespace Tests
         [InlineData(1)]
         public void GunShootsZombieAheadAndDropsWhenEmpty(int ammo)
         {
-            CombatRig.Build();
+            CombatRig.Build(data => data.GunSettings["Revolver"].AmmoPack = ammo);
             UdGun gun = CombatRig.Gun;
             CombatRig.Pick(CombatRig.FromPool<UdAmmoPickUp>(UdZombieItemSpawnerManager.Instance, "_ammoPool"));
             Assert.True(gun.gameObject.activeInHierarchy);
-            SceneKit.Set(gun, "_currentAmmo", ammo);
+            Assert.Equal(ammo, gun.CurrentAmmo);
             UdZombie zombie = CombatRig.Zombie(E_ZombieType.Regular, 1, 15f);
 
             Engine.RunSeconds(1.5f);
@@ -325,18 +317,17 @@ namespace Tests
         [Fact]
         public void AmmoPickupReloadsThePackUpToTheMax()
         {
-            CombatRig.Build();
+            CombatRig.Build(data => data.GunSettings["Revolver"].AmmoPack = 4);
             UdGun gun = CombatRig.Gun;
-            int pack = (int)SceneKit.Get(gun, "_ammoPack");
-            SceneKit.Set(gun, "_currentAmmo", 0);
+            Assert.Equal(0, gun.CurrentAmmo);
 
             CombatRig.Pick(CombatRig.FromPool<UdAmmoPickUp>(UdZombieItemSpawnerManager.Instance, "_ammoPool"));
-            Assert.Equal(Math.Min(pack, gun.Ammo), gun.CurrentAmmo);
+            Assert.Equal(4, gun.CurrentAmmo);
             Assert.True(gun.gameObject.activeInHierarchy);
 
-            SceneKit.Set(gun, "_currentAmmo", gun.Ammo);
             CombatRig.Pick(CombatRig.FromPool<UdAmmoPickUp>(UdZombieItemSpawnerManager.Instance, "_ammoPool"));
-            Assert.Equal(gun.Ammo, gun.CurrentAmmo);
+            // 4 + 4, capped at the revolver's 6.
+            Assert.Equal(6, gun.CurrentAmmo);
         }
 
         // J20: a first-aid kit goes to the stored items and the run's count; a token to "<character>_token".

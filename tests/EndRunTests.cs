@@ -26,28 +26,19 @@ namespace Tests
         // on a track without the level's obstacle tiles and, unless humans, without the zombie level's humans.
         private void Start(bool firstDeath = false, bool humans = false)
         {
-            RunTests.OffTrack("Data/Level", "Obstacles");
-            RunTests.OffTrack("Data/ZombieLevel", humans ? "ZombieRoad" : "Humans");
-            KoEvents.RegisterEventListener(UdPlayerData.PLAYER_DATA_LOADED, this, e =>
+            OffTrack("Data/Level", "Obstacles");
+            OffTrack("Data/ZombieLevel", humans ? "ZombieRoad" : "Humans");
+            StartRun(host, p =>
             {
-                Player.HasDoneTutorial = Player.HasDoneZombieTutorial = 1;
-                Player.HasRevivedOnce = firstDeath ? -1 : 0;
+                p.HasDoneZombieTutorial = 1;
+                p.HasRevivedOnce = firstDeath ? -1 : 0;
             });
-            GameTest.BootToMenu(host);
-            Assert.True(host.Click("PlayButton"));
-            host.Command("wait 3.5");
-            Assert.Equal(E_GameState.Run, State);
         }
 
         // Puts a crate across the player's lane just ahead, runs into it and waits for the save-me panel.
         private GameObject RunIntoObstacle()
         {
-            var crate = new GameObject("Crate") { layer = LayerMask.NameToLayer("Obstacle") };
-            crate.transform.SetParent(EsLevelManager.Instance.WorldParent);
-            BoxCollider box = crate.AddComponent<BoxCollider>();
-            box.center = new Vector3(0f, 1f, 0f);
-            box.size = new Vector3(1.5f, 2f, 1f);
-            crate.transform.position = Mover + new Vector3(0f, 0f, 8f);
+            Crate(new Vector3(0f, 0f, 8f), new Vector3(1.5f, 2f, 1f));
             host.Command("wait 3");
             Assert.Equal(E_GameState.Dead, State);
             return Hud("_saveMePanel");
@@ -96,6 +87,21 @@ namespace Tests
             Transform panel = RunIntoObstacle().transform;
             Assert.Equal("4x", panel.Find("firstAidKitValue").GetComponent<Text>().text);
             Assert.False(((CanvasGroup)SceneKit.Get(panel.GetComponent<UdSaveMePanel>(), "_firstAidCanvas")).interactable);
+        }
+
+        // J25: with an ad ready, the save-me panel's ad button plays it and the watched ad revives; later deaths offer no ad.
+        [Fact]
+        public void WatchedAdRevivesOncePerRun()
+        {
+            Start();
+            Supersonic.StandInSetAvailable(true);
+            RunIntoObstacle();
+            Assert.True(host.Click("saveMeButton"));
+            host.Command("wait 3.5");
+            Assert.Equal(E_GameState.Run, State);
+            Assert.True(Game.HasWatchedReviveVideo);
+            host.Command("wait 4");
+            Assert.False(RunIntoObstacle().transform.Find("saveMeButton").gameObject.activeSelf);
         }
 
         // J25/J26: the save-me countdown runs out into zombie mode; starving ends the run with the best score kept and saved,

@@ -1,5 +1,4 @@
 // Guns other than the revolver (laser, bazooka's bombshell, crossbow's arrow) and melee weapons from item spawners (J19).
-using System.Collections;
 using System.Linq;
 using EndlessEngine;
 using Host.Scenes;
@@ -15,25 +14,20 @@ namespace Tests
         private static int Killed => CombatRig.Score.ZombieThisRunKilled;
 
         // A run whose character carries that gun (set on the character's settings before its art and gun load), drawn by an
-        // ammo pick-up with the given ammo.
+        // ammo pick-up with the given ammo (the gun's pack).
         private static UdGun Armed(string gun, int ammo)
         {
-            CombatRig.Build(null, data => CombatRig.Game.StartCoroutine(Carry(gun)));
+            CombatRig.Build(data =>
+            {
+                data.CharacterSettings["Sheriff"].Gun = gun;
+                data.GunSettings[gun].AmmoPack = ammo;
+            });
             UdGun drawn = CombatRig.Gun;
             Assert.Equal(gun, CombatRig.Player.GunName);
             CombatRig.Pick(CombatRig.FromPool<UdAmmoPickUp>(UdZombieItemSpawnerManager.Instance, "_ammoPool"));
             Assert.True(drawn.gameObject.activeInHierarchy);
-            SceneKit.Set(drawn, "_currentAmmo", ammo);
+            Assert.Equal(ammo, drawn.CurrentAmmo);
             return drawn;
-        }
-
-        private static IEnumerator Carry(string gun)
-        {
-            while (CombatRig.Game.Settings == null)
-            {
-                yield return null;
-            }
-            CombatRig.Game.Settings.CharacterSettings["Sheriff"].Gun = gun;
         }
 
         // The beam is a trigger along the lane: it kills every zombie in it (a bullet stops at the first), lasts half the

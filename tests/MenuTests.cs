@@ -11,14 +11,11 @@ namespace Tests
 {
     public class MenuTests : GameTest
     {
-        private sealed class Ear : KoEventListener
-        {
-        }
-
+        // J35: the settings' music and sound toggles (shown inverted) mute the booted game's audio and play their button sounds.
         [Fact]
         public void AudioTogglesMuteAndPlayTheirButtonSound()
         {
-            new GameObject("Audio").AddComponent<KoAudioManager>();
+            Economy.Boot();
             var go = new GameObject("MusicToggle");
             Toggle toggle = go.AddComponent<Toggle>();
             go.AddComponent<KoMusicToggle>();
@@ -43,18 +40,18 @@ namespace Tests
             Assert.True(KoAudioManager.Instance.isMusicOn);
         }
 
+        // J41: the menu's popups close last first through the HUD's back queue; a purchase result replaces the wait screen.
         [Fact]
         public void PopupsCloseLastFirstAndResultsReplaceTheWaitScreen()
         {
-            UdHudManager hud = new GameObject("Hud").AddComponent<UdHudManager>();
-            var go = new GameObject("Popups");
-            go.SetActive(false);
-            UdPopupManager popups = go.AddComponent<UdPopupManager>();
+            Economy.Boot();
+            UdHudManager hud = UdHudManager.Instance;
+            UdPopupManager popups = UdPopupManager.Instance;
+            // The data holds no prefabs for these popups.
             popups.redeemScreenPrefab = new GameObject("Redeem");
             popups.ratePrefab = new GameObject("Rate");
             popups.purchaseInProgressPrefab = new GameObject("Buying");
             popups.purchaseFailedPrefab = new GameObject("Failed");
-            go.SetActive(true);
 
             GameObject redeem = popups.ShowPopup(UdPopupManager.REDEEM);
             GameObject rate = popups.ShowPopup(UdPopupManager.RATE);
@@ -75,6 +72,40 @@ namespace Tests
             Engine.Step();
             Assert.True(buying == null);
             Assert.Null(popups.ShowPopup("no such popup"));
+        }
+
+        // J35: the settings show the PlayFab id of the logged-in player and the build, and keep restore purchases hidden.
+        [Fact]
+        public void SettingsShowThePlayFabIdAndHideRestorePurchases()
+        {
+            Economy.Boot();
+            var go = new GameObject("Settings");
+            go.SetActive(false);
+            UdSettingsMenu settings = go.AddComponent<UdSettingsMenu>();
+            Host.Scenes.SceneKit.Wire(settings);
+            go.SetActive(true);
+            Engine.Step();
+
+            Assert.False(string.IsNullOrEmpty(UdPlayFabManager.Get.playfabID));
+            Assert.Equal(UdPlayFabManager.Get.playfabID, settings.playerID.text);
+            Assert.Equal(UdBuildConstants.BUILD_VERSION_FULL, settings.buildNumber.text);
+            Assert.False(settings.restorePurchasesButton.activeSelf);
+        }
+
+        // J13: the shop button swaps the menu to the store, the store's back button swaps back to the landing page.
+        [Fact]
+        public void ShopButtonSwapsToTheStoreAndBackToTheLandingPage()
+        {
+            Economy world = Economy.Boot();
+            GameObject[] menus = (GameObject[])Host.Scenes.SceneKit.Get(UdMainMenu.Instance, "_menus");
+            Assert.True(menus[0].activeSelf);
+
+            Assert.True(world.Runner.Click("ShopButton"));
+            Assert.False(menus[0].activeSelf);
+            Assert.True(menus[1].activeSelf);
+            Assert.True(world.Runner.Click("StoreBack"));
+            Assert.True(menus[0].activeSelf);
+            Assert.False(menus[1].activeSelf);
         }
 
         // J41: the HUD's floating text shows the value, fades out on its way and goes back to its pool for the next one.

@@ -5,8 +5,10 @@ using System.Linq;
 using EndlessEngine;
 using Host.Scenes;
 using PrideLin;
+using Quavarel.Managers;
 using UndeadCityRun;
 using UnityEngine;
+using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
 
@@ -79,6 +81,29 @@ namespace Tests
             Assert.Equal(500f, world.Player.getStatVal("CoinsWealth"));
         }
 
+        // J32: the stats panel lists one tab per stat with its spaced name and value, and drops them when hidden.
+        [Fact]
+        public void StatsPanelShowsEachStatWithItsValue()
+        {
+            Economy world = Economy.Boot();
+            world.Player.AddItem("coins", 300);
+            var tab = new GameObject("StatTab");
+            SceneKit.Add<RectTransform>(tab);
+            SceneKit.Wire(tab.AddComponent<UdStatTab>());
+            var go = new GameObject("Stats");
+            go.SetActive(false);
+            SceneKit.Set(go.AddComponent<UdStatsPanel>(), "statTab", tab);
+
+            go.SetActive(true);
+            Assert.Equal(KoSingletonManager<EsStaticData>.Instance.StatsDB.Count, go.transform.childCount);
+            UdStatTab earned = go.transform.Find("CoinsEarned_Tab").GetComponent<UdStatTab>();
+            Assert.Equal("Coins Earned", ((Text)SceneKit.Get(earned, "nameText")).text);
+            Assert.Equal("300", ((Text)SceneKit.Get(earned, "valueText")).text);
+            go.SetActive(false);
+            Engine.Step();
+            Assert.Equal(0, go.transform.childCount);
+        }
+
         // J33: a reward pays its items; an owned coin doubler doubles the coins of later rewards; unknown ids pay nothing.
         [Fact]
         public void RewardsPayTheirItemsTimesTheCoinMultiplier()
@@ -98,7 +123,8 @@ namespace Tests
         private static readonly List<string> Slots = new List<string> { "Common", "Common", "Uncommon", "Common", "Rare", "Common", "Uncommon", "Uncommon" };
 
         // J33: the landing page's spin plays a rewarded ad and opens the wheel; the spin points the arrow at the slot it
-        // awards, which becomes the run's bonus (a reward bonus pays through the reward manager) and replaces the wheel.
+        // awards, which becomes the run's bonus and replaces the wheel. The test's data makes every bonus a 250-coin reward,
+        // so whichever slot the draw picks pays through the reward manager.
         [Fact]
         public void BonusWheelAwardsTheSlotTheArrowStopsOn()
         {
@@ -120,6 +146,11 @@ namespace Tests
             SceneKit.Set(wheel, "spinMotion", new AnimationCurve(new Keyframe(0f, 0f, 2f, 2f), new Keyframe(1f, 1f, 0f, 0f)));
             SceneKit.Set(page, "wheelPopup", popup);
 
+            foreach (EsPowerup bonus in UdRunBonusManager.Instance.RunBonuses.Values)
+            {
+                bonus.rewardId = "coins_250";
+            }
+
             page.OnClickSpinWheel();
             world.Run(1f);
             Assert.True(popup.activeInHierarchy, string.Join("\n", world.Errors));
@@ -135,7 +166,7 @@ namespace Tests
             Assert.InRange(slot, 0, Slots.Count - 1);
             float off = (((RectTransform)SceneKit.Get(wheel, "ArrowPivot")).localRotation.eulerAngles.z + slot * 45f) % 360f;
             Assert.True(off < 1f || off > 359f, "arrow off its slot by " + off);
-            Assert.Equal(runBonus.RunBonuses[runBonus.RunBonusPowerup].rewardId == "coins_250" ? 250 : 0, world.Player.NumItem("coins"));
+            Assert.Equal(250, world.Player.NumItem("coins"));
             Assert.Equal(1f, world.Player.getStatVal("LuckyWheelSpins"));
             Assert.True(((Button)SceneKit.Get(wheel, "claimButton")).gameObject.activeSelf);
             Assert.True(((GameObject)SceneKit.Get(page, "bonusContainerImage")).activeSelf);

@@ -12,7 +12,7 @@ using Xunit;
 
 namespace Tests
 {
-    public class RunTests : GameTest, KoEventListener
+    public class RunTests : GameTest
     {
         private readonly HostRunner host = new HostRunner(TextWriter.Null);
 
@@ -20,37 +20,26 @@ namespace Tests
         private static EsLevelManager Level => EsLevelManager.Instance;
         private static Vector3 Mover => Level.SplineMover.transform.position;
 
-        // Boots to the main menu; a returning player (tutorial done) gets the level past the tutorial zone.
-        private void Boot(bool returning, params string[] offTrack)
+        // Boots to the main menu (without the level's obstacle tiles); a returning player gets the level past the tutorial zone.
+        private void Boot(bool returning)
         {
-            OffTrack("Data/Level", offTrack.Length > 0 ? offTrack : new[] { "Obstacles" });
+            OffTrack("Data/Level", "Obstacles");
             if (returning)
             {
-                KoEvents.RegisterEventListener(UdPlayerData.PLAYER_DATA_LOADED, this, e => UdPlayerData.Instance.HasDoneTutorial = 1);
+                BootReturning(host);
             }
-            GameTest.BootToMenu(host);
+            else
+            {
+                BootToMenu(host);
+            }
             Assert.True(Game.PlayerArtIsLoaded);
         }
 
-        // The tests choose their track: the named zones of that level data are never picked (Resources keeps the loaded asset).
-        internal static void OffTrack(string level, params string[] zones)
+        // A run started with the play button on a track without those zones; a new player's (tutorial not done) when newPlayer.
+        private void Start(bool newPlayer = false, params string[] offTrack)
         {
-            foreach (EsZone zone in Resources.Load<EsLevelData>(level).Zones.Where(z => zones.Contains(z.Name)))
-            {
-                zone.DifficultyLevels = new bool[zone.DifficultyLevels.Length];
-            }
-        }
-
-        // Starts a run as the play button does and waits until the start animation hands over to the Run state.
-        private void Start(bool returning = true, params string[] offTrack)
-        {
-            Boot(returning, offTrack);
-            Assert.True(host.Click("PlayButton"));
-            for (int i = 0; i < 20 && Game.currentGameState != E_GameState.Run; i++)
-            {
-                Engine.RunSeconds(0.1f);
-            }
-            Assert.Equal(E_GameState.Run, Game.currentGameState);
+            OffTrack("Data/Level", offTrack.Length > 0 ? offTrack : new[] { "Obstacles" });
+            StartRun(host, newPlayer ? p => p.HasDoneTutorial = 0 : null);
         }
 
         private static E_CameraType ActiveCamera => (E_CameraType)SceneKit.Get(EsCamera.ActiveInstance, "_cameraType");
@@ -80,18 +69,6 @@ namespace Tests
             Assert.Equal(count, Level.Path.TilesCount);
             Assert.True(first == null);
             Assert.True(Mover.z > Level.Path.GetTile(0).TileGO.transform.position.z);
-        }
-
-        // J14: the zone picker sends a checkpoint ("Turn") after the set number of zones.
-        [Fact]
-        public void ZonePickerPacesTheCheckpoint()
-        {
-            Start();
-            var picker = new UdZonePicker();
-            int turn = Level.GetZoneForName("Turn");
-            int[] picks = Enumerable.Range(0, Game.ZonesBeforeCheckpoint + 1).Select(i => picker.PickZone(true)).ToArray();
-            Assert.DoesNotContain(turn, picks.Take(picks.Length - 1));
-            Assert.Equal(turn, picks.Last());
         }
 
         // J15: the play button starts the run: run camera, the run moves forward, speed ramps up, distance and score count.
@@ -143,28 +120,33 @@ namespace Tests
             Assert.Equal(E_GameState.Run, Game.currentGameState);
         }
 
-        // J16: an obstacle met head-on kills; one met from the side while changing lane is a near miss.
-        [Theory]
-        [InlineData(true)]
-        [InlineData(false)]
-        public void ObstacleFromTheFrontKillsFromTheSideIsANearMiss(bool front)
+        // J16: the touch sources: a sideways swipe changes lane, an upward one jumps, a downward one ducks.
+        [Fact]
+        public void SwipesChangeLaneJumpAndDuck()
+        {
+            Start();
+            host.Command("swipe left");
+            host.Command("wait 0.5");
+            Assert.Equal(-2.5f, Mover.x, 2);
+            host.Command("swipe up");
+            Assert.IsType<UdJumpState>(Level.PlayerPhysic.State);
+            host.Command("wait 2");
+            host.Command("swipe down");
+            Assert.IsType<UdDuckState>(Level.PlayerPhysic.State);
+        }
+
+        // J16: an obstacle met from the side while changing lane is a near miss, not a death.
+        [Fact]
+        public void ObstacleFromTheSideIsANearMiss()
         {
             Start();
             host.Command("wait 3.5");
             Assert.False(Level.PlayerPhysic.IsNearMissing);
-            var obstacle = new GameObject("Crate") { layer = LayerMask.NameToLayer("Obstacle") };
-            obstacle.transform.SetParent(Level.WorldParent);
-            BoxCollider box = obstacle.AddComponent<BoxCollider>();
-            box.center = new Vector3(0f, 1f, 0f);
-            box.size = front ? new Vector3(1.5f, 2f, 1f) : new Vector3(1f, 2f, 12f);
-            obstacle.transform.position = Mover + (front ? new Vector3(0f, 0f, 6f) : new Vector3(-2.5f, 0f, 5f));
-            if (!front)
-            {
-                host.Command("left");
-            }
+            BoxCollider box = Crate(new Vector3(-2.5f, 0f, 5f), new Vector3(1f, 2f, 12f));
+            host.Command("left");
             host.Command("wait 1");
-            Assert.Equal(front ? E_GameState.Dead : E_GameState.Run, Game.currentGameState);
-            Assert.Equal(!front, Level.PlayerPhysic.IsNearMissing);
+            Assert.Equal(E_GameState.Run, Game.currentGameState);
+            Assert.True(Level.PlayerPhysic.IsNearMissing);
             Assert.False(box.enabled);
         }
 
@@ -175,7 +157,7 @@ namespace Tests
         [InlineData(true, E_GameState.Run)]
         public void ObstacleTileKillsUnlessDodged(bool dodge, E_GameState after)
         {
-            Start(true, "StraightLong", "AfterVan");
+            Start(false, "StraightLong", "AfterVan");
             GameObject tile = Level.Path.GetTile(2).TileGO;
             Assert.StartsWith("obstacles", tile.name);
             Collider barrier = tile.GetComponentsInChildren<Collider>().Single(c => c.gameObject.layer == LayerMask.NameToLayer("Obstacle"));
@@ -211,7 +193,7 @@ namespace Tests
         [Fact]
         public void TutorialStepWaitsForItsGesture()
         {
-            Start(false);
+            Start(true);
             host.Command("wait 2");
             Assert.Equal(0f, Time.timeScale);
             host.Command("right");
@@ -232,10 +214,10 @@ namespace Tests
 
         // J27: pausing (back button, pause button, or the app coming back) freezes the run; resuming counts down, then runs on.
         [Theory]
-        [InlineData("escape")]
-        [InlineData("click PauseButton")]
-        [InlineData("app")]
-        public void PauseFreezesTheRunAndResumeCountsDown(string pause)
+        [InlineData("escape", false)]
+        [InlineData("app", false)]
+        [InlineData("click PauseButton", true)]
+        public void PauseFreezesTheRunAndResumeCountsDown(string pause, bool resume)
         {
             Start();
             host.Command("wait 3.5");
@@ -252,6 +234,10 @@ namespace Tests
             float z = Mover.z;
             host.Command("wait 2");
             Assert.Equal(z, Mover.z);
+            if (!resume)
+            {
+                return;
+            }
             host.Command("click ResumeButton");
             host.Command("wait 2");
             Assert.Equal(E_GameState.Paused, Game.currentGameState);

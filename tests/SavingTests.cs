@@ -12,7 +12,8 @@ namespace Tests
 {
     public class SavingTests : GameTest
     {
-        private string SaveFile => Path.Combine(DataPath, "SaveFormat001.dat");
+        // The save file the game writes in its data folder.
+        internal static string SaveFile => Path.Combine(UnityEngine.Application.persistentDataPath, "SaveFormat001.dat");
 
         // A restart of the program: every object goes, the files and the cloud stay.
         internal static void Restart(string serverUrl = null)

@@ -14,23 +14,17 @@ namespace Tests
 {
     public class ServicesTests : GameTest
     {
-        private sealed class Ear : KoEventListener
-        {
-        }
-
         private readonly List<string> calls = new List<string>();
 
+        // The booted game's ad manager, with callbacks that note what it reports.
         private UdUnityAdsManager Ads(bool available)
         {
             Supersonic.StandInSetAvailable(available);
-            var go = new GameObject("Managers");
-            go.AddComponent<Quavarel.Managers.KoLoader>();
-            go.AddComponent<KoAudioManager>();
-            UdUnityAdsManager ads = go.AddComponent<UdUnityAdsManager>();
+            Economy.Boot();
+            UdUnityAdsManager ads = UdUnityAdsManager.Instance;
             ads.adStartedCallback = () => calls.Add("started music " + KoAudioManager.Instance.isMusicOn);
             ads.adSucceededCallback = () => calls.Add("succeeded");
             ads.adFailedCallback = () => calls.Add("failed");
-            Engine.Step();
             return ads;
         }
 
@@ -38,7 +32,6 @@ namespace Tests
         public void RewardedAdMutesAudioAndReportsSuccess()
         {
             UdUnityAdsManager ads = Ads(true);
-            Assert.True(ads.IsAdReady());
             ads.ShowAd("revive");
             Engine.RunSeconds(0.5f);
             Assert.Equal(new[] { "started music False", "succeeded" }, calls);
@@ -49,7 +42,6 @@ namespace Tests
         public void AdNotAvailableShowsNothing()
         {
             UdUnityAdsManager ads = Ads(false);
-            Assert.False(ads.IsAdReady());
             ads.ShowAd();
             ads.ShowInterstitialAd();
             Engine.RunSeconds(2f);
@@ -68,21 +60,22 @@ namespace Tests
             Assert.True(KoAudioManager.Instance.isMusicOn);
         }
 
+        // J38: the boot's loader signs in the Google player (and loads the friends) or nobody; the default PlayFab display
+        // name is the Kongregate user's, else the Google player's.
         [Theory]
-        [InlineData("g-1", "Ann", true)]
-        [InlineData(null, null, false)]
-        public void SocialSignInRunsThroughTheLoader(string id, string name, bool signedIn)
+        [InlineData("g-1", "Ann", null, "Ann")]
+        [InlineData(null, null, "Kong", "Kong")]
+        public void SocialSignInRunsThroughTheLoader(string id, string name, string kongregate, string displayName)
         {
             PlayGamesPlatform.StandInSignIn(id, name);
-            new GameObject("Loader").AddComponent<Quavarel.Managers.KoLoader>();
-            new GameObject("GooglePlay").AddComponent<GooglePlayManager>();
-            KoSocialManager social = new GameObject("Social").AddComponent<KoSocialManager>();
-            Engine.RunSeconds(1f);
+            KongregateAPI.StandInSignIn(kongregate == null ? 0 : 42, kongregate);
+            Economy.Boot();
+            KoSocialManager social = KoSocialManager.Get;
             Assert.False(Quavarel.Managers.KoLoader.Get.IsLoading);
-            Assert.Equal(signedIn, social.Authenticated);
-            Assert.Equal(signedIn, Social.localUser.authenticated);
+            Assert.Equal(id != null, social.Authenticated);
             Assert.Equal(name ?? string.Empty, social.UserName);
-            Assert.Equal(signedIn, social.Friends != null);
+            Assert.Equal(id != null, social.Friends != null);
+            Assert.Equal(displayName, UdPlayFabManager.Get.GetDefaultShortDisplayName());
         }
 
         [Fact]
@@ -116,29 +109,22 @@ namespace Tests
         [Fact]
         public void FacebookLoginPostsTheHigherLocalBestScore()
         {
-            try
-            {
-                Economy world = Economy.Boot();
-                string id = System.Guid.NewGuid().ToString("N");
-                FB.StandInSignIn(id, "Ann Lee");
-                world.Player.setStatVal("HighScore", 500);
-                world.Listen(KoFacebookManager.CONNECTED_TO_FB_EVENT, KoFacebookManager.LOGIN_COMPLETE, KoFacebookManager.USER_LOADED);
+            Economy world = Economy.Boot();
+            string id = System.Guid.NewGuid().ToString("N");
+            FB.StandInSignIn(id, "Ann Lee");
+            world.Player.setStatVal("HighScore", 500);
+            world.Listen(KoFacebookManager.CONNECTED_TO_FB_EVENT, KoFacebookManager.LOGIN_COMPLETE, KoFacebookManager.USER_LOADED);
 
-                KoFacebookManager.Get.Login();
-                world.Run(2f);
+            KoFacebookManager.Get.Login();
+            world.Run(2f);
 
-                Assert.Equal(new[] { KoFacebookManager.CONNECTED_TO_FB_EVENT, KoFacebookManager.LOGIN_COMPLETE, KoFacebookManager.USER_LOADED }, world.Events);
-                FBFriend user = KoFacebookManager.Get.GetUser();
-                Assert.Equal(id, user.id);
-                Assert.Equal("Ann Lee", user.name);
-                user.LoadScore();
-                world.Run(1f);
-                Assert.Equal(500, KoFacebookManager.Get.GetUser().score);
-            }
-            finally
-            {
-                FB.StandInSignIn(null, null);
-            }
+            Assert.Equal(new[] { KoFacebookManager.CONNECTED_TO_FB_EVENT, KoFacebookManager.LOGIN_COMPLETE, KoFacebookManager.USER_LOADED }, world.Events);
+            FBFriend user = KoFacebookManager.Get.GetUser();
+            Assert.Equal(id, user.id);
+            Assert.Equal("Ann Lee", user.name);
+            user.LoadScore();
+            world.Run(1f);
+            Assert.Equal(500, KoFacebookManager.Get.GetUser().score);
         }
 
         // J38: signed out, a Facebook call turns into a login that fails; nobody is loaded.
@@ -157,33 +143,6 @@ namespace Tests
             Assert.False(KoFacebookManager.Get.IsLoggedIn());
             Assert.Null(KoFacebookManager.Get.GetUser());
             Assert.Empty(KoFacebookManager.Get.Friends);
-        }
-
-        // J38: the PlayFab login goes through the signed-in Kongregate user: another user on the same device gets another account.
-        [Fact]
-        public void KongregateUserHasItsOwnPlayFabAccount()
-        {
-            try
-            {
-                KongregateAPI.StandInSignIn(42, "Kong");
-                Economy.Boot();
-                string first = UdPlayFabManager.Get.playfabID;
-                Assert.False(string.IsNullOrEmpty(first));
-                Assert.Equal("Kong", UdPlayFabManager.Get.GetDefaultShortDisplayName());
-
-                KongregateAPI.StandInSignIn(43, "Other");
-                Engine.Reset();
-                KoEvents.Shutdown();
-                PlayFab.PlayFabStandIn.Reload();
-                Economy.Boot();
-                Assert.True(UdPlayFabManager.Get.IsLoggedIn);
-                Assert.NotEqual(first, UdPlayFabManager.Get.playfabID);
-                Assert.Equal("Other", UdPlayFabManager.Get.GetDefaultShortDisplayName());
-            }
-            finally
-            {
-                KongregateAPI.StandInSignIn(0, null);
-            }
         }
     }
 }

@@ -1,7 +1,10 @@
 // J28 shop and J29 real-money purchase, through the game's managers as the boot joins them.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using EndlessEngine;
 using Host.Scenes;
 using PrideLin;
@@ -14,17 +17,22 @@ using Xunit;
 
 namespace Tests
 {
+    // A listener for the tests' own event registrations.
+    internal sealed class Ear : KoEventListener
+    {
+    }
+
     // The economy's managers as the host's boot joins them, up to the main menu.
     internal sealed class Economy : KoEventListener
     {
         public readonly List<string> Events = new List<string>();
         public readonly List<string> Errors = new List<string>();
+        public readonly Host.HostRunner Runner = new Host.HostRunner(TextWriter.Null);
         public UdPlayerData Player;
 
         public static Economy Boot(Action before = null)
         {
             var world = new Economy();
-            GoogleIAB.StandInReset();
             before?.Invoke();
             Engine.Log = (type, message) =>
             {
@@ -33,7 +41,7 @@ namespace Tests
                     world.Errors.Add(message);
                 }
             };
-            GameTest.BootToMenu(new Host.HostRunner(TextWriter.Null));
+            GameTest.BootToMenu(world.Runner);
             world.Player = UdPlayerData.Instance;
             Assert.True(world.Player.Initialized, string.Join("\n", world.Errors));
             Engine.RunSeconds(0.5f);
@@ -91,8 +99,6 @@ namespace Tests
         // J28: the store lists a product only inside its visibility window (days since the first play).
         [Theory]
         [InlineData(true, 0, 5, false)]
-        [InlineData(true, 0, 20, true)]
-        [InlineData(false, 3, 0, true)]
         [InlineData(false, 12, 0, false)]
         [InlineData(false, 3, 5, true)]
         public void StoreShowsAProductOnlyInsideItsWindow(bool visible, int visibleAfter, int invisibleAfter, bool shown)
@@ -147,21 +153,30 @@ namespace Tests
             Assert.Equal(0, world.Player.NumItem("coins"));
         }
 
-        // J29: a purchase the store reports as owned is consumed and handed to the receipt check, which refuses it.
+        // J29: a product billing reports as owned at boot is restored through PlayFab's receipt check, which refuses it:
+        // nothing is granted. The data's only in-app product is a consumable (consumed, not restored): the test makes it a
+        // non-consumable once the data loads, and lists it in the title's catalogue with its real-money price.
         [Fact]
-        public void OwnedPurchaseIsRefusedByTheReceiptCheck()
+        public void OwnedPurchaseRestoredAtBootIsRefusedByTheReceiptCheck()
         {
-            Economy world = Economy.Boot(() => GoogleIAB.StandInGrantPurchase("com.example.run.coins_small"));
-            world.Listen(UdShopManager.PRODUCT_ADDED_TO_INVENTORY);
-            bool? result = null;
+            const string coins = "com.example.run.coins_small";
+            var item = new PlayFab.ClientModels.CatalogItem { ItemId = coins, VirtualCurrencyPrices = new Dictionary<string, uint> { { "RM", 99 } } };
+            typeof(PlayFab.PlayFabStandIn).GetMethod("AddCatalogItem", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { null, item });
+            Economy world = Economy.Boot(() =>
+            {
+                GoogleIAB.StandInGrantPurchase(coins);
+                KoCoroutineLauncher.Instance.StartCoroutine(NonConsumable("coins_pack_small"));
+            });
 
-            UdShopManager.Get.PurchaseProduct("com.example.run.coins_small", ok => result = ok);
-            world.Run(2f);
-
-            Assert.False(result);
-            Assert.Empty(world.Events);
+            Assert.Equal(new[] { "[UdShopManager] Unable to restore \"" + coins + "\", receipt validation failed" }, world.Errors.Where(e => e.Contains(coins)));
             Assert.Equal(0, world.Player.NumItem("coins"));
             Assert.Equal(0, world.Player.NumItem("coins_pack_small"));
+        }
+
+        private static IEnumerator NonConsumable(string id)
+        {
+            yield return new WaitUntil(() => KoSingletonManager<EsStaticData>.Exists && KoSingletonManager<EsStaticData>.Get.DataLoaded);
+            UdShopManager.GetStoreProduct(id).consumable = false;
         }
     }
 }

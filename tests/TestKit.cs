@@ -2,10 +2,12 @@
 using System;
 using System.IO;
 using System.Reflection;
+using System.Linq;
 using System.Runtime.CompilerServices;
 using EndlessEngine;
 using Host;
 using UndeadCityRun;
+using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
 
@@ -77,6 +79,70 @@ namespace Tests
             {
                 Engine.RunSeconds(0.5f);
             }
+        }
+
+        private sealed class Listener : KoEventListener
+        {
+        }
+
+        private static readonly Listener Loaded = new Listener();
+
+        // A returning player (tutorial done; `player` changes the loaded save further) boots to the menu; `settings` changes the
+        // game's settings as soon as they load, before the character and its gun read them.
+        internal static void BootReturning(HostRunner host, Action<UdPlayerData> player = null, Action<UdSettings> settings = null)
+        {
+            KoEvents.RegisterEventListener(UdPlayerData.PLAYER_DATA_LOADED, Loaded, e =>
+            {
+                UdPlayerData.Instance.HasDoneTutorial = 1;
+                player?.Invoke(UdPlayerData.Instance);
+                if (settings != null)
+                {
+                    UdGameManager.Instance.StartCoroutine(WhenLoaded(settings));
+                }
+            });
+            BootToMenu(host);
+        }
+
+        private static System.Collections.IEnumerator WhenLoaded(Action<UdSettings> settings)
+        {
+            while (UdGameManager.Instance.Settings == null)
+            {
+                yield return null;
+            }
+            settings(UdGameManager.Instance.Settings);
+        }
+
+        // The returning player's run: the play button, then the start animation hands over to the Run state.
+        internal static void StartRun(HostRunner host, Action<UdPlayerData> player = null, Action<UdSettings> settings = null)
+        {
+            BootReturning(host, player, settings);
+            Assert.True(host.Click("PlayButton"));
+            for (int i = 0; i < 40 && UdGameManager.Instance.currentGameState != E_GameState.Run; i++)
+            {
+                Engine.RunSeconds(0.1f);
+            }
+            Assert.Equal(E_GameState.Run, UdGameManager.Instance.currentGameState);
+        }
+
+        // The tests choose their track: the named zones of that level data are never picked (Resources keeps the loaded asset).
+        internal static void OffTrack(string level, params string[] zones)
+        {
+            foreach (EsZone zone in Resources.Load<EsLevelData>(level).Zones.Where(z => zones.Contains(z.Name)))
+            {
+                zone.DifficultyLevels = new bool[zone.DifficultyLevels.Length];
+            }
+        }
+
+        // A crate on the obstacle layer standing on the track at that offset from the runner.
+        internal static BoxCollider Crate(Vector3 offset, Vector3 size)
+        {
+            var crate = new GameObject("Crate") { layer = LayerMask.NameToLayer("Obstacle") };
+            crate.transform.SetParent(EsLevelManager.Instance.WorldParent);
+            BoxCollider box = crate.AddComponent<BoxCollider>();
+            box.center = new Vector3(0f, 1f, 0f);
+            box.size = size;
+            crate.transform.position = EsLevelManager.Instance.SplineMover.transform.position + offset;
+            return box;
         }
 
         public virtual void Dispose()

@@ -26,6 +26,8 @@ namespace Host.Scenes
             GameObject managers = scene.Root("Managers");
             SceneKit.Add<KoLoader>(managers);
             SceneKit.Add<KoSocialManager>(managers);
+            // Activates Google Play Games as the Social platform, whose local user the social manager loads friends through.
+            SceneKit.Add<GooglePlayManager>(managers);
             S3DataDownloader downloader = SceneKit.Add<S3DataDownloader>(managers);
             SceneKit.Set(downloader, "urlPrefixFormat", StaticDataServer.Url);
             downloader.canDownloadTextures = true;

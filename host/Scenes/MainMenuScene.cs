@@ -60,8 +60,11 @@ namespace Host.Scenes
             // The settings' clear-save screen: its button restarts the game through "Cobble" with the saves reset.
             GameObject clearSave = SceneKit.Child(menu, "ClearSave");
             SceneKit.ButtonNamed(clearSave, "ClearSaveButton").onClick.AddListener(SceneKit.Add<ClearSaveScreen>(clearSave).ClearSave);
-            mainMenu.shopButton = SceneKit.ButtonNamed(menu, "ShopButton");
-            mainMenu.shopButton.onClick.AddListener(() => mainMenu.SwapMenu(E_MainMenuScreen.Store));
+            // The shop button opens the store and the store's back button returns to the landing page. SwapMenu(Store)
+            // itself clicks the menu's shopButton, so that one is the store's own tab button (a swap there would recurse).
+            SceneKit.ButtonNamed(menu, "ShopButton").onClick.AddListener(() => mainMenu.SwapMenu(E_MainMenuScreen.Store));
+            SceneKit.ButtonNamed(store, "StoreBack").onClick.AddListener(() => mainMenu.SwapMenu(E_MainMenuScreen.LandingPage));
+            mainMenu.shopButton = SceneKit.ButtonNamed(store, "StoreTab");
             SceneKit.Wire(mainMenu);
 
             // The run HUD stays for the run and the end-run panels.

@@ -183,6 +183,7 @@ namespace UnityEngine.UI
         public int value
         {
             get { return m_Value; }
+            set { m_Value = value; }
         }
 
         public List<OptionData> options
