@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
-using System.Reflection;
 using System.Text;
 using Host.Scenes;
 using UndeadCityRun;
@@ -145,7 +144,7 @@ namespace Host
             Input.StandInRelease(key);
         }
 
-        private static Touch TouchAt(Vector2 position, Vector2 delta, TouchPhase phase)
+        private static Touch TouchAt(Vector2 position, TouchPhase phase)
         {
             return new Touch { position = position, phase = phase };
         }
@@ -153,9 +152,9 @@ namespace Host
         private void Tap()
         {
             var center = new Vector2(UnityEngine.Screen.width / 2f, UnityEngine.Screen.height / 2f);
-            Input.StandInSetTouches(new[] { TouchAt(center, Vector2.zero, TouchPhase.Began) });
+            Input.StandInSetTouches(new[] { TouchAt(center, TouchPhase.Began) });
             Engine.Step();
-            Input.StandInSetTouches(new[] { TouchAt(center, Vector2.zero, TouchPhase.Ended) });
+            Input.StandInSetTouches(new[] { TouchAt(center, TouchPhase.Ended) });
             Engine.Step();
         }
 
@@ -175,15 +174,15 @@ namespace Host
             }
             step *= UnityEngine.Screen.width / 12f;
             Vector2 position = new Vector2(UnityEngine.Screen.width / 2f, UnityEngine.Screen.height / 2f);
-            Input.StandInSetTouches(new[] { TouchAt(position, Vector2.zero, TouchPhase.Began) });
+            Input.StandInSetTouches(new[] { TouchAt(position, TouchPhase.Began) });
             Engine.Step();
             for (int i = 0; i < 3; i++)
             {
                 position += step;
-                Input.StandInSetTouches(new[] { TouchAt(position, step, TouchPhase.Moved) });
+                Input.StandInSetTouches(new[] { TouchAt(position, TouchPhase.Moved) });
                 Engine.Step();
             }
-            Input.StandInSetTouches(new[] { TouchAt(position, Vector2.zero, TouchPhase.Ended) });
+            Input.StandInSetTouches(new[] { TouchAt(position, TouchPhase.Ended) });
             Engine.Step();
         }
 
@@ -202,7 +201,7 @@ namespace Host
             return false;
         }
 
-        // Types into the active InputField of that name and ends the edit.
+        // Types into the active InputField of that name.
         public bool Type(string name, string text)
         {
             foreach (InputField field in UnityEngine.Object.FindObjectsOfType<InputField>())
@@ -210,9 +209,6 @@ namespace Host
                 if (field.gameObject.name == name && field.enabled)
                 {
                     field.text = text;
-                    object endEdit = typeof(InputField).GetProperty("onEndEdit")?.GetValue(field)
-                        ?? typeof(InputField).GetField("onEndEdit")?.GetValue(field);
-                    endEdit?.GetType().GetMethod("Invoke", new[] { typeof(string) })?.Invoke(endEdit, new object[] { text });
                     return true;
                 }
             }

@@ -64,53 +64,51 @@ namespace Host.Scenes
             var zombiePools = new List<KoPool>();
             foreach (E_ZombieType type in Enum.GetValues(typeof(E_ZombieType)))
             {
-                zombiePools.Add(Pool(managers, "Prefabs/Zombies/" + type, 1));
+                zombiePools.Add(SceneKit.Pool(managers, "Prefabs/Zombies/" + type, 1));
             }
             SceneKit.Set(zombies, "_zombiePools", zombiePools.ToArray());
 
             SceneKit.Add<EsLevelManager>(managers);
             SceneKit.Add<EsTileSpawner>(managers);
             UdFxManager fx = SceneKit.Add<UdFxManager>(managers);
-            SceneKit.Set(fx, "_zombieSmashFxs", new[] { Pool(managers, "Prefabs/Fx/Fx", 1) });
+            SceneKit.Set(fx, "_zombieSmashFxs", new[] { SceneKit.Pool(managers, "Prefabs/Fx/Fx", 1) });
             foreach (string field in new[] { "_meleeImpact", "_smokeFx", "_blastMarks", "_oneHandedHighlight", "_twoHandedHighlight",
                 "_bronzeHighlight", "_silverHighlight", "_goldHightlight", "_specialHandedHighlight", "_powerUpHandedHighlight",
                 "_cashHighlight", "_ammoHighlight" })
             {
-                SceneKit.Set(fx, field, Pool(managers, "Prefabs/Fx/Fx", 1));
+                SceneKit.Set(fx, field, SceneKit.Pool(managers, "Prefabs/Fx/Fx", 1));
             }
             UdZombieItemSpawnerManager items = SceneKit.Add<UdZombieItemSpawnerManager>(managers);
-            SceneKit.Set(items, "_cashPool", Pool(managers, "Prefabs/Pickups/Cash", 2));
-            SceneKit.Set(items, "_ammoPool", Pool(managers, "Prefabs/Pickups/Ammo", 1));
+            SceneKit.Set(items, "_cashPool", SceneKit.Pool(managers, "Prefabs/Pickups/Cash", 2));
+            SceneKit.Set(items, "_ammoPool", SceneKit.Pool(managers, "Prefabs/Pickups/Ammo", 1));
             // A token pick-up adds the item named after its object: "<character>_token".
             foreach (string character in new[] { "John", "Hipster", "Hockey" })
             {
-                SceneKit.Set(items, "_" + character.ToLowerInvariant() + "TokenPool", Pool(managers, "Prefabs/Pickups/" + character + "_token", 1));
+                SceneKit.Set(items, "_" + character.ToLowerInvariant() + "TokenPool", SceneKit.Pool(managers, "Prefabs/Pickups/" + character + "_token", 1));
             }
-            SceneKit.Set(items, "_firstAidKitPool", Pool(managers, "Prefabs/Pickups/FirstAidKit", 1));
+            SceneKit.Set(items, "_firstAidKitPool", SceneKit.Pool(managers, "Prefabs/Pickups/FirstAidKit", 1));
             // The power-up pools register with UdPowerUpSpawnerManager (item spawners, checkpoint shop) by type.
             foreach (E_PowerUpType type in new[] { E_PowerUpType.Boombox, E_PowerUpType.DoubleKill, E_PowerUpType.Shield })
             {
-                UdPowerUpPool pool = SceneKit.Add<UdPowerUpPool>(SceneKit.Child(managers, type + "PowerUpPool"));
-                SceneKit.Set(pool, "_objectToPool", Resources.Load<GameObject>("Prefabs/PowerUps/" + type));
-                SceneKit.Set(pool, "_powerUpType", type);
+                SceneKit.Set(SceneKit.Pool<UdPowerUpPool>(managers, "Prefabs/PowerUps/" + type, 1), "_powerUpType", type);
             }
             // Item spawners' special weapons: the RollerBlades tier (its one spawner pools roller blades and pushers).
             GameObject specials = SceneKit.Child(managers, "SpecialWeapons");
             UdSpecialWeaponSpawner special = SceneKit.Add<UdSpecialWeaponSpawner>(specials);
-            SceneKit.Set(special, "_weaponPools", new[] { Pool(specials, "Prefabs/Weapons/RollerBlades", 1), Pool(specials, "Prefabs/Weapons/Pusher", 1) });
+            SceneKit.Set(special, "_weaponPools", new[] { SceneKit.Pool(specials, "Prefabs/Weapons/RollerBlades", 1), SceneKit.Pool(specials, "Prefabs/Weapons/Pusher", 1) });
             SceneKit.Set(SceneKit.Add<UdSpecialWeaponTierSpawner>(specials), "_spawners", new UdWeaponSpawnerBase[] { special });
             // Item spawners' melee weapons: one tier spawner per E_WeaponType, each with one weapon spawner.
             foreach (E_WeaponType type in new[] { E_WeaponType.OneHanded, E_WeaponType.TwoHanded })
             {
                 GameObject tier = SceneKit.Child(managers, type + "Weapons");
                 UdWeaponSpawner weapons = SceneKit.Add<UdWeaponSpawner>(tier);
-                SceneKit.Set(weapons, "_weaponPools", new[] { Pool(tier, type == E_WeaponType.OneHanded ? "Prefabs/Weapons/Machete" : "Prefabs/Weapons/Sledgehammer", 1) });
+                SceneKit.Set(weapons, "_weaponPools", new[] { SceneKit.Pool(tier, type == E_WeaponType.OneHanded ? "Prefabs/Weapons/Machete" : "Prefabs/Weapons/Sledgehammer", 1) });
                 UdWeaponTierSpawner tierSpawner = SceneKit.Add<UdWeaponTierSpawner>(tier);
                 SceneKit.Set(tierSpawner, "_weaponType", type);
                 SceneKit.Set(tierSpawner, "_spawners", new UdWeaponSpawnerBase[] { weapons });
             }
             UdHumanMeatSpawnerManager humans = SceneKit.Add<UdHumanMeatSpawnerManager>(managers);
-            SceneKit.Set(humans, "_humanPools", new[] { Pool(managers, "Prefabs/Human", 1) });
+            SceneKit.Set(humans, "_humanPools", new[] { SceneKit.Pool(managers, "Prefabs/Human", 1) });
             SceneKit.Add<UdRunBonusManager>(managers);
             SceneKit.Add<UdRewardManager>(managers);
             SceneKit.Add<UdTokenManager>(managers);
@@ -121,7 +119,7 @@ namespace Host.Scenes
             SceneKit.Set(analytics, "kongManager", kongregate);
             SceneKit.Add<Ko_StoreManager>(managers);
             UdAudioManager audio = SceneKit.Add<UdAudioManager>(managers);
-            SceneKit.Set(audio, "_soundPool", Pool(managers, "Prefabs/Sound", 4));
+            SceneKit.Set(audio, "_soundPool", SceneKit.Pool(managers, "Prefabs/Sound", 4));
             SceneKit.Set(audio, "mainMixer", Resources.Load<UnityEngine.Audio.AudioMixer>("Audio/MainMixer"));
             SceneKit.Add<KoFlurry>(managers);
             // Facebook, with the permissions the game asks for: the friends list and posting scores.
@@ -144,9 +142,7 @@ namespace Host.Scenes
             }
 
             // The splash overlay (persistent) with the load progress readout.
-            GameObject splash = scene.Root("Splash");
-            SceneKit.Add<RectTransform>(splash);
-            SceneKit.Add<Canvas>(splash);
+            GameObject splash = scene.CanvasRoot("Splash");
             UdSplashImage splashImage = SceneKit.Add<UdSplashImage>(splash);
             SceneKit.Set(splashImage, "splashImageGroup", SceneKit.Add<CanvasGroup>(splash));
             GameObject normal = SceneKit.Child(splash, "NormalSplash");
@@ -169,15 +165,6 @@ namespace Host.Scenes
             SceneKit.Wire(launcher);
 
             scene.Done();
-        }
-
-        // A pool of the prefab at that Resources path (left empty when the data holds none).
-        public static KoPool Pool(GameObject parent, string prefabPath, int count)
-        {
-            KoPool pool = SceneKit.Add<KoPool>(SceneKit.Child(parent, prefabPath.Substring(prefabPath.LastIndexOf('/') + 1) + "Pool"));
-            SceneKit.Set(pool, "_objectToPool", Resources.Load<GameObject>(prefabPath));
-            SceneKit.Set(pool, "_startCount", count);
-            return pool;
         }
     }
 }

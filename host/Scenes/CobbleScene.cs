@@ -11,9 +11,7 @@ namespace Host.Scenes
         public static void Build()
         {
             var scene = new SceneKit();
-            GameObject canvas = scene.Root("CobbleCanvas");
-            SceneKit.Add<RectTransform>(canvas);
-            SceneKit.Add<Canvas>(canvas);
+            GameObject canvas = scene.CanvasRoot("CobbleCanvas");
             Cobbler cobbler = SceneKit.Add<Cobbler>(canvas);
             SceneKit.Set(cobbler, "label", SceneKit.Label(canvas, "CobbleLabel"));
             scene.Done();

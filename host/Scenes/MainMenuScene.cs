@@ -23,14 +23,10 @@ namespace Host.Scenes
             SceneKit.Add<VacuumShaders.CurvedWorld.CurvedWorld_Controller>(scene.Root("CurvedWorld"));
 
             // The menu canvas; the HUD destroys it when a run starts, so its singletons live with this scene only.
-            GameObject menu = scene.Root("MainMenu");
-            SceneKit.Add<RectTransform>(menu);
-            SceneKit.Add<Canvas>(menu);
+            GameObject menu = scene.CanvasRoot("MainMenu");
             UdMainMenu mainMenu = SceneKit.Add<UdMainMenu>(menu);
             SceneKit.Set(mainMenu, "_isSingle", false);
-            UdPopupManager popups = SceneKit.Add<UdPopupManager>(menu);
-            SceneKit.Set(popups, "_isSingle", false);
-            SetPopupPrefabs(popups);
+            SceneKit.Place(Resources.Load<GameObject>("Prefabs/UI/PopupManager"), menu);
 
             // The landing page wakes when the level starts and the menu swaps to it.
             GameObject landing = SceneKit.Child(menu, "LandingPage", false);
@@ -68,23 +64,18 @@ namespace Host.Scenes
             SceneKit.Wire(mainMenu);
 
             // The run HUD stays for the run and the end-run panels.
-            GameObject hud = scene.Root("Hud");
-            SceneKit.Add<RectTransform>(hud);
-            SceneKit.Add<Canvas>(hud);
+            GameObject hud = scene.CanvasRoot("Hud");
             UdHudManager hudManager = SceneKit.Add<UdHudManager>(hud);
             SceneKit.Set(hudManager, "_isSingle", false);
             SceneKit.Set(hudManager, "_popupManagerPrefab", Resources.Load<GameObject>("Prefabs/UI/PopupManager"));
             SceneKit.Set(hudManager, "_humanHudTutorialPrefab", Resources.Load<GameObject>("Prefabs/UI/HumanTutorial"));
             SceneKit.Set(hudManager, "_zombieHudTutorialPrefab", Resources.Load<GameObject>("Prefabs/UI/ZombieTutorial"));
-            SceneKit.Set(hudManager, "_floatingTextPool", BootstrapScene.Pool(hud, "Prefabs/UI/FloatingText", 2));
-            SceneKit.Set(hudManager, "_floatingVest", BootstrapScene.Pool(hud, "Prefabs/UI/FloatingVest", 1));
+            SceneKit.Set(hudManager, "_floatingTextPool", SceneKit.Pool(hud, "Prefabs/UI/FloatingText", 2));
+            SceneKit.Set(hudManager, "_floatingVest", SceneKit.Pool(hud, "Prefabs/UI/FloatingVest", 1));
             GameObject checkpoint = SceneKit.Child(hud, "CheckpointPanel");
             UdCheckpointPanel checkpointPanel = SceneKit.Add<UdCheckpointPanel>(checkpoint);
             // Each checkpoint screen steps on with its continue button; the shop's close button ends shopping.
-            UdMissionsPanel missions = SceneKit.Add<UdMissionsPanel>(SceneKit.Child(checkpoint, "MissionsPanel"));
-            missions.cpPanel = checkpointPanel;
-            SceneKit.Set(missions, "missionTab", Resources.Load<GameObject>("UI/MissionTab"));
-            SceneKit.Set(missions, "_missionPanel", SceneKit.Child(missions.gameObject, "Tabs").transform);
+            UdMissionsPanel missions = Missions(checkpoint, "MissionsPanel", checkpointPanel);
             Button missionsContinue = SceneKit.ButtonNamed(missions.gameObject, "MissionsContinue");
             SceneKit.Set(missions, "_continueButton", missionsContinue);
             missions.continueButton = missionsContinue.gameObject;
@@ -110,10 +101,7 @@ namespace Host.Scenes
             SceneKit.Add<UdPauseButton>(SceneKit.ButtonNamed(pauseMenu, "ResumeButton").gameObject);
             SceneKit.Set(hudManager, "_pauseMenu", pauseMenu);
             // The pause menu's missions panel lists the missions with the same tab prefab.
-            UdMissionsPanel pauseMissions = SceneKit.Add<UdMissionsPanel>(SceneKit.Child(hud, "PauseMissionsPanel"));
-            pauseMissions.cpPanel = checkpointPanel;
-            SceneKit.Set(pauseMissions, "missionTab", Resources.Load<GameObject>("UI/MissionTab"));
-            SceneKit.Set(pauseMissions, "_missionPanel", SceneKit.Child(pauseMissions.gameObject, "Tabs").transform);
+            UdMissionsPanel pauseMissions = Missions(hud, "PauseMissionsPanel", checkpointPanel);
             SceneKit.Wire(pauseMissions);
             SceneKit.Set(hudManager, "_pauseMissionsPanel", pauseMissions);
             SceneKit.Wire(hudManager);
@@ -134,12 +122,22 @@ namespace Host.Scenes
             scene.Done();
         }
 
+        // A missions panel listing the missions in tabs of the mission tab prefab.
+        private static UdMissionsPanel Missions(GameObject parent, string name, UdCheckpointPanel checkpointPanel)
+        {
+            UdMissionsPanel missions = SceneKit.Add<UdMissionsPanel>(SceneKit.Child(parent, name));
+            missions.cpPanel = checkpointPanel;
+            SceneKit.Set(missions, "missionTab", Resources.Load<GameObject>("UI/MissionTab"));
+            SceneKit.Set(missions, "_missionPanel", SceneKit.Child(missions.gameObject, "Tabs").transform);
+            return missions;
+        }
+
         // One store item per E_CheckpointPowerups, in its order, with a buy button named "<item>Buy".
         private static void SetShopItems(UdCheckpointShopPanel shop)
         {
             var items = new System.Collections.Generic.List<GameObject>();
             var buys = new System.Collections.Generic.List<UdItemToBuyBase>();
-            foreach (string kind in new[] { "Ammo", "Weapon", "Boombox", "Shield", "Wheels", "DoubleKill", "Random" })
+            foreach (string kind in System.Enum.GetNames(typeof(UdCheckpointShopPanel.E_CheckpointPowerups)))
             {
                 GameObject item = SceneKit.Child(shop.gameObject, kind + "Item");
                 Button buy = SceneKit.ButtonNamed(item, kind + "Buy");
@@ -163,16 +161,6 @@ namespace Host.Scenes
             }
             SceneKit.Set(shop, "_storeItems", items.ToArray());
             SceneKit.Set(shop, "_powerupButtons", buys.ToArray());
-        }
-
-        // The popup prefabs, from Resources/Prefabs/Popups/<field name>.
-        public static void SetPopupPrefabs(UdPopupManager popups)
-        {
-            foreach (string field in new[] { "redeemScreenPrefab", "conflictScreenPrefab", "purchaseInProgressPrefab", "purchaseFailedPrefab",
-                "purchaseSucceededPrefab", "ratePrefab", "simpleWaitPopup", "purchaseCoinPack" })
-            {
-                SceneKit.Set(popups, field, Resources.Load<GameObject>("Prefabs/Popups/" + field));
-            }
         }
     }
 }

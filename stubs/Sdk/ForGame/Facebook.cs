@@ -14,11 +14,10 @@ namespace Facebook.Unity
 
     public class AccessToken
     {
-        public AccessToken(string tokenString, string userId, DateTime expirationTime, IEnumerable<string> permissions)
+        public AccessToken(string tokenString, string userId, IEnumerable<string> permissions)
         {
             TokenString = tokenString;
             UserId = userId;
-            ExpirationTime = expirationTime;
             Permissions = permissions.ToList();
         }
 
@@ -30,8 +29,6 @@ namespace Facebook.Unity
         public string TokenString { get; private set; }
 
         public string UserId { get; private set; }
-
-        public DateTime ExpirationTime { get; private set; }
 
         public IEnumerable<string> Permissions { get; private set; }
     }
@@ -61,8 +58,6 @@ namespace Facebook.Unity
         private static string accountName;
         private static readonly Dictionary<string, int> scores = new Dictionary<string, int>();
 
-        public static bool IsInitialized { get; private set; }
-
         public static bool IsLoggedIn
         {
             get { return AccessToken.CurrentAccessToken != null; }
@@ -83,11 +78,7 @@ namespace Facebook.Unity
 
         public static void Init(InitDelegate onInitComplete = null, HideUnityDelegate onHideUnity = null, string authResponse = null)
         {
-            StandInDispatcher.Post(() =>
-            {
-                IsInitialized = true;
-                onInitComplete?.Invoke();
-            });
+            StandInDispatcher.Post(() => onInitComplete?.Invoke());
         }
 
         public static void LogInWithReadPermissions(IEnumerable<string> permissions = null, FacebookDelegate<ILoginResult> callback = null)
@@ -117,7 +108,7 @@ namespace Facebook.Unity
                 if (accountId != null)
                 {
                     IEnumerable<string> granted = AccessToken.CurrentAccessToken != null ? AccessToken.CurrentAccessToken.Permissions.Union(asked) : asked;
-                    AccessToken.CurrentAccessToken = new AccessToken(Guid.NewGuid().ToString("N"), accountId, DateTime.UtcNow.AddDays(60), granted);
+                    AccessToken.CurrentAccessToken = new AccessToken(Guid.NewGuid().ToString("N"), accountId, granted);
                     result.AccessToken = AccessToken.CurrentAccessToken;
                 }
                 Answer(result, new JObject { ["cancelled"] = result.Cancelled });

@@ -165,7 +165,6 @@ namespace PlayFab.ClientModels
     public class UserDataRecord
     {
         public string Value;
-        public DateTime LastUpdated;
     }
 
     public class ItemInstance

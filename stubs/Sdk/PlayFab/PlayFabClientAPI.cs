@@ -78,36 +78,16 @@ namespace PlayFab
 
         public static void LoginWithPlayFab(LoginWithPlayFabRequest request, Action<LoginResult> resultCallback, Action<PlayFabError> errorCallback)
         {
-            LogIn(request, resultCallback, errorCallback, () =>
-            {
-                User user = PlayFabStandIn.State.Users.Find(u => u.Username != null && u.Username == request.Username);
-                if (user == null)
-                {
-                    throw PlayFabStandIn.Fail(PlayFabErrorCode.AccountNotFound, "User not found", 404);
-                }
-                if (user.PasswordHash != PlayFabStandIn.Hash(request.Password))
-                {
-                    throw PlayFabStandIn.Fail(PlayFabErrorCode.InvalidUsernameOrPassword, "Invalid username or password", 401);
-                }
-                return new LoginResult { PlayFabId = user.PlayFabId, SessionTicket = PlayFabStandIn.StartSession(user) };
-            });
+            LogIn(request, resultCallback, errorCallback, () => PlayFabStandIn.PasswordLogIn(
+                PlayFabStandIn.State.Users.Find(u => u.Username != null && u.Username == request.Username),
+                request.Password, PlayFabErrorCode.InvalidUsernameOrPassword, "Invalid username or password"));
         }
 
         public static void LoginWithEmailAddress(LoginWithEmailAddressRequest request, Action<LoginResult> resultCallback, Action<PlayFabError> errorCallback)
         {
-            LogIn(request, resultCallback, errorCallback, () =>
-            {
-                User user = PlayFabStandIn.State.Users.Find(u => u.Email != null && string.Equals(u.Email, request.Email, StringComparison.OrdinalIgnoreCase));
-                if (user == null)
-                {
-                    throw PlayFabStandIn.Fail(PlayFabErrorCode.AccountNotFound, "User not found", 404);
-                }
-                if (user.PasswordHash != PlayFabStandIn.Hash(request.Password))
-                {
-                    throw PlayFabStandIn.Fail(PlayFabErrorCode.InvalidEmailOrPassword, "Invalid email address or password", 401);
-                }
-                return new LoginResult { PlayFabId = user.PlayFabId, SessionTicket = PlayFabStandIn.StartSession(user) };
-            });
+            LogIn(request, resultCallback, errorCallback, () => PlayFabStandIn.PasswordLogIn(
+                PlayFabStandIn.State.Users.Find(u => u.Email != null && string.Equals(u.Email, request.Email, StringComparison.OrdinalIgnoreCase)),
+                request.Password, PlayFabErrorCode.InvalidEmailOrPassword, "Invalid email address or password"));
         }
 
         public static void RegisterPlayFabUser(RegisterPlayFabUserRequest request, Action<RegisterPlayFabUserResult> resultCallback, Action<PlayFabError> errorCallback)

@@ -1,5 +1,4 @@
 // Stand-in for the title's PlayFab cloud script: the functions the game calls, run against the local cloud.
-using System;
 using Newtonsoft.Json.Linq;
 using PlayFab.ClientModels;
 using Record = PlayFab.PlayFabStandIn.Record;
@@ -68,7 +67,7 @@ namespace PlayFab
             }
             else
             {
-                target.ReadOnlyData[ROLE_KEY] = new Record { Value = ((int)desired).ToString(), LastUpdated = DateTime.UtcNow };
+                target.ReadOnlyData[ROLE_KEY] = new Record { Value = ((int)desired).ToString() };
             }
             Log(result, error ?? string.Format("Promoted {0} to role {1}", targetId, (int)desired));
             return Outcome(error == null, error);

@@ -17,7 +17,6 @@ namespace PlayFab
         internal sealed class Record
         {
             public string Value;
-            public DateTime LastUpdated;
             public bool Public;
         }
 
@@ -161,7 +160,6 @@ namespace PlayFab
 
         internal static void Save()
         {
-            Directory.CreateDirectory(Application.persistentDataPath);
             File.WriteAllText(FilePath, JsonConvert.SerializeObject(State));
         }
 
@@ -260,6 +258,20 @@ namespace PlayFab
             return new LoginResult { PlayFabId = user.PlayFabId, SessionTicket = StartSession(user) };
         }
 
+        // Opens a session for the account found by name or email, when the password matches.
+        internal static LoginResult PasswordLogIn(User user, string password, PlayFabErrorCode wrong, string wrongMessage)
+        {
+            if (user == null)
+            {
+                throw Fail(PlayFabErrorCode.AccountNotFound, "User not found", 404);
+            }
+            if (user.PasswordHash != Hash(password))
+            {
+                throw Fail(wrong, wrongMessage, 401);
+            }
+            return new LoginResult { PlayFabId = user.PlayFabId, SessionTicket = StartSession(user) };
+        }
+
         internal static User NewUser()
         {
             User user = new User { PlayFabId = (0x1000000000000000L + State.NextId++ * 7919).ToString("X") };
@@ -285,7 +297,7 @@ namespace PlayFab
             {
                 if ((keys == null || keys.Contains(pair.Key)) && (pair.Value.Public || !publicOnly))
                 {
-                    result[pair.Key] = new UserDataRecord { Value = pair.Value.Value, LastUpdated = pair.Value.LastUpdated };
+                    result[pair.Key] = new UserDataRecord { Value = pair.Value.Value };
                 }
             }
             return result;
@@ -306,7 +318,7 @@ namespace PlayFab
                     }
                     else
                     {
-                        data[pair.Key] = new Record { Value = pair.Value, LastUpdated = DateTime.UtcNow, Public = isPublic };
+                        data[pair.Key] = new Record { Value = pair.Value, Public = isPublic };
                     }
                 }
             }

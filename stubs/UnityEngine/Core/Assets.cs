@@ -52,21 +52,8 @@ namespace UnityEngine.StandIn
             Caching.Cached.Clear();
         }
 
-        private static string Entry(string dir, string name, bool directory)
-        {
-            if (!Directory.Exists(dir))
-            {
-                return null;
-            }
-            foreach (string e in directory ? Directory.GetDirectories(dir) : Directory.GetFiles(dir))
-            {
-                if (string.Equals(Path.GetFileName(e), name, StringComparison.OrdinalIgnoreCase))
-                {
-                    return e;
-                }
-            }
-            return null;
-        }
+        private static string Match(string[] entries, string name) =>
+            Array.Find(entries, e => string.Equals(Path.GetFileName(e), name, StringComparison.OrdinalIgnoreCase));
 
         // Case-insensitive folder under root for a '/' separated path.
         internal static string FindDirectory(string rootDir, string path)
@@ -74,7 +61,7 @@ namespace UnityEngine.StandIn
             string dir = rootDir;
             foreach (string part in path.Split(new[] { '/', '\\' }, StringSplitOptions.RemoveEmptyEntries))
             {
-                dir = Entry(dir, part, true);
+                dir = Directory.Exists(dir) ? Match(Directory.GetDirectories(dir), part) : null;
                 if (dir == null)
                 {
                     return null;
@@ -95,7 +82,7 @@ namespace UnityEngine.StandIn
                 Array.Sort(files, StringComparer.Ordinal);
                 foreach (string suffix in Suffixes)
                 {
-                    string f = Entry(dir, name + suffix, false);
+                    string f = Match(files, name + suffix);
                     if (f != null)
                     {
                         return f;

@@ -82,6 +82,7 @@ namespace UnityEngine
         internal readonly List<Coroutine> waiters = new List<Coroutine>();
         internal Engine.Wait wait;
         internal object waitOn;
+        internal PropertyInfo isDone;
         internal float resumeAt;
         internal int yieldFrame;
         internal int yieldTick;
@@ -253,7 +254,8 @@ namespace UnityEngine.StandIn
                     co.stack.Push(nested);
                     return false;
                 default:
-                    co.wait = IsDoneProperty(y) != null ? Wait.Poll : Wait.Frame;
+                    co.isDone = IsDoneProperty(y);
+                    co.wait = co.isDone != null ? Wait.Poll : Wait.Frame;
                     return true;
             }
         }
@@ -281,7 +283,7 @@ namespace UnityEngine.StandIn
                     {
                         return !custom.keepWaiting;
                     }
-                    return (bool)IsDoneProperty(co.waitOn).GetValue(co.waitOn);
+                    return (bool)co.isDone.GetValue(co.waitOn);
                 default:
                     return true;
             }

@@ -54,13 +54,7 @@ namespace UnityEngine.StandIn
             }
             if (!additive)
             {
-                foreach (GameObject go in SceneObjects().ToArray())
-                {
-                    if (go.transformRef.parentRef == null && !go.keepOnLoad)
-                    {
-                        DestroyNow(go);
-                    }
-                }
+                DestroyRoots(false);
                 ActiveScene = name;
             }
             build();
@@ -121,13 +115,7 @@ namespace UnityEngine.StandIn
         // For tests: destroys every object (DontDestroyOnLoad too), clears time, input, coroutines and caches.
         public static void Reset()
         {
-            foreach (GameObject go in SceneObjects().ToArray())
-            {
-                if (go.transformRef.parentRef == null)
-                {
-                    DestroyNow(go);
-                }
-            }
+            DestroyRoots(true);
             Live.Clear();
             Objects.Clear();
             Routines.Clear();
@@ -139,6 +127,18 @@ namespace UnityEngine.StandIn
             Input.ResetAll();
             PlayerPrefs.Drop();
             Assets.Clear();
+        }
+
+        // Destroys every root object (with its children), those kept by DontDestroyOnLoad only when all is set.
+        private static void DestroyRoots(bool all)
+        {
+            foreach (GameObject go in Objects.ToArray())
+            {
+                if (go.transformRef.parentRef == null && (all || !go.keepOnLoad))
+                {
+                    DestroyNow(go);
+                }
+            }
         }
 
         internal static void ScheduleDestroy(Object obj)

@@ -98,18 +98,11 @@ namespace UnityEngine.StandIn
                 var list = new List<Type>();
                 for (Type t = type; t != null; t = t.BaseType)
                 {
-                    foreach (CustomAttributeData a in t.GetCustomAttributesData())
+                    foreach (RequireComponent a in t.GetCustomAttributes(typeof(RequireComponent), false))
                     {
-                        if (a.AttributeType.Name != "RequireComponent")
+                        if (a.m_Type0 != null && !list.Contains(a.m_Type0))
                         {
-                            continue;
-                        }
-                        foreach (CustomAttributeTypedArgument arg in a.ConstructorArguments)
-                        {
-                            if (arg.Value is Type rt && !list.Contains(rt))
-                            {
-                                list.Add(rt);
-                            }
+                            list.Add(a.m_Type0);
                         }
                     }
                 }

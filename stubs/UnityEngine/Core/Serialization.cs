@@ -37,7 +37,7 @@ namespace UnityEngine.StandIn
                     {
                         continue;
                     }
-                    if (IsEngine(t) || f.IsPublic || HasSerializeField(f))
+                    if (IsEngine(t) || f.IsPublic || f.IsDefined(typeof(SerializeField), false))
                     {
                         list.Add(f);
                     }
@@ -46,18 +46,6 @@ namespace UnityEngine.StandIn
             fields = list.ToArray();
             Cache[type] = fields;
             return fields;
-        }
-
-        private static bool HasSerializeField(FieldInfo f)
-        {
-            foreach (CustomAttributeData a in f.GetCustomAttributesData())
-            {
-                if (a.AttributeType.Name == "SerializeField" || a.AttributeType.Name == "SerializeFieldAttribute")
-                {
-                    return true;
-                }
-            }
-            return false;
         }
 
         internal static bool Serializable(Type t)

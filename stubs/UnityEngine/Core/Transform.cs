@@ -19,11 +19,9 @@ namespace UnityEngine
         }
 
         // Copies local values and hierarchy from the transform this one replaces (Transform -> RectTransform).
-        internal virtual void TakeOver(Transform old)
+        internal void TakeOver(Transform old)
         {
-            localPos = old.localPos;
-            localRot = old.localRot;
-            localScl = old.localScl;
+            CopyLocal(old);
             parentRef = old.parentRef;
             if (parentRef != null)
             {

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine: Animator, RuntimeAnimatorController, StateMachineBehaviour, AnimatorStateInfo.
 using System;
 using System.Collections.Generic;
+using UnityEngine.StandIn;
 
 namespace UnityEngine
 {
@@ -71,7 +72,6 @@ namespace UnityEngine
 
     public class Animator : Behaviour
     {
-        private static readonly Dictionary<string, Type> BehaviourTypes = new Dictionary<string, Type>();
         private static uint[] crcTable;
 
         [SerializeField]
@@ -292,8 +292,8 @@ namespace UnityEngine
             var made = new List<StateMachineBehaviour>();
             foreach (string typeName in state.behaviours ?? new List<string>())
             {
-                Type type = FindType(typeName);
-                if (type == null)
+                Type type = Types.Find(typeName);
+                if (type == null || !typeof(StateMachineBehaviour).IsAssignableFrom(type))
                 {
                     Debug.LogWarning("Animator: unknown StateMachineBehaviour " + typeName);
                     continue;
@@ -303,25 +303,6 @@ namespace UnityEngine
             list = made.ToArray();
             instances[state] = list;
             return list;
-        }
-
-        private static Type FindType(string typeName)
-        {
-            if (BehaviourTypes.TryGetValue(typeName, out Type found))
-            {
-                return found;
-            }
-            foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
-            {
-                Type t = asm.GetType(typeName);
-                if (t != null && typeof(StateMachineBehaviour).IsAssignableFrom(t))
-                {
-                    found = t;
-                    break;
-                }
-            }
-            BehaviourTypes[typeName] = found;
-            return found;
         }
     }
 }

@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
+using UnityEngine.StandIn;
 
 namespace UnityEngine
 {
@@ -368,18 +369,7 @@ namespace UnityEngine
                     continue;
                 }
                 MethodInfo method = Handler(mb.GetType(), message);
-                if (method == null)
-                {
-                    continue;
-                }
-                try
-                {
-                    method.Invoke(mb, method.GetParameters().Length == 0 ? null : new[] { argument });
-                }
-                catch (TargetInvocationException ex)
-                {
-                    Debug.LogException(ex.InnerException ?? ex);
-                }
+                Engine.Send(mb, method, method?.GetParameters().Length == 0 ? null : argument);
             }
         }
 
