@@ -48,17 +48,24 @@ namespace Tests
             Assert.False(gun.gameObject.activeInHierarchy);
         }
 
-        // A zombie ahead for an arrow to reach its body. Its trigger children (sight, combat) reach out towards the
-        // player, and the stand-in, without the project's layer matrix, lets projectiles meet them: the zombie dies there and
-        // the projectile flies on without ever touching its (then disabled) body. So they are off here.
-        private static UdZombie Target(int health, float ahead)
+        // The bazooka's shell explodes on the body of the zombie it was fired at (not on its trigger children), and the
+        // blast (the settings' explosion radius, 10 by default) also kills the one in the next lane; one further on is out
+        // of reach.
+        [Fact]
+        public void BombshellBlastKillsTheZombiesWithinItsRadius()
         {
-            UdZombie zombie = CombatRig.Zombie(E_ZombieType.Regular, health, ahead);
-            foreach (BoxCollider trigger in zombie.GetComponentsInChildren<BoxCollider>().Where(c => c.isTrigger))
-            {
-                trigger.enabled = false;
-            }
-            return zombie;
+            Armed("Bazooka", 1);
+            UdZombie hit = CombatRig.Zombie(E_ZombieType.Regular, 3, 15f);
+            UdZombie beside = CombatRig.Zombie(E_ZombieType.Regular, 3, 15f);
+            beside.transform.position += Vector3.right * EsLevelManager.Instance.SplineMover.CurrentSpline.Width;
+            UdZombie beyond = CombatRig.Zombie(E_ZombieType.Regular, 3, 45f);
+
+            Engine.RunSeconds(1f);
+
+            Assert.IsType<UdDeadState>(hit.State);
+            Assert.IsType<UdDeadState>(beside.State);
+            Assert.IsNotType<UdDeadState>(beyond.State);
+            Assert.Equal(2, Killed);
         }
 
         // An arrow kills outright and sticks where it hit; the runner touching it takes it back as one shot.
@@ -66,7 +73,7 @@ namespace Tests
         public void StuckArrowGivesTheShotBack()
         {
             UdGun gun = Armed("Crossbow", 3);
-            UdZombie zombie = Target(3, 15f);
+            UdZombie zombie = CombatRig.Zombie(E_ZombieType.Regular, 3, 15f);
             Engine.RunSeconds(1f);
             Assert.IsType<UdDeadState>(zombie.State);
             UdArrow arrow = Object.FindObjectsOfType<UdArrow>().Single(a => a.gameObject.activeInHierarchy);

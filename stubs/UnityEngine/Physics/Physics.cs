@@ -1,7 +1,9 @@
-// Stand-in for the Unity engine: Physics (box-only queries and contact messages), Ray, RaycastHit, Collision, ContactPoint.
+// Stand-in for the Unity engine: Physics (box-only queries, contact messages, the layer collision matrix), Ray, RaycastHit, Collision, ContactPoint.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Reflection;
+using Newtonsoft.Json.Linq;
 using UnityEngine.StandIn;
 
 namespace UnityEngine
@@ -72,6 +74,25 @@ namespace UnityEngine
 
         private static readonly Dictionary<(int, int), Pair> Pairs = new Dictionary<(int, int), Pair>();
         private static readonly Dictionary<(Type, string), MethodInfo> Handlers = new Dictionary<(Type, string), MethodInfo>();
+
+        // The project's layer collision matrix: the layer pairs in ProjectSettings/Physics.json {"ignore": [[a, b]...]}
+        // never touch (no file: every pair does). Read once.
+        private static HashSet<(int, int)> ignored;
+
+        private static bool Ignored(int a, int b)
+        {
+            if (ignored == null)
+            {
+                ignored = new HashSet<(int, int)>();
+                string file = Path.Combine(Assets.Root, "ProjectSettings", "Physics.json");
+                foreach (JToken pair in File.Exists(file) ? JObject.Parse(File.ReadAllText(file))["ignore"] : new JArray())
+                {
+                    int x = LayerMask.NameToLayer((string)pair[0]), y = LayerMask.NameToLayer((string)pair[1]);
+                    ignored.Add((Math.Min(x, y), Math.Max(x, y)));
+                }
+            }
+            return ignored.Contains((Math.Min(a, b), Math.Max(a, b)));
+        }
 
         public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance, int layerMask)
         {
@@ -181,7 +202,8 @@ namespace UnityEngine
                 for (int j = 0; j < entries.Count; j++)
                 {
                     Entry b = entries[j];
-                    if (i == j || b.body == a.body || b.body != null && j < i)
+                    if (i == j || b.body == a.body || b.body != null && j < i
+                        || Ignored(a.collider.gameObject.layer, b.collider.gameObject.layer))
                     {
                         continue;
                     }
