@@ -37,6 +37,8 @@ namespace Host
         public void Boot()
         {
             Engine.Reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+            // The Kongregate web API the game asks for friends is answered by the loopback server.
+            Engine.HostMap["api.kongregate.com"] = StaticDataServer.Url;
             RegisterScenes();
             Engine.LoadScene(BootstrapScene.Name);
             Engine.Step();

@@ -1,4 +1,5 @@
-// Stand-in for the static-data buckets: a loopback HTTP server serving the files of <assets>/Server.
+// Stand-in for the static-data buckets and the Kongregate web API: a loopback HTTP server serving the files of
+// <assets>/Server, and api/user_info.json from the Kongregate stand-in.
 using System;
 using System.IO;
 using System.Net;
@@ -65,9 +66,11 @@ namespace Host
             string path = Path.GetFullPath(Path.Combine(root, relative));
             try
             {
-                if (path.StartsWith(root, StringComparison.Ordinal) && File.Exists(path))
+                byte[] data = relative == "api/user_info.json"
+                    ? System.Text.Encoding.UTF8.GetBytes(KongregateAPI.StandInUserInfo(context.Request.QueryString["username"]))
+                    : path.StartsWith(root, StringComparison.Ordinal) && File.Exists(path) ? File.ReadAllBytes(path) : null;
+                if (data != null)
                 {
-                    byte[] data = File.ReadAllBytes(path);
                     context.Response.StatusCode = 200;
                     context.Response.ContentLength64 = data.Length;
                     context.Response.OutputStream.Write(data, 0, data.Length);

@@ -267,8 +267,9 @@ namespace Tests
                 KongregateAPI.StandInSignIn(7, "rival");
                 Boot.Start();
                 int best = SubmitScore(500);
-                string rival = UdPlayFabManager.Instance.playfabID;
-                KongregateAPI.StandInSignIn(0, null);
+                // The player's Kongregate friend is made a PlayFab friend at login, through the Kongregate web API.
+                KongregateAPI.StandInSignIn(8, "me");
+                KongregateAPI.StandInAddFriend("me", 7, "rival");
                 SavingTests.Restart();
                 int mine = SubmitScore(300);
                 Assert.True(best > mine && mine > SubmitScore(100));
@@ -276,7 +277,6 @@ namespace Tests
 
                 UdLeaderboard board = Board();
                 Assert.Equal(expected, Rows(board));
-                UdPlayFabManager.Instance.AddFriend(rival);
                 board.showFriendScores();
                 Engine.RunSeconds(1f);
                 Assert.Equal(expected, Rows(board));

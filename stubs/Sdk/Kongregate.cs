@@ -1,4 +1,4 @@
-// Stand-in for the Kongregate mobile SDK: answers as a signed-out guest unless a test signs a user in; nothing leaves this machine.
+// Stand-in for the Kongregate mobile SDK and its web API's user_info: answers as a signed-out guest unless a test signs a user in; nothing leaves this machine.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -30,6 +30,7 @@ public class KongregateAPI
     private static long userId;
     private static string username = string.Empty;
     private static string authToken = string.Empty;
+    private static readonly Dictionary<string, List<KeyValuePair<long, string>>> Friends = new Dictionary<string, List<KeyValuePair<long, string>>>();
 
     private string listenerObject;
     private string listenerMethod;
@@ -78,10 +79,14 @@ public class KongregateAPI
     }
 
     /// <summary>
-    /// Test hook: signs a Kongregate user in (userId 0 signs out back to a guest) and raises the change events.
+    /// Test hook: signs a Kongregate user in (userId 0 signs out back to a guest, and forgets the friends) and raises the change events.
     /// </summary>
     public static void StandInSignIn(long id, string name)
     {
+        if (id == 0)
+        {
+            Friends.Clear();
+        }
         userId = id;
         username = id != 0 ? name : string.Empty;
         authToken = id != 0 ? Guid.NewGuid().ToString("N") : string.Empty;
@@ -90,6 +95,33 @@ public class KongregateAPI
             instance.Raise("KONG_API_EVENT_USER_CHANGED");
             instance.Raise("KONG_API_EVENT_GAME_AUTH_TOKEN_CHANGED");
         }
+    }
+
+    /// <summary>
+    /// Test hook: makes friendName (friendId) a Kongregate friend of the user called username.
+    /// </summary>
+    public static void StandInAddFriend(string username, long friendId, string friendName)
+    {
+        if (!Friends.TryGetValue(username, out List<KeyValuePair<long, string>> list))
+        {
+            Friends[username] = list = new List<KeyValuePair<long, string>>();
+        }
+        list.Add(new KeyValuePair<long, string>(friendId, friendName));
+    }
+
+    /// <summary>
+    /// The Kongregate web API's user_info answer for a user name with friends=true: the friends' ids and names.
+    /// </summary>
+    public static string StandInUserInfo(string username)
+    {
+        Friends.TryGetValue(username ?? string.Empty, out List<KeyValuePair<long, string>> list);
+        list = list ?? new List<KeyValuePair<long, string>>();
+        return new Newtonsoft.Json.Linq.JObject
+        {
+            ["username"] = username,
+            ["friend_ids"] = new Newtonsoft.Json.Linq.JArray(list.ConvertAll(f => f.Key.ToString())),
+            ["friends"] = new Newtonsoft.Json.Linq.JArray(list.ConvertAll(f => f.Value)),
+        }.ToString();
     }
 
     /// <summary>

@@ -221,7 +221,12 @@ namespace UnityEngine
                     ? (File.ReadAllBytes(path), (string)null, (string)null)
                     : (null, "Couldn't open file " + path, null));
             }
-            if (Uri.TryCreate(url, UriKind.Absolute, out Uri uri) && (uri.Scheme == "http" || uri.Scheme == "https")
+            // A host the game names answers from this machine where the host map (a setting, like a hosts file) says so.
+            if (Uri.TryCreate(url, UriKind.Absolute, out Uri uri) && Engine.HostMap.TryGetValue(uri.Host, out string local))
+            {
+                uri = new Uri(new Uri(local), uri.PathAndQuery.TrimStart('/'));
+            }
+            if (uri != null && (uri.Scheme == "http" || uri.Scheme == "https")
                 && (uri.IsLoopback || uri.Host == "localhost"))
             {
                 return Task.Run(() => Get(uri));

@@ -20,6 +20,8 @@ namespace UnityEngine.StandIn
         public static string ActiveScene { get; private set; } = string.Empty;
         public static bool QuitRequested { get; internal set; }
         public static NetworkReachability Reachability { get; set; } = NetworkReachability.NotReachable;
+        // Hosts the game names, each answered by a base URL on this machine (a setting, like a hosts file).
+        public static Dictionary<string, string> HostMap { get; } = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
         internal static SystemLanguage Language { get; set; } = SystemLanguage.English;
 
         private static void DefaultLog(LogType type, string message)
