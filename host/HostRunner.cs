@@ -33,14 +33,14 @@ namespace Host
             Engine.RegisterScene(CobbleScene.Name, CobbleScene.Build);
         }
 
-        // Loads the first scene as Unity does at launch, then runs its first frame.
-        public void Boot()
+        // Loads the first scene as Unity does at launch (Bootstrap, or a scene started by name), then runs its first frame.
+        public void Boot(string scene = BootstrapScene.Name)
         {
             Engine.Reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
             // The Kongregate web API the game asks for friends is answered by the loopback server.
             Engine.HostMap["api.kongregate.com"] = StaticDataServer.Url;
             RegisterScenes();
-            Engine.LoadScene(BootstrapScene.Name);
+            Engine.LoadScene(scene);
             Engine.Step();
         }
 

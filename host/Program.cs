@@ -1,4 +1,4 @@
-// The start: does the engine's part (loads the first scene, runs frames, feeds input from standard input).
+// The start: does the engine's part (loads the first scene, or the scene named by the first argument, runs frames, feeds input from standard input).
 using System;
 
 namespace Host
@@ -8,7 +8,7 @@ namespace Host
         public static int Main(string[] args)
         {
             var runner = new HostRunner();
-            runner.Boot();
+            runner.Boot(args.Length > 0 ? args[0] : Scenes.BootstrapScene.Name);
             string line;
             while ((line = Console.ReadLine()) != null)
             {
