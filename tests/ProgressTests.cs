@@ -1,8 +1,10 @@
 // J30 missions, J31 achievements, J32 stats, J33 rewards and the bonus wheel, through the game's managers and events.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using EndlessEngine;
+using Host;
 using Host.Scenes;
 using PrideLin;
 using Quavarel.Managers;
@@ -16,33 +18,86 @@ namespace Tests
 {
     public class ProgressTests : GameTest
     {
-        // J30/J32: a jump counted by the stat tracker completes the first mission of the set; its tab claims the reward.
-        [Fact]
-        public void MissionIsCompletedByStatsAndClaimedForItsReward()
+        private readonly HostRunner host = new HostRunner(TextWriter.Null);
+
+        private static UdPlayerData Player => UdPlayerData.Instance;
+
+        // A returning player's run on a track without obstacle tiles; `started` runs as the run starts; on to the checkpoint.
+        private void RunToCheckpoint(Action started)
         {
-            Economy world = Economy.Boot();
-            world.Player.HasDoneTutorial = 1;
-            world.Listen(UdChallengeManager.GENERAL_MISSION_COMPLETED);
-            KoEvents.DispatchEvent("LEVEL_START");
-            Assert.Equal("jump_missions", world.Player.ActiveMissions[0].missionId);
-            UdMissionProgress progress = UdChallengeManager.Instance.ActiveMissions[0];
-
-            for (int i = 0; i < 5; i++)
+            OffTrack("Data/Level", "Obstacles");
+            StartRun(host);
+            started();
+            for (int i = 0; i < 120 && UdGameManager.Instance.currentGameState != E_GameState.Checkpoint; i++)
             {
-                KoEvents.DispatchEvent("JUMP_OBSTACLE");
+                host.Command("wait 1");
             }
+            Assert.Equal(E_GameState.Checkpoint, UdGameManager.Instance.currentGameState);
+        }
 
-            Assert.Equal(new[] { UdChallengeManager.GENERAL_MISSION_COMPLETED }, world.Events);
-            Assert.Equal(5f, world.Player.getStatVal("Jump"));
-            Assert.Equal(1f, world.Player.getStatVal("ChallengesCompleted"));
-            Assert.True(world.Player.isMissionCompleted("jump_missions", 0));
-            UdMissionTab tab = new GameObject("Tab").AddComponent<UdMissionTab>();
-            Host.Scenes.SceneKit.Wire(tab);
-            tab.initializeTab(progress, 0);
-            Assert.True(tab.CompleteMission());
-            Assert.Equal(100, world.Player.NumItem("coins"));
-            Assert.True(world.Player.isMissionRewardClaimed("jump_missions", 0));
-            Assert.Empty(world.Player.CompletedMissions);
+        // J30/J24: jumps and ducks counted by the stat tracker and the distance run complete the set; at the checkpoint the
+        // missions panel shows its claim button in place of continue; the claim pays each mission's reward, deals the next set
+        // and gives continue back.
+        [Fact]
+        public void CompletedMissionSetIsClaimedAtTheCheckpoint()
+        {
+            RunToCheckpoint(() =>
+            {
+                for (int i = 0; i < 5; i++)
+                {
+                    KoEvents.DispatchEvent("JUMP_OBSTACLE");
+                    KoEvents.DispatchEvent("DUCK_OBSTACLE");
+                }
+            });
+            Assert.Equal(5f, Player.getStatVal("Jump"));
+            Assert.Equal(3f, Player.getStatVal("ChallengesCompleted"));
+            string screen = HostRunner.Screen();
+            Assert.Contains("rewardText: x300", screen);
+            Assert.DoesNotContain("MissionsContinue", screen);
+            int coins = Player.NumItem("coins");
+
+            Assert.True(host.Click("MissionsClaim"));
+            Assert.Contains("(MissionsContinue)", HostRunner.Screen());
+            host.Command("wait 8");
+
+            Assert.Equal(coins + 300, Player.NumItem("coins"));
+            Assert.True(Player.isMissionRewardClaimed("jump_missions", 0));
+            Assert.Empty(Player.CompletedMissions);
+            Assert.All(Player.ActiveMissions, Assert.NotNull);
+            Assert.Equal(1f, Player.getStatVal("ChallengeSetsCompleted"));
+            Assert.True(host.Click("MissionsContinue"));
+        }
+
+        // J24/J19: missions asking for ammo make the checkpoint shop offer the ammo pack (the set is not done: continue, no
+        // claim); bought for enough coins it refills the gun, with too few it opens the coin-pack offer; either locks the shop.
+        [Theory]
+        [InlineData(1000, true)]
+        [InlineData(0, false)]
+        public void CheckpointAmmoPackRefillsTheGunForEnoughCoins(int coins, bool sold)
+        {
+            RunToCheckpoint(() =>
+            {
+                foreach (EsMission mission in UdChallengeManager.Instance.Missions.Values)
+                {
+                    mission.bonus = UdCheckpointShopPanel.AMMO_PURCHASE;
+                }
+            });
+            Assert.DoesNotContain("MissionsClaim", HostRunner.Screen());
+            Assert.True(host.Click("MissionsContinue"));
+            host.Command("wait 1");
+            Assert.True(host.Click("RewardContinue"));
+            host.Command("wait 1");
+            UdGun gun = UdGameManager.Instance.Character.Gun;
+            SceneKit.Set(gun, "_currentAmmo", 1);
+            Player.AddItem("coins", coins - Player.NumItem("coins"));
+
+            Assert.True(host.Click("AmmoBuy"));
+
+            Assert.Equal(sold ? coins - UdGameManager.Instance.Settings.GameplaySettings.AmmoPackPrice : coins, Player.NumItem("coins"));
+            Assert.Equal(sold ? gun.Ammo : 1, gun.CurrentAmmo);
+            string screen = HostRunner.Screen();
+            Assert.Equal(!sold, screen.Contains("BuyCoinPack"));
+            Assert.Contains("(DoubleKillBuy)", screen);
         }
 
         // J31: a stat jump past two stages records the lowest first and the next on the following update, so the first
@@ -81,27 +136,44 @@ namespace Tests
             Assert.Equal(500f, world.Player.getStatVal("CoinsWealth"));
         }
 
-        // J32: the stats panel lists one tab per stat with its spaced name and value, and drops them when hidden.
+        // J32: the menu's stats button opens the stats panel: one tab per stat with its spaced name and value; closed, the tabs go.
         [Fact]
         public void StatsPanelShowsEachStatWithItsValue()
         {
             Economy world = Economy.Boot();
             world.Player.AddItem("coins", 300);
-            var tab = new GameObject("StatTab");
-            SceneKit.Add<RectTransform>(tab);
-            SceneKit.Wire(tab.AddComponent<UdStatTab>());
-            var go = new GameObject("Stats");
-            go.SetActive(false);
-            SceneKit.Set(go.AddComponent<UdStatsPanel>(), "statTab", tab);
 
-            go.SetActive(true);
-            Assert.Equal(KoSingletonManager<EsStaticData>.Instance.StatsDB.Count, go.transform.childCount);
-            UdStatTab earned = go.transform.Find("CoinsEarned_Tab").GetComponent<UdStatTab>();
+            Assert.True(world.Runner.Click("StatsButton"));
+
+            UdStatsPanel panel = UnityEngine.Object.FindObjectsOfType<UdStatsPanel>().Single();
+            Assert.Equal(KoSingletonManager<EsStaticData>.Instance.StatsDB.Count, panel.GetComponentsInChildren<UdStatTab>().Length);
+            UdStatTab earned = panel.transform.Find("CoinsEarned_Tab").GetComponent<UdStatTab>();
             Assert.Equal("Coins Earned", ((Text)SceneKit.Get(earned, "nameText")).text);
             Assert.Equal("300", ((Text)SceneKit.Get(earned, "valueText")).text);
-            go.SetActive(false);
+            Assert.True(world.Runner.Click("StatsClose"));
             Engine.Step();
-            Assert.Equal(0, go.transform.childCount);
+            Assert.Empty(panel.GetComponentsInChildren<UdStatTab>(true));
+        }
+
+        // J31: a stage reached shows as claimable on the menu's achievements panel; the claim pays the stage's reward and the
+        // tab moves on to the next stage, not yet claimable.
+        [Fact]
+        public void AchievementStageIsClaimedFromTheAchievementsPanel()
+        {
+            Economy world = Economy.Boot();
+            KoEvents.DispatchEvent("PLAYER_MOVED", null, 1500f, 1f);
+            Assert.True(world.Runner.Click("AchievementsButton"));
+            world.Run(0.1f);
+            Assert.Contains("Title: Run 1,000 m in total", HostRunner.Screen());
+            Assert.Contains("ProgressText: 1,500/1,000", HostRunner.Screen());
+
+            Assert.True(world.Runner.Click("Claim"));
+
+            Assert.Equal(250, world.Player.NumItem("coins"));
+            Assert.True(world.Player.isMissionRewardClaimed("distance_achievement", 0));
+            Assert.Contains("Title: Run 10,000 m in total", HostRunner.Screen());
+            Assert.Contains("ProgressText: 1,500/10,000", HostRunner.Screen());
+            Assert.False(world.Runner.Click("Claim"));
         }
 
         // J33: a reward pays its items; an owned coin doubler doubles the coins of later rewards; unknown ids pay nothing.
@@ -120,55 +192,42 @@ namespace Tests
             Assert.Equal(300, world.Player.NumItem("coins"));
         }
 
-        private static readonly List<string> Slots = new List<string> { "Common", "Common", "Uncommon", "Common", "Rare", "Common", "Uncommon", "Uncommon" };
-
-        // J33: the landing page's spin plays a rewarded ad and opens the wheel; the spin points the arrow at the slot it
-        // awards, which becomes the run's bonus and replaces the wheel. The test's data makes every bonus a 250-coin reward,
-        // so whichever slot the draw picks pays through the reward manager.
+        // J33: with an ad ready the landing page's wheel button plays it and opens the wheel; the spin points the arrow at the
+        // slot it awards, which becomes the run's bonus; the claim closes the wheel and the page shows the bonus in its place.
+        // The test's data makes every bonus a 250-coin reward, so whichever slot the draw picks pays through the reward manager.
         [Fact]
         public void BonusWheelAwardsTheSlotTheArrowStopsOn()
         {
             Supersonic.StandInSetAvailable(true);
-            Economy world = Economy.Boot();
-            world.Player.HasDoneTutorial = 1;
-            LandingPage page = ((GameObject[])SceneKit.Get(UnityEngine.Object.FindObjectsOfType<UdMainMenu>()[0], "_menus"))[0].GetComponent<LandingPage>();
-            page.gameObject.SetActive(true);
-            GameObject popup = SceneKit.Child(page.gameObject, "WheelPopup", false);
-            UdBonusWheel wheel = popup.AddComponent<UdBonusWheel>();
-            SceneKit.Wire(wheel);
-            SceneKit.Set(wheel, "rarities", Slots);
-            for (int i = 0; i < Slots.Count; i++)
-            {
-                ((List<Image>)SceneKit.Get(wheel, "bonusIcons")).Add(SceneKit.Add<Image>(SceneKit.Child(popup, "Icon" + i)));
-                ((List<Text>)SceneKit.Get(wheel, "bonusIconText")).Add(SceneKit.Label(popup, "IconText" + i));
-            }
-            // Eased out as a wheel slows down: the last frame, a little before the end of the curve, is then on target.
-            SceneKit.Set(wheel, "spinMotion", new AnimationCurve(new Keyframe(0f, 0f, 2f, 2f), new Keyframe(1f, 1f, 0f, 0f)));
-            SceneKit.Set(page, "wheelPopup", popup);
-
-            foreach (EsPowerup bonus in UdRunBonusManager.Instance.RunBonuses.Values)
+            Economy world = Economy.Boot(() => KoEvents.RegisterEventListener(UdPlayerData.PLAYER_DATA_LOADED, new Ear(), e => UdPlayerData.Instance.HasDoneTutorial = 1));
+            UdRunBonusManager runBonus = UdRunBonusManager.Instance;
+            foreach (EsPowerup bonus in runBonus.RunBonuses.Values)
             {
                 bonus.rewardId = "coins_250";
             }
+            world.Run(2f);
 
-            page.OnClickSpinWheel();
+            Assert.True(world.Runner.Click("WheelButton"));
             world.Run(1f);
-            Assert.True(popup.activeInHierarchy, string.Join("\n", world.Errors));
-            UdRunBonusManager runBonus = UdRunBonusManager.Instance;
+            UdBonusWheel wheel = UnityEngine.Object.FindObjectsOfType<UdBonusWheel>().Single();
+            var slots = (List<string>)SceneKit.Get(wheel, "rarities");
             var bonuses = (List<string>)SceneKit.Get(wheel, "bonuses");
-            Assert.Equal(Slots, bonuses.Select(b => runBonus.RunBonuses[b].rarity));
-            Assert.Equal(Slots.Count, bonuses.Distinct().Count());
+            Assert.Equal(slots, bonuses.Select(b => runBonus.RunBonuses[b].rarity));
+            Assert.Equal(slots.Count, bonuses.Distinct().Count());
 
-            wheel.Spin();
+            Assert.True(world.Runner.Click("WheelSpin"));
             world.Run(7f);
 
             int slot = bonuses.IndexOf(runBonus.RunBonusPowerup);
-            Assert.InRange(slot, 0, Slots.Count - 1);
+            Assert.InRange(slot, 0, slots.Count - 1);
             float off = (((RectTransform)SceneKit.Get(wheel, "ArrowPivot")).localRotation.eulerAngles.z + slot * 45f) % 360f;
             Assert.True(off < 1f || off > 359f, "arrow off its slot by " + off);
             Assert.Equal(250, world.Player.NumItem("coins"));
             Assert.Equal(1f, world.Player.getStatVal("LuckyWheelSpins"));
-            Assert.True(((Button)SceneKit.Get(wheel, "claimButton")).gameObject.activeSelf);
+            Assert.EndsWith(" +250", ((Text)SceneKit.Get(wheel, "text")).text);
+            Assert.True(world.Runner.Click("WheelClaim"));
+            Assert.False(wheel.gameObject.activeSelf);
+            LandingPage page = wheel.GetComponentInParent<LandingPage>();
             Assert.True(((GameObject)SceneKit.Get(page, "bonusContainerImage")).activeSelf);
             Assert.False(((Button)SceneKit.Get(page, "wheelButton")).gameObject.activeSelf);
         }

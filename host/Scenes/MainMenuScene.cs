@@ -39,6 +39,7 @@ namespace Host.Scenes
             SceneKit.Set(page, "highscoreText", SceneKit.Add<KoLocalizedString>(highscoreText));
             SceneKit.Set(page, "wheelButton", SceneKit.ButtonNamed(landing, "WheelButton"));
             SceneKit.Set(page, "spinButton", SceneKit.ButtonNamed(landing, "SpinButton"));
+            ProgressScreens.Menu(menu, landing, page);
             SceneKit.Wire(page);
             GameObject store = SceneKit.Child(menu, "Store", false);
             SceneKit.Set(mainMenu, "_menus", new[] { landing, store });
@@ -80,6 +81,7 @@ namespace Host.Scenes
             SceneKit.Set(missions, "_continueButton", missionsContinue);
             missions.continueButton = missionsContinue.gameObject;
             missionsContinue.onClick.AddListener(missions.Continue);
+            ProgressScreens.Claim(missions);
             UdCheckpointRewardPanel reward = SceneKit.Add<UdCheckpointRewardPanel>(SceneKit.Child(checkpoint, "RewardPanel"));
             SceneKit.ButtonNamed(reward.gameObject, "RewardContinue").onClick.AddListener(checkpointPanel.ContinueCP);
             SceneKit.Set(checkpointPanel, "_panels", new UdPanelBase[] { missions, reward });
@@ -156,6 +158,9 @@ namespace Host.Scenes
                 else if (kind == "Ammo")
                 {
                     SceneKit.Set(shop, "_ammoButton", buy);
+                    UdBuyAmmoPackButton ammo = SceneKit.Add<UdBuyAmmoPackButton>(item);
+                    SceneKit.Set(ammo, "_buyButton", buy);
+                    SceneKit.Wire(ammo);
                 }
                 items.Add(item);
             }

@@ -163,7 +163,7 @@ namespace UndeadCityRun
 
                 //Set mission name
                 Dictionary<string, string> parameters = new Dictionary<string, string>() { { "amount", KoSingletonPrefab<KoLocalizationManager>.Instance.Format(achievement.AdjustedTargetValue(stage)) } };
-                titleText.Key = achievement.mission.titleId;
+                titleText.SetText(achievement.mission.titleId, parameters);
 
                 Sprite value = KoAssetLoader.LoadSpriteFromAtlas("Art/Atlas/MainAtlas", rewards.iconId);
                 valueImage.sprite = value;

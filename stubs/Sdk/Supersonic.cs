@@ -1,4 +1,4 @@
-// Stand-in for the Supersonic ads SDK: no ad is available unless a test makes one so; showing one raises the ad events.
+// Stand-in for the Supersonic ads SDK: no ad is available unless a test or the setting SUPERSONIC_AD_AVAILABLE=1 makes one so; showing one raises the ad events.
 using System;
 using Sdk;
 
@@ -61,7 +61,7 @@ public class Supersonic
 {
     internal const string DEFAULT_PLACEMENT = "DefaultRewardedVideo";
 
-    private static bool available;
+    private static bool available = Environment.GetEnvironmentVariable("SUPERSONIC_AD_AVAILABLE") == "1";
 
     public static Supersonic Agent { get; } = new Supersonic();
 
