@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Text;
 using Host.Scenes;
 using UndeadCityRun;
@@ -31,6 +32,7 @@ namespace Host
             Engine.RegisterScene(BootstrapScene.Name, BootstrapScene.Build);
             Engine.RegisterScene(MainMenuScene.Name, MainMenuScene.Build);
             Engine.RegisterScene(CobbleScene.Name, CobbleScene.Build);
+            Engine.RegisterScene(DashboardScene.Name, DashboardScene.Build);
         }
 
         // Loads the first scene as Unity does at launch (Bootstrap, or a scene started by name), then runs its first frame.
@@ -188,34 +190,58 @@ namespace Host
             Engine.Step();
         }
 
+        // The first usable active control of that name; "name#n" is the n-th of several, numbered as the screen lists them.
+        private static T Find<T>(string name, Func<T, bool> usable) where T : Behaviour
+        {
+            int mark = name.LastIndexOf('#');
+            IEnumerable<T> named = UnityEngine.Object.FindObjectsOfType<T>().Where(c => c.enabled && c.gameObject.name == name);
+            if (mark > 0 && int.TryParse(name.Substring(mark + 1), out int n))
+            {
+                string plain = name.Substring(0, mark);
+                named = UnityEngine.Object.FindObjectsOfType<T>().Where(c => c.enabled && c.gameObject.name == plain).Skip(n - 1).Take(1);
+            }
+            return named.FirstOrDefault(usable);
+        }
+
         // Presses the active, interactable Button on the object of that name.
         public bool Click(string name)
         {
-            foreach (Button button in UnityEngine.Object.FindObjectsOfType<Button>())
+            Button button = Find<Button>(name, b => b.interactable);
+            if (button != null)
             {
-                if (button.gameObject.name == name && button.enabled && button.interactable)
-                {
-                    button.onClick.Invoke();
-                    return true;
-                }
+                button.onClick.Invoke();
+                return true;
             }
             output.WriteLine("host: no active button \"" + name + "\"");
             return false;
         }
 
-        // Types into the active InputField of that name.
+        // Types into the active InputField of that name, or picks the option of that text in the Dropdown of that name.
         public bool Type(string name, string text)
         {
-            foreach (InputField field in UnityEngine.Object.FindObjectsOfType<InputField>())
+            InputField field = Find<InputField>(name, f => true);
+            Dropdown dropdown = Find<Dropdown>(name, d => true);
+            int option = dropdown == null ? -1 : dropdown.options.FindIndex(o => o.text == text);
+            if (field != null)
             {
-                if (field.gameObject.name == name && field.enabled)
-                {
-                    field.text = text;
-                    return true;
-                }
+                field.text = text;
+                return true;
             }
-            output.WriteLine("host: no active input field \"" + name + "\"");
+            if (option >= 0)
+            {
+                dropdown.value = option;
+                return true;
+            }
+            output.WriteLine("host: no active input field or dropdown option \"" + name + "\"");
             return false;
+        }
+
+        // A control's name as Click and Type take it: "#n" marks the n-th of that name.
+        private static string Numbered(Dictionary<string, int> seen, Component control)
+        {
+            string key = control.GetType().Name + "/" + control.gameObject.name;
+            seen[key] = seen.TryGetValue(key, out int count) ? count + 1 : 1;
+            return control.gameObject.name + (seen[key] > 1 ? "#" + seen[key] : string.Empty);
         }
 
         // The texts of the active UI and the names of its buttons: a plain stand-in for the renderer.
@@ -230,12 +256,25 @@ namespace Host
                     text.AppendLine("  " + label.gameObject.name + ": " + label.text);
                 }
             }
+            var seen = new Dictionary<string, int>();
+            foreach (Selectable control in UnityEngine.Object.FindObjectsOfType<Selectable>())
+            {
+                if (control.enabled && control is InputField field)
+                {
+                    text.AppendLine("  " + Numbered(seen, field) + ": [" + field.text + "]");
+                }
+                else if (control.enabled && control is Dropdown dropdown)
+                {
+                    text.AppendLine("  " + Numbered(seen, dropdown) + ": [" + dropdown.options.ElementAtOrDefault(dropdown.value)?.text + "] of " + string.Join(", ", dropdown.options.Select(o => o.text)));
+                }
+            }
             var buttons = new List<string>();
             foreach (Button button in UnityEngine.Object.FindObjectsOfType<Button>())
             {
                 if (button.enabled)
                 {
-                    buttons.Add(button.interactable ? button.gameObject.name : "(" + button.gameObject.name + ")");
+                    string name = Numbered(seen, button);
+                    buttons.Add(button.interactable ? name : "(" + name + ")");
                 }
             }
             text.AppendLine("  buttons: " + string.Join(", ", buttons));

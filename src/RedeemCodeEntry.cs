@@ -46,6 +46,8 @@ public class RedeemCodeEntry : Quavarel.KoBaseMonoBehaviour
 	public void AddToList()
 	{
 		portal.AddCodeToList(data);
+		// The added row keeps this record; the next code typed here makes a new one.
+		data = null;
 	}
 
 	public void RemoveFromList()

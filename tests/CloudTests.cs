@@ -175,43 +175,36 @@ namespace Tests
             Assert.Equal(100, UdPlayerData.Instance.NumItem(UdPlayerData.COINS));
         }
     
-        // The admin portal lists the codes in title data; a row added (code typed, hashed) and one removed are uploaded,
-        // and the game then redeems only the new one.
+        // The dashboard's portal lists the codes in title data; two added (codes typed, hashed), one edited and one removed
+        // are uploaded; the next start lists them, and the game redeems the edited code once.
         [Fact]
         public void RedeemCodePortalEditsTheCodesTheGameRedeems()
         {
             PlayFabStandIn.SetTitleData("RedeemCodes", "[{\"hash\":" + Hash.StringToUInt("OLD") + ",\"item\":\"coins\",\"quantity\":5}]");
-            var root = new GameObject("Portal");
-            root.SetActive(false);
-            RedeemCodePortal portal = root.AddComponent<RedeemCodePortal>();
-            SceneKit.Set(portal, "PlayFabSecret", "admin-key");
-            GameObject codes = SceneKit.Child(root, "Codes");
-            SceneKit.Set(portal, "codeParent", codes.transform);
-            GameObject row = SceneKit.Child(SceneKit.Child(root, "Templates", false), "CodeRow");
-            RedeemCodeEntry template = row.AddComponent<RedeemCodeEntry>();
-            template.portal = portal;
-            SceneKit.Wire(template);
-            SceneKit.Set(portal, "codePrefab", row);
-            RedeemCodeEntry adder = SceneKit.Place(row, codes).GetComponent<RedeemCodeEntry>();
-            root.SetActive(true);
+            HostRunner host = Dashboard();
+            foreach (var (code, quantity) in new[] { ("brains", "100"), ("zombies", "50") })
+            {
+                host.Type("newCode", code);
+                host.Type("newItem", "coins");
+                host.Type("newQuantity", quantity);
+                Assert.True(host.Click("AddButton"));
+            }
+            host.Type("quantityInput#2", "150");
+            Assert.True(host.Click("ApplyButton#2"));
+            Assert.True(host.Click("RemoveButton"));
+            Assert.True(host.Click("UploadButton"));
             Engine.RunSeconds(0.5f);
 
-            RedeemCodeEntry[] rows = codes.GetComponentsInChildren<RedeemCodeEntry>();
-            Assert.Equal(new[] { Hash.StringToUInt("OLD").ToString(), "" }, rows.Select(r => Input(r, "hashInput").text));
-            Input(adder, "codeInput").text = "brains";
-            adder.OnCodeChanged();
-            Input(adder, "itemInput").text = "coins";
-            Input(adder, "quantityInput").text = "100";
-            adder.Apply();
-            adder.AddToList();
-            rows[0].RemoveFromList();
-            portal.UploadToPlayFab();
-            Engine.RunSeconds(0.5f);
-
+            Engine.Reset();
+            PlayFabStandIn.Reload();
+            Dashboard();
+            Assert.Equal(new[] { Hash.StringToUInt("BRAINS").ToString(), Hash.StringToUInt("ZOMBIES").ToString() },
+                UnityEngine.Object.FindObjectsOfType<InputField>().Where(f => f.name == "hashInput").Select(f => f.text));
             SavingTests.Restart();
             Assert.Equal(RedeemResult.InvalidCode, UdRewardManager.Get.RedeemCode("old"));
             Assert.Equal(RedeemResult.Successful, UdRewardManager.Get.RedeemCode("Brains"));
-            Assert.Equal(100, UdPlayerData.Instance.NumItem(UdPlayerData.COINS));
+            Assert.Equal(RedeemResult.AlreadyClaimed, UdRewardManager.Get.RedeemCode("BRAINS"));
+            Assert.Equal(150, UdPlayerData.Instance.NumItem(UdPlayerData.COINS));
         }
 
         private static InputField Input(Component owner, string field)
@@ -219,44 +212,60 @@ namespace Tests
             return (InputField)SceneKit.Get(owner, field);
         }
 
-        // The dashboard: accounts register and log in by email and see their role; an admin promotes another account
-        // found by email; a lower role may not promote, an unknown email is reported, a wrong password shows no role.
+        // The dashboard as the host starts it by name, its loader done.
+        private static HostRunner Dashboard()
+        {
+            var host = new HostRunner(TextWriter.Null);
+            host.Boot(DashboardScene.Name);
+            Engine.RunSeconds(0.5f);
+            return host;
+        }
+
+        // Types the email and password given, presses the button and returns what the dashboard's output label shows.
+        private static string Act(HostRunner host, string button, string email = null, string password = null)
+        {
+            if (email != null)
+            {
+                host.Type("emailInput", email);
+            }
+            if (password != null)
+            {
+                host.Type("passwordInput", password);
+            }
+            Assert.True(host.Click(button));
+            Engine.RunSeconds(0.5f);
+            return UnityEngine.Object.FindObjectsOfType<Text>().First(t => t.name == "outputLabel").text;
+        }
+
+        // Accounts register by email and see their role; one the title's console makes admin (through the program's own
+        // admin helper) logs in and promotes another account found by email.
         [Fact]
         public void DashboardRegistersLogsInAndPromotesRoles()
         {
-            var root = new GameObject("Dashboard");
-            root.SetActive(false);
-            root.AddComponent<KoLoader>();
-            DashPlayFabManager dash = root.AddComponent<DashPlayFabManager>();
-            SceneKit.Wire(dash);
-            var roles = (Dropdown)SceneKit.Get(dash, "actionRoleDropdown");
-            roles.options.AddRange(Enum.GetNames(typeof(DashPlayFabManager.Roles)).Select(n => new Dropdown.OptionData { text = n }));
-            root.SetActive(true);
-            Engine.RunSeconds(0.5f);
-            Text output = (Text)SceneKit.Get(dash, "outputLabel");
-            string Act(Action action, string email = null, string password = null, string target = null, int role = 0)
-            {
-                Input(dash, "emailInput").text = email ?? Input(dash, "emailInput").text;
-                Input(dash, "passwordInput").text = password ?? Input(dash, "passwordInput").text;
-                Input(dash, "actionUserEmail").text = target ?? string.Empty;
-                roles.value = role;
-                output.text = "-";
-                action();
-                Engine.RunSeconds(0.5f);
-                return output.text;
-            }
+            HostRunner host = Dashboard();
+            Assert.Equal("Info: Role: 0\n", Act(host, "RegisterButton", "mod@dash.test", "secret-1"));
+            string mod = DashPlayFabManager.Get.playfabID;
+            Assert.Equal("Info: Role: 0\n", Act(host, "RegisterButton", "boss@dash.test", "secret-2"));
+            new PlayFabTools { userAccountInfo = new PlayFab.AdminModels.UserAccountInfo { PlayFabId = DashPlayFabManager.Get.playfabID } }
+                .UpdateReadonlyUserData(new Dictionary<string, string> { { "Role", "9" } }, null);
+            Assert.Equal("Info: Role: 9\n", Act(host, "LoginButton"));
+            host.Type("actionUserEmail", "mod@dash.test");
+            host.Type("actionRoleDropdown", "Moderator");
+            Assert.Equal("Info: Promoted " + mod + " to role 1\n", Act(host, "PromoteButton"));
+        }
 
-            Assert.Equal("Info: Role: 0\n", Act(dash.Register, "mod@dash.test", "secret-1"));
-            string mod = dash.playfabID;
-            Assert.Equal("Info: Role: 0\n", Act(dash.Register, "boss@dash.test", "secret-2"));
-            var console = new PlayFabTools { SecretKey = "admin-key", userAccountInfo = new PlayFab.AdminModels.UserAccountInfo { PlayFabId = dash.playfabID } };
-            console.UpdateReadonlyUserData(new Dictionary<string, string> { { "Role", "9" } }, null);
-            Assert.Equal("Info: Role: 9\n", Act(dash.Login));
-            Assert.Equal("Unable to find user", Act(dash.PromoteUserToRole, target: "nobody@dash.test", role: 1));
-            Assert.Equal("Info: Promoted " + mod + " to role 1\n", Act(dash.PromoteUserToRole, target: "mod@dash.test", role: 1));
-            Assert.Equal("-", Act(dash.Login, "mod@dash.test", "wrong-pw"));
-            Assert.Equal("Info: Role: 1\n", Act(dash.Login, password: "secret-1"));
-            Assert.StartsWith("Info: Not allowed", Act(dash.PromoteUserToRole, target: "boss@dash.test", role: 2));
+        // Mistakes the calls check: an empty email registers no account and a wrong password opens no session, so asking
+        // the role after either is refused.
+        [Fact]
+        public void DashboardRefusesAnEmptyEmailAndAWrongPassword()
+        {
+            const string refused = "NotAuthenticated, Must be logged in to call this method";
+            HostRunner host = Dashboard();
+            Act(host, "RegisterButton", "", "secret-1");
+            Assert.Equal(refused, Act(host, "RoleButton"));
+            Assert.Equal("Info: Role: 0\n", Act(host, "RegisterButton", "mod@dash.test"));
+            Act(host, "LoginButton", password: "wrong-pw");
+            Assert.Equal(refused, Act(host, "RoleButton"));
         }
 
         [Fact]

@@ -8,13 +8,17 @@ namespace PlayFab
     public static class PlayFabServerAPI
     {
         /// <summary>
-        /// Server and admin calls need PlayFabSettings.DeveloperSecretKey.
+        /// Server and admin calls go to the title PlayFabSettings.TitleId names, with its PlayFabSettings.DeveloperSecretKey.
         /// </summary>
         internal static void CheckSecret()
         {
-            if (string.IsNullOrEmpty(PlayFabSettings.DeveloperSecretKey))
+            if (PlayFabSettings.TitleId != PlayFabStandIn.TitleId)
             {
-                throw PlayFabStandIn.Fail(PlayFabErrorCode.NotAuthenticated, "Must have PlayFabSettings.DeveloperSecretKey set to call this method", 401);
+                throw PlayFabStandIn.Fail(PlayFabErrorCode.ServiceUnavailable, "No title \"" + PlayFabSettings.TitleId + "\" is served on this machine", 503);
+            }
+            if (PlayFabSettings.DeveloperSecretKey != PlayFabStandIn.SecretKey)
+            {
+                throw PlayFabStandIn.Fail(PlayFabErrorCode.NotAuthenticated, "Must have PlayFabSettings.DeveloperSecretKey set to the title's secret key to call this method", 401);
             }
         }
 

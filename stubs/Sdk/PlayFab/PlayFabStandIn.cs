@@ -51,6 +51,11 @@ namespace PlayFab
             }
         }
 
+        /// <summary>
+        /// The title this machine's cloud serves: server and admin calls name it and carry its secret key.
+        /// </summary>
+        public static string TitleId = "LOCAL", SecretKey = "local-secret-key";
+
         private static Cloud cloud;
         private static readonly Dictionary<string, string> sessions = new Dictionary<string, string>();
 

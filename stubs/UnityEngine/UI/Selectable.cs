@@ -155,13 +155,34 @@ namespace UnityEngine.UI
 
     public class InputField : Selectable
     {
+        [Serializable]
+        public class OnChangeEvent : UnityEvent<string>
+        {
+        }
+
         [SerializeField]
         private string m_Text = "";
 
+        [SerializeField]
+        private OnChangeEvent m_OnValueChanged = new OnChangeEvent();
+
+        public OnChangeEvent onValueChanged
+        {
+            get { return m_OnValueChanged; }
+        }
+
+        /// <summary>Setting a new text fires onValueChanged with it.</summary>
         public string text
         {
             get { return m_Text; }
-            set { m_Text = value ?? ""; }
+            set
+            {
+                if (m_Text != (value ?? ""))
+                {
+                    m_Text = value ?? "";
+                    onValueChanged.Invoke(m_Text);
+                }
+            }
         }
     }
 
