@@ -193,14 +193,11 @@ namespace Host
         // The first usable active control of that name; "name#n" is the n-th of several, numbered as the screen lists them.
         private static T Find<T>(string name, Func<T, bool> usable) where T : Behaviour
         {
-            int mark = name.LastIndexOf('#');
-            IEnumerable<T> named = UnityEngine.Object.FindObjectsOfType<T>().Where(c => c.enabled && c.gameObject.name == name);
-            if (mark > 0 && int.TryParse(name.Substring(mark + 1), out int n))
-            {
-                string plain = name.Substring(0, mark);
-                named = UnityEngine.Object.FindObjectsOfType<T>().Where(c => c.enabled && c.gameObject.name == plain).Skip(n - 1).Take(1);
-            }
-            return named.FirstOrDefault(usable);
+            int n = 0, mark = name.LastIndexOf('#');
+            bool numbered = mark > 0 && int.TryParse(name.Substring(mark + 1), out n);
+            string plain = numbered ? name.Substring(0, mark) : name;
+            IEnumerable<T> named = UnityEngine.Object.FindObjectsOfType<T>().Where(c => c.enabled && c.gameObject.name == plain);
+            return (numbered ? named.Skip(n - 1).Take(1) : named).FirstOrDefault(usable);
         }
 
         // Presses the active, interactable Button on the object of that name.
@@ -220,16 +217,15 @@ namespace Host
         public bool Type(string name, string text)
         {
             InputField field = Find<InputField>(name, f => true);
-            Dropdown dropdown = Find<Dropdown>(name, d => true);
-            int option = dropdown == null ? -1 : dropdown.options.FindIndex(o => o.text == text);
             if (field != null)
             {
                 field.text = text;
                 return true;
             }
-            if (option >= 0)
+            Dropdown dropdown = Find<Dropdown>(name, d => d.options.Exists(o => o.text == text));
+            if (dropdown != null)
             {
-                dropdown.value = option;
+                dropdown.value = dropdown.options.FindIndex(o => o.text == text);
                 return true;
             }
             output.WriteLine("host: no active input field or dropdown option \"" + name + "\"");
@@ -244,7 +240,7 @@ namespace Host
             return control.gameObject.name + (seen[key] > 1 ? "#" + seen[key] : string.Empty);
         }
 
-        // The texts of the active UI and the names of its buttons: a plain stand-in for the renderer.
+        // The texts of the active UI, its input fields and dropdowns, and the names of its buttons: a plain stand-in for the renderer.
         public static string Screen()
         {
             var text = new StringBuilder();
