@@ -107,6 +107,40 @@ namespace Tests
             Assert.NotEmpty(KoAssetLoader.Instance.LoadStaticDataAsList<MenuShowcaseData>("MenuShowcases"));
         }
 
+        // The server's sprite and newer bundle are downloaded and the menu's van is built from that bundle; a start with the
+        // server down takes both from the cache.
+        [Fact]
+        public void ServerSpriteAndBundleAreUsedThenTakenFromTheCache()
+        {
+            var log = new List<string>();
+            Action<LogType, string> keep = Engine.Log;
+            Engine.Log = (type, text) => log.Add(text);
+            try
+            {
+                foreach (string server in new[] { null, DeadServer })
+                {
+                    log.Clear();
+                    if (server == null)
+                    {
+                        GameTest.BootToMenu(new HostRunner(TextWriter.Null));
+                    }
+                    else
+                    {
+                        SavingTests.Restart(server);
+                        Engine.RunSeconds(5f);
+                    }
+                    Assert.Equal(server == null, S3DataDownloader.Get.IsConnectionAvailable());
+                    Assert.NotNull(S3DataDownloader.Get.GetFileSprite("icon_coins"));
+                    Assert.Contains("Using vanparts from cached asset bundle", log);
+                    Assert.NotNull(UdMurderVan._vanObject.GetComponentInChildren<UdMurderVanWheels>(true));
+                }
+            }
+            finally
+            {
+                Engine.Log = keep;
+            }
+        }
+
         [Fact]
         public void ZippedFolderUnzipsToItsFiles()
         {

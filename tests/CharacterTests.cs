@@ -59,6 +59,20 @@ namespace Tests
             Assert.Equal(0, player.CurrentCharacter);
         }
 
+        // J34, J13: the carousel steps round both ends; the character's gun shows its image and its description text.
+        [Fact]
+        public void CarouselStepsRoundBothEndsShowingTheGunsImageAndText()
+        {
+            Boot();
+            Assert.True(host.Click("PreviousButton"));
+            Assert.Equal("Hipster", UdGameManager.Instance.currentCharacterSettings.Name);
+            host.Frames(10);
+            Assert.True(host.Click("NextButton"));
+            Assert.Equal("Sheriff", UdGameManager.Instance.currentCharacterSettings.Name);
+            Assert.Equal("Six shots.", Text("Description"));
+            Assert.Equal("Revolver", Object.FindObjectsOfType<Image>().Single(i => i.name == "Icon" && i.transform.parent.name == "Gun").sprite.name);
+        }
+
         // J34: a token character is bought with its tokens (not coins); its tokens stop dropping once the count is full.
         [Fact]
         public void TokenCharacterIsBoughtWithItsTokensAndFullTokensStopDropping()
@@ -143,6 +157,22 @@ namespace Tests
             KoEvents.DispatchEvent("LEVEL_END");
             Engine.RunSeconds(0.5f);
             Assert.False(loop.isPlaying);
+        }
+
+        // J36: a zombie ahead readies with its event's sound on the enemy mixer.
+        [Fact]
+        public void ZombieAheadReadiesWithItsSoundOnTheEnemyMixer()
+        {
+            CombatRig.Build();
+            UdZombie zombie = CombatRig.Zombie(E_ZombieType.Regular, 1, 20f);
+            AudioSource ready = null;
+            for (int i = 0; i < 200 && ready == null; i++)
+            {
+                Engine.Step();
+                ready = zombie.GetComponents<AudioSource>().FirstOrDefault(s => s.clip != null);
+            }
+            Assert.Equal("sfx_zombie_attack", ready.clip.name);
+            Assert.Equal("Enemy", ready.outputAudioMixerGroup.name);
         }
 
         // J36: the menu plays its music track on the music source; a zombie-attack audio event from the test-zombie

@@ -149,6 +149,22 @@ namespace Tests
             Assert.Equal("Rick", Input(Screen<SetDisplayNameScreen>(), "displayNameInput").text);
         }
 
+        // J10, J5: a returning player's boot sends the default name (before the language bundle) with the UUID; the menu
+        // shows the high score.
+        [Fact]
+        public void ReturningPlayerIsSentTheDefaultNameAndSeesTheHighScore()
+        {
+            Boot.Start();
+            UdPlayerData.Instance.HasDoneTutorial = 1;
+            UdPlayerData.Instance.setStatVal("HighScore", 1234);
+            Assert.True(UdSerializationManager.Get.Save());
+
+            SavingTests.Restart();
+            Engine.RunSeconds(3f);
+            Assert.Equal("Runner--" + UdPlayerData.UUID, UdPlayFabManager.Instance.TitleInfo.DisplayName);
+            Assert.Equal("High score: 1,234", UnityEngine.Object.FindObjectsOfType<Text>().Single(t => t.name == "HighscoreText").text);
+        }
+
         [Fact]
         public void RedeemCodeGrantsOnceAndRefusesWrongAndExpiredCodes()
         {

@@ -61,6 +61,7 @@ namespace Tests
             }
 
             Assert.Equal("Weapons_Bazooka_01", shooter.GetComponent<AudioSource>().clip.name);
+            Assert.Equal("Ranged", shooter.GetComponent<AudioSource>().outputAudioMixerGroup.name);
             Assert.Equal(dies, Player.IsDead);
             Assert.Equal(dies, CombatRig.Game.currentGameState != E_GameState.Run);
             Assert.Equal(defence == "shield", Player.HasShield);

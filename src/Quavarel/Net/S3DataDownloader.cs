@@ -527,10 +527,10 @@ namespace Quavarel.Net
 									KoZippedFile file = files[i];
 									
 									KoLogger.Log(LOG_CATEGORY, "File in archive: " + file.name);
-									// An archive entry is stored under StaticData/ with everything
-									// from its first dot removed, for example "items.json" becomes
-									// "StaticData/items". A name with no dot makes Remove throw.
-									string staticDataPath = STATIC_DATA_PATH + file.name.Remove(file.name.IndexOf("."));
+									// An archive entry is stored under its catalogue key, its name
+									// with everything from its first dot removed, for example
+									// "items.json" becomes "items". A name with no dot makes Remove throw.
+									string staticDataPath = file.name.Remove(file.name.IndexOf("."));
 									staticDataFileSources[staticDataPath] = file.source;
 									CacheFile(staticDataPath, file.source, version);
 								}

@@ -49,7 +49,6 @@ namespace UnityEngine.StandIn
             Loaded.Clear();
             root = null;
             AssetBundle.Open.Clear();
-            Caching.Cached.Clear();
         }
 
         private static string Match(string[] entries, string name) =>

@@ -1,8 +1,9 @@
-// Stand-in for the Unity engine: AssetBundle (a folder under StreamingAssets), its manifest, WWW and Caching.
+// Stand-in for the Unity engine: AssetBundle (a folder under StreamingAssets; over http, that folder zipped), its
+// manifest, WWW and Caching.
 using System;
-using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
+using System.IO.Compression;
 using System.Net.Http;
 using System.Text;
 using System.Threading.Tasks;
@@ -120,14 +121,20 @@ namespace UnityEngine
         }
     }
 
+    // The cache keeps each downloaded bundle unpacked in the data folder, under its URL's path (the port of this
+    // machine's server changes from start to start) and version, so it outlives the program.
     public static class Caching
     {
-        internal static readonly ConcurrentDictionary<string, bool> Cached = new ConcurrentDictionary<string, bool>();
-
         public static bool enabled => true;
         public static bool ready => true;
 
-        public static bool IsVersionCached(string url, int version) => Cached.ContainsKey(url + "#" + version);
+        internal static string Folder(string url, int version)
+        {
+            string path = Uri.TryCreate(url, UriKind.Absolute, out Uri uri) ? Uri.UnescapeDataString(uri.AbsolutePath) : url.Split('?')[0];
+            return Path.Combine(Application.persistentDataPath, "UnityCache", path.Trim('/'), version.ToString());
+        }
+
+        public static bool IsVersionCached(string url, int version) => Directory.Exists(Folder(url, version));
     }
 
     // file:// and jar:file://...!/assets/ read StreamingAssets files (a folder is a bundle); http(s) reaches this
@@ -147,17 +154,35 @@ namespace UnityEngine
         private WWW(string url, int? cacheVersion)
         {
             this.url = url;
-            fetch = Fetch(url);
-            if (cacheVersion.HasValue)
+            fetch = cacheVersion.HasValue ? FetchCached(url, Caching.Folder(url, cacheVersion.Value)) : Fetch(url);
+        }
+
+        // The cached bundle's folder, else the download unpacked into it.
+        private static Task<(byte[], string, string)> FetchCached(string url, string folder)
+        {
+            if (Directory.Exists(folder))
             {
-                fetch.ContinueWith(t =>
-                {
-                    if (t.Result.error == null)
-                    {
-                        Caching.Cached[url + "#" + cacheVersion.Value] = true;
-                    }
-                });
+                return Task.FromResult((new byte[0], (string)null, folder));
             }
+            return Fetch(url).ContinueWith(t =>
+            {
+                (byte[] data, string error, string local) = t.Result;
+                if (error != null || local != null)
+                {
+                    return t.Result;
+                }
+                try
+                {
+                    string part = folder + ".part";
+                    new ZipArchive(new MemoryStream(data)).ExtractToDirectory(part, true);
+                    Directory.Move(part, folder);
+                    return (data, (string)null, folder);
+                }
+                catch (InvalidDataException)
+                {
+                    return (data, "Not an asset bundle: " + url, (string)null);
+                }
+            });
         }
 
         public static WWW LoadFromCacheOrDownload(string url, int version) => new WWW(url, version);
