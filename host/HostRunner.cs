@@ -31,6 +31,8 @@ namespace Host
             Engine.RegisterScene(BootstrapScene.Name, BootstrapScene.Build);
             Engine.RegisterScene(MainMenuScene.Name, MainMenuScene.Build);
             Engine.RegisterScene(CobbleScene.Name, CobbleScene.Build);
+            Engine.RegisterScene(TestScreenScenes.Storekit, TestScreenScenes.BuildStorekit);
+            Engine.RegisterScene(TestScreenScenes.Facebook, TestScreenScenes.BuildFacebook);
         }
 
         // Loads the first scene as Unity does at launch (Bootstrap, or a scene started by name), then runs its first frame.
@@ -69,6 +71,7 @@ namespace Host
                 case "down": Key(KeyCode.DownArrow); break;
                 case "space": Key(KeyCode.Space); break;
                 case "escape": Key(KeyCode.Escape); break;
+                case "backquote": Key(KeyCode.BackQuote); break;
                 case "tap": Tap(); break;
                 case "tilt":
                     float tilt;
@@ -78,7 +81,7 @@ namespace Host
                     }
                     break;
                 case "swipe": Swipe(words.Length > 1 ? words[1] : string.Empty); break;
-                case "click": Click(words.Length > 1 ? words[1] : string.Empty); break;
+                case "click": Click(string.Join(" ", words, 1, words.Length - 1)); break;
                 case "type": Type(words.Length > 1 ? words[1] : string.Empty, words.Length > 2 ? words[2] : string.Empty); break;
                 case "wait":
                     float seconds;
@@ -188,7 +191,7 @@ namespace Host
             Engine.Step();
         }
 
-        // Presses the active, interactable Button on the object of that name.
+        // Presses the active, interactable Button on the object of that name, else the enabled immediate-mode button of that text.
         public bool Click(string name)
         {
             foreach (Button button in UnityEngine.Object.FindObjectsOfType<Button>())
@@ -199,11 +202,15 @@ namespace Host
                     return true;
                 }
             }
+            if (GUI.StandInClick(name))
+            {
+                return true;
+            }
             output.WriteLine("host: no active button \"" + name + "\"");
             return false;
         }
 
-        // Types into the active InputField of that name.
+        // Types into the active InputField of that name, else the immediate-mode text field of that name (TextField1, ...).
         public bool Type(string name, string text)
         {
             foreach (InputField field in UnityEngine.Object.FindObjectsOfType<InputField>())
@@ -213,6 +220,10 @@ namespace Host
                     field.text = text;
                     return true;
                 }
+            }
+            if (GUI.StandInType(name, text))
+            {
+                return true;
             }
             output.WriteLine("host: no active input field \"" + name + "\"");
             return false;
@@ -239,7 +250,30 @@ namespace Host
                 }
             }
             text.AppendLine("  buttons: " + string.Join(", ", buttons));
+            AppendImmediateMode(text);
             return text.ToString();
+        }
+
+        // What the OnGUI calls drew in the last frame: labels and text fields, then the buttons by their text.
+        private static void AppendImmediateMode(StringBuilder text)
+        {
+            var buttons = new List<string>();
+            foreach ((string kind, string shown, bool enabled) in GUI.StandInDrawn)
+            {
+                string quoted = shown.Length == 0 ? "\"\"" : shown.Replace("\n", " | ").TrimEnd(' ', '|');
+                if (kind == "Button")
+                {
+                    buttons.Add(enabled ? quoted : "(" + quoted + ")");
+                }
+                else
+                {
+                    text.AppendLine("  " + kind + ": " + quoted);
+                }
+            }
+            if (GUI.StandInDrawn.Count > 0)
+            {
+                text.AppendLine("  GUI buttons: " + string.Join(", ", buttons));
+            }
         }
     }
 }

@@ -122,6 +122,7 @@ namespace Host.Scenes
             SceneKit.Set(audio, "_soundPool", SceneKit.Pool(managers, "Prefabs/Sound", 4));
             SceneKit.Set(audio, "mainMixer", Resources.Load<UnityEngine.Audio.AudioMixer>("Audio/MainMixer"));
             SceneKit.Add<KoFlurry>(managers);
+            SceneKit.Add<UdDebugConsole>(managers);
             // Facebook, with the permissions the game asks for: the friends list and posting scores.
             var facebookPermissions = new FBPermissions();
             SceneKit.Set(facebookPermissions, "UserFriends", true);

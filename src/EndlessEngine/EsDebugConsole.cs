@@ -50,6 +50,10 @@ namespace EndlessEngine {
 
 #region UNITY_CALLBACKS  
     private void Update() {
+      if (Input.GetKeyDown(KeyCode.BackQuote)) {
+        consoleActive = !consoleActive;
+        if (consoleActive) { this.OnConsoleBecameActive(); } else { this.OnConsoleBecameInActive(); }
+      }
     }
 
     protected virtual void OnGUI() {

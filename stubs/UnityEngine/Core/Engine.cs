@@ -62,7 +62,7 @@ namespace UnityEngine.StandIn
             build();
         }
 
-        // One frame: fixed steps as due, Update, coroutines, animators, LateUpdate, end of frame, destroys.
+        // One frame: fixed steps as due, Update, coroutines, animators, LateUpdate, OnGUI, end of frame, destroys.
         public static void Step()
         {
             float dt = FrameDelta * Time.timeScale;
@@ -84,6 +84,7 @@ namespace UnityEngine.StandIn
             ResumeCoroutines(Wait.Frame);
             Animator.StandInUpdateAll(dt);
             RunPhase(Phase.LateUpdate);
+            GUI.StandInFrame(() => RunPhase(Phase.OnGUI));
             FlushDestroys();
             ResumeCoroutines(Wait.EndOfFrame);
             FlushDestroys();

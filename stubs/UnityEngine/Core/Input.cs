@@ -7,6 +7,7 @@ namespace UnityEngine
     {
         Escape = 27,
         Space = 32,
+        BackQuote = 96,
         UpArrow = 273,
         DownArrow = 274,
         RightArrow = 275,

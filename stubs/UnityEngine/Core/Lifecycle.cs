@@ -10,7 +10,7 @@ namespace UnityEngine.StandIn
     {
         private static readonly Dictionary<Type, Messages> Cache = new Dictionary<Type, Messages>();
 
-        public MethodInfo Awake, OnEnable, Start, FixedUpdate, Update, LateUpdate, OnDisable, OnDestroy;
+        public MethodInfo Awake, OnEnable, Start, FixedUpdate, Update, LateUpdate, OnGUI, OnDisable, OnDestroy;
         public MethodInfo Pause, Focus, Quit;
 
         public static Messages For(Type type)
@@ -26,6 +26,7 @@ namespace UnityEngine.StandIn
                     FixedUpdate = Find(type, "FixedUpdate", none),
                     Update = Find(type, "Update", none),
                     LateUpdate = Find(type, "LateUpdate", none),
+                    OnGUI = Find(type, "OnGUI", none),
                     OnDisable = Find(type, "OnDisable", none),
                     OnDestroy = Find(type, "OnDestroy", none),
                     Pause = Find(type, "OnApplicationPause", flag),
@@ -54,7 +55,7 @@ namespace UnityEngine.StandIn
 
     public static partial class Engine
     {
-        private enum Phase { FixedUpdate, Update, LateUpdate }
+        private enum Phase { FixedUpdate, Update, LateUpdate, OnGUI }
 
         private static readonly List<GameObject> Objects = new List<GameObject>();
         private static readonly List<Component> Live = new List<Component>();
@@ -311,7 +312,7 @@ namespace UnityEngine.StandIn
             foreach (Component c in Live.ToArray())
             {
                 Messages m = Messages.For(c.GetType());
-                MethodInfo method = phase == Phase.Update ? m.Update : phase == Phase.FixedUpdate ? m.FixedUpdate : m.LateUpdate;
+                MethodInfo method = phase == Phase.Update ? m.Update : phase == Phase.FixedUpdate ? m.FixedUpdate : phase == Phase.OnGUI ? m.OnGUI : m.LateUpdate;
                 if (method == null)
                 {
                     continue;
@@ -319,6 +320,10 @@ namespace UnityEngine.StandIn
                 StartIfDue(c);
                 if (Runs(c))
                 {
+                    if (phase == Phase.OnGUI)
+                    {
+                        GUI.StandInBeginCall();
+                    }
                     Send(c, method);
                 }
             }
