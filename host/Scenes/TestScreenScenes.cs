@@ -22,6 +22,8 @@ namespace Host.Scenes
             Ko_StoreManager store = SceneKit.Add<Ko_StoreManager>(root);
             SceneKit.Set(store, "iapSettings", Resources.Load<Ko_IAPSettings>("Data/IAPSettings"));
             SceneKit.Set(SceneKit.Add<Ko_StorekitTest>(root), "storeManager", store);
+            // The save manager the store's restore of owned products waits for: no game loads here, so it stays disabled
+            // (it never joins a loader) and restores wait, granting nothing.
             SceneKit.Add<UdSerializationManager>(root).enabled = false;
             scene.Done();
         }
