@@ -33,6 +33,8 @@ namespace Host
             Engine.RegisterScene(MainMenuScene.Name, MainMenuScene.Build);
             Engine.RegisterScene(CobbleScene.Name, CobbleScene.Build);
             Engine.RegisterScene(DashboardScene.Name, DashboardScene.Build);
+            Engine.RegisterScene(TestScreenScenes.Storekit, TestScreenScenes.BuildStorekit);
+            Engine.RegisterScene(TestScreenScenes.Facebook, TestScreenScenes.BuildFacebook);
         }
 
         // Loads the first scene as Unity does at launch (Bootstrap, or a scene started by name), then runs its first frame.
@@ -71,6 +73,7 @@ namespace Host
                 case "down": Key(KeyCode.DownArrow); break;
                 case "space": Key(KeyCode.Space); break;
                 case "escape": Key(KeyCode.Escape); break;
+                case "backquote": Key(KeyCode.BackQuote); break;
                 case "tap": Tap(); break;
                 case "tilt":
                     float tilt;
@@ -80,7 +83,7 @@ namespace Host
                     }
                     break;
                 case "swipe": Swipe(words.Length > 1 ? words[1] : string.Empty); break;
-                case "click": Click(words.Length > 1 ? words[1] : string.Empty); break;
+                case "click": Click(string.Join(" ", words, 1, words.Length - 1)); break;
                 case "type": Type(words.Length > 1 ? words[1] : string.Empty, words.Length > 2 ? words[2] : string.Empty); break;
                 case "wait":
                     float seconds;
@@ -200,7 +203,7 @@ namespace Host
             return (numbered ? named.Skip(n - 1).Take(1) : named).FirstOrDefault(usable);
         }
 
-        // Presses the active, interactable Button on the object of that name.
+        // Presses the active, interactable Button on the object of that name, else the enabled immediate-mode button of that text.
         public bool Click(string name)
         {
             Button button = Find<Button>(name, b => b.interactable);
@@ -209,11 +212,16 @@ namespace Host
                 button.onClick.Invoke();
                 return true;
             }
+            if (GUI.StandInClick(name))
+            {
+                return true;
+            }
             output.WriteLine("host: no active button \"" + name + "\"");
             return false;
         }
 
-        // Types into the active InputField of that name, or picks the option of that text in the Dropdown of that name.
+        // Types into the active InputField of that name, or picks the option of that text in the Dropdown of that name,
+        // else the immediate-mode text field of that name (TextField1, ...).
         public bool Type(string name, string text)
         {
             InputField field = Find<InputField>(name, f => true);
@@ -226,6 +234,10 @@ namespace Host
             if (dropdown != null)
             {
                 dropdown.value = dropdown.options.FindIndex(o => o.text == text);
+                return true;
+            }
+            if (GUI.StandInType(name, text))
+            {
                 return true;
             }
             output.WriteLine("host: no active input field or dropdown option \"" + name + "\"");
@@ -274,7 +286,30 @@ namespace Host
                 }
             }
             text.AppendLine("  buttons: " + string.Join(", ", buttons));
+            AppendImmediateMode(text);
             return text.ToString();
+        }
+
+        // What the OnGUI calls drew in the last frame: labels and text fields, then the buttons by their text.
+        private static void AppendImmediateMode(StringBuilder text)
+        {
+            var buttons = new List<string>();
+            foreach ((string kind, string shown, bool enabled) in GUI.StandInDrawn)
+            {
+                string quoted = shown.Length == 0 ? "\"\"" : shown.Replace("\n", " | ").TrimEnd(' ', '|');
+                if (kind == "Button")
+                {
+                    buttons.Add(enabled ? quoted : "(" + quoted + ")");
+                }
+                else
+                {
+                    text.AppendLine("  " + kind + ": " + quoted);
+                }
+            }
+            if (GUI.StandInDrawn.Count > 0)
+            {
+                text.AppendLine("  GUI buttons: " + string.Join(", ", buttons));
+            }
         }
     }
 }
