@@ -132,11 +132,25 @@ namespace Host
             }
             EndlessEngine.EsLevelManager level = EndlessEngine.EsLevelManager.Instance;
             string player = level == null || level.PlayerPhysic == null || level.PlayerPhysic.State == null ? string.Empty
-                : string.Format(CultureInfo.InvariantCulture, ", player {0} at x {1:0.0}", level.PlayerPhysic.State.GetType().Name,
-                    level.SplineMover.transform.position.x);
+                : string.Format(CultureInfo.InvariantCulture, ", player {0} in lane {1}", level.PlayerPhysic.State.GetType().Name, Lane(level.SplineMover.CurrentSpline));
             return string.Format(CultureInfo.InvariantCulture, "host: state {0}, mode {1}, distance {2:0.0}, score {3}{4}{5}",
                 game.currentGameState, game.GameMode, score.TotalDistanceTraveled, score.TotalScore, player,
                 Time.timeScale == 0f ? ", time stopped (waiting for a gesture)" : string.Empty);
+        }
+
+        // The lane's place counted from the left, of the lanes side by side (e.g. "2 of 3" is the middle one).
+        private static string Lane(EndlessEngine.EsSpline spline)
+        {
+            int left = 0, right = 0;
+            for (EndlessEngine.EsSpline s = spline?.LeftSpline; s != null; s = s.LeftSpline)
+            {
+                left++;
+            }
+            for (EndlessEngine.EsSpline s = spline?.RightSpline; s != null; s = s.RightSpline)
+            {
+                right++;
+            }
+            return spline == null ? "-" : string.Format(CultureInfo.InvariantCulture, "{0} of {1}", left + 1, left + right + 1);
         }
 
         private void Key(KeyCode key)

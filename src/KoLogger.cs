@@ -154,17 +154,25 @@ public static class KoLogger
 
     public static void Log(string category, string format, object arg0, params object[] args)
     {
-        Log(category, string.Format(format, [arg0, .. args]));
+        Log(category, string.Format(format, Prepend(arg0, args)));
     }
 
     public static void LogWarning(string category, string format, object arg0, params object[] args)
     {
-        LogWarning(category, string.Format(format, [arg0, .. args]));
+        LogWarning(category, string.Format(format, Prepend(arg0, args)));
     }
 
     public static void LogError(string category, string format, object arg0, params object[] args)
     {
-        LogError(category, string.Format(format, [arg0, .. args]));
+        LogError(category, string.Format(format, Prepend(arg0, args)));
+    }
+
+    private static object[] Prepend(object arg0, object[] args)
+    {
+        object[] all = new object[args.Length + 1];
+        all[0] = arg0;
+        args.CopyTo(all, 1);
+        return all;
     }
 
     /// <summary>

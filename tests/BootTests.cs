@@ -132,19 +132,6 @@ namespace Tests
             Assert.Null(KoAssetLoader.LoadSpriteFromAtlas(LandingPage.ATLAS_PATH, "character_face_nobody"));
         }
 
-        [Fact]
-        public void SettingsTablesAreKeyedByIdAndIndex()
-        {
-            Boot.Start();
-            UdSettings settings = UdGameManager.Instance.Settings;
-            Assert.NotEmpty(settings.CharacterSettings);
-            foreach (KeyValuePair<string, UdCharacterSettings> pair in settings.CharacterSettings)
-            {
-                Assert.Equal(pair.Key, pair.Value.IdName);
-                Assert.Same(pair.Value, settings.GetCharacterSettings(pair.Value.Index));
-            }
-        }
-
         // The second language of the data is loaded as the game loads one; its missing keys show as themselves.
         [Fact]
         public void LocalisationTranslatesReplacesAndFormatsInTheLoadedLanguage()

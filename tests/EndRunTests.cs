@@ -1,4 +1,5 @@
-// J24-J26 checkpoint and its shop, death and save me, zombie mode, end of run: through a run started from the booted menu.
+// J24-J26 checkpoint and its shop, death and save me, zombie mode, end of run, J39 analytics: through a run started from the
+// booted menu.
 using System;
 using System.IO;
 using EndlessEngine;
@@ -137,6 +138,21 @@ namespace Tests
             Assert.Equal("Main Menu", Engine.ActiveScene);
             Assert.Equal(after, State);
             Assert.Equal(E_GameMode.Human, Game.GameMode);
+        }
+
+        // J39: the session, the run's start and its end (the save-me countdown running out) reach the analytics servers'
+        // stand-ins, which append them to the data folder's analytics.log.
+        [Fact]
+        public void RunStartAndEndReachTheAnalyticsLog()
+        {
+            Start();
+            RunIntoObstacle();
+            host.Command("wait 11");
+
+            string[] lines = File.ReadAllLines(Path.Combine(DataPath, "analytics.log"));
+            Assert.Contains("crittercism LeaveBreadcrumb [\"SessionStarted\"]", lines);
+            Assert.Single(lines, l => l.StartsWith("kongregate AddEvent [\"play_starts\",{") && l.Contains("\"mode\":\"Human Mode\""));
+            Assert.Single(lines, l => l.StartsWith("kongregate AddEvent [\"play_ends\",{") && l.Contains("\"end_type\":\"Obstacle Death\""));
         }
 
         // J25: in zombie mode the player eats the level's humans: the brains meter rises and the human counts.

@@ -22,8 +22,9 @@ namespace Tests
 
         private static UdBulletBase ArmyBullet => Object.FindObjectsOfType<UdBulletBase>().FirstOrDefault(b => b.CompareTag("Army Bullet"));
 
-        // J19: the turret on the shooter tile fires a bazooka at the player in its sight: it kills, a shield
-        // lets it through (the shield stays), ducking lets it pass overhead.
+        // J19: the turret on the shooter tile fires a bazooka at the player in its sight (with the default gun sound: only
+        // bazooka and RPG shooters sound as a bazooka): it kills, a shield lets it through (the shield stays), ducking lets
+        // it pass overhead.
         [Theory]
         [InlineData("none", true)]
         [InlineData("shield", false)]
@@ -60,7 +61,7 @@ namespace Tests
                 Engine.Step();
             }
 
-            Assert.Equal("Weapons_Bazooka_01", shooter.GetComponent<AudioSource>().clip.name);
+            Assert.Equal("sfx_gun_fired", shooter.GetComponent<AudioSource>().clip.name);
             Assert.Equal(dies, Player.IsDead);
             Assert.Equal(dies, CombatRig.Game.currentGameState != E_GameState.Run);
             Assert.Equal(defence == "shield", Player.HasShield);

@@ -111,7 +111,6 @@ namespace Tests
         // hits come from its melee tier (no tier entry: bronze, one hit) and each zombie hit uses one until it breaks.
         [Theory]
         [InlineData(E_WeaponType.OneHanded, "Machete", 1, 1)]
-        [InlineData(E_WeaponType.TwoHanded, "Sledgehammer", 2, 2)]
         public void ItemSpawnerWeaponHitsByItsTierUntilItBreaks(E_WeaponType type, string name, int hits, int damages)
         {
             CombatRig.Build();

@@ -65,6 +65,26 @@ namespace Tests
             Assert.Equal(0, world.Player.nextReward("distance_achievement", false));
         }
 
+        // J31: a completed stage goes to Google Play for the signed-in player and is marked reported; signed out, the next
+        // stage stays unreported.
+        [Fact]
+        public void AchievementStageIsReportedToGooglePlayForTheSignedInPlayer()
+        {
+            GooglePlayGames.PlayGamesPlatform.StandInSignIn("g-1", "Ann");
+            Economy world = Economy.Boot();
+
+            KoEvents.DispatchEvent("PLAYER_MOVED", null, 1000f, 1f);
+            world.Run(0.5f);
+            Assert.True(world.Player.isMissionCompleted("distance_achievement", 0));
+            Assert.Equal(-1, world.Player.stageToReport("distance_achievement"));
+
+            GooglePlayGames.PlayGamesPlatform.Instance.SignOut();
+            KoEvents.DispatchEvent("PLAYER_MOVED", null, 9000f, 1f);
+            world.Run(0.5f);
+            Assert.True(world.Player.isMissionCompleted("distance_achievement", 1));
+            Assert.Equal(1, world.Player.stageToReport("distance_achievement"));
+        }
+
         // J32: coins earned, bought and spent land in their own stats.
         [Fact]
         public void CoinChangesAreCountedAsEarnedBoughtOrSpent()

@@ -143,7 +143,8 @@ namespace UndeadCityRun
         string[] vanGunTypes = new string[VAN_GUN_TYPE_LENGTH];
         string[] obstacleTypes = new string[OBSTACLE_TYPE_LENGTH];
         /// <summary>
-        /// Every shooter type maps to the bazooka sound.
+        /// Only Bazooka and RPG are filled, and both map to the same name. Any other shooter type
+        /// gives a null name to PlayAudioEvent.
         /// </summary>
         string[] shooterTypes = new string[SHOOTER_TYPE_LENGTH];
         string[] humanTypes = new string[HUMAN_TYPE_LENGTH];
@@ -264,7 +265,8 @@ namespace UndeadCityRun
             environmentalFilenames[(int)Sound.ZombieBreath] = "Vox_Zombie_Run_Breath_Loop_01";
             environmentalFilenames[(int)Sound.ZombieAmbient] = "Vox_Zombie_Ambient_Loop_01";
 
-            Array.Fill(shooterTypes, BAZOOKA);
+            shooterTypes[(int)E_ShooterType.Bazooka] = BAZOOKA;
+            shooterTypes[(int)E_ShooterType.RPG] = BAZOOKA;
 
             humanTypes[(int)E_HumanType.Boy] = "Human Male";
             humanTypes[(int)E_HumanType.Girl] = "Human Female";

@@ -15,6 +15,8 @@ namespace UndeadCityRun
         HipsterHead,
         Johnhead,
         Slrifleman,
+        Bazooka,
+        RPG,
     }
 
     public class UdShooter : UnityEngine.MonoBehaviour , KoINestedComponent

@@ -1,9 +1,11 @@
 // Stand-in for the Google Play billing plug-in (GoogleIAB): answers unpaid; only a test's StandInGrantPurchase owns a product.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using Sdk;
+using UnityEngine;
 
 public class GooglePurchase
 {
@@ -95,11 +97,15 @@ public static class GoogleIAB
     }
 
     /// <summary>
-    /// Reports each SKU asked for (no store here, so no title, description or price) and the ones the player owns.
+    /// Reports each SKU asked for, at the price the game's own product data (the stats bundle's store products) gives
+    /// its Android id, as the developer lists it on Google Play; no title or description; and the ones the player owns.
     /// </summary>
     public static void queryInventory(string[] skus)
     {
-        List<GoogleSkuInfo> infos = skus.Select(sku => new GoogleSkuInfo { productId = sku, title = string.Empty, description = string.Empty, price = string.Empty }).ToList();
+        string file = Path.Combine(Application.streamingAssetsPath, "stats", "assets", "data", "stats", "purchasablesdb.asset.json");
+        JToken[] listed = File.Exists(file) ? JObject.Parse(File.ReadAllText(file))["storeProductList"].ToArray() : new JToken[0];
+        List<GoogleSkuInfo> infos = skus.Select(sku => new GoogleSkuInfo { productId = sku, title = string.Empty, description = string.Empty,
+            price = (string)listed.FirstOrDefault(product => (string)product["androidIapId"] == sku)?["price"] ?? string.Empty }).ToList();
         GoogleIABManager.RaiseQueryInventorySucceeded(owned.Where(purchase => skus.Contains(purchase.productId)).ToList(), infos);
     }
 

@@ -1,5 +1,6 @@
 // Stand-in for the Google Play Games plug-in (and the Play services Status type it names): answers as a signed-out player unless a test signs one in.
 using System;
+using System.Collections.Generic;
 using Sdk;
 using UnityEngine.SocialPlatforms;
 
@@ -76,6 +77,8 @@ namespace GooglePlayGames
 
         private static PlayGamesPlatform instance;
         private readonly LocalUser user = new LocalUser();
+        // Each player's achievements as reported: id to progress (100 unlocks), by player id.
+        private readonly Dictionary<string, Dictionary<string, double>> achievements = new Dictionary<string, Dictionary<string, double>>();
 
         public static bool DebugLogEnabled { get; set; }
 
@@ -136,6 +139,27 @@ namespace GooglePlayGames
         public void SignOut()
         {
             user.signedIn = false;
+        }
+
+        /// <summary>
+        /// Keeps the signed-in player's progress on the achievement (never lowering it) and answers true on a later frame;
+        /// signed out, answers false. A report of an achievement already unlocked is logged as such.
+        /// </summary>
+        public void ReportProgress(string achievementID, double progress, Action<bool> callback)
+        {
+            bool signedIn = user.signedIn;
+            if (signedIn)
+            {
+                if (!achievements.TryGetValue(user.userId, out Dictionary<string, double> kept))
+                {
+                    achievements[user.userId] = kept = new Dictionary<string, double>();
+                }
+                kept.TryGetValue(achievementID, out double before);
+                kept[achievementID] = Math.Max(before, progress);
+                UnityEngine.Debug.Log(string.Format("[PlayGames] {0} reports {1}: {2}%{3}", user.userId, achievementID, progress,
+                    before >= 100 ? " (already unlocked)" : string.Empty));
+            }
+            StandInDispatcher.Post(() => callback?.Invoke(signedIn));
         }
     }
 }

@@ -1,4 +1,5 @@
-// Stand-in for the Kongregate mobile SDK and its web API's user_info: answers as a signed-out guest unless a test signs a user in; nothing leaves this machine.
+// Stand-in for the Kongregate mobile SDK and its web API's user_info: answers as a signed-out guest unless a test signs a user in; analytics go to
+// the analytics log (AnalyticsLog.cs); nothing leaves this machine.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -203,14 +204,17 @@ public class KongregateAPI
 
         public void AddEvent(string eventId, Dictionary<string, object> eventMap)
         {
+            AnalyticsLog.Append("kongregate", "AddEvent", eventId, eventMap);
         }
 
         public void StartPurchase(string productId, int quantity, Dictionary<string, object> eventMap)
         {
+            AnalyticsLog.Append("kongregate", "StartPurchase", productId, quantity, eventMap);
         }
 
         public void FinishPurchase(string result, string transactionId, Dictionary<string, object> eventMap, string signature = null)
         {
+            AnalyticsLog.Append("kongregate", "FinishPurchase", result, transactionId, eventMap);
         }
 
         public string GetAutoPropertiesJSON()

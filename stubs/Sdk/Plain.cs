@@ -1,4 +1,5 @@
-// Stand-ins for plug-ins the game only reports to (Crittercism, RateMyApp) and for DOTween, which it imports without starting any tween.
+// Stand-ins for plug-ins the game only reports to (Crittercism: breadcrumbs and values go to the analytics log, AnalyticsLog.cs; RateMyApp) and
+// for DOTween, which it imports without starting any tween.
 using System;
 
 public static class CrittercismAndroid
@@ -17,10 +18,12 @@ public static class CrittercismAndroid
 
     public static void SetValue(string value, string key)
     {
+        Sdk.AnalyticsLog.Append("crittercism", "SetValue", value, key);
     }
 
     public static void LeaveBreadcrumb(string breadcrumb)
     {
+        Sdk.AnalyticsLog.Append("crittercism", "LeaveBreadcrumb", breadcrumb);
     }
 }
 

@@ -8,17 +8,14 @@ namespace Quavarel.Extensions
     /// </summary>
     public enum ScrollRectJustification
     {
-        LEFT,
-        CENTER,
-        RIGHT
+        CENTER
     }
 
     public static class ScrollRectExtensions
     {
         /// <summary>
-        /// Scrolls horizontally so the content child at index sits at the left edge, centre or
-        /// right edge of the viewport, as far as the content allows. An index outside the children
-        /// does nothing.
+        /// Scrolls horizontally so the content child at index sits at the centre of the viewport, as
+        /// far as the content allows. An index outside the children does nothing.
         /// </summary>
         public static void HorizontalCenterOnObjectAtIndex(this ScrollRect scrollRect, int index, ScrollRectJustification justification)
         {
@@ -44,20 +41,7 @@ namespace Quavarel.Extensions
             // Child centre measured from the content's left edge, in content space.
             float childWidth = child.rect.width;
             float childCenter = child.localPosition.x + (0.5f - child.pivot.x) * childWidth - content.rect.x;
-            float viewLeft;
-
-            switch (justification)
-            {
-                case ScrollRectJustification.LEFT:
-                    viewLeft = childCenter - childWidth * 0.5f;
-                    break;
-                case ScrollRectJustification.RIGHT:
-                    viewLeft = childCenter + childWidth * 0.5f - viewWidth;
-                    break;
-                default:
-                    viewLeft = childCenter - viewWidth * 0.5f;
-                    break;
-            }
+            float viewLeft = childCenter - viewWidth * 0.5f;
 
             scrollRect.horizontalNormalizedPosition = Mathf.Clamp01(viewLeft / scrollable);
         }

@@ -29,6 +29,8 @@ namespace PlayFab
             public Dictionary<string, Record> ReadOnlyData = new Dictionary<string, Record>();
             public Dictionary<string, int> Statistics = new Dictionary<string, int>();
             public Dictionary<string, List<string>> Friends = new Dictionary<string, List<string>>();
+            // Held in memory only: playfab.json keeps no items, so none is restored from it at boot.
+            [JsonIgnore]
             public List<ItemInstance> Inventory = new List<ItemInstance>();
         }
 
@@ -121,31 +123,6 @@ namespace PlayFab
                 State.Catalogs[key] = new List<CatalogItem>();
             }
             State.Catalogs[key].Add(Copy(item));
-            Save();
-        }
-
-        /// <summary>
-        /// Test hook standing for the console: grants an item to a player's inventory and returns its instance id.
-        /// </summary>
-        internal static string GrantItem(string playFabId, string itemId, int? remainingUses = null)
-        {
-            ItemInstance item = new ItemInstance
-            {
-                ItemId = itemId,
-                ItemInstanceId = Guid.NewGuid().ToString("N").Substring(0, 16).ToUpperInvariant(),
-                RemainingUses = remainingUses
-            };
-            FindUser(playFabId).Inventory.Add(item);
-            Save();
-            return item.ItemInstanceId;
-        }
-
-        /// <summary>
-        /// Test hook standing for the console: publishes a title news item.
-        /// </summary>
-        internal static void AddNews(string title, string body)
-        {
-            State.News.Add(new TitleNewsItem { Timestamp = DateTime.UtcNow, NewsId = Guid.NewGuid().ToString("N"), Title = title, Body = body });
             Save();
         }
 

@@ -33,7 +33,6 @@ namespace UnityEngine
         private static readonly HashSet<KeyCode> Held = new HashSet<KeyCode>();
         private static readonly HashSet<KeyCode> Down = new HashSet<KeyCode>();
         private static readonly HashSet<KeyCode> Up = new HashSet<KeyCode>();
-        private static bool leftButtonHeld;
         private static Touch[] current = new Touch[0];
 
         public static Vector3 mousePosition { get; private set; }
@@ -44,7 +43,8 @@ namespace UnityEngine
         public static bool GetKey(KeyCode key) => Held.Contains(key);
         public static bool GetKeyDown(KeyCode key) => Down.Contains(key);
         public static bool GetKeyUp(KeyCode key) => Up.Contains(key);
-        public static bool GetMouseButton(int button) => button == 0 && leftButtonHeld;
+        // No mouse here: the host and the tests feed touches.
+        public static bool GetMouseButton(int button) => false;
         public static Touch GetTouch(int index) => current[index];
 
         public static void StandInPress(KeyCode key)
@@ -67,12 +67,6 @@ namespace UnityEngine
         public static void StandInSetTouches(Touch[] touches)
         {
             current = touches == null ? new Touch[0] : (Touch[])touches.Clone();
-        }
-
-        public static void StandInSetMouse(Vector3 position, bool leftButton)
-        {
-            mousePosition = position;
-            leftButtonHeld = leftButton;
         }
 
         public static void StandInSetAcceleration(Vector3 value)
@@ -103,7 +97,6 @@ namespace UnityEngine
             Held.Clear();
             Down.Clear();
             Up.Clear();
-            leftButtonHeld = false;
             current = new Touch[0];
             mousePosition = Vector3.zero;
             acceleration = Vector3.zero;

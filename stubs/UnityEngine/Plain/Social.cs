@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Social, whose local user is the activated platform's, else one never signed in (every request answers false).
+// Stand-in for the Unity engine: Social, whose local user and reports are the activated platform's, else one never signed in (every request answers false).
 using System;
 using UnityEngine.SocialPlatforms;
 
@@ -23,6 +23,8 @@ namespace UnityEngine.SocialPlatforms
     public interface ISocialPlatform
     {
         ILocalUser localUser { get; }
+
+        void ReportProgress(string achievementID, double progress, Action<bool> callback);
     }
 }
 
@@ -70,7 +72,14 @@ namespace UnityEngine
 
         public static void ReportProgress(string achievementID, double progress, Action<bool> callback)
         {
-            callback?.Invoke(false);
+            if (Active != null)
+            {
+                Active.ReportProgress(achievementID, progress, callback);
+            }
+            else
+            {
+                callback?.Invoke(false);
+            }
         }
     }
 }
