@@ -188,7 +188,7 @@ namespace Host
             Engine.Step();
         }
 
-        // Presses the active, interactable Button on the object of that name.
+        // Presses the active, interactable Button (or flips the Toggle) on the object of that name.
         public bool Click(string name)
         {
             foreach (Button button in UnityEngine.Object.FindObjectsOfType<Button>())
@@ -196,6 +196,14 @@ namespace Host
                 if (button.gameObject.name == name && button.enabled && button.interactable)
                 {
                     button.onClick.Invoke();
+                    return true;
+                }
+            }
+            foreach (Toggle toggle in UnityEngine.Object.FindObjectsOfType<Toggle>())
+            {
+                if (toggle.gameObject.name == name && toggle.enabled && toggle.interactable)
+                {
+                    toggle.isOn = !toggle.isOn;
                     return true;
                 }
             }
@@ -230,6 +238,13 @@ namespace Host
                     text.AppendLine("  " + label.gameObject.name + ": " + label.text);
                 }
             }
+            foreach (InputField field in UnityEngine.Object.FindObjectsOfType<InputField>())
+            {
+                if (field.enabled)
+                {
+                    text.AppendLine("  " + field.gameObject.name + " (input): " + field.text);
+                }
+            }
             var buttons = new List<string>();
             foreach (Button button in UnityEngine.Object.FindObjectsOfType<Button>())
             {
@@ -239,6 +254,18 @@ namespace Host
                 }
             }
             text.AppendLine("  buttons: " + string.Join(", ", buttons));
+            var toggles = new List<string>();
+            foreach (Toggle toggle in UnityEngine.Object.FindObjectsOfType<Toggle>())
+            {
+                if (toggle.enabled)
+                {
+                    toggles.Add(toggle.gameObject.name + (toggle.isOn ? " on" : " off"));
+                }
+            }
+            if (toggles.Count > 0)
+            {
+                text.AppendLine("  toggles: " + string.Join(", ", toggles));
+            }
             return text.ToString();
         }
     }

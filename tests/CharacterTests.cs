@@ -28,9 +28,9 @@ namespace Tests
             return Object.FindObjectsOfType<Button>().Single(b => b.gameObject.name == name).interactable;
         }
 
-        private static string Text(string name)
+        private static string Text(string name, string parent = null)
         {
-            return Object.FindObjectsOfType<Text>().Single(t => t.gameObject.name == name).text;
+            return Object.FindObjectsOfType<Text>().Single(t => t.gameObject.name == name && (parent == null || t.transform.parent.name == parent)).text;
         }
 
         // J34: next/previous choose the character the run reads; a locked one cannot launch until bought for coins.
@@ -85,34 +85,27 @@ namespace Tests
             Assert.Equal(100, player.NumItem("coins"));
         }
 
-        // J35: a language button switches the language and the menu texts re-translate; one the data lacks changes nothing.
+        // J35: a settings language button switches the language and the menu texts re-translate; a language the data lacks
+        // changes nothing.
         [Fact]
         public void LanguageButtonRetranslatesTheMenuAndIgnoresALanguageTheDataLacks()
         {
             UdPlayerData player = Boot();
-            foreach (string code in new[] { "fr", "de" })
-            {
-                var go = new GameObject("Language_" + code);
-                go.SetActive(false);
-                go.AddComponent<Button>();
-                Host.Scenes.SceneKit.Set(go.AddComponent<UdLanguageButton>(), "languageCode", code);
-                go.SetActive(true);
-            }
-            var label = new GameObject("PlayLabel");
-            label.AddComponent<Text>();
-            label.AddComponent<KoLocalizedString>().Key = "ui_play";
+            Assert.True(host.Click("SettingsButton"));
             host.Frames(1);
-            Assert.Equal("Play", label.GetComponent<Text>().text);
+            Assert.Equal("Settings", Text("SettingsTitle"));
 
             Assert.True(host.Click("Language_fr"));
             host.Command("wait 1");
             Assert.Equal("fr", player.Language);
-            Assert.Equal("Jouer", label.GetComponent<Text>().text);
+            Assert.Equal(("Réglages", "Musique"), (Text("SettingsTitle"), Text("Label", "MusicToggle")));
 
-            Assert.True(host.Click("Language_de"));
+            player.Language = "de";
             host.Command("wait 1");
             Assert.Equal("fr", player.Language);
-            Assert.Equal("Jouer", label.GetComponent<Text>().text);
+            Assert.True(host.Click("Language_en"));
+            host.Command("wait 1");
+            Assert.Equal(("Settings", "Music"), (Text("SettingsTitle"), Text("Label", "MusicToggle")));
         }
 
         // J36: an obstacle hit plays the event's sound for the obstacle's kind (default without one); a dispatcher's

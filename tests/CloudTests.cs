@@ -30,15 +30,26 @@ namespace Tests
             File.Delete(SaveFile + ".bak1");
         }
 
-        // A menu screen as a scene holds it: its fields filled, then woken.
-        private static T Screen<T>() where T : Component
+        private readonly HostRunner host = new HostRunner(TextWriter.Null);
+
+        // The menu's screen (or popup) that clicking those buttons opens.
+        private T Open<T>(params string[] buttons) where T : Component
         {
-            var go = new GameObject(typeof(T).Name);
-            go.SetActive(false);
-            T screen = go.AddComponent<T>();
-            SceneKit.Wire(screen);
-            go.SetActive(true);
-            return screen;
+            foreach (string button in buttons)
+            {
+                Assert.True(host.Click(button));
+                host.Frames(1);
+            }
+            return UnityEngine.Object.FindObjectsOfType<T>().Single();
+        }
+
+        // Types into the screen's field, clicks its button and returns the text its label then shows.
+        private string Enter(Component screen, string field, string typed, string button)
+        {
+            host.Command("type " + field + " " + typed);
+            host.Command("click " + button);
+            host.Command("wait 1");
+            return ((Text)SceneKit.Get(screen, "descLabel")).text;
         }
 
         [Fact]
@@ -129,24 +140,24 @@ namespace Tests
             Assert.Equal(5, UdPlayerData.Instance.NumItem(UdPlayerData.COINS));
         }
 
-        // The name typed is sent with the UUID and shown again after a restart; the same name again is refused.
+        // The name typed is sent with the UUID and shown again after a restart; the same name again is refused, an empty
+        // one sends the default name.
         [Fact]
         public void DisplayNameIsSentWithTheUuid()
         {
-            Boot.Start();
-            SetDisplayNameScreen screen = Screen<SetDisplayNameScreen>();
-            Text desc = (Text)SceneKit.Get(screen, "descLabel");
-            Input(screen, "displayNameInput").text = "Rick";
-            screen.SetDisplayName();
-            Engine.RunSeconds(1f);
-            Assert.Equal("Name changed", desc.text);
+            BootToMenu(host);
+            SetDisplayNameScreen screen = Open<SetDisplayNameScreen>("SettingsButton", "DisplayNameButton");
+            Assert.Equal("Name changed", Enter(screen, "displayNameInput", "Rick", "SetNameButton"));
             Assert.Equal("Rick", UdPlayerData.Instance.desiredDisplayName);
-            screen.SetDisplayName();
-            Assert.Equal("Could not change the name", desc.text);
+            Assert.Equal("Could not change the name", Enter(screen, "displayNameInput", "Rick", "SetNameButton"));
 
             SavingTests.Restart();
+            host.Command("wait 3");
             Assert.Equal("Rick--" + UdPlayerData.UUID, UdPlayFabManager.Instance.TitleInfo.DisplayName);
-            Assert.Equal("Rick", Input(Screen<SetDisplayNameScreen>(), "displayNameInput").text);
+            screen = Open<SetDisplayNameScreen>("SettingsButton", "DisplayNameButton");
+            Assert.Equal("Rick", Input(screen, "displayNameInput").text);
+            Assert.Equal("Name changed", Enter(screen, "displayNameInput", string.Empty, "SetNameButton"));
+            Assert.Equal("Runner--" + UdPlayerData.UUID, UdPlayFabManager.Instance.TitleInfo.DisplayName);
         }
 
         [Fact]
@@ -156,21 +167,14 @@ namespace Tests
                 Hash.StringToUInt(code), window);
             PlayFabStandIn.SetTitleData("RedeemCodes", "[" + Code("BRAINS", "null") + "," +
                 Code("OLD", "{\"isUsablable\":true,\"startDate\":\"2001-01-01T00:00:00\",\"endDate\":\"2001-02-01T00:00:00\"}") + "]");
-            Boot.Start();
-            RedeemScreen screen = Screen<RedeemScreen>();
-            string Claim(string typed)
-            {
-                Input(screen, "codeInputField").text = typed;
-                screen.OnCodeChanged();
-                screen.ClaimCode();
-                return ((Text)SceneKit.Get(screen, "descLabel")).text;
-            }
+            BootToMenu(host);
+            RedeemScreen screen = Open<RedeemScreen>("SettingsButton", "RedeemButton");
 
-            Assert.Equal("Code redeemed!", Claim("brains"));
+            Assert.Equal("Code redeemed!", Enter(screen, "codeInputField", "brains", "ClaimButton"));
             Assert.Equal(100, UdPlayerData.Instance.NumItem(UdPlayerData.COINS));
             foreach (var (code, shown) in new[] { ("Brains", "Code already claimed"), ("old", "Code expired"), ("nope", "Invalid code") })
             {
-                Assert.Equal(shown, Claim(code));
+                Assert.Equal(shown, Enter(screen, "codeInputField", code, "ClaimButton"));
             }
             Assert.Equal(100, UdPlayerData.Instance.NumItem(UdPlayerData.COINS));
         }
@@ -277,8 +281,8 @@ namespace Tests
 
                 UdLeaderboard board = Board();
                 Assert.Equal(expected, Rows(board));
-                board.showFriendScores();
-                Engine.RunSeconds(1f);
+                host.Command("click FriendsTab");
+                host.Command("wait 1");
                 Assert.Equal(expected, Rows(board));
             }
             finally
@@ -299,17 +303,13 @@ namespace Tests
             return UdScoreManager.Instance.FinalScore();
         }
 
-        private static UdLeaderboard Board()
+        // The menu's leaderboard, once the run is over and the menu is back.
+        private UdLeaderboard Board()
         {
-            var go = new GameObject("Leaderboard");
-            go.SetActive(false);
-            UdLeaderboard board = go.AddComponent<UdLeaderboard>();
-            SceneKit.Wire(board);
-            var row = new GameObject("Row");
-            SceneKit.Wire(row.AddComponent<UdLeaderboardEntry>());
-            SceneKit.Set(board, "entryTemplate", row.GetComponent<UdLeaderboardEntry>());
-            go.SetActive(true);
-            Engine.RunSeconds(1f);
+            UdHudManager.Instance.ReturnToMainMenu(false);
+            host.Command("wait 3");
+            UdLeaderboard board = Open<UdLeaderboard>("LeaderboardButton");
+            host.Command("wait 1");
             return board;
         }
 

@@ -1,5 +1,6 @@
 // Settings toggles, the popups of the menus and the HUD's floating text.
 using System.Collections.Generic;
+using System.Linq;
 using PrideLin;
 using UndeadCityRun;
 using UnityEngine;
@@ -15,43 +16,31 @@ namespace Tests
         [Fact]
         public void AudioTogglesMuteAndPlayTheirButtonSound()
         {
-            Economy.Boot();
-            var go = new GameObject("MusicToggle");
-            Toggle toggle = go.AddComponent<Toggle>();
-            go.AddComponent<KoMusicToggle>();
-            UdToggleAudio sound = go.AddComponent<UdToggleAudio>();
-            sound.OnSound = UdAudioManager.ButtonSound.Select;
-            sound.OffSound = UdAudioManager.ButtonSound.GoBack;
-            var sfx = new GameObject("SfxToggle");
-            Toggle sfxToggle = sfx.AddComponent<Toggle>();
-            sfx.AddComponent<KoSFXToggle>();
-            Engine.Step();
+            Economy world = Economy.Boot();
+            Assert.True(world.Runner.Click("SettingsButton"));
+            world.Runner.Frames(1);
             var heard = new List<object>();
             KoEvents.RegisterEventListener(UdAudioManager.BUTTON_AUDIO, new Ear(), e => heard.Add(e.GetObjectAtIndex<UdAudioManager.ButtonSound>(1)));
 
-            Assert.False(toggle.isOn);
-            toggle.isOn = true;
+            Assert.Contains("toggles: MusicToggle off, SFXToggle off", Host.HostRunner.Screen());
+            Assert.True(world.Runner.Click("MusicToggle"));
             Assert.False(KoAudioManager.Instance.isMusicOn);
-            toggle.isOn = false;
+            Assert.True(world.Runner.Click("MusicToggle"));
             Assert.True(KoAudioManager.Instance.isMusicOn);
             Assert.Equal(new object[] { UdAudioManager.ButtonSound.Select, UdAudioManager.ButtonSound.GoBack }, heard);
-            sfxToggle.isOn = true;
+            Assert.True(world.Runner.Click("SFXToggle"));
             Assert.False(KoAudioManager.Instance.isSFXOn);
             Assert.True(KoAudioManager.Instance.isMusicOn);
+            Assert.DoesNotContain(world.Errors, e => e.Contains("SoundEntries"));
         }
 
         // J41: the menu's popups close last first through the HUD's back queue; a purchase result replaces the wait screen.
         [Fact]
         public void PopupsCloseLastFirstAndResultsReplaceTheWaitScreen()
         {
-            Economy.Boot();
+            Economy world = Economy.Boot();
             UdHudManager hud = UdHudManager.Instance;
             UdPopupManager popups = UdPopupManager.Instance;
-            // The data holds no prefabs for these popups.
-            popups.redeemScreenPrefab = new GameObject("Redeem");
-            popups.ratePrefab = new GameObject("Rate");
-            popups.purchaseInProgressPrefab = new GameObject("Buying");
-            popups.purchaseFailedPrefab = new GameObject("Failed");
 
             GameObject redeem = popups.ShowPopup(UdPopupManager.REDEEM);
             GameObject rate = popups.ShowPopup(UdPopupManager.RATE);
@@ -72,24 +61,32 @@ namespace Tests
             Engine.Step();
             Assert.True(buying == null);
             Assert.Null(popups.ShowPopup("no such popup"));
+
+            // The coin-pack popup offers the pack that covers the price and closes with its close button.
+            GameObject coinPack = popups.ShowPopup(UdPopupManager.PURCHASE_COINPACK, new EventParamsInfo(100));
+            Assert.Contains("Title: PILE OF COINS", Host.HostRunner.Screen());
+            Assert.True(world.Runner.Click("CoinPackClose"));
+            Engine.Step();
+            Assert.True(coinPack == null);
         }
 
         // J35: the settings show the PlayFab id of the logged-in player and the build, and keep restore purchases hidden.
         [Fact]
         public void SettingsShowThePlayFabIdAndHideRestorePurchases()
         {
-            Economy.Boot();
-            var go = new GameObject("Settings");
-            go.SetActive(false);
-            UdSettingsMenu settings = go.AddComponent<UdSettingsMenu>();
-            Host.Scenes.SceneKit.Wire(settings);
-            go.SetActive(true);
-            Engine.Step();
+            Economy world = Economy.Boot();
+            Assert.True(world.Runner.Click("SettingsButton"));
+            world.Runner.Frames(1);
+            UdSettingsMenu settings = Object.FindObjectsOfType<UdSettingsMenu>().Single();
 
             Assert.False(string.IsNullOrEmpty(UdPlayFabManager.Get.playfabID));
             Assert.Equal(UdPlayFabManager.Get.playfabID, settings.playerID.text);
             Assert.Equal(UdBuildConstants.BUILD_VERSION_FULL, settings.buildNumber.text);
             Assert.False(settings.restorePurchasesButton.activeSelf);
+            Assert.True(world.Runner.Click("SettingsBack"));
+            world.Runner.Frames(1);
+            Assert.False(settings.gameObject.activeSelf);
+            Assert.True(((GameObject[])Host.Scenes.SceneKit.Get(UdMainMenu.Instance, "_menus"))[0].activeSelf);
         }
 
         // J13: the shop button swaps the menu to the store, the store's back button swaps back to the landing page.

@@ -1,5 +1,6 @@
 // Ads through the ad stand-in, social sign-in (Google Play, Facebook, Kongregate) and the rate prompt.
 using System.Collections.Generic;
+using System.Linq;
 using Facebook.Unity;
 using GooglePlayGames;
 using PrideLin;
@@ -78,31 +79,30 @@ namespace Tests
             Assert.Equal(displayName, UdPlayFabManager.Get.GetDefaultShortDisplayName());
         }
 
-        [Fact]
-        public void RatePromptTurnsToContactViewBelowFourStars()
+        // J38: back on the menu after a new best score, a player who installed days ago is asked to rate: the stars chosen
+        // enable the rate button; below four stars the prompt turns to the contact view, from four it goes to the store
+        // and asks no more.
+        [Theory]
+        [InlineData(2, true, 1)]
+        [InlineData(5, false, 3)]
+        public void RatePromptTurnsToContactViewBelowFourStars(int stars, bool contact, int reminders)
         {
-            var go = new GameObject("Rate");
-            go.SetActive(false);
-            UdRateScreen rate = go.AddComponent<UdRateScreen>();
-            Host.Scenes.SceneKit.Wire(rate);
-            var stars = new List<Image> { new GameObject("s1").AddComponent<Image>(), new GameObject("s2").AddComponent<Image>() };
-            Host.Scenes.SceneKit.Set(rate, "starIcons", stars);
-            Sprite on = Sprite.Create(null, default(Rect), Vector2.zero);
-            Host.Scenes.SceneKit.Set(rate, "onStarSprite", on);
-            Button offUntilRated = new GameObject("Submit").AddComponent<Button>();
-            Host.Scenes.SceneKit.Set(rate, "offUntilRated", offUntilRated);
-            go.SetActive(true);
-            Assert.False(offUntilRated.interactable);
+            var host = new Host.HostRunner(System.IO.TextWriter.Null);
+            GameTest.BootReturning(host, p => p.lastReminderTime = System.DateTime.MinValue);
+            UdGameManager.Instance.highscore = true;
+            UdHudManager.Instance.ReturnToMainMenu(false);
+            host.Command("wait 3");
+            UdRateScreen rate = Object.FindObjectsOfType<UdRateScreen>().Single();
+            Assert.Contains("(RateButton)", Host.HostRunner.Screen());
             int rated = -1;
             KoEvents.RegisterEventListener(UdRateScreen.USER_RATED_GAME_INTERNALLY, new Ear(), e => rated = e.GetObjectAtIndex<int>(0));
-            rate.SetStarCount(1);
-            rate.Yes();
-            Assert.Equal(1, rated);
-            Assert.True(offUntilRated.interactable);
-            Assert.Same(on, stars[0].sprite);
-            Assert.Null(stars[1].sprite);
-            Assert.False(((GameObject)Host.Scenes.SceneKit.Get(rate, "rateUsRoot")).activeSelf);
-            Assert.True(((GameObject)Host.Scenes.SceneKit.Get(rate, "emailUsRoot")).activeSelf);
+
+            Assert.True(host.Click("Star" + stars));
+            Assert.True(host.Click("RateButton"));
+            host.Frames(1);
+            Assert.Equal(stars, rated);
+            Assert.Equal(contact, rate != null && rate.transform.Find("EmailUs").gameObject.activeSelf);
+            Assert.Equal(reminders, UdPlayerData.Instance.remindersShown);
         }
 
         // J38: a Facebook sign-in loads the user; the score manager then posts the higher local best, which the graph keeps.

@@ -42,6 +42,7 @@ namespace Host.Scenes
             SceneKit.Wire(page);
             GameObject store = SceneKit.Child(menu, "Store", false);
             SceneKit.Set(mainMenu, "_menus", new[] { landing, store });
+            SettingsScreens.Build(menu, landing);
 
             GameObject select = SceneKit.Child(menu, "CharacterSelect");
             UdCharacterSelect characterSelect = SceneKit.Add<UdCharacterSelect>(select);

@@ -15,6 +15,8 @@ namespace UnityEngine.Events
     {
         public Object target;
         public string methodName;
+        // The value a call to a method taking one int is made with (Unity's int argument mode).
+        public int intArgument;
     }
 
     [Serializable]
@@ -51,15 +53,17 @@ namespace UnityEngine.Events
                 MethodInfo method = null;
                 foreach (MethodInfo m in call.target.GetType().GetMethods(flags))
                 {
-                    int count = m.GetParameters().Length;
-                    if (m.Name == call.methodName && (count == args.Length || (count == 0 && method == null)))
+                    ParameterInfo[] ps = m.GetParameters();
+                    bool intCall = args.Length == 0 && ps.Length == 1 && ps[0].ParameterType == typeof(int);
+                    if (m.Name == call.methodName && (ps.Length == args.Length || intCall || (ps.Length == 0 && method == null)))
                     {
                         method = m;
                     }
                 }
                 if (method != null)
                 {
-                    method.Invoke(call.target, method.GetParameters().Length == 0 ? null : args);
+                    int count = method.GetParameters().Length;
+                    method.Invoke(call.target, count == 0 ? null : count > args.Length ? new object[] { call.intArgument } : args);
                 }
             }
         }
