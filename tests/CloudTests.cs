@@ -140,22 +140,23 @@ namespace Tests
             Assert.Equal(5, UdPlayerData.Instance.NumItem(UdPlayerData.COINS));
         }
 
-        // The name typed is sent with the UUID and shown again after a restart; the same name again is refused, an empty
-        // one sends the default name.
+        // A returning player without a name is given the default one; the name typed is sent with the UUID; the same name
+        // again is refused, an empty one sends the default name.
         [Fact]
         public void DisplayNameIsSentWithTheUuid()
         {
             BootToMenu(host);
-            SetDisplayNameScreen screen = Open<SetDisplayNameScreen>("SettingsButton", "DisplayNameButton");
-            Assert.Equal("Name changed", Enter(screen, "displayNameInput", "Rick", "SetNameButton"));
-            Assert.Equal("Rick", UdPlayerData.Instance.desiredDisplayName);
-            Assert.Equal("Could not change the name", Enter(screen, "displayNameInput", "Rick", "SetNameButton"));
-
+            UdSerializationManager.Get.Save();
             SavingTests.Restart();
             host.Command("wait 3");
+            Assert.Equal("Runner--" + UdPlayerData.UUID, UdPlayFabManager.Instance.TitleInfo.DisplayName);
+
+            SetDisplayNameScreen screen = Open<SetDisplayNameScreen>("SettingsButton", "DisplayNameButton");
+            Assert.Equal("Runner", Input(screen, "displayNameInput").text);
+            Assert.Equal("Name changed", Enter(screen, "displayNameInput", "Rick", "SetNameButton"));
             Assert.Equal("Rick--" + UdPlayerData.UUID, UdPlayFabManager.Instance.TitleInfo.DisplayName);
-            screen = Open<SetDisplayNameScreen>("SettingsButton", "DisplayNameButton");
-            Assert.Equal("Rick", Input(screen, "displayNameInput").text);
+            Assert.Equal("Rick", UdPlayerData.Instance.desiredDisplayName);
+            Assert.Equal("Could not change the name", Enter(screen, "displayNameInput", "Rick", "SetNameButton"));
             Assert.Equal("Name changed", Enter(screen, "displayNameInput", string.Empty, "SetNameButton"));
             Assert.Equal("Runner--" + UdPlayerData.UUID, UdPlayFabManager.Instance.TitleInfo.DisplayName);
         }
