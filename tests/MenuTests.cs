@@ -34,7 +34,7 @@ namespace Tests
             Assert.DoesNotContain(world.Errors, e => e.Contains("SoundEntries"));
         }
 
-        // J41: the menu's popups close last first through the HUD's back queue; a purchase result replaces the wait screen.
+        // J41/J29: the menu's popups close last first through the HUD's back queue; a purchase result replaces the wait screen.
         [Fact]
         public void PopupsCloseLastFirstAndResultsReplaceTheWaitScreen()
         {
@@ -53,13 +53,12 @@ namespace Tests
             Engine.Step();
             Assert.True(redeem == null);
 
-            GameObject buying = popups.ShowPopup(UdPopupManager.PURCHASE_IN_PROGRESS);
-            hud.CloseQueue();
-            Engine.Step();
-            Assert.False(buying == null);
-            Assert.NotNull(popups.ShowPopup(UdPopupManager.PURCHASE_FAILED));
-            Engine.Step();
-            Assert.True(buying == null);
+            // A real-money purchase waits behind its popup; billing's refusal replaces it.
+            UdShopManager.Get.PurchaseProduct("com.example.run.coins_small");
+            Assert.Contains("purchaseInProgressLabel: Purchase in progress...", Host.HostRunner.Screen());
+            world.Run(1f);
+            Assert.DoesNotContain("Purchase in progress...", Host.HostRunner.Screen());
+            Assert.Contains("purchaseFailedLabel: Purchase failed", Host.HostRunner.Screen());
             Assert.Null(popups.ShowPopup("no such popup"));
 
             // The coin-pack popup offers the pack that covers the price and closes with its close button.
