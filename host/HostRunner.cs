@@ -217,7 +217,7 @@ namespace Host
             return (numbered ? named.Skip(n - 1).Take(1) : named).FirstOrDefault(usable);
         }
 
-        // Presses the active, interactable Button on the object of that name, else the enabled immediate-mode button of that text.
+        // Presses the active, interactable Button on the object of that name, else the enabled immediate-mode button of that text; a Toggle of that name flips.
         public bool Click(string name)
         {
             Button button = Find<Button>(name, b => b.interactable);
@@ -228,6 +228,12 @@ namespace Host
             }
             if (GUI.StandInClick(name))
             {
+                return true;
+            }
+            Toggle toggle = Find<Toggle>(name, t => t.interactable);
+            if (toggle != null)
+            {
+                toggle.isOn = !toggle.isOn;
                 return true;
             }
             output.WriteLine("host: no active button \"" + name + "\"");
@@ -300,6 +306,18 @@ namespace Host
                 }
             }
             text.AppendLine("  buttons: " + string.Join(", ", buttons));
+            var toggles = new List<string>();
+            foreach (Toggle toggle in UnityEngine.Object.FindObjectsOfType<Toggle>())
+            {
+                if (toggle.enabled)
+                {
+                    toggles.Add(toggle.gameObject.name + (toggle.isOn ? " on" : " off"));
+                }
+            }
+            if (toggles.Count > 0)
+            {
+                text.AppendLine("  toggles: " + string.Join(", ", toggles));
+            }
             AppendImmediateMode(text);
             return text.ToString();
         }
