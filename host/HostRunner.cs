@@ -78,7 +78,7 @@ namespace Host
                     }
                     break;
                 case "swipe": Swipe(words.Length > 1 ? words[1] : string.Empty); break;
-                case "click": Click(words.Length > 1 ? words[1] : string.Empty); break;
+                case "click": Click(words.Length > 1 ? words[1] : string.Empty, words.Length > 2 && int.TryParse(words[2], out int nth) ? nth : 1); break;
                 case "type": Type(words.Length > 1 ? words[1] : string.Empty, words.Length > 2 ? words[2] : string.Empty); break;
                 case "wait":
                     float seconds;
@@ -188,12 +188,12 @@ namespace Host
             Engine.Step();
         }
 
-        // Presses the active, interactable Button on the object of that name.
-        public bool Click(string name)
+        // Presses the active, interactable Button on the object of that name (the nth such button).
+        public bool Click(string name, int nth = 1)
         {
             foreach (Button button in UnityEngine.Object.FindObjectsOfType<Button>())
             {
-                if (button.gameObject.name == name && button.enabled && button.interactable)
+                if (button.gameObject.name == name && button.enabled && button.interactable && --nth == 0)
                 {
                     button.onClick.Invoke();
                     return true;

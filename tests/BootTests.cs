@@ -153,7 +153,7 @@ namespace Tests
             KoLocalizationManager loc = KoLocalizationManager.Instance;
             Assert.Equal("Yes", loc.Translate("ui_yes"));
             Assert.Equal("no_such_key", loc.Translate("no_such_key"));
-            Assert.Equal("3 tokens", loc.TranslateWithReplacements("cost_token_label", "count", "3"));
+            Assert.Equal("0 / 3 tokens", loc.TranslateWithReplacements("cost_token_label", "owned", "0", "needed", "3"));
             Assert.Equal("1,234,567", loc.Format(1234567));
 
             EsStaticData.Instance.LoadLanguage("fr");

@@ -64,39 +64,50 @@ namespace Tests
 
     public class ShopTests : GameTest
     {
-        private static UdUpgradePanel UpgradePanel()
+        private static string Text(string name)
         {
-            var go = new GameObject("Upgrade");
-            go.SetActive(false);
-            UdUpgradePanel panel = go.AddComponent<UdUpgradePanel>();
-            SceneKit.Wire(panel);
-            SceneKit.Set(panel, "_isPermanentUpgrade", true);
-            go.SetActive(true);
-            return panel;
+            return UnityEngine.Object.FindObjectsOfType<Text>().Single(t => t.gameObject.name == name).text;
         }
 
-        // J28: an upgrade is bought for coins through its buy button; with too few coins nothing is taken or counted.
+        // The store page as the menu's shop button opens it.
+        private static GameObject OpenStore(Economy world)
+        {
+            Assert.True(world.Runner.Click("ShopButton"));
+            world.Run(0.1f);
+            return ((GameObject[])SceneKit.Get(UdMainMenu.Instance, "_menus"))[1];
+        }
+
+        // J28, J22: the store's upgrade panel sells an upgrade for coins and the coin balance follows; with too few coins
+        // nothing is taken or counted and the coin pack offer opens.
         [Fact]
         public void UpgradeIsBoughtForCoinsOnlyWhenThePlayerHasEnough()
         {
             Economy world = Economy.Boot();
-            UdUpgradePanel panel = UpgradePanel();
-            int price = UdGameManager.Instance.Settings.PowerUpsUpgradeSettings[0].Price;
-            world.Player.AddItem("coins", price - 1);
+            int[] prices = UdGameManager.Instance.Settings.PowerUpsUpgradeSettings.Select(u => u.Price).ToArray();
+            world.Player.AddItem("coins", prices[0] - 1);
+            OpenStore(world);
+            Assert.Equal((prices[0] - 1).ToString(), Text("StoreCoins"));
+            Assert.Equal(prices[0].ToString(), Text("BoomboxCost"));
 
-            panel.BuyButton.onClick.Invoke();
+            Assert.True(world.Runner.Click("BoomboxBuy"));
+            world.Run(0.1f);
             Assert.Equal(0, world.Player.GetItemUpgradeLevel("Boombox"));
-            Assert.Equal(price - 1, world.Player.NumItem("coins"));
+            Assert.Equal(prices[0] - 1, world.Player.NumItem("coins"));
             Assert.Equal(0f, world.Player.getStatVal("CoinsSpent"));
+            Assert.Single(UnityEngine.Object.FindObjectsOfType<UdCoinPackPopup>());
 
             world.Player.AddItem("coins", 1);
-            panel.BuyButton.onClick.Invoke();
+            Assert.True(world.Runner.Click("BoomboxBuy"));
+            world.Run(0.1f);
             Assert.Equal(1, world.Player.GetItemUpgradeLevel("Boombox"));
             Assert.Equal(0, world.Player.NumItem("coins"));
-            Assert.Equal((float)price, world.Player.getStatVal("CoinsSpent"));
+            Assert.Equal((float)prices[0], world.Player.getStatVal("CoinsSpent"));
+            Assert.Equal("0", Text("StoreCoins"));
+            Assert.Equal(prices[1].ToString(), Text("BoomboxCost"));
         }
 
-        // J28: the store lists a product only inside its visibility window (days since the first play).
+        // J28: the store lists the shop data's products under their category headers, a product only inside its
+        // visibility window (days since the first play).
         [Theory]
         [InlineData(true, 0, 5, false)]
         [InlineData(false, 12, 0, false)]
@@ -110,28 +121,92 @@ namespace Tests
             product.visibleAfter = visibleAfter;
             product.invisibleAfter = invisibleAfter;
 
-            var go = new GameObject("Store");
-            go.SetActive(false);
-            UdStoreMenu store = go.AddComponent<UdStoreMenu>();
-            var tabs = new GameObject[3];
-            for (int i = 0; i < tabs.Length; i++)
-            {
-                tabs[i] = SceneKit.Child(SceneKit.Child(SceneKit.Child(SceneKit.Child(go, "Tab" + i), "Scroll"), "View"), "Content");
-            }
-            SceneKit.Set(store, "_tabs", tabs);
-            store.shopButtons = new Button[0];
-            var category = new GameObject("Category");
-            UdShopCategory header = category.AddComponent<UdShopCategory>();
-            header.categoryTitle = SceneKit.Label(category, "Title");
-            header.container = SceneKit.Child(category, "Container");
-            store.categoryPrefab = category;
-            var entry = new GameObject("Entry");
-            UdShopEntry shopEntry = entry.AddComponent<UdShopEntry>();
-            SceneKit.Wire(shopEntry);
-            store.singleItemPrefab = store.promotionalItemPrefab = store.tierItemPrefab = entry;
-            go.SetActive(true);
+            GameObject store = OpenStore(world);
+            Assert.True(world.Runner.Click("ExtraTab"));
 
-            Assert.Equal(KoSingletonManager<EsStaticData>.Instance.StoreDB.Count - (shown ? 0 : 1), go.GetComponentsInChildren<UdShopEntry>(true).Length);
+            Assert.Equal(new[] { "COINS", "ITEMS" }, store.GetComponentsInChildren<UdShopCategory>(true).Select(c => c.categoryTitle.text).OrderBy(t => t));
+            Assert.Equal(shown, UnityEngine.Object.FindObjectsOfType<Text>().Any(t => t.gameObject.name == "EntryTitle" && t.text == "FIRST AID KIT"));
+            Assert.Equal(KoSingletonManager<EsStaticData>.Instance.StoreDB.Count - (shown ? 0 : 1), store.GetComponentsInChildren<UdShopEntry>(true).Length);
+        }
+
+        // J28: after its number of runs the landing page shows the showcase offer; its popup shows the coin pack, whose
+        // purchase billing refuses (nothing granted), and closes.
+        [Fact]
+        public void ShowcaseOfferOpensItsPopupAfterItsRuns()
+        {
+            var host = new Host.HostRunner(TextWriter.Null);
+            BootReturning(host, player => player.runsSinceLastMenuShowcaseItem = 3);
+            Engine.RunSeconds(0.5f);
+            Assert.True(host.Click("menuShowcaseButton"));
+            Engine.RunSeconds(0.1f);
+            Assert.Equal("Pile of coins", Text("ShowcaseTitle"));
+            Assert.Equal("5,000", Text("ShowcaseCoins"));
+            Assert.Equal("0.99", Text("ShowcasePrice"));
+
+            Assert.True(host.Click("ShowcaseBuy"));
+            Engine.RunSeconds(1f);
+            Assert.Equal(0, UdPlayerData.Instance.NumItem("coins"));
+            Assert.True(host.Click("ShowcaseClose"));
+            Engine.RunSeconds(0.1f);
+            Assert.Empty(UnityEngine.Object.FindObjectsOfType<UdStarterPackShowcaseEntry>());
+            Assert.Equal(0, UdPlayerData.Instance.runsSinceLastMenuShowcaseItem);
+        }
+
+        // J34: the store's characters button opens the character screen, where a token character is bought with its tokens.
+        [Fact]
+        public void CharacterScreenSellsATokenCharacterForItsTokens()
+        {
+            Economy world = Economy.Boot();
+            OpenStore(world);
+            Assert.True(world.Runner.Click("CharactersButton"));
+            world.Run(0.1f);
+            Assert.True(world.Runner.Click("CharacterButton(Clone)", 3));
+            world.Run(0.1f);
+            Assert.Equal("HIPSTER", Text("CharacterScreenName"));
+            Assert.Equal("0 / 3 tokens", Text("TokenCount"));
+
+            world.Player.AddItem("Hipster_token", 3);
+            Assert.True(world.Runner.Click("SelectCharacterButton"));
+            world.Run(0.1f);
+            Assert.Equal(1, world.Player.NumItem("Hipster"));
+            Assert.Equal(0, world.Player.NumItem("Hipster_token"));
+            Assert.Equal("SELECTED", Text("SelectedLabel"));
+            Assert.True(world.Runner.Click("CharacterScreenBack"));
+            Assert.True(world.Runner.Click("StoreBack"));
+        }
+
+        // J28: a van part is bought for coins on the character screen's van panel and equipped; with too few coins the
+        // coin pack offer opens and the part stays unowned.
+        [Fact]
+        public void VanPartIsBoughtForCoinsOnlyWhenThePlayerHasEnough()
+        {
+            Economy world = Economy.Boot();
+            OpenStore(world);
+            world.Runner.Click("CharactersButton");
+            world.Run(0.1f);
+            Assert.True(world.Runner.Click("VanPanelButton"));
+            Assert.True(world.Runner.Click("ArmourParts"));
+            world.Run(0.1f);
+            Assert.True(world.Runner.Click("VanPartButton(Clone)", 2));
+            world.Run(0.1f);
+            Assert.Equal("STEEL PLATES", Text("ArmourName"));
+            Assert.Equal("1,000", Text("PartCost"));
+            world.Player.AddItem("coins", 999);
+
+            Assert.True(world.Runner.Click("SelectPartButton"));
+            world.Run(0.1f);
+            Assert.Equal(0, world.Player.NumItem("armour_1"));
+            Assert.Equal(999, world.Player.NumItem("coins"));
+            Assert.Single(UnityEngine.Object.FindObjectsOfType<UdCoinPackPopup>());
+
+            world.Player.AddItem("coins", 1);
+            Assert.True(world.Runner.Click("SelectPartButton"));
+            world.Run(0.1f);
+            Assert.Equal(1, world.Player.NumItem("armour_1"));
+            Assert.Equal(0, world.Player.NumItem("coins"));
+            Assert.Equal("EQUIPPED", Text("EquippedLabel"));
+            Assert.True(world.Runner.Click("CharacterScreenClose"));
+            Assert.Equal("armour_1", world.Player.EquippedVanArmor);
         }
 
         // J29: a real-money purchase goes to billing, which answers unpaid; nothing is granted and the shop takes the next one.

@@ -60,7 +60,7 @@ namespace Host.Scenes
             // itself clicks the menu's shopButton, so that one is the store's own tab button (a swap there would recurse).
             SceneKit.ButtonNamed(menu, "ShopButton").onClick.AddListener(() => mainMenu.SwapMenu(E_MainMenuScreen.Store));
             SceneKit.ButtonNamed(store, "StoreBack").onClick.AddListener(() => mainMenu.SwapMenu(E_MainMenuScreen.LandingPage));
-            mainMenu.shopButton = SceneKit.ButtonNamed(store, "StoreTab");
+            StoreScreens.Build(menu, mainMenu, page, store, characterSelect);
             SceneKit.Wire(mainMenu);
 
             // The run HUD stays for the run and the end-run panels.
