@@ -69,12 +69,25 @@ namespace Tests
             return UnityEngine.Object.FindObjectsOfType<Text>().Single(t => t.gameObject.name == name).text;
         }
 
+        // Clicks the program's button (the nth of that name) and lets the game answer.
+        private static void Press(Economy world, string name, int nth = 1)
+        {
+            Assert.True(world.Runner.Click(name, nth), name);
+            world.Run(0.1f);
+        }
+
         // The store page as the menu's shop button opens it.
         private static GameObject OpenStore(Economy world)
         {
-            Assert.True(world.Runner.Click("ShopButton"));
-            world.Run(0.1f);
+            Press(world, "ShopButton");
             return ((GameObject[])SceneKit.Get(UdMainMenu.Instance, "_menus"))[1];
+        }
+
+        // The character screen as the store's characters button opens it.
+        private static void OpenCharacterScreen(Economy world)
+        {
+            OpenStore(world);
+            Press(world, "CharactersButton");
         }
 
         // J28, J22: the store's upgrade panel sells an upgrade for coins and the coin balance follows; with too few coins
@@ -89,16 +102,14 @@ namespace Tests
             Assert.Equal((prices[0] - 1).ToString(), Text("StoreCoins"));
             Assert.Equal(prices[0].ToString(), Text("BoomboxCost"));
 
-            Assert.True(world.Runner.Click("BoomboxBuy"));
-            world.Run(0.1f);
+            Press(world, "BoomboxBuy");
             Assert.Equal(0, world.Player.GetItemUpgradeLevel("Boombox"));
             Assert.Equal(prices[0] - 1, world.Player.NumItem("coins"));
             Assert.Equal(0f, world.Player.getStatVal("CoinsSpent"));
             Assert.Single(UnityEngine.Object.FindObjectsOfType<UdCoinPackPopup>());
 
             world.Player.AddItem("coins", 1);
-            Assert.True(world.Runner.Click("BoomboxBuy"));
-            world.Run(0.1f);
+            Press(world, "BoomboxBuy");
             Assert.Equal(1, world.Player.GetItemUpgradeLevel("Boombox"));
             Assert.Equal(0, world.Player.NumItem("coins"));
             Assert.Equal((float)prices[0], world.Player.getStatVal("CoinsSpent"));
@@ -157,17 +168,13 @@ namespace Tests
         public void CharacterScreenSellsATokenCharacterForItsTokens()
         {
             Economy world = Economy.Boot();
-            OpenStore(world);
-            Assert.True(world.Runner.Click("CharactersButton"));
-            world.Run(0.1f);
-            Assert.True(world.Runner.Click("CharacterButton(Clone)", 3));
-            world.Run(0.1f);
+            OpenCharacterScreen(world);
+            Press(world, "CharacterButton(Clone)", 3);
             Assert.Equal("HIPSTER", Text("CharacterScreenName"));
             Assert.Equal("0 / 3 tokens", Text("TokenCount"));
 
             world.Player.AddItem("Hipster_token", 3);
-            Assert.True(world.Runner.Click("SelectCharacterButton"));
-            world.Run(0.1f);
+            Press(world, "SelectCharacterButton");
             Assert.Equal(1, world.Player.NumItem("Hipster"));
             Assert.Equal(0, world.Player.NumItem("Hipster_token"));
             Assert.Equal("SELECTED", Text("SelectedLabel"));
@@ -181,30 +188,25 @@ namespace Tests
         public void VanPartIsBoughtForCoinsOnlyWhenThePlayerHasEnough()
         {
             Economy world = Economy.Boot();
-            OpenStore(world);
-            world.Runner.Click("CharactersButton");
-            world.Run(0.1f);
+            OpenCharacterScreen(world);
             Assert.True(world.Runner.Click("VanPanelButton"));
-            Assert.True(world.Runner.Click("ArmourParts"));
-            world.Run(0.1f);
-            Assert.True(world.Runner.Click("VanPartButton(Clone)", 2));
-            world.Run(0.1f);
+            Press(world, "ArmourParts");
+            Press(world, "VanPartButton(Clone)", 2);
             Assert.Equal("STEEL PLATES", Text("ArmourName"));
             Assert.Equal("1,000", Text("PartCost"));
             world.Player.AddItem("coins", 999);
 
-            Assert.True(world.Runner.Click("SelectPartButton"));
-            world.Run(0.1f);
+            Press(world, "SelectPartButton");
             Assert.Equal(0, world.Player.NumItem("armour_1"));
             Assert.Equal(999, world.Player.NumItem("coins"));
             Assert.Single(UnityEngine.Object.FindObjectsOfType<UdCoinPackPopup>());
 
             world.Player.AddItem("coins", 1);
-            Assert.True(world.Runner.Click("SelectPartButton"));
-            world.Run(0.1f);
+            Press(world, "SelectPartButton");
             Assert.Equal(1, world.Player.NumItem("armour_1"));
             Assert.Equal(0, world.Player.NumItem("coins"));
             Assert.Equal("EQUIPPED", Text("EquippedLabel"));
+            Assert.Equal("0", Text("CharacterScreenCoins"));
             Assert.True(world.Runner.Click("CharacterScreenClose"));
             Assert.Equal("armour_1", world.Player.EquippedVanArmor);
         }

@@ -23,25 +23,17 @@ namespace Host.Scenes
 
             UdStoreMenu storeMenu = SceneKit.Add<UdStoreMenu>(store);
             CashReadout(store, "StoreCoins");
-            var tabs = new GameObject[Tabs.Length];
-            var buttons = new Button[Tabs.Length];
-            for (int i = 0; i < Tabs.Length; i++)
-            {
-                int index = i;
-                buttons[i] = SceneKit.ButtonNamed(store, Tabs[i] + "Tab");
-                buttons[i].onClick.AddListener(() => storeMenu.ChangeTab(index));
-                // The menu switches the tab page three levels above its content.
-                GameObject scroll = SceneKit.Child(SceneKit.Child(store, Tabs[i] + "Page"), "Scroll");
-                tabs[i] = SceneKit.Child(SceneKit.Child(scroll, "Viewport"), "Content");
-            }
+            storeMenu.shopButtons = IndexButtons(store, Tabs, "Tab", storeMenu.ChangeTab);
+            // The menu switches the tab page three levels above its content.
+            GameObject[] tabs = Array.ConvertAll(Tabs, tab => SceneKit.Child(SceneKit.Child(SceneKit.Child(SceneKit.Child(store, tab + "Page"), "Scroll"),
+                "Viewport"), "Content"));
             SceneKit.Set(storeMenu, "_tabs", tabs);
             SceneKit.Set(storeMenu, "_tabRing", new GameObject[0]);
-            storeMenu.shopButtons = buttons;
             storeMenu.categoryPrefab = Resources.Load<GameObject>("UI/Store/ShopCategory");
             storeMenu.singleItemPrefab = storeMenu.promotionalItemPrefab = Resources.Load<GameObject>("UI/Store/ShopEntry");
             storeMenu.tierItemPrefab = Resources.Load<GameObject>("UI/Store/ShopEntryTier");
             // Opening the store clicks the menu's shop button: the upgrades tab, which the store opens on.
-            mainMenu.shopButton = buttons[1];
+            mainMenu.shopButton = storeMenu.shopButtons[1];
             foreach (E_StoreItem item in Enum.GetValues(typeof(E_StoreItem)))
             {
                 Upgrade(tabs[1], item);
@@ -91,6 +83,7 @@ namespace Host.Scenes
             SceneKit.Add<Camera>(SceneKit.Child(menu, "SelectCan")).enabled = false;
             GameObject go = SceneKit.Child(menu, "CharacterScreen", false);
             CharacterSelectScreen screen = SceneKit.Add<CharacterSelectScreen>(go);
+            CashReadout(go, "CharacterScreenCoins");
             screen.selector = select;
             screen.store = store;
             screen.characterContainer = select.gameObject;
@@ -113,19 +106,10 @@ namespace Host.Scenes
 
             // The two panels and their buttons: characters, then the van.
             string[] panels = { "Characters", "Van" };
-            screen.panels = new GameObject[panels.Length];
-            screen.panelButtons = new Image[panels.Length];
-            for (int i = 0; i < panels.Length; i++)
-            {
-                int index = i;
-                screen.panels[i] = SceneKit.Child(go, panels[i] + "Panel", i == 0);
-                Button button = SceneKit.ButtonNamed(go, panels[i] + "PanelButton");
-                button.onClick.AddListener(() => screen.ChangePanel(index));
-                screen.panelButtons[i] = button.image;
-            }
+            screen.panels = Array.ConvertAll(panels, panel => SceneKit.Child(go, panel + "Panel", panel == panels[0]));
+            screen.panelButtons = Array.ConvertAll(IndexButtons(go, panels, "PanelButton", screen.ChangePanel), button => button.image);
 
-            // The characters panel: name, ability, gun, token count, and the select button whose label panels say
-            // select, buy (coins or tokens), in-app pack or unavailable; the selected panel shows in its place.
+            // The characters panel: name, ability, gun, token count, the select button; the selected panel shows in its place.
             GameObject characters = screen.panels[0];
             screen.characterName = SceneKit.Label(characters, "CharacterScreenName");
             screen.ability1 = SceneKit.Label(characters, "Ability1");
@@ -137,21 +121,13 @@ namespace Host.Scenes
             screen.tokenContainer = SceneKit.Child(characters, "Tokens");
             screen.tokenImage = SceneKit.Add<Image>(SceneKit.Child(screen.tokenContainer, "TokenIcon"));
             screen.tokenCount = SceneKit.Label(screen.tokenContainer, "TokenCount");
-            screen.selectButton = SceneKit.ButtonNamed(characters, "SelectCharacterButton");
-            screen.selectButton.onClick.AddListener(screen.SelectButton);
-            GameObject selectButton = screen.selectButton.gameObject;
-            screen.selectPanel = SceneKit.Label(selectButton, "SelectLabel", "SELECT").gameObject;
-            screen.purchasePanel = SceneKit.Child(selectButton, "Purchase");
-            screen.cost = Cost(screen.purchasePanel, "CharacterCost");
-            screen.iapPanel = SceneKit.Child(selectButton, "Pack");
-            screen.packCostText = SceneKit.Label(screen.iapPanel, "PackCost");
-            screen.packText = SceneKit.Label(screen.iapPanel, "PackText");
-            screen.packIcon = SceneKit.Add<Image>(SceneKit.Child(screen.iapPanel, "PackIcon"));
-            screen.unavailablePanel = SceneKit.Label(selectButton, "UnavailableLabel", "UNAVAILABLE").gameObject;
+            GameObject pack = SelectButton(screen, characters, "SelectCharacterButton", "Character", "SELECT",
+                "selectButton", "selectPanel", "purchasePanel", "cost", "iapPanel", "packCostText", "packIcon", "unavailablePanel");
+            screen.packText = SceneKit.Label(pack, "PackText");
             screen.selectedPanel = SceneKit.Label(characters, "SelectedLabel", "SELECTED").gameObject;
 
-            // The van panel: the equipped part of each kind with its stat, the part categories, and the select button
-            // (buy for coins or tokens, in-app pack, unavailable); the selected panel shows in its place.
+            // The van panel: the equipped part of each kind with its stat, the part categories, the select button; the
+            // selected panel shows in its place.
             GameObject van = screen.panels[1];
             screen.armourImage = SceneKit.Add<Image>(SceneKit.Child(van, "ArmourImage"));
             screen.gunImage = SceneKit.Add<Image>(SceneKit.Child(van, "GunImage"));
@@ -162,26 +138,46 @@ namespace Host.Scenes
             screen.armourReadout = SceneKit.Label(van, "ArmourStat");
             screen.damageReadout = SceneKit.Label(van, "GunStat");
             screen.speedReadout = SceneKit.Label(van, "TireStat");
-            string[] categories = Enum.GetNames(typeof(E_MurderVanPartType));
-            screen.categoryButtons = new Image[categories.Length];
-            for (int i = 0; i < categories.Length; i++)
+            screen.categoryButtons = Array.ConvertAll(IndexButtons(van, Enum.GetNames(typeof(E_MurderVanPartType)), "Parts", screen.ChangeVanCategory),
+                button => button.image);
+            SelectButton(screen, van, "SelectPartButton", "Part", "EQUIP",
+                "vanSelectButton", "vanSelectPanel", "vanPurchasePanel", "vanCost", "vanIapPanel", "vanCostText", "vanPackImage", "vanUnavailablePanel");
+            screen.vanSelected = SceneKit.Label(van, "EquippedLabel", "EQUIPPED").gameObject;
+        }
+
+        // One button per name (the name and the suffix), each handing its index to the click.
+        private static Button[] IndexButtons(GameObject parent, string[] names, string suffix, Action<int> click)
+        {
+            var buttons = new Button[names.Length];
+            for (int i = 0; i < names.Length; i++)
             {
                 int index = i;
-                Button button = SceneKit.ButtonNamed(van, categories[i] + "Parts");
-                button.onClick.AddListener(() => screen.ChangeVanCategory(index));
-                screen.categoryButtons[i] = button.image;
+                buttons[i] = SceneKit.ButtonNamed(parent, names[i] + suffix);
+                buttons[i].onClick.AddListener(() => click(index));
             }
-            screen.vanSelectButton = SceneKit.ButtonNamed(van, "SelectPartButton");
-            screen.vanSelectButton.onClick.AddListener(screen.SelectButton);
-            GameObject vanSelect = screen.vanSelectButton.gameObject;
-            screen.vanSelectPanel = SceneKit.Label(vanSelect, "EquipLabel", "EQUIP").gameObject;
-            screen.vanPurchasePanel = SceneKit.Child(vanSelect, "PartPurchase");
-            screen.vanCost = Cost(screen.vanPurchasePanel, "PartCost");
-            screen.vanIapPanel = SceneKit.Child(vanSelect, "PartPack");
-            screen.vanCostText = SceneKit.Label(screen.vanIapPanel, "PartPackCost");
-            screen.vanPackImage = SceneKit.Add<Image>(SceneKit.Child(screen.vanIapPanel, "PartPackIcon"));
-            screen.vanUnavailablePanel = SceneKit.Label(vanSelect, "PartUnavailableLabel", "UNAVAILABLE").gameObject;
-            screen.vanSelected = SceneKit.Label(van, "EquippedLabel", "EQUIPPED").gameObject;
+            return buttons;
+        }
+
+        // The screen's select button with its label panels (select, buy for a price in coins or tokens, in-app pack,
+        // unavailable), set into the screen's fields of those names in that order; returns the pack panel.
+        private static GameObject SelectButton(CharacterSelectScreen screen, GameObject parent, string name, string prefix, string label, params string[] fields)
+        {
+            Button button = SceneKit.ButtonNamed(parent, name);
+            button.onClick.AddListener(screen.SelectButton);
+            GameObject go = button.gameObject;
+            GameObject purchase = SceneKit.Child(go, prefix + "Purchase");
+            GameObject pack = SceneKit.Child(go, prefix + "Pack");
+            object[] values =
+            {
+                button, SceneKit.Label(go, prefix + "Label", label).gameObject, purchase, Cost(purchase, prefix + "Cost"), pack,
+                SceneKit.Label(pack, prefix + "PackCost"), SceneKit.Add<Image>(SceneKit.Child(pack, prefix + "PackIcon")),
+                SceneKit.Label(go, prefix + "Unavailable", "UNAVAILABLE").gameObject
+            };
+            for (int i = 0; i < fields.Length; i++)
+            {
+                SceneKit.Set(screen, fields[i], values[i]);
+            }
+            return pack;
         }
 
         // A price with its currency icon; a token price shows the icon of its character's token.
