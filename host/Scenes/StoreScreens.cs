@@ -16,7 +16,7 @@ namespace Host.Scenes
         public static void Build(GameObject menu, UdMainMenu mainMenu, LandingPage page, GameObject store, UdCharacterSelect select)
         {
             // The landing page's readouts (shown once the tutorial is done) hold the coin balance.
-            CashReadout((GameObject)SceneKit.Get(page, "_readouts"), "Coins");
+            CashReadout((GameObject)SceneKit.Get(page, "_readouts"), "MenuCoins");
             // The showcase offer button opens the offer's popup; the page shows it only while an offer is active.
             GameObject showcase = ((Image)SceneKit.Get(page, "menuShowcaseButton")).gameObject;
             SceneKit.Add<Button>(showcase).onClick.AddListener(page.OnClickMenuShowcaseButton);
