@@ -1,6 +1,7 @@
 // J34 characters and tokens, J35 language, J36 audio: through the booted game and its main menu.
 using System.IO;
 using System.Linq;
+using EndlessEngine;
 using Host;
 using PrideLin;
 using UndeadCityRun;
@@ -115,19 +116,18 @@ namespace Tests
             Assert.Equal("Jouer", label.GetComponent<Text>().text);
         }
 
-        // J36: an obstacle hit plays the event's sound for the obstacle's kind (default without one); a dispatcher's
-        // zombie loop plays on its object until the level ends.
+        // J36: running into the obstacle tile's barrier plays the crash's sound on the player; a dispatcher's zombie loop plays
+        // on its object until the level ends.
         [Fact]
-        public void ObstacleHitPlaysItsKindsSoundAndADispatcherLoopStopsAtLevelEnd()
+        public void BarrierCrashPlaysItsSoundAndADispatcherLoopStopsAtLevelEnd()
         {
-            Boot();
-            var metal = new GameObject("Crate");
-            metal.AddComponent<UdObstacleAudio>().obstacleSound = E_ObstacleSound.Metal;
-            var hitMetal = new GameObject("HitMetal");
-            var hitPlain = new GameObject("HitPlain");
-            KoEvents.DispatchEvent("PLAYER_CRASHED", metal, hitMetal, false);
-            Engine.RunSeconds(0.2f);
-            KoEvents.DispatchEvent("PLAYER_CRASHED", new GameObject("Wall"), hitPlain, false);
+            OnTrack("Obstacles");
+            StartRun(host);
+            for (int i = 0; i < 80 && UdGameManager.Instance.currentGameState == E_GameState.Run; i++)
+            {
+                host.Command("wait 0.25");
+            }
+            GameObject body = EsLevelManager.Instance.PlayerPhysic.gameObject;
             var ambient = new GameObject("Horde");
             ambient.SetActive(false);
             UdAudioDispatcher dispatcher = ambient.AddComponent<UdAudioDispatcher>();
@@ -136,7 +136,8 @@ namespace Tests
             ambient.SetActive(true);
             Engine.RunSeconds(0.2f);
 
-            Assert.Equal("sfx_hit_obstacle", hitPlain.GetComponent<AudioSource>().clip.name);
+            Assert.Equal(E_DeathType.Obstacle, UdGameManager.Instance.LastDeathType);
+            Assert.Contains(body.GetComponents<AudioSource>(), a => a.clip != null && a.clip.name == "sfx_crash");
             AudioSource loop = ambient.GetComponent<AudioSource>();
             Assert.Equal("Vox_Zombie_Ambient_Loop_01", loop.clip.name);
             Assert.True(loop.loop && loop.isPlaying);

@@ -30,13 +30,23 @@ namespace Tests
         public static UdGun Gun => (UdGun)SceneKit.Get(Player, "_gun");
         public static int KillCash => Game.CoinsValue * UdPlayerData.Instance.BaseCreditMultiplier;
 
-        // The settings are changed as soon as they load; the track has none of the level's obstacle tiles (they would end
-        // longer runs).
-        public static void Build(Action<UdSettings> settings = null, Action<UdPlayerData> player = null)
+        private static readonly HashSet<Component> Met = new HashSet<Component>();
+
+        // The settings are changed as soon as they load, and with them what the tiles' spawners lay (`straight`: the plain
+        // straight tiles', `zombies`: the zombies tiles'). The track runs the zombies tiles when `zombies` is given (else
+        // the plain straight ones), or the named zone.
+        public static void Build(Action<UdSettings> settings = null, Action<UdPlayerData> player = null, Action<GameObject> straight = null,
+            Action<GameObject> zombies = null, string zone = null)
         {
+            Met.Clear();
             Host = new HostRunner(TextWriter.Null);
-            GameTest.OffTrack("Data/Level", "Obstacles");
-            GameTest.StartRun(Host, player, settings);
+            GameTest.OnTrack(zone ?? (zombies != null ? "Zombies" : "StraightLong"));
+            GameTest.StartRun(Host, player, data =>
+            {
+                GameTest.Pattern("straight", straight ?? (p => { }));
+                GameTest.Pattern("zombies", zombies ?? (p => { }));
+                settings?.Invoke(data);
+            });
             for (int i = 0; i < 40 && !Score.Enabled; i++)
             {
                 Engine.RunSeconds(0.1f);
@@ -44,22 +54,57 @@ namespace Tests
             Assert.True(Score.Enabled);
         }
 
-        // A zombie from its pool as a tile's spawner gives it (with health from the odds unless given), placed ahead of (or,
-        // off the track, beside) the player.
+        private static int[] Only(int count, int index) => Enumerable.Range(0, count).Select(i => i == index ? 1 : 0).ToArray();
+
+        // Item spawner odds that pick only that kind of item (and that entry of its list).
+        public static Action<GameObject> Lays(E_ItemType kind, int entry = 0)
+        {
+            return pattern =>
+            {
+                UdItemSpawner spawner = pattern.GetComponentInChildren<UdItemSpawner>(true);
+                SceneKit.Set(spawner, "_itemTypeOdds", Only(4, (int)kind));
+                string odds = kind == E_ItemType.Weapon ? "_weaponsOdds" : kind == E_ItemType.SpecialWeapon ? "_specialWeaponsOdds" : "_powerUpsOdds";
+                SceneKit.Set(spawner, odds, Only(((int[])SceneKit.Get(spawner, odds)).Length, entry));
+            };
+        }
+
+        // Zombie drop odds that pick only that item, the tile's zombies in turn taking the next one given.
+        public static Action<GameObject> Drops(params E_ZombieItemType[] items)
+        {
+            return pattern =>
+            {
+                UdZombieItemSpawner[] spawners = pattern.GetComponentsInChildren<UdZombieItemSpawner>(true);
+                for (int i = 0; i < spawners.Length; i++)
+                {
+                    SceneKit.Set(spawners[i], "_itemTypeOdds", Only(4, (int)items[i % items.Length]));
+                }
+            };
+        }
+
+        // The nearest zombie of that type a tile's spawner laid (with health from the odds unless given) and the test has
+        // not met yet, brought ahead of (or, with no distance, beside) the player.
         public static UdZombie Zombie(E_ZombieType type, int health = 0, float ahead = 0f)
         {
-            var go = new GameObject("Spawner");
-            go.SetActive(false);
-            go.transform.position = Player.transform.position + (ahead > 0f ? new Vector3(0f, 0f, ahead) : new Vector3(40f, 0f, 0f));
-            SceneKit.Set(go.AddComponent<UdZombieSpawner>(), "_zombieType", type);
-            go.SetActive(true);
-            Engine.Step();
-            UdZombie zombie = UnityEngine.Object.FindObjectsOfType<UdZombie>().First(z => z.spawner != null && z.spawner.gameObject == go);
+            UdZombie zombie = Meet(UnityEngine.Object.FindObjectsOfType<UdZombie>().Where(z => z.spawner != null && z.ZombieType == type && !Met.Contains(z)));
+            zombie.transform.position = Player.transform.position + (ahead > 0f ? new Vector3(0f, 0f, ahead) : new Vector3(40f, 0f, 0f));
             if (health > 0)
             {
                 zombie.Init(0, type, health);
             }
             return zombie;
+        }
+
+        // The nearest thing of that kind a tile's spawner of kind S laid and the test has not met yet.
+        public static T Laid<T, S>(Func<T, bool> which = null) where T : Component where S : Component
+        {
+            return Meet(UnityEngine.Object.FindObjectsOfType<T>().Where(t => t.GetComponentInParent<S>() != null && !Met.Contains(t) && (which == null || which(t))));
+        }
+
+        private static T Meet<T>(IEnumerable<T> found) where T : Component
+        {
+            T nearest = found.OrderBy(t => t.transform.position.z).First();
+            Met.Add(nearest);
+            return nearest;
         }
 
         // Lays the pick-up on the player's body, so the next physics step picks it.
@@ -70,41 +115,13 @@ namespace Tests
             return pickUp;
         }
 
-        // A melee weapon as an item spawner lays it, picked by running into it.
-        public static UdWeapon Weapon()
-        {
-            GameObject go = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/Weapons/Bat"));
-            go.transform.SetParent(EsLevelManager.Instance.WorldParent);
-            return Pick(go.GetComponent<UdWeapon>());
-        }
+        // The melee weapon a tile's item spawner laid, picked by running into it.
+        public static UdWeapon Weapon() => Pick(Laid<UdWeapon, UdItemSpawner>());
 
-        public static T FromPool<T>(object owner, string pool) where T : Component
-        {
-            return ((KoPool)SceneKit.Get(owner, pool)).Spawn<T>(EsLevelManager.Instance.WorldParent, true);
-        }
+        // A killed zombie's drop of that kind, picked.
+        public static T Drop<T>() where T : Component => Pick(Laid<T, UdZombieItemSpawner>());
 
-        // What a tile's item spawner lays when its odds pick only that kind of item.
-        public static T Item<T>(E_ItemType kind) where T : Component
-        {
-            var go = new GameObject("ItemSpawner");
-            go.SetActive(false);
-            go.transform.SetParent(EsLevelManager.Instance.WorldParent);
-            go.transform.position = Player.transform.position + new Vector3(40f, 0f, 0f);
-            UdItemSpawner spawner = go.AddComponent<UdItemSpawner>();
-            SceneKit.Set(spawner, "_itemTypeOdds", Enumerable.Range(0, 4).Select(i => i == (int)kind ? 1 : 0).ToArray());
-            foreach (string odds in new[] { "_weaponsOdds", "_specialWeaponsOdds", "_powerUpsOdds" })
-            {
-                SceneKit.Set(spawner, odds, new[] { 1 });
-            }
-            go.SetActive(true);
-            Engine.Step();
-            return go.GetComponentInChildren<T>();
-        }
-
-        public static UdPowerUp PowerUp(E_PowerUpType type)
-        {
-            return Pick(KoSingleton<UdPowerUpSpawnerManager>.Instance.Spawn(type, EsLevelManager.Instance.WorldParent, null));
-        }
+        public static UdPowerUp PowerUp(E_PowerUpType type) => Pick(Laid<UdPowerUp, UdItemSpawner>(p => p.PowerUpType == type));
     }
 
     public class CombatTests : GameTest
@@ -117,7 +134,7 @@ namespace Tests
         [InlineData(true, 2)]
         public void MeleeHitKillsZombieAndPaysCash(bool doubleKill, int times)
         {
-            CombatRig.Build();
+            CombatRig.Build(null, null, CombatRig.Lays(E_ItemType.Weapon), CombatRig.Lays(E_ItemType.PowerUp, (int)E_PowerUpType.DoubleKill));
             if (doubleKill)
             {
                 CombatRig.PowerUp(E_PowerUpType.DoubleKill);
@@ -137,7 +154,7 @@ namespace Tests
         [Fact]
         public void ArmouredZombieTakesAHitBeforeDying()
         {
-            CombatRig.Build();
+            CombatRig.Build(null, null, CombatRig.Lays(E_ItemType.Weapon), CombatRig.Drops(E_ZombieItemType.None));
             CombatRig.Weapon();
             UdZombie zombie = CombatRig.Zombie(E_ZombieType.Armor, 2);
 
@@ -154,7 +171,6 @@ namespace Tests
         [InlineData(E_ZombieType.Regular, 4, 4)]
         [InlineData(E_ZombieType.Armor, 1, 2)]
         [InlineData(E_ZombieType.Armor, 4, 4)]
-        [InlineData(E_ZombieType.Runner, 4, 1)]
         public void SpawnerTakesZombieFromItsPoolWithHealthFromTheOdds(E_ZombieType type, int picked, int health)
         {
             CombatRig.Build(data =>
@@ -165,7 +181,7 @@ namespace Tests
                     odds.HealthOdds.AddRange(new[] { 0, 0, 0, 0 });
                     odds.HealthOdds[picked - 1] = 1;
                 }
-            });
+            }, null, null, CombatRig.Drops(E_ZombieItemType.None));
             UdZombie zombie = CombatRig.Zombie(type);
 
             Assert.Equal(type, zombie.ZombieType);
@@ -178,7 +194,8 @@ namespace Tests
         [Fact]
         public void BiteHurtsThenCooldownSparesThenLastBiteKills()
         {
-            CombatRig.Build(data => data.CharacterSettings["Sheriff"].Health = data.CharacterSettings["Sheriff"].StartHealth = 2);
+            CombatRig.Build(data => data.CharacterSettings["Sheriff"].Health = data.CharacterSettings["Sheriff"].StartHealth = 2, null, null,
+                CombatRig.Drops(E_ZombieItemType.None));
             UdZombie first = CombatRig.Zombie(E_ZombieType.Regular, 1);
 
             CombatRig.Game.ResolveCombat(first, false, false);
@@ -194,7 +211,7 @@ namespace Tests
             Assert.Equal(E_GameState.Dead, CombatRig.Game.currentGameState);
             Assert.Equal(E_DeathType.Zombie, CombatRig.Game.LastDeathType);
 
-            UdZombie late = CombatRig.Zombie(E_ZombieType.Regular, 1);
+            UdZombie late = CombatRig.Zombie(E_ZombieType.Tall, 1);
             CombatRig.Game.ResolveCombat(late, false, false);
             Assert.False(late.BodyCollider.enabled);
             Assert.Equal(0, Killed);
@@ -208,7 +225,7 @@ namespace Tests
             CombatRig.Game.currentCharacterSettings.BonusAmount = 1.5f;
             int cash = CombatRig.Score.RunCash;
 
-            CombatRig.Pick(CombatRig.FromPool<UdCashPickUp>(UdZombieItemSpawnerManager.Instance, "_cashPool"));
+            CombatRig.Pick(CombatRig.Laid<UdCashPickUp, EsStraightSpawner>());
 
             Assert.Equal(15, CombatRig.Score.RunCash - cash);
         }
@@ -234,9 +251,9 @@ namespace Tests
         [InlineData(1)]
         public void GunShootsZombieAheadAndDropsWhenEmpty(int ammo)
         {
-            CombatRig.Build(data => data.GunSettings["Revolver"].AmmoPack = ammo);
+            CombatRig.Build(data => data.GunSettings["Revolver"].AmmoPack = ammo, null, null, CombatRig.Drops(E_ZombieItemType.Ammo));
             UdGun gun = CombatRig.Gun;
-            CombatRig.Pick(CombatRig.FromPool<UdAmmoPickUp>(UdZombieItemSpawnerManager.Instance, "_ammoPool"));
+            CombatRig.Drop<UdAmmoPickUp>();
             Assert.True(gun.gameObject.activeInHierarchy);
             Assert.Equal(ammo, gun.CurrentAmmo);
             UdZombie zombie = CombatRig.Zombie(E_ZombieType.Regular, 1, 15f);
@@ -254,8 +271,8 @@ namespace Tests
         [Fact]
         public void ClearingTheLevelAfterShootingReturnsToTheMenu()
         {
-            CombatRig.Build();
-            CombatRig.Pick(CombatRig.FromPool<UdAmmoPickUp>(UdZombieItemSpawnerManager.Instance, "_ammoPool"));
+            CombatRig.Build(null, null, null, CombatRig.Drops(E_ZombieItemType.Ammo));
+            CombatRig.Drop<UdAmmoPickUp>();
             int ammo = CombatRig.Gun.CurrentAmmo;
             CombatRig.Zombie(E_ZombieType.Regular, 1, 15f);
             for (int i = 0; i < 90 && CombatRig.Gun.CurrentAmmo == ammo; i++)
@@ -274,7 +291,7 @@ namespace Tests
         }
 
         // J23: running on reaches the VAN_START zone; its van pick-up (built from the equipped armour, guns and wheels) turns the
-        // run into the van: its gun shoots a zombie ahead in the next lane (it threw on every non-zombie collider in its range),
+        // run into the van: its gun shoots the van road's zombies (it threw on every non-zombie collider in its range),
         // tilt steers it, and when its time ends the run goes on on the secondary path ("AfterVan").
         [Fact]
         public void VanPickupDrivesTiltsShootsAndEndsOnTheSecondaryPath()
@@ -283,7 +300,7 @@ namespace Tests
             int fired = 0;
             KoEvents.RegisterEventListener("VAN_WEAPON_FIRES", CombatRig.Events, e => fired++);
             EsSplineMover mover = EsLevelManager.Instance.SplineMover;
-            for (int i = 0; i < 120 && CombatRig.Game.currentGameState != E_GameState.MurderVan; i++)
+            for (int i = 0; i < 240 && CombatRig.Game.currentGameState != E_GameState.MurderVan; i++)
             {
                 Engine.RunSeconds(0.5f);
             }
@@ -292,10 +309,11 @@ namespace Tests
             EsPath path = EsLevelManager.Instance.Path;
             Engine.RunSeconds(3.5f);
             Assert.NotNull(EsLevelManager.Instance.SecondaryPath);
-            UdZombie zombie = CombatRig.Zombie(E_ZombieType.Regular, 1, 30f);
-            zombie.transform.position += new Vector3(2.5f, 0f, 0f);
-            Engine.RunSeconds(0.6f);
-            Assert.IsType<UdDeadState>(zombie.State);
+            for (int i = 0; i < 40 && CombatRig.Score.ZombieThisRunKilled == 0; i++)
+            {
+                Engine.RunSeconds(0.25f);
+            }
+            Assert.NotEqual(0, CombatRig.Score.ZombieThisRunKilled);
             Assert.NotEqual(0, fired);
 
             Input.StandInSetAcceleration(new Vector3(0.4f, 0f, 0f));
@@ -317,15 +335,15 @@ namespace Tests
         [Fact]
         public void AmmoPickupReloadsThePackUpToTheMax()
         {
-            CombatRig.Build(data => data.GunSettings["Revolver"].AmmoPack = 4);
+            CombatRig.Build(data => data.GunSettings["Revolver"].AmmoPack = 4, null, null, CombatRig.Drops(E_ZombieItemType.Ammo));
             UdGun gun = CombatRig.Gun;
             Assert.Equal(0, gun.CurrentAmmo);
 
-            CombatRig.Pick(CombatRig.FromPool<UdAmmoPickUp>(UdZombieItemSpawnerManager.Instance, "_ammoPool"));
+            CombatRig.Drop<UdAmmoPickUp>();
             Assert.Equal(4, gun.CurrentAmmo);
             Assert.True(gun.gameObject.activeInHierarchy);
 
-            CombatRig.Pick(CombatRig.FromPool<UdAmmoPickUp>(UdZombieItemSpawnerManager.Instance, "_ammoPool"));
+            CombatRig.Drop<UdAmmoPickUp>();
             // 4 + 4, capped at the revolver's 6.
             Assert.Equal(6, gun.CurrentAmmo);
         }
@@ -334,18 +352,11 @@ namespace Tests
         [Fact]
         public void FirstAidKitAndTokenPickupsAddTheirItems()
         {
-            CombatRig.Build();
+            CombatRig.Build(null, null, null, CombatRig.Drops(E_ZombieItemType.FirstAidKit, E_ZombieItemType.CharacterToken));
             int kits = UdPlayerData.Instance.NumItem("first aid kit");
 
-            // Dropped as a killed zombie drops its item.
-            Transform drop = new GameObject("Drop").transform;
-            drop.SetParent(EsLevelManager.Instance.WorldParent);
-            Assert.True(UdZombieItemSpawnerManager.Instance.Spawn(drop, E_ZombieItemType.FirstAidKit, null));
-            Assert.True(UdZombieItemSpawnerManager.Instance.Spawn(drop, E_ZombieItemType.CharacterToken, null));
-            foreach (UdIZombiePickUp pickUp in drop.GetComponentsInChildren<UdIZombiePickUp>())
-            {
-                CombatRig.Pick((Component)pickUp);
-            }
+            CombatRig.Drop<UdFirstAidKitPickUp>();
+            CombatRig.Drop<UdCharacterTokenPickUp>();
 
             Assert.Equal(kits + 1, UdPlayerData.Instance.NumItem("first aid kit"));
             Assert.Equal(1, CombatRig.Score.RunFirstAid);

@@ -22,17 +22,18 @@ namespace Tests
         private static Vector3 Mover => EsLevelManager.Instance.SplineMover.transform.position;
         private static E_GameState State => Game.currentGameState;
 
-        // A returning player (both tutorials done, revived before unless firstDeath) starts a run with the play button,
-        // on a track without the level's obstacle tiles and, unless humans, without the zombie level's humans.
+        // A returning player (the tutorial done, revived before unless firstDeath) starts a run with the play button, on the
+        // plain straight tiles (their item spawners laying nothing) and, unless humans, without the zombie level's humans;
+        // with humans, it is the player's first zombie run (its tutorial comes first).
         private void Start(bool firstDeath = false, bool humans = false)
         {
-            OffTrack("Data/Level", "Obstacles");
+            OnTrack("StraightLong", "AfterVan");
             OffTrack("Data/ZombieLevel", humans ? "ZombieRoad" : "Humans");
             StartRun(host, p =>
             {
-                p.HasDoneZombieTutorial = 1;
+                p.HasDoneZombieTutorial = humans ? 0 : 1;
                 p.HasRevivedOnce = firstDeath ? -1 : 0;
-            });
+            }, data => Pattern("straight", CombatRig.Lays(E_ItemType.None)));
         }
 
         // Puts a crate across the player's lane just ahead, runs into it and waits for the save-me panel.
@@ -139,14 +140,25 @@ namespace Tests
             Assert.Equal(E_GameMode.Human, Game.GameMode);
         }
 
-        // J25: in zombie mode the player eats the level's humans: the brains meter rises and the human counts.
+        // J25: the first zombie run starts on the zombie tutorial's tiles: each step waits for its swipe, the last ends the
+        // tutorial (done and saved, scoring on); then the player eats the level's humans: the brains meter rises and the
+        // human counts.
         [Fact]
-        public void ZombieModeEatsAHuman()
+        public void ZombieTutorialEndsThenAHumanIsEaten()
         {
             Start(humans: true);
             RunIntoObstacle();
             host.Command("wait 15");
             Assert.Equal(E_GameMode.Zombie, Game.GameMode);
+            Assert.Equal(0f, Time.timeScale);
+            Assert.False(UdScoreManager.Instance.Enabled);
+            host.Command("left");
+            host.Command("wait 3");
+            Assert.Equal(0f, Time.timeScale);
+            host.Command("right");
+            host.Command("wait 4");
+            Assert.Equal(1, Player.HasDoneZombieTutorial);
+            Assert.True(UdScoreManager.Instance.Enabled);
             int eaten = 0;
             KoEvents.RegisterEventListener("HUMAN_EATEN", this, e => eaten++);
             float before = 0f;
@@ -162,12 +174,12 @@ namespace Tests
 
         private static float Brains => (float)SceneKit.Get(Game.Character, "_currentBrains");
 
-        // J24: running reaches the checkpoint; its screens lead to the shop, which sells only for enough coins;
-        // closing the shop takes the turn and the run goes on past it.
+        // J24, J14: running reaches the checkpoint; its screens lead to the shop, which sells only for enough coins; closing
+        // the shop gives the input back before the turn, which takes the branch of the lane the player moved to.
         [Theory]
-        [InlineData(1000, true)]
-        [InlineData(0, false)]
-        public void CheckpointShopSellsForEnoughCoinsThenTheRunTakesTheTurn(int coins, bool sold)
+        [InlineData(1000, true, "left", -1f)]
+        [InlineData(0, false, "right", 1f)]
+        public void CheckpointShopSellsForEnoughCoinsThenTheRunTakesTheTurn(int coins, bool sold, string lane, float side)
         {
             Start();
             for (int i = 0; i < 120 && (State == E_GameState.Run || State == E_GameState.MurderVan); i++)
@@ -186,12 +198,13 @@ namespace Tests
             Assert.Equal(sold ? coins - Game.Settings.GameplaySettings.PowerUpPrice : coins, Player.NumItem("coins"));
             Assert.Equal(!sold, HostRunner.Screen().Contains("BuyCoinPack"));
             Assert.True(host.Click("ShopClose"));
-            host.Command("wait 2");
+            host.Command("wait 0.3");
             Assert.Equal(E_GameState.Run, State);
             Vector3 at = Mover;
+            host.Command(lane);
             host.Command("wait 3");
             Assert.True(Vector3.Distance(Mover, at) > 30f);
-            Assert.True(Mathf.Abs(Mover.x - at.x) > 30f);
+            Assert.True((Mover.x - at.x) * side > 30f);
         }
     }
 }

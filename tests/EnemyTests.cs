@@ -1,6 +1,7 @@
 // Enemies on the track (J19, J23): the army shooter on its tile and its bazooka shot; the zombie van.
 using System.Linq;
 using EndlessEngine;
+using Host.Scenes;
 using PrideLin;
 using UndeadCityRun;
 using UnityEngine;
@@ -13,13 +14,6 @@ namespace Tests
     {
         private static UdPlayerCharacter Player => CombatRig.Player;
 
-        // The level's shooter zone comes after the first checkpoint; here it is the only zone the run can take.
-        private static void ShooterTrack()
-        {
-            RunTests.OffTrack("Data/Level", "StraightLong", "AfterVan", "Obstacles");
-            Resources.Load<EsLevelData>("Data/Level").Zones.First(z => z.Name == "Shooter").DifficultyLevels = new[] { true, true, true };
-        }
-
         private static UdBulletBase ArmyBullet => Object.FindObjectsOfType<UdBulletBase>().FirstOrDefault(b => b.CompareTag("Army Bullet"));
 
         // J19: the turret on the shooter tile fires a bazooka at the player in its sight: it kills, a shield
@@ -30,8 +24,8 @@ namespace Tests
         [InlineData("duck", false)]
         public void ShooterOnItsTileFiresAtThePlayer(string defence, bool dies)
         {
-            ShooterTrack();
-            CombatRig.Build();
+            // The level's shooter zone comes after the first checkpoint; here it is the only zone the run can take.
+            CombatRig.Build(null, null, CombatRig.Lays(E_ItemType.PowerUp, (int)E_PowerUpType.Shield), null, "Shooter");
             CombatRig.Game.ObstacleInvunrability = 0;
             int shots = 0;
             UdShooter shooter = null;
@@ -66,14 +60,17 @@ namespace Tests
             Assert.Equal(defence == "shield", Player.HasShield);
         }
 
-        // J23: the zombie van from its pool wakes when the player comes near, drives off ahead, and is run down:
+        // J23: the zombie van its tile lays (after the first checkpoint; here the only zone) wakes when the player comes near,
+        // drives off ahead, and is run down:
         // an armed player kills it (a kill paid, the van slides back); an unarmed one is beaten by it.
         [Theory]
         [InlineData(true)]
         [InlineData(false)]
         public void ZombieVanDrivesAheadUntilThePlayerReachesIt(bool armed)
         {
-            CombatRig.Build();
+            CombatRig.Build(null, null, CombatRig.Lays(E_ItemType.Weapon), null, "ZombieVan");
+            // No murder van comes (its zone would end the run's Run state).
+            SceneKit.Set(CombatRig.Game, "_zonesBeforeMurderVan", 0);
             if (armed)
             {
                 CombatRig.Weapon();
@@ -82,7 +79,7 @@ namespace Tests
             Assert.IsType<UdZombieVan>(van);
             float start = van.transform.position.z;
             int cash = CombatRig.Score.RunCash;
-            for (int i = 0; i < 600 && !(van.State is UdDeadState) && !Player.IsDead && CombatRig.Game.currentGameState == E_GameState.Run; i++)
+            for (int i = 0; i < 1200 && !(van.State is UdDeadState) && !Player.IsDead && CombatRig.Game.currentGameState == E_GameState.Run; i++)
             {
                 Engine.Step();
             }

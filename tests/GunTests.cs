@@ -21,10 +21,10 @@ namespace Tests
             {
                 data.CharacterSettings["Sheriff"].Gun = gun;
                 data.GunSettings[gun].AmmoPack = ammo;
-            });
+            }, null, null, CombatRig.Drops(E_ZombieItemType.Ammo));
             UdGun drawn = CombatRig.Gun;
             Assert.Equal(gun, CombatRig.Player.GunName);
-            CombatRig.Pick(CombatRig.FromPool<UdAmmoPickUp>(UdZombieItemSpawnerManager.Instance, "_ammoPool"));
+            CombatRig.Drop<UdAmmoPickUp>();
             Assert.True(drawn.gameObject.activeInHierarchy);
             Assert.Equal(ammo, drawn.CurrentAmmo);
             return drawn;
@@ -107,24 +107,15 @@ namespace Tests
             Assert.Equal(1, UdArrow.SCurrentShotNumber);
         }
 
-        // An item spawner's weapon comes from the tier spawner of the rolled hand type, with that type's "Tier 1" damage; its
-        // hits come from its melee tier (no tier entry: bronze, one hit) and each zombie hit uses one until it breaks.
+        // A straight tile's item spawner lays a weapon from the tier spawner of the rolled hand type, with that type's "Tier 1"
+        // damage; its hits come from its melee tier (no tier entry: bronze, one hit) and each zombie hit uses one until it breaks.
         [Theory]
         [InlineData(E_WeaponType.OneHanded, "Machete", 1, 1)]
         [InlineData(E_WeaponType.TwoHanded, "Sledgehammer", 2, 2)]
         public void ItemSpawnerWeaponHitsByItsTierUntilItBreaks(E_WeaponType type, string name, int hits, int damages)
         {
-            CombatRig.Build();
-            var go = new GameObject("ItemSpawner");
-            go.SetActive(false);
-            go.transform.SetParent(EsLevelManager.Instance.WorldParent);
-            go.transform.position = CombatRig.Player.transform.position + new Vector3(40f, 0f, 0f);
-            UdItemSpawner spawner = go.AddComponent<UdItemSpawner>();
-            SceneKit.Set(spawner, "_itemTypeOdds", new[] { 0, 1, 0, 0 });
-            SceneKit.Set(spawner, "_weaponsOdds", type == E_WeaponType.OneHanded ? new[] { 1, 0 } : new[] { 0, 1 });
-            go.SetActive(true);
-            Engine.Step();
-            UdWeapon weapon = go.GetComponentInChildren<UdWeapon>();
+            CombatRig.Build(null, null, CombatRig.Lays(E_ItemType.Weapon, (int)type), CombatRig.Drops(E_ZombieItemType.None));
+            UdWeapon weapon = CombatRig.Laid<UdWeapon, UdItemSpawner>();
             Assert.Equal(name, weapon.name);
             Assert.Equal(damages, weapon.Damages);
 

@@ -15,7 +15,7 @@ namespace Tests
         [Fact]
         public void DoubleKillPickupLastsBaseDurationPlusCharacterBonus()
         {
-            CombatRig.Build();
+            CombatRig.Build(null, null, CombatRig.Lays(E_ItemType.PowerUp, (int)E_PowerUpType.DoubleKill));
             CombatRig.Game.currentCharacterSettings.BonusType = UdCharacterSettings.CharacterBonusType.DOUBLE_KILL_DURATION;
             CombatRig.Game.currentCharacterSettings.BonusAmount = 5;
             float duration = UdPowerUpManager.Instance.GetBaseDuration(E_PowerUpType.DoubleKill) + 5;
@@ -32,7 +32,7 @@ namespace Tests
         [Fact]
         public void SecondPickupOfSameTypeRestartsTheTimer()
         {
-            CombatRig.Build();
+            CombatRig.Build(null, null, CombatRig.Lays(E_ItemType.PowerUp, (int)E_PowerUpType.DoubleKill), CombatRig.Lays(E_ItemType.PowerUp, (int)E_PowerUpType.DoubleKill));
             float duration = UdPowerUpManager.Instance.GetBaseDuration(E_PowerUpType.DoubleKill);
             CombatRig.PowerUp(E_PowerUpType.DoubleKill);
             Engine.RunSeconds(duration - 2f);
@@ -48,7 +48,7 @@ namespace Tests
         [Fact]
         public void ShieldKillsArmouredZombieOutright()
         {
-            CombatRig.Build();
+            CombatRig.Build(null, null, CombatRig.Lays(E_ItemType.PowerUp, (int)E_PowerUpType.Shield), CombatRig.Drops(E_ZombieItemType.None));
             CombatRig.PowerUp(E_PowerUpType.Shield);
             Assert.True(CombatRig.Player.HasShield);
             UdZombie zombie = CombatRig.Zombie(E_ZombieType.Armor, 4);
@@ -63,15 +63,16 @@ namespace Tests
         [Fact]
         public void TwoDifferentPowerUpsRunSideBySide()
         {
-            CombatRig.Build();
+            CombatRig.Build(null, null, CombatRig.Lays(E_ItemType.PowerUp, (int)E_PowerUpType.Boombox), CombatRig.Lays(E_ItemType.PowerUp, (int)E_PowerUpType.DoubleKill));
             float doubleKill = UdPowerUpManager.Instance.GetBaseDuration(E_PowerUpType.DoubleKill);
             float boombox = UdPowerUpManager.Instance.GetBaseDuration(E_PowerUpType.Boombox);
             CombatRig.PowerUp(E_PowerUpType.DoubleKill);
+            Engine.RunSeconds(0.5f);
             CombatRig.PowerUp(E_PowerUpType.Boombox);
             Assert.Equal(1, CombatRig.Score.Bonus);
             Assert.True(CombatRig.Player.Boombox.gameObject.activeSelf);
 
-            Engine.RunSeconds(Math.Min(doubleKill, boombox) + 0.5f);
+            Engine.RunSeconds(Math.Min(doubleKill, boombox) + 0.25f);
             Assert.Equal(doubleKill > boombox, CombatRig.Score.Bonus == 1);
             Assert.Equal(boombox > doubleKill, CombatRig.Player.Boombox.gameObject.activeSelf);
             Engine.RunSeconds(Math.Abs(doubleKill - boombox) + 0.5f);
@@ -79,18 +80,17 @@ namespace Tests
             Assert.False(CombatRig.Player.Boombox.gameObject.activeSelf);
         }
 
-        // J19: an item spawner's special weapon (the RollerBlades tier pools roller blades and pushers): the blades speed the
+        // J19: a tile's item spawner's special weapon (the RollerBlades tier pools roller blades and pushers): the blades speed the
         // run up until their timer runs out; the pusher blocks jumping while held.
         [Fact]
         public void SpecialWeaponsFromItemSpawnersSpeedUpTimeOutAndBlockJumps()
         {
-            CombatRig.Build();
+            CombatRig.Build(null, null, CombatRig.Lays(E_ItemType.SpecialWeapon), CombatRig.Lays(E_ItemType.SpecialWeapon));
             EsSplineMover mover = EsLevelManager.Instance.SplineMover;
-            UdSpecialWeapon[] specials = { CombatRig.Item<UdSpecialWeapon>(E_ItemType.SpecialWeapon), CombatRig.Item<UdSpecialWeapon>(E_ItemType.SpecialWeapon) };
             float speed = mover.Speed;
             float duration = UdPowerUpManager.Instance.GetSpecialBaseDuration(E_SpecialWeaponType.RollerBlades) + UdPowerUpManager.Instance.GetSpecialUpgradeDuration();
 
-            UdSpecialWeapon blades = CombatRig.Pick(specials.OfType<UdRollerBlades>().Single());
+            UdSpecialWeapon blades = CombatRig.Pick(CombatRig.Laid<UdRollerBlades, UdItemSpawner>());
             Assert.Same(blades, CombatRig.Player.Weapon);
             Assert.Equal(speed + 5f, mover.Speed, 1);
             Engine.RunSeconds(duration - 1f);
@@ -102,7 +102,7 @@ namespace Tests
             Assert.Null(CombatRig.Player.Weapon);
             Assert.True(mover.Speed < speed + 1f);
 
-            UdSpecialWeapon pusher = CombatRig.Pick(specials.OfType<UdPusher>().Single());
+            UdSpecialWeapon pusher = CombatRig.Pick(CombatRig.Laid<UdPusher, UdItemSpawner>());
             Assert.Same(pusher, CombatRig.Player.Weapon);
             Assert.False(KoSingleton<EsInputManager>.Instance.IsInputEnabled("swipe_jump"));
         }

@@ -20,10 +20,10 @@ namespace Tests
         private static EsLevelManager Level => EsLevelManager.Instance;
         private static Vector3 Mover => Level.SplineMover.transform.position;
 
-        // Boots to the main menu (without the level's obstacle tiles); a returning player gets the level past the tutorial zone.
+        // Boots to the main menu (on the plain straight tiles); a returning player gets the level past the tutorial zone.
         private void Boot(bool returning)
         {
-            OffTrack("Data/Level", "Obstacles");
+            OnTrack("StraightLong", "AfterVan");
             if (returning)
             {
                 BootReturning(host);
@@ -35,11 +35,16 @@ namespace Tests
             Assert.True(Game.PlayerArtIsLoaded);
         }
 
-        // A run started with the play button on a track without those zones; a new player's (tutorial not done) when newPlayer.
-        private void Start(bool newPlayer = false, params string[] offTrack)
+        // A run started with the play button on a track of those zones (the plain straight ones by default, their item
+        // spawners laying nothing); a new player's (tutorial not done) when newPlayer.
+        private void Start(bool newPlayer = false, params string[] onTrack)
         {
-            OffTrack("Data/Level", offTrack.Length > 0 ? offTrack : new[] { "Obstacles" });
-            StartRun(host, newPlayer ? p => p.HasDoneTutorial = 0 : null);
+            OnTrack(onTrack.Length > 0 ? onTrack : new[] { "StraightLong", "AfterVan" });
+            StartRun(host, newPlayer ? p => p.HasDoneTutorial = 0 : null, data =>
+            {
+                Pattern("straight", CombatRig.Lays(E_ItemType.None));
+                Pattern("obstacles", CombatRig.Lays(E_ItemType.None));
+            });
         }
 
         private static E_CameraType ActiveCamera => (E_CameraType)SceneKit.Get(EsCamera.ActiveInstance, "_cameraType");
@@ -157,10 +162,10 @@ namespace Tests
         [InlineData(true, E_GameState.Run)]
         public void ObstacleTileKillsUnlessDodged(bool dodge, E_GameState after)
         {
-            Start(false, "StraightLong", "AfterVan");
+            Start(false, "Obstacles");
             GameObject tile = Level.Path.GetTile(2).TileGO;
             Assert.StartsWith("obstacles", tile.name);
-            Collider barrier = tile.GetComponentsInChildren<Collider>().Single(c => c.gameObject.layer == LayerMask.NameToLayer("Obstacle"));
+            Collider barrier = tile.GetComponentsInChildren<Collider>().Single(c => c.gameObject.layer == LayerMask.NameToLayer("Obstacle") && !c.CompareTag("Duck"));
             Transform zombieSide = tile.GetComponentInChildren<UdZombieSpawner>().transform;
             Assert.Contains(Object.FindObjectsOfType<UdZombie>(), z => z.spawner.transform == zombieSide);
             if (dodge)
@@ -174,6 +179,37 @@ namespace Tests
             }
             Assert.Equal(after, Game.currentGameState);
             Assert.Equal(!dodge, !barrier.enabled);
+        }
+
+        // J30: the obstacle tile's barrier jumped (its jump trigger) and its overhead bar ducked under count for the first
+        // missions, "Jump 5 times" and "Duck 5 times", shown on the pause screen.
+        [Fact]
+        public void JumpingTheBarrierAndDuckingTheBarCountForTheMissions()
+        {
+            Start(false, "Obstacles");
+            Transform tile = Level.Path.GetTile(2).TileGO.transform;
+            Transform barrier = tile.GetComponentsInChildren<Collider>().Single(c => c.gameObject.layer == LayerMask.NameToLayer("Obstacle") && !c.CompareTag("Duck")).transform;
+            Transform bar = tile.GetComponentsInChildren<Collider>().Single(c => c.CompareTag("Duck")).transform;
+            RunTo(barrier, -6f);
+            host.Command("up");
+            RunTo(barrier, 2f);
+            host.Command(bar.position.x < 0f ? "left" : "right");
+            RunTo(bar, -3f);
+            host.Command("down");
+            host.Command("wait 1");
+            Assert.Equal(E_GameState.Run, Game.currentGameState);
+
+            host.Command("escape");
+            Assert.Equal(2, HostRunner.Screen().Split("ProgressText: 1/5").Length - 1);
+        }
+
+        // Runs until the player is that far past the thing (the world shifts back as tiles come).
+        private void RunTo(Transform thing, float past)
+        {
+            for (int i = 0; i < 400 && Mover.z < thing.position.z + past; i++)
+            {
+                host.Command("wait 0.02");
+            }
         }
 
         // J17: a spawner on a tile places its row of pick-ups from the named pool.

@@ -42,6 +42,7 @@ namespace Tests
             GoogleIAB.StandInReset();
             Engine.Reachability = UnityEngine.NetworkReachability.NotReachable;
             ForgetQuit();
+            UdMurderVanGameState.cameraTransition = false;
             // The game makes its coroutine launcher once a process (its static constructor); the engine reset took it.
             if (PrideLin.KoCoroutineLauncher.Instance == null)
             {
@@ -143,6 +144,23 @@ namespace Tests
             box.size = size;
             crate.transform.position = EsLevelManager.Instance.SplineMover.transform.position + offset;
             return box;
+        }
+
+        // Only the named zones of the level come between the start and the zones the zone picker paces (turn, van).
+        internal static void OnTrack(params string[] zones)
+        {
+            OffTrack("Data/Level", new[] { "StraightLong", "AfterVan", "Obstacles", "Shooter", "Zombies", "ZombieVan" }.Except(zones).ToArray());
+            foreach (EsZone zone in Resources.Load<EsLevelData>("Data/Level").Zones.Where(z => zones.Contains(z.Name)))
+            {
+                zone.DifficultyLevels = new[] { true, true, true };
+            }
+        }
+
+        // The tests choose what a tile's spawners lay: the pattern as the tile spawner loads it (the data bundle keeps one
+        // copy), changed before the level lays its tiles (from BootReturning's settings hook).
+        internal static void Pattern(string name, Action<GameObject> change)
+        {
+            PrideLin.KoAssetLoader.Instance.LoadAsset<GameObject>("data", "Assets/Data/Patterns/" + name + ".prefab", (p, n, b, nb) => change(p));
         }
 
         public virtual void Dispose()
