@@ -22,10 +22,10 @@ namespace Tests
 
         private static UdPlayerData Player => UdPlayerData.Instance;
 
-        // A returning player's run on a track without obstacle tiles; `started` runs as the run starts; on to the checkpoint.
+        // A returning player's run on the plain straight tiles; `started` runs as the run starts; on to the checkpoint.
         private void RunToCheckpoint(Action started)
         {
-            OffTrack("Data/Level", "Obstacles");
+            OnTrack("StraightLong");
             StartRun(host);
             started();
             for (int i = 0; i < 120 && UdGameManager.Instance.currentGameState != E_GameState.Checkpoint; i++)
