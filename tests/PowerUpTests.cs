@@ -2,6 +2,7 @@
 using System;
 using System.Linq;
 using EndlessEngine;
+using Host.Scenes;
 using PrideLin;
 using UndeadCityRun;
 using UnityEngine;
@@ -22,11 +23,15 @@ namespace Tests
 
             CombatRig.PowerUp(E_PowerUpType.DoubleKill);
             Assert.Equal(1, CombatRig.Score.Bonus);
+            // The HUD shows its timer bar while it lasts.
+            GameObject timer = ((Component)SceneKit.Get(UdHudManager.Instance, "_powerUpDoubleKill")).gameObject;
+            Assert.True(timer.activeSelf);
 
             Engine.RunSeconds(duration - 1f);
             Assert.Equal(1, CombatRig.Score.Bonus);
             Engine.RunSeconds(2f);
             Assert.Equal(0, CombatRig.Score.Bonus);
+            Assert.False(timer.activeSelf);
         }
 
         [Fact]
