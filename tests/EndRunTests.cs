@@ -24,24 +24,33 @@ namespace Tests
         private static E_GameState State => Game.currentGameState;
 
         // A returning player (the tutorial done, revived before unless firstDeath) starts a run with the play button, on the
-        // plain straight tiles (their item spawners laying nothing) and, unless humans, without the zombie level's humans;
-        // with humans, it is the player's first zombie run (its tutorial comes first).
-        private void Start(bool firstDeath = false, bool humans = false)
+        // obstacle tiles (the plain straight ones for the checkpoint; their item spawners and zombies laying nothing) and,
+        // unless humans, without the zombie level's humans; with humans, it is the player's first zombie run (its tutorial
+        // comes first).
+        private void Start(bool firstDeath = false, bool humans = false, bool straight = false)
         {
-            OnTrack("StraightLong", "AfterVan");
+            OnTrack(straight ? new[] { "StraightLong", "AfterVan" } : new[] { "Obstacles" });
             OffTrack("Data/ZombieLevel", humans ? "ZombieRoad" : "Humans");
             StartRun(host, p =>
             {
                 p.HasDoneZombieTutorial = humans ? 0 : 1;
                 p.HasRevivedOnce = firstDeath ? -1 : 0;
-            }, data => Pattern("straight", CombatRig.Lays(E_ItemType.None)));
+            }, data =>
+            {
+                Pattern("straight", CombatRig.Lays(E_ItemType.None));
+                Pattern("obstacles", CombatRig.Lays(E_ItemType.None));
+                Pattern("obstacles", CombatRig.Drops(E_ZombieItemType.None));
+            });
         }
 
-        // Puts a crate across the player's lane just ahead, runs into it and waits for the save-me panel.
+        // Runs on in the middle lane into the next obstacle tile's barrier and waits for the save-me panel.
         private GameObject RunIntoObstacle()
         {
-            Crate(new Vector3(0f, 0f, 8f), new Vector3(1.5f, 2f, 1f));
-            host.Command("wait 3");
+            for (int i = 0; i < 60 && State == E_GameState.Run; i++)
+            {
+                host.Command("wait 0.25");
+            }
+            host.Command("wait 2.5");
             Assert.Equal(E_GameState.Dead, State);
             return Hud("_saveMePanel");
         }
@@ -197,7 +206,7 @@ namespace Tests
         [InlineData(0, false, "right", 1f)]
         public void CheckpointShopSellsForEnoughCoinsThenTheRunTakesTheTurn(int coins, bool sold, string lane, float side)
         {
-            Start();
+            Start(straight: true);
             for (int i = 0; i < 120 && (State == E_GameState.Run || State == E_GameState.MurderVan); i++)
             {
                 host.Command("wait 1");

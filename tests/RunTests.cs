@@ -140,19 +140,30 @@ namespace Tests
             Assert.IsType<UdDuckState>(Level.PlayerPhysic.State);
         }
 
-        // J16: an obstacle met from the side while changing lane is a near miss, not a death.
+        // J16: an obstacle met from the side while changing lane is a near miss, not a death: the obstacle tile's barrier,
+        // met from the overhead bar's lane (the bar and the zombie stand further on).
         [Fact]
         public void ObstacleFromTheSideIsANearMiss()
         {
-            Start();
-            host.Command("wait 3.5");
+            Start(false, "Obstacles");
+            GameObject tile = Level.Path.GetTile(2).TileGO;
+            Collider barrier = Obstacle(tile, false);
+            string side = Obstacle(tile, true).transform.position.x < 0f ? "left" : "right";
+            host.Command(side);
+            host.Command("wait 3");
             Assert.False(Level.PlayerPhysic.IsNearMissing);
-            BoxCollider box = Crate(new Vector3(-2.5f, 0f, 5f), new Vector3(1f, 2f, 12f));
-            host.Command("left");
-            host.Command("wait 1");
+            RunTo(barrier.transform, -1.9f);
+            host.Command(side == "left" ? "right" : "left");
+            host.Command("wait 0.5");
             Assert.Equal(E_GameState.Run, Game.currentGameState);
             Assert.True(Level.PlayerPhysic.IsNearMissing);
-            Assert.False(box.enabled);
+            Assert.False(barrier.enabled);
+        }
+
+        // The obstacle tile's barrier or (duck) its Duck-tagged overhead bar, both on the obstacle layer.
+        private static Collider Obstacle(GameObject tile, bool duck)
+        {
+            return tile.GetComponentsInChildren<Collider>().Single(c => c.gameObject.layer == LayerMask.NameToLayer("Obstacle") && c.CompareTag("Duck") == duck);
         }
 
         // J17: the obstacle tile (here right after the two start tiles) lays a barrier across the middle lane and a zombie in
@@ -165,7 +176,7 @@ namespace Tests
             Start(false, "Obstacles");
             GameObject tile = Level.Path.GetTile(2).TileGO;
             Assert.StartsWith("obstacles", tile.name);
-            Collider barrier = tile.GetComponentsInChildren<Collider>().Single(c => c.gameObject.layer == LayerMask.NameToLayer("Obstacle") && !c.CompareTag("Duck"));
+            Collider barrier = Obstacle(tile, false);
             Transform zombieSide = tile.GetComponentInChildren<UdZombieSpawner>().transform;
             Assert.Contains(Object.FindObjectsOfType<UdZombie>(), z => z.spawner.transform == zombieSide);
             if (dodge)
@@ -187,9 +198,9 @@ namespace Tests
         public void JumpingTheBarrierAndDuckingTheBarCountForTheMissions()
         {
             Start(false, "Obstacles");
-            Transform tile = Level.Path.GetTile(2).TileGO.transform;
-            Transform barrier = tile.GetComponentsInChildren<Collider>().Single(c => c.gameObject.layer == LayerMask.NameToLayer("Obstacle") && !c.CompareTag("Duck")).transform;
-            Transform bar = tile.GetComponentsInChildren<Collider>().Single(c => c.CompareTag("Duck")).transform;
+            GameObject tile = Level.Path.GetTile(2).TileGO;
+            Transform barrier = Obstacle(tile, false).transform;
+            Transform bar = Obstacle(tile, true).transform;
             RunTo(barrier, -6f);
             host.Command("up");
             RunTo(barrier, 2f);
@@ -203,12 +214,12 @@ namespace Tests
             Assert.Equal(2, HostRunner.Screen().Split("ProgressText: 1/5").Length - 1);
         }
 
-        // Runs until the player is that far past the thing (the world shifts back as tiles come).
+        // Runs frame by frame until the player is that far past the thing (the world shifts back as tiles come).
         private void RunTo(Transform thing, float past)
         {
-            for (int i = 0; i < 400 && Mover.z < thing.position.z + past; i++)
+            for (int i = 0; i < 1200 && Mover.z < thing.position.z + past; i++)
             {
-                host.Command("wait 0.02");
+                host.Frames(1);
             }
         }
 

@@ -134,18 +134,6 @@ namespace Tests
             }
         }
 
-        // A crate on the obstacle layer standing on the track at that offset from the runner.
-        internal static BoxCollider Crate(Vector3 offset, Vector3 size)
-        {
-            var crate = new GameObject("Crate") { layer = LayerMask.NameToLayer("Obstacle") };
-            crate.transform.SetParent(EsLevelManager.Instance.WorldParent);
-            BoxCollider box = crate.AddComponent<BoxCollider>();
-            box.center = new Vector3(0f, 1f, 0f);
-            box.size = size;
-            crate.transform.position = EsLevelManager.Instance.SplineMover.transform.position + offset;
-            return box;
-        }
-
         // Only the named zones of the level come between the start and the zones the zone picker paces (turn, van).
         internal static void OnTrack(params string[] zones)
         {
