@@ -123,10 +123,9 @@ namespace Tests
             Assert.Equal(("Settings", "Music"), (Text("SettingsTitle"), Text("Label", "MusicToggle")));
         }
 
-        // J36: running into the obstacle tile's barrier plays the crash's sound on the player; a dispatcher's zombie loop plays
-        // on its object until the level ends.
+        // J36: running into the obstacle tile's barrier plays the crash's sound on the player.
         [Fact]
-        public void BarrierCrashPlaysItsSoundAndADispatcherLoopStopsAtLevelEnd()
+        public void BarrierCrashPlaysItsSound()
         {
             OnTrack("Obstacles");
             StartRun(host);
@@ -135,20 +134,25 @@ namespace Tests
                 host.Command("wait 0.25");
             }
             GameObject body = EsLevelManager.Instance.PlayerPhysic.gameObject;
-            var ambient = new GameObject("Horde");
-            ambient.SetActive(false);
-            UdAudioDispatcher dispatcher = ambient.AddComponent<UdAudioDispatcher>();
-            dispatcher.soundToPlay = UdAudioManager.Sound.ZombieAmbient;
-            dispatcher.looping = true;
-            ambient.SetActive(true);
-            Engine.RunSeconds(0.2f);
-
             Assert.Equal(E_DeathType.Obstacle, UdGameManager.Instance.LastDeathType);
             Assert.Contains(body.GetComponents<AudioSource>(), a => a.clip != null && a.clip.name == "sfx_crash");
-            AudioSource loop = ambient.GetComponent<AudioSource>();
-            Assert.Equal("Vox_Zombie_Ambient_Loop_01", loop.clip.name);
+        }
+
+        // J36: a zombie run from the menu starts the character's dispatcher, its zombie loop playing on the character until
+        // the level ends (back to the menu, as the end panel's home button does).
+        [Fact]
+        public void ZombieModeLoopsTheCharactersDispatcherUntilLevelEnd()
+        {
+            BootReturning(host, p => p.HasDoneZombieTutorial = 1);
+            Assert.True(host.Click("ZombieButton"));
+            for (int i = 0; i < 40 && UdGameManager.Instance.currentGameState != E_GameState.Run; i++)
+            {
+                host.Command("wait 0.25");
+            }
+            Assert.Equal(E_GameMode.Zombie, UdGameManager.Instance.GameMode);
+            AudioSource loop = UdGameManager.Instance.Character.GetComponents<AudioSource>().Single(a => a.clip != null && a.clip.name == "Vox_Zombie_Ambient_Loop_01");
             Assert.True(loop.loop && loop.isPlaying);
-            KoEvents.DispatchEvent("LEVEL_END");
+            UdHudManager.Instance.ReturnToMainMenu(false);
             Engine.RunSeconds(0.5f);
             Assert.False(loop.isPlaying);
         }
