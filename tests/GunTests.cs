@@ -14,14 +14,15 @@ namespace Tests
         private static int Killed => CombatRig.Score.ZombieThisRunKilled;
 
         // A run whose character carries that gun (set on the character's settings before its art and gun load), drawn by an
-        // ammo pick-up with the given ammo (the gun's pack).
+        // ammo pick-up with the given ammo (the gun's pack). The straight tiles lay no item: a shot or blast that touches a
+        // power-up picks it (a double kill would count its kills twice).
         private static UdGun Armed(string gun, int ammo)
         {
             CombatRig.Build(data =>
             {
                 data.CharacterSettings["Sheriff"].Gun = gun;
                 data.GunSettings[gun].AmmoPack = ammo;
-            }, null, null, CombatRig.Drops(E_ZombieItemType.Ammo));
+            }, null, CombatRig.Lays(E_ItemType.None), CombatRig.Drops(E_ZombieItemType.Ammo));
             UdGun drawn = CombatRig.Gun;
             Assert.Equal(gun, CombatRig.Player.GunName);
             CombatRig.Drop<UdAmmoPickUp>();
