@@ -245,7 +245,8 @@ namespace Tests
             Assert.InRange(CombatRig.Score.FinalScore() - score, 299, 301);
         }
 
-        // J19: the run's gun finds a zombie ahead in its lane and shoots it; the last bullet drops the gun.
+        // J19/J32: the run's gun finds a zombie ahead in its lane and shoots it (a ranged kill: no boombox is on); the last
+        // bullet drops the gun.
         [Theory]
         [InlineData(6)]
         [InlineData(1)]
@@ -262,6 +263,7 @@ namespace Tests
 
             Assert.IsType<UdDeadState>(zombie.State);
             Assert.Equal(1, Killed);
+            Assert.Equal(1f, UdPlayerData.Instance.getStatVal("ZombiesKilledWithRanged"));
             Assert.Equal(ammo - 1, gun.CurrentAmmo);
             Assert.Equal(ammo > 1, gun.gameObject.activeInHierarchy);
         }
