@@ -220,7 +220,7 @@ namespace Host
         // Presses the active, interactable Button on the object of that name, else the enabled immediate-mode button of that text; a Toggle of that name flips.
         public bool Click(string name)
         {
-            Button button = Find<Button>(name, b => b.interactable);
+            Button button = Find<Button>(name, b => b.IsInteractable());
             if (button != null)
             {
                 button.onClick.Invoke();
@@ -230,7 +230,7 @@ namespace Host
             {
                 return true;
             }
-            Toggle toggle = Find<Toggle>(name, t => t.interactable);
+            Toggle toggle = Find<Toggle>(name, t => t.IsInteractable());
             if (toggle != null)
             {
                 toggle.isOn = !toggle.isOn;
@@ -302,7 +302,7 @@ namespace Host
                 if (button.enabled)
                 {
                     string name = Numbered(seen, button);
-                    buttons.Add(button.interactable ? name : "(" + name + ")");
+                    buttons.Add(button.IsInteractable() ? name : "(" + name + ")");
                 }
             }
             text.AppendLine("  buttons: " + string.Join(", ", buttons));

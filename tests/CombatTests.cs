@@ -151,6 +151,23 @@ namespace Tests
             Assert.Equal(times * CombatRig.KillCash, CombatRig.Score.RunCash - cash);
         }
 
+        // The HUD shows the melee weapon's hits left until it breaks, then hides them with the weapon panel.
+        [Fact]
+        public void BrokenWeaponHidesItsDurabilityText()
+        {
+            CombatRig.Build(null, null, CombatRig.Lays(E_ItemType.Weapon));
+            CombatRig.Weapon();
+            var durability = (Component)SceneKit.Get(SceneKit.Get(UdHudManager.Instance, "_hudPlayer"), "_durabilityText");
+            Assert.True(durability.gameObject.activeInHierarchy);
+            for (int i = 0; i < 20 && !CombatRig.Player.Weapon.IsBroken; i++)
+            {
+                CombatRig.Player.UseWeapon();
+            }
+            CombatRig.Player.CheckWeapon();
+            Assert.Null(CombatRig.Player.Weapon);
+            Assert.False(durability.gameObject.activeInHierarchy);
+        }
+
         [Fact]
         public void ArmouredZombieTakesAHitBeforeDying()
         {

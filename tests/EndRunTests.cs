@@ -98,6 +98,8 @@ namespace Tests
             Transform panel = RunIntoObstacle().transform;
             Assert.Equal("4x", panel.Find("firstAidKitValue").GetComponent<Text>().text);
             Assert.False(((CanvasGroup)SceneKit.Get(panel.GetComponent<UdSaveMePanel>(), "_firstAidCanvas")).interactable);
+            Assert.False(host.Click("firstAidKitButton"));
+            Assert.Equal(4, Game.FirstAidKitValue);
         }
 
         // J25: with an ad ready, the save-me panel's ad button plays it and the watched ad revives; later deaths offer no ad.

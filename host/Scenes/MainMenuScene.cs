@@ -108,6 +108,7 @@ namespace Host.Scenes
             SceneKit.Wire(pauseMissions);
             SceneKit.Set(hudManager, "_pauseMissionsPanel", pauseMissions);
             SceneKit.Wire(hudManager);
+            RunHudNesting.Nest(hudManager);
             // The flash is a coloured screen overlay: the HUD tints its Image.
             SceneKit.Add<Image>(((Component)SceneKit.Get(hudManager, "_flash")).gameObject);
             // The zombie HUD's brain meter pulses through its container's Animator when a human is eaten.

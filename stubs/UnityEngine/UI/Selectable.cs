@@ -53,6 +53,20 @@ namespace UnityEngine.UI
             }
         }
 
+        /// <summary>Interactable, and no CanvasGroup on this object or above it has interactable off.</summary>
+        public virtual bool IsInteractable()
+        {
+            for (Transform t = transform; t != null && m_Interactable; t = t.parent)
+            {
+                CanvasGroup group = t.GetComponent<CanvasGroup>();
+                if (group != null && group.enabled && !group.interactable)
+                {
+                    return false;
+                }
+            }
+            return m_Interactable;
+        }
+
         public ColorBlock colors
         {
             get { return m_Colors; }
@@ -74,7 +88,7 @@ namespace UnityEngine.UI
 
         protected SelectionState currentSelectionState
         {
-            get { return m_Interactable ? SelectionState.Normal : SelectionState.Disabled; }
+            get { return IsInteractable() ? SelectionState.Normal : SelectionState.Disabled; }
         }
 
         protected override void OnEnable()
