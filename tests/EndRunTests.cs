@@ -200,11 +200,12 @@ namespace Tests
         private static float Brains => (float)SceneKit.Get(Game.Character, "_currentBrains");
 
         // J24, J14: running reaches the checkpoint; its screens lead to the shop, which sells only for enough coins; closing
-        // the shop gives the input back before the turn, which takes the branch of the lane the player moved to.
+        // the shop gives the input back before the turn, which takes the branch of the lane the player moved to (left: typed
+        // just before the turn node, the lane change still under way there).
         [Theory]
-        [InlineData(1000, true, "left", -1f)]
-        [InlineData(0, false, "right", 1f)]
-        public void CheckpointShopSellsForEnoughCoinsThenTheRunTakesTheTurn(int coins, bool sold, string lane, float side)
+        [InlineData(1000, true, "left", -1f, 0.95f)]
+        [InlineData(0, false, "right", 1f, 0.3f)]
+        public void CheckpointShopSellsForEnoughCoinsThenTheRunTakesTheTurn(int coins, bool sold, string lane, float side, float wait)
         {
             Start(straight: true);
             for (int i = 0; i < 120 && (State == E_GameState.Run || State == E_GameState.MurderVan); i++)
@@ -223,7 +224,7 @@ namespace Tests
             Assert.Equal(sold ? coins - Game.Settings.GameplaySettings.PowerUpPrice : coins, Player.NumItem("coins"));
             Assert.Equal(!sold, HostRunner.Screen().Contains("BuyCoinPack"));
             Assert.True(host.Click("ShopClose"));
-            host.Command("wait 0.3");
+            host.Command($"wait {wait}");
             Assert.Equal(E_GameState.Run, State);
             Vector3 at = Mover;
             host.Command(lane);

@@ -34,8 +34,13 @@ namespace UndeadCityRun
             KoSingleton<EsInputManager>.Instance.UnregisterSwiper(pSplineMover);
             KoSingleton<EsInputManager>.Instance.RegisterSwiper(this);
 
+            // A lane change under way ends here, on this node's spline (only its turn node gets linked to the branch);
+            // the lane being entered picks the branch.
+            int lane = pSplineMover.IsChangingLane ? pSplineMover.TargetedSplineIndex : pSplineIndex;
+            pSplineMover.SnapToSpline(pSplineIndex);
+
             // A spline index of -1 takes the left branch; every other value takes the right.
-            if (pSplineIndex == -1)
+            if (lane == -1)
             {
                 SwipeLeft();
             }
