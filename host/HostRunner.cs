@@ -272,7 +272,7 @@ namespace Host
             return control.gameObject.name + (seen[key] > 1 ? "#" + seen[key] : string.Empty);
         }
 
-        // The texts of the active UI, its input fields and dropdowns, and the names of its buttons: a plain stand-in for the renderer.
+        // The texts of the active UI, its input fields and dropdowns, the names of its buttons and toggles: a plain stand-in for the renderer.
         public static string Screen()
         {
             var text = new StringBuilder();
@@ -285,6 +285,7 @@ namespace Host
                 }
             }
             var seen = new Dictionary<string, int>();
+            var toggles = new List<string>();
             foreach (Selectable control in UnityEngine.Object.FindObjectsOfType<Selectable>())
             {
                 if (control.enabled && control is InputField field)
@@ -294,6 +295,10 @@ namespace Host
                 else if (control.enabled && control is Dropdown dropdown)
                 {
                     text.AppendLine("  " + Numbered(seen, dropdown) + ": [" + dropdown.options.ElementAtOrDefault(dropdown.value)?.text + "] of " + string.Join(", ", dropdown.options.Select(o => o.text)));
+                }
+                else if (control.enabled && control is Toggle toggle)
+                {
+                    toggles.Add(Numbered(seen, toggle) + (toggle.isOn ? " on" : " off"));
                 }
             }
             var buttons = new List<string>();
@@ -306,14 +311,6 @@ namespace Host
                 }
             }
             text.AppendLine("  buttons: " + string.Join(", ", buttons));
-            var toggles = new List<string>();
-            foreach (Toggle toggle in UnityEngine.Object.FindObjectsOfType<Toggle>())
-            {
-                if (toggle.enabled)
-                {
-                    toggles.Add(toggle.gameObject.name + (toggle.isOn ? " on" : " off"));
-                }
-            }
             if (toggles.Count > 0)
             {
                 text.AppendLine("  toggles: " + string.Join(", ", toggles));
