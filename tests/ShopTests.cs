@@ -1,6 +1,5 @@
 // J28 shop and J29 real-money purchase, through the game's managers as the boot joins them.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -211,49 +210,45 @@ namespace Tests
             Assert.Equal("armour_1", world.Player.EquippedVanArmor);
         }
 
-        // J29: a real-money purchase goes to billing, which answers unpaid; nothing is granted and the shop takes the next one.
+        // J29, J28: the Extra tab's items are in-app products priced by billing; each buy button goes to billing, which
+        // answers unpaid: the wait screen, then the failed one; nothing is granted and the shop takes the next one.
         [Fact]
         public void RealMoneyPurchaseRefusedByBillingGrantsNothing()
         {
             Economy world = Economy.Boot();
             Assert.True(UdPlayFabManager.Get.IsLoggedIn, string.Join("\n", world.Errors));
             world.Listen("Purchase_Attempted", "Purchase_Failed");
-            var results = new List<bool>();
+            int kits = world.Player.NumItem("first aid kit");
+            OpenStore(world);
+            Assert.True(world.Runner.Click("ExtraTab"));
+            Assert.Equal(new[] { "0.99", "2.99" }, UnityEngine.Object.FindObjectsOfType<Text>().Where(t => t.gameObject.name == "EntryPrice").Select(t => t.text));
 
-            UdShopManager.Get.PurchaseProduct("com.example.run.coins_small", results.Add);
-            world.Run(1f);
-            UdShopManager.Get.PurchaseProduct("com.example.run.coins_small", results.Add);
-            world.Run(1f);
+            foreach (string buy in new[] { "EntryBuy", "EntryBuy#2" })
+            {
+                Assert.True(world.Runner.Click(buy), buy);
+                Assert.Contains("purchaseInProgressLabel: Purchase in progress...", Host.HostRunner.Screen());
+                world.Run(1f);
+                Assert.Contains("purchaseFailedLabel: Purchase failed", Host.HostRunner.Screen());
+            }
 
-            Assert.Equal(new[] { false, false }, results);
             Assert.Equal(new[] { "Purchase_Attempted", "Purchase_Failed", "Purchase_Attempted", "Purchase_Failed" }, world.Events);
-            Assert.Equal(0, world.Player.NumItem("coins"));
+            Assert.Equal(kits, world.Player.NumItem("first aid kit"));
+            Assert.Equal(0, world.Player.NumItem("coin doubler"));
         }
 
-        // J29: a product billing reports as owned at boot is restored through PlayFab's receipt check, which refuses it:
-        // nothing is granted. The data's only in-app product is a consumable (consumed, not restored): the test makes it a
-        // non-consumable once the data loads, and lists it in the title's catalogue with its real-money price.
+        // J29: a product billing reports as owned at boot (the coin doubler, not consumed) is restored through PlayFab's
+        // receipt check, which refuses it: nothing is granted. The title's catalogue lists it with its real-money price.
         [Fact]
         public void OwnedPurchaseRestoredAtBootIsRefusedByTheReceiptCheck()
         {
-            const string coins = "com.example.run.coins_small";
-            var item = new PlayFab.ClientModels.CatalogItem { ItemId = coins, VirtualCurrencyPrices = new Dictionary<string, uint> { { "RM", 99 } } };
+            const string doubler = "com.example.run.coin_doubler";
+            var item = new PlayFab.ClientModels.CatalogItem { ItemId = doubler, VirtualCurrencyPrices = new Dictionary<string, uint> { { "RM", 299 } } };
             typeof(PlayFab.PlayFabStandIn).GetMethod("AddCatalogItem", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { null, item });
-            Economy world = Economy.Boot(() =>
-            {
-                GoogleIAB.StandInGrantPurchase(coins);
-                KoCoroutineLauncher.Instance.StartCoroutine(NonConsumable("coins_pack_small"));
-            });
+            Economy world = Economy.Boot(() => GoogleIAB.StandInGrantPurchase(doubler));
 
-            Assert.Equal(new[] { "[UdShopManager] Unable to restore \"" + coins + "\", receipt validation failed" }, world.Errors.Where(e => e.Contains(coins)));
-            Assert.Equal(0, world.Player.NumItem("coins"));
-            Assert.Equal(0, world.Player.NumItem("coins_pack_small"));
-        }
-
-        private static IEnumerator NonConsumable(string id)
-        {
-            yield return new WaitUntil(() => KoSingletonManager<EsStaticData>.Exists && KoSingletonManager<EsStaticData>.Get.DataLoaded);
-            UdShopManager.GetStoreProduct(id).consumable = false;
+            Assert.Equal(new[] { "[UdShopManager] Unable to restore \"" + doubler + "\", receipt validation failed" }, world.Errors.Where(e => e.Contains(doubler)));
+            Assert.Equal(0, world.Player.NumItem("coin doubler"));
+            Assert.Equal(0, world.Player.NumItem("coin_doubler"));
         }
     }
 }
