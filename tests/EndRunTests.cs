@@ -118,7 +118,8 @@ namespace Tests
         }
 
         // J25/J26: the save-me countdown runs out into zombie mode; starving ends the run with the best score kept and saved,
-        // the end panel's home button goes back to the menu, play again straight into a new run.
+        // the end panel's doubler button goes to billing (unpaid: nothing granted), its home button goes back to
+        // the menu, play again straight into a new run.
         [Theory]
         [InlineData("homeButton", 5, E_GameState.Menu)]
         [InlineData("playAgainButton", 100000, E_GameState.Run)]
@@ -142,6 +143,11 @@ namespace Tests
             Assert.True(File.Exists(Path.Combine(DataPath, "SaveFormat001.dat")));
             host.Command("wait 4.5");
             Assert.True(Hud("_endRunPanel").activeSelf);
+            Assert.True(host.Click("doubleCoinButton"));
+            Assert.Contains("purchaseInProgressLabel: Purchase in progress...", HostRunner.Screen());
+            host.Command("wait 1");
+            Assert.Contains("purchaseFailedLabel: Purchase failed", HostRunner.Screen());
+            Assert.Equal(0, Player.NumItem("coin doubler"));
             Assert.True(host.Click(button));
             for (int i = 0; i < 30 && State != after; i++)
             {

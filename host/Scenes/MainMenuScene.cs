@@ -117,6 +117,10 @@ namespace Host.Scenes
             UdEndRunPanel endRun = (UdEndRunPanel)SceneKit.Get(hudManager, "_endRunPanel");
             ((Button)SceneKit.Get(endRun, "_homeButton")).onClick.AddListener(() => hudManager.ReturnToMainMenu(false));
             ((Button)SceneKit.Get(endRun, "_playAgainButton")).onClick.AddListener(() => hudManager.ReturnToMainMenu(true));
+            // Its doubler button buys the coin doubler.
+            GameObject doubler = (GameObject)SceneKit.Get(endRun, "_doubleCoinButton");
+            SceneKit.Add<Image>(doubler);
+            SceneKit.Add<Button>(doubler).onClick.AddListener(endRun.PurchaseCoinDoubler);
             // The end-run and save-me panels show only when a run ends.
             foreach (string panel in new[] { "_endRunPanel", "_zombieEndRunPanel", "_saveMePanel" })
             {
