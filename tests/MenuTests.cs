@@ -12,7 +12,8 @@ namespace Tests
 {
     public class MenuTests : GameTest
     {
-        // J35: the settings' music and sound toggles (shown inverted) mute the booted game's audio and play their button sounds.
+        // J35: the settings' music and sound toggles (shown inverted) mute the booted game's audio and play their button sounds;
+        // the choice is kept after a restart.
         [Fact]
         public void AudioTogglesMuteAndPlayTheirButtonSound()
         {
@@ -32,6 +33,9 @@ namespace Tests
             Assert.False(KoAudioManager.Instance.isSFXOn);
             Assert.True(KoAudioManager.Instance.isMusicOn);
             Assert.DoesNotContain(world.Errors, e => e.Contains("SoundEntries"));
+
+            SavingTests.Restart();
+            Assert.False(KoAudioManager.Instance.isSFXOn);
         }
 
         // J41/J29: the menu's popups close last first through the HUD's back queue; a purchase result replaces the wait screen.

@@ -121,6 +121,8 @@ namespace Host.Scenes
             UdAudioManager audio = SceneKit.Add<UdAudioManager>(managers);
             SceneKit.Set(audio, "_soundPool", SceneKit.Pool(managers, "Prefabs/Sound", 4));
             SceneKit.Set(audio, "mainMixer", Resources.Load<UnityEngine.Audio.AudioMixer>("Audio/MainMixer"));
+            // The music and sound settings are kept in PlayerPrefs.
+            SceneKit.Set(audio, "saveInPlayerPrefs", true);
             SceneKit.Add<KoFlurry>(managers);
             SceneKit.Add<UdDebugConsole>(managers);
             // Facebook, with the permissions the game asks for: the friends list and posting scores.
