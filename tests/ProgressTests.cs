@@ -37,7 +37,7 @@ namespace Tests
 
         // J30/J24: jumps and ducks counted by the stat tracker and the distance run complete the set; at the checkpoint the
         // missions panel shows its claim button in place of continue; the claim pays each mission's reward, deals the next set
-        // and gives continue back.
+        // and gives continue back, with the reward sound.
         [Fact]
         public void CompletedMissionSetIsClaimedAtTheCheckpoint()
         {
@@ -55,6 +55,8 @@ namespace Tests
             Assert.Contains("rewardText: x300", screen);
             Assert.DoesNotContain("MissionsContinue", screen);
             int coins = Player.NumItem("coins");
+            var errors = new List<string>();
+            Engine.Log = (type, text) => errors.Add(text);
 
             Assert.True(host.Click("MissionsClaim"));
             Assert.Contains("(MissionsContinue)", HostRunner.Screen());
@@ -65,6 +67,7 @@ namespace Tests
             Assert.Empty(Player.CompletedMissions);
             Assert.All(Player.ActiveMissions, Assert.NotNull);
             Assert.Equal(1f, Player.getStatVal("ChallengeSetsCompleted"));
+            Assert.DoesNotContain(errors, e => e.Contains("SoundEntries"));
             Assert.True(host.Click("MissionsContinue"));
         }
 

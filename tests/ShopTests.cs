@@ -181,8 +181,8 @@ namespace Tests
             Assert.True(world.Runner.Click("StoreBack"));
         }
 
-        // J28: a van part is bought for coins on the character screen's van panel and equipped; with too few coins the
-        // coin pack offer opens and the part stays unowned.
+        // J28, J36: a van part is bought for coins on the character screen's van panel and equipped, with its purchase sound;
+        // with too few coins the coin pack offer opens and the part stays unowned.
         [Fact]
         public void VanPartIsBoughtForCoinsOnlyWhenThePlayerHasEnough()
         {
@@ -208,6 +208,7 @@ namespace Tests
             Assert.Equal("0", Text("CharacterScreenCoins"));
             Assert.True(world.Runner.Click("CharacterScreenClose"));
             Assert.Equal("armour_1", world.Player.EquippedVanArmor);
+            Assert.DoesNotContain(world.Errors, e => e.Contains("SoundEntries"));
         }
 
         // J29, J28: the Extra tab's items are in-app products priced by billing; each buy button goes to billing, which
