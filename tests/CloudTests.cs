@@ -84,12 +84,15 @@ namespace Tests
         }
 
         // A second device (another device id and local save) signs in mid-session to the cloud account of the first:
-        // the UUID changes, the popup shows both copies, and the one chosen is kept here and in the cloud.
+        // the UUID changes, the popup shows both copies, and the one chosen is kept here and in the cloud. The back key
+        // keeps the local one and leaves the settings beneath on its queue.
         [Theory]
-        [InlineData(true)]
-        [InlineData(false)]
-        public void SigningInOnASecondDeviceAsksWhichSaveToKeep(bool keepCloud)
+        [InlineData("click CloudButton")]
+        [InlineData("click LocalButton")]
+        [InlineData("escape")]
+        public void SigningInOnASecondDeviceAsksWhichSaveToKeep(string choice)
         {
+            bool keepCloud = choice.EndsWith("CloudButton");
             try
             {
                 KongregateAPI.StandInSignIn(7, "rick");
@@ -104,11 +107,19 @@ namespace Tests
                 UdPlayerData.Instance.AddItem(UdPlayerData.COINS, 20);
                 UdSerializationManager.Get.Save();
 
+                Engine.RunSeconds(3f);
+                Assert.True(runner.Click("SettingsButton"));
                 KongregateAPI.StandInSignIn(7, "rick");
                 Engine.RunSeconds(5f);
                 UdPopupCloudConflict popup = UnityEngine.Object.FindObjectsOfType<UdPopupCloudConflict>().Single();
                 Assert.Equal(("20", "500"), (popup.localSave.coins.text, popup.cloudSave.coins.text));
-                runner.Command("click " + (keepCloud ? "CloudButton" : "LocalButton"));
+                runner.Command(choice);
+                if (choice == "escape")
+                {
+                    runner.Command("escape");
+                    Assert.Empty(UnityEngine.Object.FindObjectsOfType<UdSettingsMenu>());
+                    Assert.False(UdMainMenu.Instance.closeGame.activeSelf);
+                }
                 runner.Command("wait 30");
                 int kept = keepCloud ? 500 : 20;
                 Assert.Equal("Main Menu", Engine.ActiveScene);

@@ -260,11 +260,9 @@ namespace UndeadCityRun
                         someDelayedAction.Invoke();
 					}
 
-                    // Pop both lists only after the close action has run, so they stay aligned by
-                    // index.
-                    objectsDestructive.RemoveAt(objectsDestructive.Count - 1);
-
-                    objectsToClose.RemoveAt(objectsToClose.Count - 1);
+                    // Unregistered only after the close action has run; an action that unregisters the
+                    // panel itself (UseLocalSave) leaves nothing more to remove.
+                    UngregisterObject(obj);
                 }
             }
             else
