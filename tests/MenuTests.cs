@@ -34,7 +34,8 @@ namespace Tests
             Assert.DoesNotContain(world.Errors, e => e.Contains("SoundEntries"));
         }
 
-        // J41/J29: the menu's popups close last first through the HUD's back queue; a purchase result replaces the wait screen.
+        // J41/J29: the menu's popups close last first through the HUD's back queue, and each with its own close control, which
+        // takes it off the queue; a purchase result replaces the wait screen.
         [Fact]
         public void PopupsCloseLastFirstAndResultsReplaceTheWaitScreen()
         {
@@ -61,12 +62,21 @@ namespace Tests
             Assert.Contains("purchaseFailedLabel: Purchase failed", Host.HostRunner.Screen());
             Assert.Null(popups.ShowPopup("no such popup"));
 
-            // The coin-pack popup offers the pack that covers the price and closes with its close button.
+            // The coin-pack popup offers the pack that covers the price. Closed by their controls, the popups leave nothing
+            // on the queue: the back key then asks to quit.
             GameObject coinPack = popups.ShowPopup(UdPopupManager.PURCHASE_COINPACK, new EventParamsInfo(100));
             Assert.Contains("Title: PILE OF COINS", Host.HostRunner.Screen());
-            Assert.True(world.Runner.Click("CoinPackClose"));
-            Engine.Step();
+            popups.ShowPopup(UdPopupManager.REDEEM);
+            popups.ShowPopup(UdPopupManager.RATE);
+            foreach (string close in new[] { "NotNowButton", "RedeemClose", "CoinPackClose", "PurchaseFailedClose" })
+            {
+                Assert.True(world.Runner.Click(close), close);
+                Engine.Step();
+            }
             Assert.True(coinPack == null);
+            Assert.DoesNotContain("Purchase failed", Host.HostRunner.Screen());
+            world.Runner.Command("escape");
+            Assert.True(UdMainMenu.Instance.closeGame.activeSelf);
         }
 
         // J35: the settings show the PlayFab id of the logged-in player and the build, and keep restore purchases hidden.

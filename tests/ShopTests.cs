@@ -141,7 +141,8 @@ namespace Tests
         }
 
         // J28: after its number of runs the landing page shows the showcase offer; its popup shows the coin pack, whose
-        // purchase billing refuses (nothing granted), and closes.
+        // purchase billing refuses (nothing granted); the failure popup and then the offer's popup close with their
+        // controls, off the back key's queue (the key then asks to quit).
         [Fact]
         public void ShowcaseOfferOpensItsPopupAfterItsRuns()
         {
@@ -157,10 +158,13 @@ namespace Tests
             Assert.True(host.Click("ShowcaseBuy"));
             Engine.RunSeconds(1f);
             Assert.Equal(0, UdPlayerData.Instance.NumItem("coins"));
+            Assert.True(host.Click("PurchaseFailedClose"));
             Assert.True(host.Click("ShowcaseClose"));
             Engine.RunSeconds(0.1f);
             Assert.Empty(UnityEngine.Object.FindObjectsOfType<UdStarterPackShowcaseEntry>());
             Assert.Equal(0, UdPlayerData.Instance.runsSinceLastMenuShowcaseItem);
+            host.Command("escape");
+            Assert.True(UdMainMenu.Instance.closeGame.activeSelf);
         }
 
         // J34: the store's characters button opens the character screen, where a token character is bought with its tokens.
