@@ -98,7 +98,9 @@ namespace Tests
             Assert.True(((GameObject[])Host.Scenes.SceneKit.Get(UdMainMenu.Instance, "_menus"))[0].activeSelf);
         }
 
-        // J13: the shop button swaps the menu to the store, the store's back button swaps back to the landing page.
+        // J13/J41: the shop button swaps the menu to the store, the store's back button swaps back to the landing page; the
+        // back key closes the top screen opened from the menu (a screen opened from another goes back to that one), and on
+        // the bare menu, after a back button too, asks to quit.
         [Fact]
         public void ShopButtonSwapsToTheStoreAndBackToTheLandingPage()
         {
@@ -112,6 +114,40 @@ namespace Tests
             Assert.True(world.Runner.Click("StoreBack"));
             Assert.True(menus[0].activeSelf);
             Assert.False(menus[1].activeSelf);
+            world.Runner.Command("escape");
+            Assert.True(world.Runner.Click("QuitNo"));
+
+            // Each screen's opening button, then the screen's own back or close button.
+            string[][] screens =
+            {
+                new[] { "SettingsButton", "SettingsBack", "DisplayNameButton", "DisplayNameBack" },
+                new[] { "ShopButton", "StoreBack", "CharactersButton", "CharacterScreenBack" },
+                new[] { "StatsButton", "StatsClose" }, new[] { "AchievementsButton", "AchievementsClose" },
+                new[] { "LeaderboardButton", "LeaderboardBack" },
+            };
+            foreach (string[] path in screens)
+            {
+                for (int i = 0; i < path.Length; i += 2)
+                {
+                    world.Runner.Command("click " + path[i]);
+                }
+                for (int i = path.Length - 1; i > 0; i -= 2)
+                {
+                    Assert.True(Shown(path[i]), path[i]);
+                    world.Runner.Command("escape");
+                    Assert.False(Shown(path[i]), path[i]);
+                    Assert.True(i < 2 || Shown(path[i - 2]), path[i]);
+                }
+                Assert.True(menus[0].activeSelf);
+                Assert.False(UdMainMenu.Instance.closeGame.activeSelf);
+            }
+            world.Runner.Command("escape");
+            Assert.True(UdMainMenu.Instance.closeGame.activeSelf);
+        }
+
+        private static bool Shown(string button)
+        {
+            return Object.FindObjectsOfType<Button>().Any(b => b.name == button);
         }
 
         // J41: the HUD's floating text shows the value, fades out on its way and goes back to its pool for the next one.

@@ -31,6 +31,9 @@ namespace Host.Scenes
             // The landing page wakes when the level starts and the menu swaps to it.
             GameObject landing = SceneKit.Child(menu, "LandingPage", false);
             LandingPage page = SceneKit.Add<LandingPage>(landing);
+            // The buttons back to the landing page register it with the HUD's back-button stack, where it stays (the back key
+            // there asks to quit) over the screens closed by their buttons.
+            UdCloserAssigner home = SceneKit.Closer(landing);
             GameObject highscore = SceneKit.Child(landing, "Highscore");
             SceneKit.Set(page, "highscore", highscore);
             // The label sits beside the highscore panel: the page looks it up again after hiding the panel for a zero score.
@@ -61,8 +64,13 @@ namespace Host.Scenes
             // The shop button opens the store and the store's back button returns to the landing page. SwapMenu(Store)
             // itself clicks the menu's shopButton, so that one is the store's own tab button (a swap there would recurse).
             SceneKit.ButtonNamed(menu, "ShopButton").onClick.AddListener(() => mainMenu.SwapMenu(E_MainMenuScreen.Store));
-            SceneKit.ButtonNamed(store, "StoreBack").onClick.AddListener(() => mainMenu.SwapMenu(E_MainMenuScreen.LandingPage));
-            StoreScreens.Build(menu, mainMenu, page, store, characterSelect);
+            // The back button's transition is also the store's close on the HUD's back-button stack.
+            Button storeBack = SceneKit.ButtonNamed(store, "StoreBack");
+            UdPanelTransitionButton toLanding = SettingsScreens.Transition(storeBack, landing, store);
+            toLanding.autoAssignListener = false;
+            storeBack.onClick.AddListener(toLanding.ShowSettings);
+            storeBack.onClick.AddListener(home.AssignClose);
+            StoreScreens.Build(menu, mainMenu, page, store, characterSelect, SceneKit.Closer(store, (toLanding, "ShowSettings"), (home, "AssignClose")));
             SceneKit.Wire(mainMenu);
 
             // The run HUD stays for the run and the end-run panels.

@@ -26,13 +26,18 @@ namespace Host.Scenes
             }
         }
 
-        // A panel listing its tab prefab (it builds the tabs each time it shows), closed until its button opens it.
+        // A panel listing its tab prefab (it builds the tabs each time it shows), closed until its button opens it. The
+        // button registers it with the HUD's back-button stack (the back key hides it), its close button the landing page.
         private static void Panel<T>(GameObject menu, GameObject landing, string name, string tabField, string tabPath) where T : MonoBehaviour
         {
             GameObject panel = SceneKit.Child(menu, name + "Panel", false);
             SceneKit.Set(SceneKit.Add<T>(panel), tabField, Resources.Load<GameObject>(tabPath));
-            SceneKit.ButtonNamed(landing, name + "Button").onClick.AddListener(() => panel.SetActive(true));
-            SceneKit.ButtonNamed(panel, name + "Close").onClick.AddListener(() => panel.SetActive(false));
+            Button open = SceneKit.ButtonNamed(landing, name + "Button");
+            open.onClick.AddListener(() => panel.SetActive(true));
+            open.onClick.AddListener(SceneKit.Closer(panel).AssignClose);
+            Button close = SceneKit.ButtonNamed(panel, name + "Close");
+            close.onClick.AddListener(() => panel.SetActive(false));
+            close.onClick.AddListener(landing.GetComponent<UdCloserAssigner>().AssignClose);
         }
 
         // The wheel popup: a title, the slots' icons and texts, the arrow, the spin button and, once spun, the claim button.

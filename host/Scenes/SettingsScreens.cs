@@ -61,22 +61,29 @@ namespace Host.Scenes
             SceneKit.Set(leaderboard, "friendTab", Tab(board, "FriendsTab", "Friends", leaderboard.showFriendScores));
         }
 
-        // An inactive screen under the menu, opened by a button on `from`, which it replaces until its back button.
+        // An inactive screen under the menu, opened by a button on `from`, which it replaces until its back button. Each
+        // of the two buttons registers the screen it shows with the HUD's back-button stack; there the back key does
+        // what the back button does.
         private static GameObject Screen(GameObject menu, GameObject from, string name, string open, string close)
         {
             GameObject screen = SceneKit.Child(menu, name, false);
-            Transition(SceneKit.ButtonNamed(from, open), screen, from);
+            Button openButton = SceneKit.ButtonNamed(from, open);
+            Transition(openButton, screen, from);
             Button backButton = SceneKit.ButtonNamed(screen, close);
             Localized(backButton.gameObject, "Label", "ui_back");
-            Transition(backButton, from, screen);
+            UdPanelTransitionButton back = Transition(backButton, from, screen);
+            UdCloserAssigner fromCloser = from.GetComponent<UdCloserAssigner>();
+            backButton.onClick.AddListener(fromCloser.AssignClose);
+            openButton.onClick.AddListener(SceneKit.Closer(screen, (back, "ShowSettings"), (fromCloser, "AssignClose")).AssignClose);
             return screen;
         }
 
-        private static void Transition(Button button, GameObject to, GameObject from)
+        public static UdPanelTransitionButton Transition(Button button, GameObject to, GameObject from)
         {
             UdPanelTransitionButton transition = SceneKit.Add<UdPanelTransitionButton>(button.gameObject);
             SceneKit.Set(transition, "NewMenu", to);
             SceneKit.Set(transition, "OldMenus", new System.Collections.Generic.List<GameObject> { from });
+            return transition;
         }
 
         private static GameObject Localized(GameObject parent, string name, string key)

@@ -13,7 +13,8 @@ namespace Host.Scenes
         // The store's tab pages, in the order of UdStoreMenu's categories (Currency, Upgrades, Extra).
         private static readonly string[] Tabs = { "Currency", "Upgrades", "Extra" };
 
-        public static void Build(GameObject menu, UdMainMenu mainMenu, LandingPage page, GameObject store, UdCharacterSelect select)
+        public static void Build(GameObject menu, UdMainMenu mainMenu, LandingPage page, GameObject store, UdCharacterSelect select,
+            UdCloserAssigner storeCloser)
         {
             // The landing page's readouts (shown once the tutorial is done) hold the coin balance.
             CashReadout((GameObject)SceneKit.Get(page, "_readouts"), "MenuCoins");
@@ -32,14 +33,16 @@ namespace Host.Scenes
             storeMenu.categoryPrefab = Resources.Load<GameObject>("UI/Store/ShopCategory");
             storeMenu.singleItemPrefab = storeMenu.promotionalItemPrefab = Resources.Load<GameObject>("UI/Store/ShopEntry");
             storeMenu.tierItemPrefab = Resources.Load<GameObject>("UI/Store/ShopEntryTier");
-            // Opening the store clicks the menu's shop button: the upgrades tab, which the store opens on.
+            // Opening the store clicks the menu's shop button: the upgrades tab, which the store opens on; it registers the
+            // store with the HUD's back-button stack.
             mainMenu.shopButton = storeMenu.shopButtons[1];
+            mainMenu.shopButton.onClick.AddListener(storeCloser.AssignClose);
             foreach (E_StoreItem item in Enum.GetValues(typeof(E_StoreItem)))
             {
                 Upgrade(tabs[1], item);
             }
 
-            CharacterScreen(menu, store, select, page.gameObject);
+            CharacterScreen(menu, store, select, page.gameObject, storeCloser);
         }
 
         private static void CashReadout(GameObject parent, string name)
@@ -76,8 +79,10 @@ namespace Host.Scenes
         }
 
         // The character and van screen: the store's characters button opens it in place of the store and the menu's
-        // carousel; its close button goes home, its back button to the store.
-        private static void CharacterScreen(GameObject menu, GameObject store, UdCharacterSelect select, GameObject landing)
+        // carousel; its close button goes home, its back button (and the back key) to the store, each registering the
+        // screen it shows with the HUD's back-button stack.
+        private static void CharacterScreen(GameObject menu, GameObject store, UdCharacterSelect select, GameObject landing,
+            UdCloserAssigner storeCloser)
         {
             // The screen's render camera, found by name.
             SceneKit.Add<Camera>(SceneKit.Child(menu, "SelectCan")).enabled = false;
@@ -89,14 +94,20 @@ namespace Host.Scenes
             screen.characterContainer = select.gameObject;
             screen.objectsToTurnOn = new List<GameObject> { landing, select.gameObject };
             screen.objectsToTurnOff = new List<GameObject> { go };
-            SceneKit.ButtonNamed(store, "CharactersButton").onClick.AddListener(() =>
+            Button open = SceneKit.ButtonNamed(store, "CharactersButton");
+            open.onClick.AddListener(() =>
             {
                 store.SetActive(false);
                 select.gameObject.SetActive(false);
                 go.SetActive(true);
             });
-            SceneKit.ButtonNamed(go, "CharacterScreenClose").onClick.AddListener(screen.Close);
-            SceneKit.ButtonNamed(go, "CharacterScreenBack").onClick.AddListener(screen.CloseToStore);
+            open.onClick.AddListener(SceneKit.Closer(go, (screen, "CloseToStore"), (storeCloser, "AssignClose")).AssignClose);
+            Button close = SceneKit.ButtonNamed(go, "CharacterScreenClose");
+            close.onClick.AddListener(screen.Close);
+            close.onClick.AddListener(landing.GetComponent<UdCloserAssigner>().AssignClose);
+            Button back = SceneKit.ButtonNamed(go, "CharacterScreenBack");
+            back.onClick.AddListener(screen.CloseToStore);
+            back.onClick.AddListener(storeCloser.AssignClose);
             screen.buttonPrefab = Resources.Load<GameObject>("UI/Store/CharacterButton");
             screen.vanButtonPrefab = Resources.Load<GameObject>("UI/Store/VanPartButton");
             screen.container = SceneKit.Child(go, "Carousel");
