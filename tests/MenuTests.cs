@@ -38,7 +38,8 @@ namespace Tests
             Assert.False(KoAudioManager.Instance.isSFXOn);
         }
 
-        // J41/J29: the menu's popups close last first through the HUD's back queue; a purchase result replaces the wait screen.
+        // J41/J29: the menu's popups close last first through the HUD's back queue, and each with its own close control, which
+        // takes it off the queue; a purchase result replaces the wait screen.
         [Fact]
         public void PopupsCloseLastFirstAndResultsReplaceTheWaitScreen()
         {
@@ -65,12 +66,21 @@ namespace Tests
             Assert.Contains("purchaseFailedLabel: Purchase failed", Host.HostRunner.Screen());
             Assert.Null(popups.ShowPopup("no such popup"));
 
-            // The coin-pack popup offers the pack that covers the price and closes with its close button.
+            // The coin-pack popup offers the pack that covers the price. Closed by their controls, the popups leave nothing
+            // on the queue: the back key then asks to quit.
             GameObject coinPack = popups.ShowPopup(UdPopupManager.PURCHASE_COINPACK, new EventParamsInfo(100));
             Assert.Contains("Title: PILE OF COINS", Host.HostRunner.Screen());
-            Assert.True(world.Runner.Click("CoinPackClose"));
-            Engine.Step();
+            popups.ShowPopup(UdPopupManager.REDEEM);
+            popups.ShowPopup(UdPopupManager.RATE);
+            foreach (string close in new[] { "NotNowButton", "RedeemClose", "CoinPackClose", "PurchaseFailedClose" })
+            {
+                Assert.True(world.Runner.Click(close), close);
+                Engine.Step();
+            }
             Assert.True(coinPack == null);
+            Assert.DoesNotContain("Purchase failed", Host.HostRunner.Screen());
+            world.Runner.Command("escape");
+            Assert.True(UdMainMenu.Instance.closeGame.activeSelf);
         }
 
         // J35: the settings show the PlayFab id of the logged-in player and the build, and keep restore purchases hidden.
@@ -92,7 +102,9 @@ namespace Tests
             Assert.True(((GameObject[])Host.Scenes.SceneKit.Get(UdMainMenu.Instance, "_menus"))[0].activeSelf);
         }
 
-        // J13: the shop button swaps the menu to the store, the store's back button swaps back to the landing page.
+        // J13/J41: the shop button swaps the menu to the store, the store's back button swaps back to the landing page; the
+        // back key closes the top screen opened from the menu (a screen opened from another goes back to that one), and on
+        // the bare menu, after a back button too, asks to quit.
         [Fact]
         public void ShopButtonSwapsToTheStoreAndBackToTheLandingPage()
         {
@@ -106,6 +118,40 @@ namespace Tests
             Assert.True(world.Runner.Click("StoreBack"));
             Assert.True(menus[0].activeSelf);
             Assert.False(menus[1].activeSelf);
+            world.Runner.Command("escape");
+            Assert.True(world.Runner.Click("QuitNo"));
+
+            // Each screen's opening button, then the screen's own back or close button.
+            string[][] screens =
+            {
+                new[] { "SettingsButton", "SettingsBack", "DisplayNameButton", "DisplayNameBack" },
+                new[] { "ShopButton", "StoreBack", "CharactersButton", "CharacterScreenBack" },
+                new[] { "StatsButton", "StatsClose" }, new[] { "AchievementsButton", "AchievementsClose" },
+                new[] { "LeaderboardButton", "LeaderboardBack" },
+            };
+            foreach (string[] path in screens)
+            {
+                for (int i = 0; i < path.Length; i += 2)
+                {
+                    world.Runner.Command("click " + path[i]);
+                }
+                for (int i = path.Length - 1; i > 0; i -= 2)
+                {
+                    Assert.True(Shown(path[i]), path[i]);
+                    world.Runner.Command("escape");
+                    Assert.False(Shown(path[i]), path[i]);
+                    Assert.True(i < 2 || Shown(path[i - 2]), path[i]);
+                }
+                Assert.True(menus[0].activeSelf);
+                Assert.False(UdMainMenu.Instance.closeGame.activeSelf);
+            }
+            world.Runner.Command("escape");
+            Assert.True(UdMainMenu.Instance.closeGame.activeSelf);
+        }
+
+        private static bool Shown(string button)
+        {
+            return Object.FindObjectsOfType<Button>().Any(b => b.name == button);
         }
 
         // J41: the HUD's floating text shows the value, fades out on its way and goes back to its pool for the next one.
