@@ -92,5 +92,21 @@ namespace Tests
             Assert.Equal(armed ? 1 : 0, CombatRig.Score.ZombieThisRunKilled);
             Assert.Equal(armed ? CombatRig.KillCash : 0, CombatRig.Score.RunCash - cash);
         }
+
+        // J20, J23: a pick-up the zombie van drives through stays for the player (the layer matrix: pick-ups meet only the
+        // player's body).
+        [Fact]
+        public void ZombieVanLeavesPickUpsForThePlayer()
+        {
+            CombatRig.Build(null, null, CombatRig.Lays(E_ItemType.Weapon), null, "ZombieVan");
+            SceneKit.Set(CombatRig.Game, "_zonesBeforeMurderVan", 0);
+            UdZombie van = CombatRig.Zombie(E_ZombieType.Van, 1, 40f);
+            UdWeapon weapon = CombatRig.Laid<UdWeapon, UdItemSpawner>();
+            weapon.transform.position = van.transform.position;
+            Engine.Step();
+
+            Assert.Null(Player.Weapon);
+            Assert.True(weapon.PickUpObject.activeSelf);
+        }
     }
 }

@@ -11,7 +11,7 @@ namespace UnityEngine
         {
             "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "",
             "Player", "Obstacle", "Ground", "Stumble Obstacle", "Zombie", "Human", "Bullet", "Bullet Shellproof",
-            "Weapon"
+            "Weapon", "PickUp"
         };
 
         public int value;
