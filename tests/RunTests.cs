@@ -91,6 +91,19 @@ namespace Tests
             Assert.True(UdScoreManager.Instance.TotalScore > 0);
         }
 
+        // J14, J16: the runner goes on from tile to tile over the seams of their grounds, every ground staying under it.
+        [Fact]
+        public void RunnerCrossesTheTilesSeamsOnTheGround()
+        {
+            Start();
+            for (int i = 0; i < 100; i++)
+            {
+                host.Command("wait 0.25");
+                Assert.All(Object.FindObjectsOfType<Collider>().Where(c => c.gameObject.layer == LayerMask.NameToLayer("Ground")), c => Assert.True(c.enabled));
+            }
+            Assert.IsType<UdRunState>(Level.PlayerPhysic.State);
+        }
+
         // J16: lane changes stop at the edge lane.
         [Fact]
         public void LaneChangeStopsAtTheEdgeLane()

@@ -53,6 +53,8 @@ namespace UnityEngine
     public static class Physics
     {
         private const float Touch = 1e-3f;
+        // Unity's default contact offset of a collider: two boxes that overlap by less than theirs on an axis meet there.
+        private const float ContactOffset = 0.01f;
 
         public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
 
@@ -282,6 +284,7 @@ namespace UnityEngine
         {
             axis = 0;
             depth = float.PositiveInfinity;
+            int meeting = 0;
             for (int i = 0; i < 3; i++)
             {
                 float o = Math.Min(a.max[i], b.max[i]) - Math.Max(a.min[i], b.min[i]);
@@ -289,13 +292,16 @@ namespace UnityEngine
                 {
                     return false;
                 }
+                meeting += o < 2f * ContactOffset ? 1 : 0;
                 if (o < depth)
                 {
                     depth = o;
                     axis = i;
                 }
             }
-            return true;
+            // Boxes that meet on two axes touch only along an edge or at a corner and share no face: no contact (a body
+            // settled a little into one ground box rests on it, not against the edge of the next, flush one).
+            return meeting < 2;
         }
 
         // Moves dynamic bodies apart so the boxes just touch (halfway each when both move) and removes approach speed.
