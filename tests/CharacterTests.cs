@@ -1,4 +1,5 @@
 // J34 characters and tokens, J35 language, J36 audio: through the booted game and its main menu.
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using EndlessEngine;
@@ -174,7 +175,7 @@ namespace Tests
         }
 
         // J36: the menu plays its music track on the music source; a zombie-attack audio event from the test-zombie
-        // button plays on the character after the event's delay.
+        // button plays on the character after the event's delay; a menu button plays its Tap.
         [Fact]
         public void MenuMusicPlaysAndAnAudioEventWaitsItsDelay()
         {
@@ -189,6 +190,19 @@ namespace Tests
             Assert.DoesNotContain(character.GetComponents<AudioSource>(), s => s.clip != null && s.clip.name == "sfx_zombie_attack");
             Engine.RunSeconds(0.2f);
             Assert.Contains(character.GetComponents<AudioSource>(), s => s.clip != null && s.clip.name == "sfx_zombie_attack");
+
+            // A menu button plays its Tap; the button sounds play clips of their own names.
+            var log = new List<string>();
+            Engine.Log = (type, message) => log.Add(message);
+            Assert.True(host.Click("SettingsButton"));
+            Engine.RunSeconds(0.1f);
+            Assert.Contains(Object.FindObjectsOfType<AudioSource>(), s => s.clip != null && s.clip.name == "UI_Confirm");
+            foreach (UdAudioManager.ButtonSound sound in new[] { UdAudioManager.ButtonSound.Purchase, UdAudioManager.ButtonSound.Reward, UdAudioManager.ButtonSound.ChangeCharacter })
+            {
+                KoEvents.DispatchEvent(UdAudioManager.BUTTON_AUDIO, null, sound);
+            }
+            Engine.RunSeconds(0.1f);
+            Assert.DoesNotContain(log, m => m.Contains("This shouldn't happen") || m.Contains("does not contain key"));
         }
     }
 }

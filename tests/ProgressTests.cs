@@ -179,7 +179,7 @@ namespace Tests
         }
 
         // J31: a stage reached shows as claimable on the menu's achievements panel; the claim pays the stage's reward and the
-        // tab moves on to the next stage, not yet claimable.
+        // tab moves on to the next stage, not yet claimable; the claim outlasts a quit.
         [Fact]
         public void AchievementStageIsClaimedFromTheAchievementsPanel()
         {
@@ -197,6 +197,11 @@ namespace Tests
             Assert.Contains("Title: Run 10,000 m in total", HostRunner.Screen());
             Assert.Contains("ProgressText: 1,500/10,000", HostRunner.Screen());
             Assert.False(world.Runner.Click("Claim"));
+
+            // The claim is saved at quit: after a restart the stage stays claimed.
+            world.Runner.Command("quit");
+            SavingTests.Restart();
+            Assert.True(UdPlayerData.Instance.isMissionRewardClaimed("distance_achievement", 0));
         }
 
         // J33: a reward pays its items; an owned coin doubler doubles the coins of later rewards; unknown ids pay nothing.

@@ -18,7 +18,7 @@ namespace Tests
         // A restart of the program: every object goes, the files and the cloud stay.
         internal static void Restart(string serverUrl = null)
         {
-            Engine.Reset();
+            Kill();
             KoEvents.Shutdown();
             PlayFabStandIn.Reload();
             Boot.Start(serverUrl);

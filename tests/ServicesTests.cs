@@ -103,6 +103,9 @@ namespace Tests
             Assert.Equal(stars, rated);
             Assert.Equal(contact, rate != null && rate.transform.Find("EmailUs").gameObject.activeSelf);
             Assert.Equal(reminders, UdPlayerData.Instance.remindersShown);
+            // The back key then asks to quit once the prompt has gone to the store; the contact view closes first.
+            host.Command("escape");
+            Assert.Equal(!contact, KoSingletonComponent<UdMainMenu>.Instance.closeGame.activeSelf);
         }
 
         // J38: a Facebook sign-in loads the user; the score manager then posts the higher local best, which the graph keeps.

@@ -151,10 +151,20 @@ namespace Tests
             PrideLin.KoAssetLoader.Instance.LoadAsset<GameObject>("data", "Assets/Data/Patterns/" + name + ".prefab", (p, n, b, nb) => change(p));
         }
 
+        // The process is killed: unlike a quit (Application.Quit), the game saves nothing on the way out.
+        internal static void Kill()
+        {
+            if (UdSerializationManager.Get != null)
+            {
+                UdSerializationManager.Get.saveOnDestroy = false;
+            }
+            Engine.Reset();
+        }
+
         public virtual void Dispose()
         {
             Engine.Log = DefaultLog;
-            Engine.Reset();
+            Kill();
             KoEvents.Shutdown();
             try { Directory.Delete(DataPath, true); } catch (IOException) { }
         }

@@ -37,7 +37,9 @@ namespace Host.Scenes
             SceneKit.Set(injector, "downloaderPriority", downloader.LoadPrority);
             SceneKit.Add<EsStaticData>(managers);
             SceneKit.Add<UdTimLoader>(managers);
-            SceneKit.Add<UdSerializationManager>(managers);
+            UdSerializationManager serialization = SceneKit.Add<UdSerializationManager>(managers);
+            serialization.saveOnDestroy = true;
+            serialization.saveOnFocus = true;
             SceneKit.Add<UdShopManager>(managers);
             // The Kongregate plug-in sends its events to the object named "Kongregate".
             KoKongregateMobileManager kongregate = SceneKit.Add<KoKongregateMobileManager>(SceneKit.Child(managers, "Kongregate"));

@@ -129,6 +129,7 @@ namespace Host.Scenes
             GameObject doubler = (GameObject)SceneKit.Get(endRun, "_doubleCoinButton");
             SceneKit.Add<Image>(doubler);
             SceneKit.Add<Button>(doubler).onClick.AddListener(endRun.PurchaseCoinDoubler);
+            SceneKit.TapSound(doubler);
             // The end-run and save-me panels show only when a run ends.
             foreach (string panel in new[] { "_endRunPanel", "_zombieEndRunPanel", "_saveMePanel" })
             {

@@ -21,6 +21,7 @@ namespace Host.Scenes
             // The showcase offer button opens the offer's popup; the page shows it only while an offer is active.
             GameObject showcase = ((Image)SceneKit.Get(page, "menuShowcaseButton")).gameObject;
             SceneKit.Add<Button>(showcase).onClick.AddListener(page.OnClickMenuShowcaseButton);
+            SceneKit.TapSound(showcase);
 
             UdStoreMenu storeMenu = SceneKit.Add<UdStoreMenu>(store);
             CashReadout(store, "StoreCoins");

@@ -215,6 +215,16 @@ namespace UndeadCityRun
         /// </summary>
         public void CloseQueue()
         {
+            // A panel the game destroyed itself (the rate popup's review, a coin pack bought) leaves the stack first.
+            for (int i = objectsToClose.Count - 1; i >= 0; i--)
+            {
+                if (objectsToClose[i] == null)
+                {
+                    objectsToClose.RemoveAt(i);
+                    objectsDestructive.RemoveAt(i);
+                }
+            }
+
             if (objectsToClose.Count > 0)
             {
                 GameObject obj = objectsToClose[objectsToClose.Count - 1];

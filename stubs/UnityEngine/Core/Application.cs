@@ -70,6 +70,10 @@ namespace UnityEngine
         {
             Engine.QuitRequested = true;
             Engine.Broadcast(m => m.Quit, null);
+            // Then, as in Unity, every object is destroyed (OnDisable, OnDestroy) before the process ends: the scene's,
+            // then those kept by DontDestroyOnLoad.
+            Engine.DestroyRoots(false);
+            Engine.DestroyRoots(true);
             PlayerPrefs.Save();
         }
 

@@ -133,7 +133,7 @@ namespace UnityEngine.StandIn
         }
 
         // Destroys every root object (with its children), those kept by DontDestroyOnLoad only when all is set.
-        private static void DestroyRoots(bool all)
+        internal static void DestroyRoots(bool all)
         {
             foreach (GameObject go in Objects.ToArray())
             {
