@@ -311,11 +311,13 @@ namespace Tests
 
         // J23: running on reaches the VAN_START zone; its van pick-up (built from the equipped armour, guns and wheels) turns the
         // run into the van: its gun shoots the van road's zombies (it threw on every non-zombie collider in its range),
-        // tilt steers it, and when its time ends the run goes on on the secondary path ("AfterVan").
+        // tilt steers it, a pick-up met in the van is taken once (by the van's box; the runner's sphere is off), and when its
+        // time ends the run goes on on the secondary path ("AfterVan"), the runner back on its feet.
         [Fact]
         public void VanPickupDrivesTiltsShootsAndEndsOnTheSecondaryPath()
         {
-            CombatRig.Build(null, data => { data.EquippedVanArmor = "armour_1"; data.EquippedVanGuns = "gatlinggun"; });
+            CombatRig.Build(null, data => { data.EquippedVanArmor = "armour_1"; data.EquippedVanGuns = "gatlinggun"; },
+                CombatRig.Lays(E_ItemType.PowerUp, (int)E_PowerUpType.DoubleKill));
             int fired = 0;
             KoEvents.RegisterEventListener("VAN_WEAPON_FIRES", CombatRig.Events, e => fired++);
             EsSplineMover mover = EsLevelManager.Instance.SplineMover;
@@ -328,6 +330,12 @@ namespace Tests
             EsPath path = EsLevelManager.Instance.Path;
             Engine.RunSeconds(3.5f);
             Assert.NotNull(EsLevelManager.Instance.SecondaryPath);
+            int powerUps = CombatRig.Score.PowerupsCollected;
+            // Laid a metre ahead of the van, which drives more than a pick-up's length in a frame.
+            UdPowerUp doubleKill = CombatRig.Laid<UdPowerUp, UdItemSpawner>(p => p.PowerUpType == E_PowerUpType.DoubleKill);
+            doubleKill.transform.position = CombatRig.Player.transform.position + CombatRig.Player.transform.forward;
+            Engine.RunSeconds(0.1f);
+            Assert.Equal(powerUps + 1, CombatRig.Score.PowerupsCollected);
             for (int i = 0; i < 40 && CombatRig.Score.ZombieThisRunKilled == 0; i++)
             {
                 Engine.RunSeconds(0.25f);
@@ -348,6 +356,8 @@ namespace Tests
             Assert.NotSame(path, EsLevelManager.Instance.Path);
             Assert.Null(EsLevelManager.Instance.SecondaryPath);
             Assert.False(UdMurderVan._vanObject.activeSelf);
+            Engine.RunSeconds(1f);
+            Assert.IsType<UdRunState>(EsLevelManager.Instance.PlayerPhysic.State);
         }
 
         // J20: an ammo pack reloads the gun by its pack size (and draws it), up to the gun's ammo.

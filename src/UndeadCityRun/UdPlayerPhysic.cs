@@ -249,12 +249,14 @@ namespace UndeadCityRun
         public void UseSphereCollider()
         {
             _boxCollider.enabled = false;
+            _sphereCollider.enabled = true;
             _rigidBody.useGravity = true;
         }
 
         public void UseBoxCollider()
         {
             _boxCollider.enabled = true;
+            _sphereCollider.enabled = false;
             _rigidBody.useGravity = false;
         }
 
