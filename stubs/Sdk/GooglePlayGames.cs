@@ -1,4 +1,5 @@
-// Stand-in for the Google Play Games plug-in (and the Play services Status type it names): answers as a signed-out player unless a test signs one in.
+// Stand-in for the Google Play Games plug-in (and the Play services Status type it names): answers as a signed-out player unless a test, or the setting
+// GOOGLE_PLAY_USER ("<id> <name>"), names the player on the device.
 using System;
 using System.Collections.Generic;
 using Sdk;
@@ -58,7 +59,7 @@ namespace GooglePlayGames
             }
 
             /// <summary>
-            /// Succeeds on a later frame only for the player a test signed in.
+            /// Succeeds on a later frame only for the player on the device (a test's or the setting's).
             /// </summary>
             public void Authenticate(Action<bool> callback)
             {
@@ -79,6 +80,16 @@ namespace GooglePlayGames
         private readonly LocalUser user = new LocalUser();
         // Each player's achievements as reported: id to progress (100 unlocks), by player id.
         private readonly Dictionary<string, Dictionary<string, double>> achievements = new Dictionary<string, Dictionary<string, double>>();
+
+        private PlayGamesPlatform()
+        {
+            string[] account = StandInAccount.FromSetting("GOOGLE_PLAY_USER");
+            if (account != null)
+            {
+                user.userId = account[0];
+                user.userName = account[1];
+            }
+        }
 
         public static bool DebugLogEnabled { get; set; }
 

@@ -1,4 +1,5 @@
-// Stand-in for the Kongregate mobile SDK and its web API's user_info: answers as a signed-out guest unless a test signs a user in; analytics go to
+// Stand-in for the Kongregate mobile SDK and its web API's user_info: answers as a signed-out guest unless a test signs a user in, or
+// the setting KONGREGATE_USER ("<id> <name>") names the session kept on the device; analytics go to
 // the analytics log (AnalyticsLog.cs); nothing leaves this machine.
 using System;
 using System.Collections.Generic;
@@ -32,6 +33,16 @@ public class KongregateAPI
     private static string username = string.Empty;
     private static string authToken = string.Empty;
     private static readonly Dictionary<string, List<KeyValuePair<long, string>>> Friends = new Dictionary<string, List<KeyValuePair<long, string>>>();
+
+    static KongregateAPI()
+    {
+        // The session the SDK keeps on the device: the setting's user, else a guest.
+        string[] account = StandInAccount.FromSetting("KONGREGATE_USER");
+        if (account != null)
+        {
+            StandInSignIn(long.Parse(account[0]), account[1]);
+        }
+    }
 
     private string listenerObject;
     private string listenerMethod;

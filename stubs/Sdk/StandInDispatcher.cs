@@ -1,4 +1,5 @@
-// Stand-in plumbing for the outside SDKs: delivers their callbacks on a later frame, as the real plug-ins do.
+// Stand-in plumbing for the outside SDKs: delivers their callbacks on a later frame, as the real plug-ins do, and reads the
+// account a setting names as signed in on the device.
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
@@ -60,6 +61,23 @@ namespace Sdk
                     Debug.LogException(e);
                 }
             }
+        }
+    }
+
+    internal static class StandInAccount
+    {
+        /// <summary>
+        /// The account the setting names as signed in on the device, "&lt;id&gt; &lt;name&gt;": { id, name }, or null when unset.
+        /// </summary>
+        public static string[] FromSetting(string setting)
+        {
+            string value = Environment.GetEnvironmentVariable(setting);
+            if (string.IsNullOrWhiteSpace(value))
+            {
+                return null;
+            }
+            string[] parts = value.Trim().Split(new[] { ' ' }, 2);
+            return new[] { parts[0], parts.Length > 1 ? parts[1].Trim() : string.Empty };
         }
     }
 }

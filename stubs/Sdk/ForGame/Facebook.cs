@@ -1,4 +1,5 @@
-// Stand-in for the Facebook SDK for Unity (FB, AccessToken, Utilities): answers as a signed-out user unless a test signs one in; no network.
+// Stand-in for the Facebook SDK for Unity (FB, AccessToken, Utilities): answers as a signed-out user unless a test, or the
+// setting FACEBOOK_USER ("<id> <name>"), names the user on the device; no network.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -57,6 +58,15 @@ namespace Facebook.Unity
         private static string accountId;
         private static string accountName;
         private static readonly Dictionary<string, int> scores = new Dictionary<string, int>();
+
+        static FB()
+        {
+            string[] account = StandInAccount.FromSetting("FACEBOOK_USER");
+            if (account != null)
+            {
+                StandInSignIn(account[0], account[1]);
+            }
+        }
 
         public static bool IsLoggedIn
         {
