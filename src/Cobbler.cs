@@ -51,7 +51,7 @@ public class Cobbler :  KoBaseMonoBehaviour
             {
                 // Whole GameObjects holding an ILoadable or a KoSingletonComponent<> are
                 // destroyed, so the bootstrap can build fresh ones.
-                if(components[i] is ILoadable || (components[i].GetType().IsGenericType && components[i].GetType().GetGenericTypeDefinition() == typeof(KoSingletonComponent<>)))
+                if(components[i] is ILoadable || IsSingletonType(components[i].GetType()))
                 {
     
                     GameObject rootGameObject = components[i].gameObject;
@@ -96,5 +96,18 @@ public class Cobbler :  KoBaseMonoBehaviour
 		}
 
 		SceneManager.LoadScene("Bootstrap");
+	}
+
+	private static bool IsSingletonType(System.Type type)
+	{
+		while (type != null)
+		{
+			if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(KoSingletonComponent<>))
+			{
+				return true;
+			}
+			type = type.BaseType;
+		}
+		return false;
 	}
 }

@@ -77,6 +77,8 @@ namespace Tests
             Assert.Equal("Main Menu", Engine.ActiveScene);
             Assert.True(UdSerializationManager.Get.IsFirstRun);
             Assert.Equal(0, UdPlayerData.Instance.NumItem(UdPlayerData.COINS));
+            // The splash still shown when the restart began went with the old game: none stays over the menu.
+            Assert.Empty(UnityEngine.Object.FindObjectsOfType<UdSplashImage>());
         }
 
         [Fact]
