@@ -57,6 +57,10 @@ namespace EndlessEngine
         [SerializeField]
         private float _transitionDuration = .5f;
 
+        private Coroutine _transition;
+        private float _targetVerticalSpeed;
+        private float _targetHorizontalSpeed;
+
         public bool TransitionDone
         {
             get { return _transitionDone; }
@@ -139,7 +143,7 @@ namespace EndlessEngine
         protected virtual void DoTransition(EsCamera pPreviousCamera, bool instantTransition = false)
         {
             if (pPreviousCamera != null)
-                StartCoroutine(DoTransition(pPreviousCamera, _transitionDuration, instantTransition));
+                _transition = StartCoroutine(DoTransition(pPreviousCamera, _transitionDuration, instantTransition));
             else
                 OnEndTransition();
         }
@@ -152,6 +156,8 @@ namespace EndlessEngine
             // motion does not jump on the switch.
             var toSpeedY = _verticalSpeed;
             var toSpeedZ = _horizontalSpeed;
+            _targetVerticalSpeed = toSpeedY;
+            _targetHorizontalSpeed = toSpeedZ;
             var toAimPosition = _aimLocalPosition;
             _verticalSpeed = pFrom._verticalSpeed;
             _horizontalSpeed = pFrom._horizontalSpeed;
@@ -159,7 +165,7 @@ namespace EndlessEngine
             var fromAimPosition = _aim.localPosition;
             var fromCameraPosition = pFrom._cameraOffset;
             var fromCameraRotation = _cameraPivot.localRotation;
-            var camera = pFrom._cameraPivot;
+            var camera = _cameraPivot;
             var toCameraRotation = Quaternion.Euler(_localRotation);
             var fromFov = _camera.fieldOfView;
             var time = pDuration;
@@ -253,6 +259,18 @@ namespace EndlessEngine
         public virtual void Disable()
         {
             EsCameraManager.Instance.DisableTarget(_cameraTarget);
+
+            if (_transition != null)
+            {
+                StopCoroutine(_transition);
+                _transition = null;
+                if (!_transitionDone)
+                {
+                    _verticalSpeed = _targetVerticalSpeed;
+                    _horizontalSpeed = _targetHorizontalSpeed;
+                    OnEndTransition();
+                }
+            }
 
             enabled = false;
         }
