@@ -34,6 +34,8 @@ namespace EndlessEngine
 
 		private KoCoroutine _increaseCoroutine;
 
+		private bool _initialized;
+
 		private float _value;
 
 		public System.Action<float> UpdateValue { get; set; }
@@ -60,9 +62,15 @@ namespace EndlessEngine
 
 		private void Start ()
 		{
-			Enabled = true;
-			Dispatch = true;
-			_increaseCoroutine = new KoCoroutine( this );
+			if( !_initialized )
+			{
+				Enabled = true;
+				Dispatch = true;
+			}
+			if( _increaseCoroutine == null )
+			{
+				_increaseCoroutine = new KoCoroutine( this );
+			}
 		}
 
 		public void Stop()
@@ -99,6 +107,7 @@ namespace EndlessEngine
 			_duration = pSettings.Duration;
 
 			_increaseCurve = pSettings.IncreaseCurve;
+			_initialized = true;
 
 			if( _increaseCoroutine != null )
 			{
