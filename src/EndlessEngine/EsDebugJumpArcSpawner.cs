@@ -33,9 +33,8 @@ namespace EndlessEngine {
       float    v0   = vector.magnitude;
       float    g    = _gravity - Physics.gravity.y;
       Vector2  dir  = vector.normalized;
-      // This is the sine of the launch angle, not the angle itself, and it is passed as fi to Sin
-      // and GetPosition.
-      float    fi   = Vector2.Dot(Vector2.up, dir);
+      // The dot product is the sine of the launch angle; its arc sine gives the angle in radians.
+      float    fi   = Mathf.Asin(Vector2.Dot(Vector2.up, dir));
       
       // Range formula v0² sin(2θ)/g; e.g. v0 = 10, sin(2θ) = 1, g = 10 gives a range of 10.
       float maxX = Mathf.Pow(v0, 2) * Mathf.Sin(2 * fi) / (g);

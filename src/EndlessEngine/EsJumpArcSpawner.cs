@@ -22,8 +22,8 @@ namespace EndlessEngine
             Vector2 velocity = new Vector2(jumpForce, diveForce);
             float speed = velocity.magnitude;
             Vector2 velDir = velocity.normalized;
-            // The dot product is a cosine, but it is used below as the launch angle in radians.
-            float angle = Vector2.Dot(Vector2.up, velDir);
+            // The dot product is the sine of the launch angle; its arc sine gives the angle in radians.
+            float angle = Mathf.Asin(Vector2.Dot(Vector2.up, velDir));
 
             Vector3 position = transform.position + transform.InverseTransformVector(_offset);
             Vector3 forward = transform.forward;
