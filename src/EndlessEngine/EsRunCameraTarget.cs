@@ -54,7 +54,7 @@ namespace EndlessEngine
 
             base.Move(newPosition, newRotation, pFreeLaneOffset);
 
-            transform.SetPositionY(_target.position.y);
+            transform.SetPositionY(lastPlayerPosY);
 
             // Checks the local height plus the world parent's height against _groundMax, so
             // falling off the track cannot pull the target below that floor.
