@@ -121,6 +121,7 @@ namespace EndlessEngine
 			// setter.
 			_speed = 0;
 			_movingDirection = E_Direction.None;
+			_isBouncing = false;
             this.enabled = false;
         }
 
@@ -601,6 +602,7 @@ namespace EndlessEngine
 
             _currentSpline = KoSingletonComponent<EsLevelManager>.Instance.GetSpline(_currentSplineIndex);
 			_movingDirection = E_Direction.None;
+			_isBouncing = false;
 
 
 			foreach (EsSplineMoverFollower iCurrentFollower in _followers)
@@ -634,11 +636,13 @@ namespace EndlessEngine
             if (_movingDirection == E_Direction.Left)
             {
                 _currentSpline = _currentSpline.LeftSpline;
+                _isBouncing = true;
                 ChangeLane(E_Direction.Right);
             }
             else if (_movingDirection == E_Direction.Right)
             {
                 _currentSpline = _currentSpline.RightSpline;
+                _isBouncing = true;
                 ChangeLane(E_Direction.Left);
             }
         }
