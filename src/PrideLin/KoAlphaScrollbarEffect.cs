@@ -38,7 +38,7 @@ namespace PrideLin
 		
 		private IEnumerator Show(CanvasGroup pCanvasGroup)
 		{
-			float time = AlphaMax - ((pCanvasGroup.alpha / (AlphaMax - AlphaMin)) -  AlphaMin) * Delay;
+			float time = (1f - (pCanvasGroup.alpha - AlphaMin) / (AlphaMax - AlphaMin)) * Delay;
 			while(time > 0)
 			{
 				pCanvasGroup.alpha = Mathf.Lerp(AlphaMin, AlphaMax, 1 - time / Delay);
@@ -51,7 +51,7 @@ namespace PrideLin
 		
 		private IEnumerator Hide(CanvasGroup pCanvasGroup)
 		{
-			float time = (pCanvasGroup.alpha / (AlphaMax - AlphaMin) -  AlphaMin) * Delay;
+			float time = (pCanvasGroup.alpha - AlphaMin) / (AlphaMax - AlphaMin) * Delay;
 			while(time > 0)
 			{
 				pCanvasGroup.alpha = Mathf.Lerp(AlphaMin, AlphaMax, time / Delay);
