@@ -1097,8 +1097,13 @@ namespace PrideLin
 			}
 		}
 		public void ResumeAllLoopingSFX() {
-			for(int i = 0; i < loopsPlaying.Count; i++) {
-				loopsPlaying[i].Play();
+			for(int i = loopsPlaying.Count - 1; i >= 0; i--) {
+				if(loopsPlaying[i] == null) {
+					loopsPlaying.RemoveAt(i);
+				}
+				else {
+					loopsPlaying[i].Play();
+				}
 			}
 		}
 
@@ -1110,14 +1115,14 @@ namespace PrideLin
 			for(int i = 0; i < loopingSources.Count; i++) {
 				if(loopingSources[i].clip != null && loopingSources[i].clip.name == audioID) {
 					loopingSources[i].Stop();
-					loopingSources[i].clip = null;
 					loopsPlaying.Remove(loopingSources[i]);
-				}
-				if(refCount[audioID] == 1) {
-					ClearLoopingAudioSource(audioID, loopingSources[i]);
-				}
-				else {
-					DecreaseRefCount(audioID);
+					if(refCount[audioID] == 1) {
+						ClearLoopingAudioSource(audioID, loopingSources[i]);
+					}
+					else {
+						DecreaseRefCount(audioID);
+					}
+					loopingSources[i].clip = null;
 				}
 
 			}
