@@ -171,6 +171,13 @@ namespace PrideLin
 				StopCoroutine("UpdateEffectsCoroutine");
 				StartCoroutine(UpdatePosition());
 			}
+			else
+			{
+				_currentIndex = Mathf.Clamp(_currentIndex, 0, _childCount - 1);
+				StopCoroutine("UpdateEffectsCoroutine");
+				UpdateEffects();
+				SelectItem();
+			}
 			_scrollRect.inertia = true;
 		}
 
