@@ -18,6 +18,10 @@ namespace PrideLin
 
 		public void Show(Vector2 pFrom, Vector2 pTo, string pText)
 		{
+			if(_label == null)
+			{
+				_label = GetComponent<Text>();
+			}
 			_label.text = pText;
 			Show(pFrom, pTo);
 		}
