@@ -118,8 +118,9 @@ namespace PrideLin
 			bool isParentSet = pParent != null;
 			List<GameObject> goList = new List<GameObject>();
 			int length = 0;
-			foreach(Transform child in transform)
+			for(int i = transform.childCount - 1; i >= 0; --i)
 			{
+				Transform child = transform.GetChild(i);
 				GameObject currObj = child.gameObject;
 				if(!currObj.activeInHierarchy)
 				{
@@ -167,8 +168,9 @@ namespace PrideLin
 			bool isParentSet = pParent != null;
 			List<T> goList = new List<T>();
 			int length = 0;
-			foreach(Transform child in transform)
+			for(int i = transform.childCount - 1; i >= 0; --i)
 			{
+				Transform child = transform.GetChild(i);
 				GameObject currObj = child.gameObject;
 				if(!currObj.activeInHierarchy)
 				{
