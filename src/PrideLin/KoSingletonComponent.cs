@@ -22,7 +22,10 @@ namespace PrideLin
 
 		protected virtual void OnDestroy()
 		{
-			_instance = null;
+			if(ReferenceEquals(_instance, this))
+			{
+				_instance = null;
+			}
 
 			// Drops this script's event handlers so dispatch never reaches a destroyed object.
 			if(this is KoEventListener)
