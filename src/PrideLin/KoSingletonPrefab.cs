@@ -24,7 +24,8 @@ namespace PrideLin
 
 		protected virtual void OnDestroy()
 		{
-			_instance = null;
+			if (_instance == this)
+				_instance = null;
 		}
 		
 		/// <summary>
