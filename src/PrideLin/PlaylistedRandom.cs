@@ -85,7 +85,7 @@ namespace PrideLin
         {
             if (_playList.Count == 0)
             {
-                return Reset(pSubList);
+                return _fullList.Count == 0 ? default(T) : Reset(pSubList);
             }
 
             int lIndex = Random.Range(0, pSubList.Count);
