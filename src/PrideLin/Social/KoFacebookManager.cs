@@ -127,6 +127,7 @@ namespace PrideLin.Social {
 
         bool gotFriends = false;
         bool gotInstalledFriends = false;
+        bool meLoadFailed = false;
 
         /// <summary>
         /// Persists across sessions so a later launch can sign in again without a prompt; a value
@@ -165,10 +166,12 @@ namespace PrideLin.Social {
 
             if (WasLoggedInBefore && Application.internetReachability != NetworkReachability.NotReachable) {
                 if (!IsLoggedIn()) {
+                    meLoadFailed = false;
                     Login();
                     // Login sets _user only through MeLoadedCallback; a failed sign-in clears
-                    // WasLoggedInBefore, which is what ends this wait instead of spinning forever.
-                    while (_user == null && WasLoggedInBefore) {
+                    // WasLoggedInBefore, and a failed user-details request sets meLoadFailed,
+                    // either of which ends this wait instead of spinning forever.
+                    while (_user == null && WasLoggedInBefore && !meLoadFailed) {
                         yield return new WaitForEndOfFrame();
                     }
                 } else {
@@ -280,6 +283,12 @@ namespace PrideLin.Social {
         /// SendScore is lost until LoadScore returns.
         /// </summary>
         void MeLoadedCallback(IGraphResult response) {
+            if (response.Error != null) {
+                Debug.LogError("Error while loading user: " + response.Error);
+                meLoadFailed = true;
+                return;
+            }
+
             _user = JsonMapper.ToObject<FBFriend>(response.RawResult);
 
 
@@ -531,7 +540,7 @@ namespace PrideLin.Social {
 
             } else {
                 // No permissions, so try to get them
-                FB.LogInWithPublishPermissions(permissions.GeneratePublishPermissionsList(),
+                FB.LogInWithPublishPermissions(permissions != null ? permissions.GeneratePublishPermissionsList() : new List<string>(),
                     ILoginResult => {
                         if (FB.IsLoggedIn) {
 
