@@ -69,8 +69,11 @@ namespace Quavarel
         if (readSize == 0)
           break;
 
-        // A 2048-byte chunk can never decode to more than 2048 chars, so charArray is always large
-        // enough.
+        // Bytes left over from the previous chunk can make this chunk decode to more than 2048
+        // chars, so charArray is grown when needed.
+        int charCount = decoder.GetCharCount(data, 0, readSize);
+        if (charArray.Length < charCount)
+          charArray = new char[charCount];
         int charLen = decoder.GetChars(data, 0, readSize, charArray, 0);
         sb.Append(charArray, 0, charLen);
       }
