@@ -163,15 +163,16 @@ namespace Quavarel.Managers {
 		/// <param name="assetID">The reference key needed to get the data for the requested asset bundle.</param>
 		/// <param name="callback">Callback to be called once the operation has completed.</param>
 		public IEnumerator GetAndUnloadBundleSubAsset<T>(string assetID, Action<T> callback) where T : UnityEngine.Object {
-			// No lock is taken, so the release below unloads the bundle unless another caller
-			// holds a lock on it. Loaded objects survive because unloadSubAssets defaults to
-			// false.
+			// A lock is held while the sub-asset loads, and the release below unloads the bundle
+			// unless another caller still holds a lock on it. Loaded objects survive because
+			// unloadSubAssets defaults to false.
 			T result = null;
+			object requestLock = new object();
  
 			yield return StartCoroutine(
-				GetBundleSubAsset<T>(assetID, null, (obj) => result = obj)
+				GetBundleSubAsset<T>(assetID, requestLock, (obj) => result = obj)
 			);
-			ReleaseAssetBundle(assetID, null);
+			ReleaseAssetBundle(assetID, requestLock);
 
 
 			if (callback != null)
