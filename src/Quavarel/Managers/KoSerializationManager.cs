@@ -92,6 +92,11 @@ namespace Quavarel.Managers
 		/// </summary>
 		/// <value>The save groups.</value>
 		protected Dictionary<string, KoSaveGroup> lastSavedGroups = new Dictionary<string, KoSaveGroup>();
+
+		/// <summary>
+		/// Set by LoadFromCloudSource when a cloud save group failed to decrypt, unzip or parse.
+		/// </summary>
+		protected bool cloudGroupFailed;
         #endregion
 
         protected KoSerializationManager()
@@ -477,8 +482,9 @@ namespace Quavarel.Managers
 				KoLogger.Log (LOG_CATEGORY, string.Format ("{0} Save: Last saved cloud time {1}", "[KoSerializatinManager]".purple(), cloudSavedTime));
 				KoLogger.Log (LOG_CATEGORY, string.Format ("{0} Save: Last saved local time {1}", "[KoSerializatinManager]".purple(), localSavedTime));
 
-				// Ticks are compared, and a tie goes to the cloud copy.
-				database = cloudSavedTime.Ticks >= localSavedTime.Ticks ? cloudDB : localDB;
+				// Ticks are compared, and a tie goes to the cloud copy. A cloud copy missing a group
+				// that failed to load never wins over the local one.
+				database = !cloudGroupFailed && cloudSavedTime.Ticks >= localSavedTime.Ticks ? cloudDB : localDB;
 				loadContext = new KoLoadingContext (database);
 
 				IsFirstRun = false;
@@ -534,7 +540,7 @@ namespace Quavarel.Managers
 
 					if (loadContext.loadResult == LoadResult.ErrorOccuredUseBackup)
 					{
-						if (redundantDepth < MaximumRedundantDepth) {
+						if (redundantDepth >= 0 && redundantDepth < MaximumRedundantDepth) {
 							KoLogger.LogError(LOG_CATEGORY, string.Format ("[KoSerializationManager] Load: Failed to load, attempting to use backup. Depth {0}", redundantDepth));
 							return Load (redundantDepth + 1);
 						} else {
@@ -763,6 +769,7 @@ namespace Quavarel.Managers
 		{
 			// The final output object
 			Dictionary<string, string> result = new Dictionary<string, string>();
+			cloudGroupFailed = false;
 
 			// Any depth other than 0 returns an empty dictionary, which Load treats as having no
 			// cloud save.
@@ -798,7 +805,9 @@ namespace Quavarel.Managers
 							catch
 							{
 								// A group that fails to decrypt, unzip or parse is skipped, and
-								// the remaining groups are still merged into the result.
+								// the remaining groups are still merged into the result; Load
+								// then prefers a local save over this incomplete copy.
+								cloudGroupFailed = true;
 								KoLogger.LogError (LOG_CATEGORY, string.Format("[KoSerializationManager] Load: Unable to deserialize group \"{0}\"", key));
 							}
 						}
