@@ -649,11 +649,14 @@ namespace Quavarel.Net
 				{
 					KoLogger.LogError(LOG_CATEGORY, "[S3DataDownloader] CatalogueDownloadComplete: unable to deserialize catalogue");
 					KoLogger.Log(LOG_CATEGORY, "Content: " + catalogueWWW.text);
-					// An empty catalogue is installed on a parse failure, so staticDataCatalogue
-					// is no longer null. Later callbacks then only compare download times, and a
-					// valid catalogue that arrives after a faster failure is discarded.
-					staticDataCatalogue = new S3Catalogue();
-					isConnectionAvailable = false;
+					// An empty catalogue is installed on a parse failure when no valid one has
+					// arrived yet, so staticDataCatalogue is no longer null. Later callbacks then
+					// only compare download times, and a valid catalogue that arrives after a
+					// faster failure is discarded.
+					if (!isConnectionAvailable)
+					{
+						staticDataCatalogue = new S3Catalogue();
+					}
 				}
 			}
 		}
@@ -745,9 +748,8 @@ namespace Quavarel.Net
 			
 			if (texture2D != null)
 			{
-				// The pivot is given in pixels (half the width and height), not in the normalised
-				// 0–1 units Sprite.Create expects.
-				sprite = Sprite.Create(texture2D, new Rect(0, 0, texture2D.width, texture2D.height), new Vector2(texture2D.width / 2, texture2D.height / 2));
+				// The pivot is the centre, given in the normalised 0–1 units Sprite.Create expects.
+				sprite = Sprite.Create(texture2D, new Rect(0, 0, texture2D.width, texture2D.height), new Vector2(0.5f, 0.5f));
 			}
 			
 			return sprite;
