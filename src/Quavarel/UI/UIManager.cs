@@ -106,8 +106,9 @@ namespace Quavarel.UI {
 
                 // Screen corners (0,0) and (width,height) mapped to world space give the visible
                 // rectangle's origin and size.
-                Vector3 inPos = canvas.worldCamera.ScreenToWorldPoint(Vector3.zero);
-                Vector3 inDim = canvas.worldCamera.ScreenToWorldPoint(new Vector3(Screen.width, Screen.height));
+                Camera cam = canvas.worldCamera;
+                Vector3 inPos = cam != null ? cam.ScreenToWorldPoint(Vector3.zero) : Vector3.zero;
+                Vector3 inDim = cam != null ? cam.ScreenToWorldPoint(new Vector3(Screen.width, Screen.height)) : new Vector3(Screen.width, Screen.height);
 
                 Rect rt = new Rect(inPos, new Vector2(inDim.x - inPos.x, inDim.y - inPos.y));
                 RectTransform rectTransform = element.GetComponent<RectTransform>();
@@ -145,7 +146,7 @@ namespace Quavarel.UI {
             bool result = false;
 
             if (handle != null) {
-                List<UIHandle> list = GetSearchList(handle.entity.Prototype.EntityType);
+                List<UIHandle> list = GetSearchList(handle.prototype.EntityType);
 
                 if (list != null) {
                     for (int i = 0; i < list.Count; ++i) {
@@ -156,7 +157,7 @@ namespace Quavarel.UI {
                     }
                 }
                 else {
-                    Debug.LogErrorFormat("[UIManager] IsHandleSpawned: Unknown UI entity type \"{0}\"", handle.entity.Prototype.EntityType.ToString());
+                    Debug.LogErrorFormat("[UIManager] IsHandleSpawned: Unknown UI entity type \"{0}\"", handle.prototype.EntityType.ToString());
                 }
             }
             else {
@@ -394,7 +395,14 @@ namespace Quavarel.UI {
             bool result = false;
 
             if (handle != null) {
-                List<UIHandle> list = GetSearchList(handle.entity.Prototype.EntityType);
+                for (int i = 0; i < spawnRequests.Count; ++i) {
+                    if (spawnRequests[i].handle == handle) {
+                        spawnRequests.RemoveAt(i);
+                        return true;
+                    }
+                }
+
+                List<UIHandle> list = GetSearchList(handle.prototype.EntityType);
 
                 if (list != null) {
                     for (int i = 0; i < list.Count; ++i) {
@@ -637,7 +645,7 @@ namespace Quavarel.UI {
 
         /// <summary>
         /// Lerps the blocker colour over duration seconds using fixed timesteps; a duration of zero
-        /// or less jumps straight to the end state without changing colour.
+        /// or less jumps straight to the end state and destination colour.
         /// </summary>
         protected IEnumerator FadeBlocker(Color destinationValue, float duration, PopupBlockerState newState) {
             popupBlockerImage.gameObject.SetActive(true);
@@ -656,6 +664,8 @@ namespace Quavarel.UI {
 
                 yield return new WaitForFixedUpdate();
             }
+
+            popupBlockerImage.color = destinationValue;
 
             popupBlockerState = newState;
 
