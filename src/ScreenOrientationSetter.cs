@@ -37,9 +37,9 @@ public class ScreenOrientationSetter : MonoBehaviour
     {
         Screen.autorotateToPortrait = _portrait;
         Screen.autorotateToPortraitUpsideDown = _portraitUpsideDown;
-        // Orientation is always set to Portrait, whatever the flags say; the autorotate flags set
-        // around it decide later rotation.
-        Screen.orientation = ScreenOrientation.Portrait;
+        // Orientation is set to AutoRotation, so the autorotate flags set
+        // around it decide rotation.
+        Screen.orientation = ScreenOrientation.AutoRotation;
         Screen.autorotateToLandscapeRight = _landscapeRight;
         Screen.autorotateToLandscapeLeft = _landscapeLeft;
     }

@@ -21,7 +21,7 @@ namespace PrideLin
 			// disabled, so the device can flip between portrait orientations only.
 			Screen.autorotateToPortrait = true;
 			Screen.autorotateToPortraitUpsideDown = true;
-			Screen.orientation = ScreenOrientation.Portrait;
+			Screen.orientation = ScreenOrientation.AutoRotation;
 			Screen.autorotateToLandscapeRight = false;
 			Screen.autorotateToLandscapeLeft = false;
 

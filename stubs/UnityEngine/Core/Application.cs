@@ -26,7 +26,8 @@ namespace UnityEngine
 
     public enum ScreenOrientation
     {
-        Portrait = 1
+        Portrait = 1,
+        AutoRotation = 5
     }
 
     public static class SleepTimeout
