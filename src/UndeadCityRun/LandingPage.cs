@@ -157,8 +157,11 @@ namespace UndeadCityRun
 			}
 
 			// This indexes characterSettings, which InitCoroutine fills only after loading ends,
-			// so an empty list here throws.
-			_characterImage.sprite = KoAssetLoader.LoadSpriteFromAtlas(ATLAS_PATH, FACE_PREFIX + characterSettings[KoSingletonPrefab<UdPlayerData>.Instance.LastPlayedCharacter].Name.ToLower());
+			// so the face is set here only once the list is filled.
+			if(characterSettings.Count > 0)
+			{
+				_characterImage.sprite = KoAssetLoader.LoadSpriteFromAtlas(ATLAS_PATH, FACE_PREFIX + characterSettings[KoSingletonPrefab<UdPlayerData>.Instance.LastPlayedCharacter].Name.ToLower());
+			}
 		}
 
 		protected void OnDestroy()
@@ -240,6 +243,8 @@ namespace UndeadCityRun
 
 				characterSettings.Sort(new UdCharacterSettingsComparer());
 			}
+
+			_characterImage.sprite = KoAssetLoader.LoadSpriteFromAtlas(ATLAS_PATH, FACE_PREFIX + characterSettings[KoSingletonPrefab<UdPlayerData>.Instance.LastPlayedCharacter].Name.ToLower());
 		}
 
 		IEnumerator InitCamera()
