@@ -87,9 +87,9 @@ namespace UndeadCityRun
             HumansKilled.text = "0";
             CurrentScore.text = "0";
 
-            // Started through StartCoroutine rather than the KoCoroutine, so the Stop in OnDisable
-            // does not stop this coroutine.
-            StartCoroutine(DisplayResults());
+            // Started through the KoCoroutine, so a running tally is stopped before a new one
+            // starts, and the Stop in OnDisable stops it.
+            _displayCortoutine.Start(DisplayResults());
 
             if (isCashDoubled)
             {
@@ -202,9 +202,9 @@ namespace UndeadCityRun
             }
 
 
-            // Also runs when there are bonus coins, so the coin total still reaches run cash plus
-            // bonus with zero humans.
-            if (humanFinal != startVal || coinsMid != coinsFinal)
+            // Also runs when there are bonus coins or a score remainder, so the totals still reach
+            // their final values with zero humans.
+            if (humanFinal != startVal || coinsMid != coinsFinal || scoreMid != scoreFinal)
             {
                 yield return new WaitForSeconds(_pauseDelay);
                 KoEvents.DispatchEvent("NUMBER_SPIN", 3);
