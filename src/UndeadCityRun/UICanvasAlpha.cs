@@ -28,6 +28,10 @@ namespace UndeadCityRun
             }
         }
 
+        void OnDestroy(){
+            KoEvents.RemoveListener(this);
+        }
+
         /// <summary>
         /// The alpha is only refreshed when REFRESH_UI fires, not when interactable changes by
         /// itself.
