@@ -37,9 +37,11 @@ namespace UndeadCityRun
 
 		protected virtual void OnDestroy()
 		{
-			// Clears the static reference even when a duplicate is destroyed, which can leave
-			// Instance null while the first instance is still alive.
-			_instance = null;
+			// Clears the static reference only when it points to this instance.
+			if (_instance == this)
+			{
+				_instance = null;
+			}
 		}
 
 		protected virtual void Awake()
