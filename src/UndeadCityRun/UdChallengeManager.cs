@@ -47,12 +47,15 @@ namespace UndeadCityRun {
         }
 
         /// <summary>
-        /// Clears the static reference even when a non-registered duplicate is destroyed, which
-        /// leaves Instance null until another Awake runs.
+        /// Clears the static reference only when the registered instance is destroyed, so a
+        /// destroyed duplicate leaves Instance in place.
         /// </summary>
         protected virtual void OnDestroy()
         {
-            _instance = null;
+            if (_instance == this)
+            {
+                _instance = null;
+            }
         }
 
         protected virtual void Awake()
@@ -209,10 +212,9 @@ namespace UndeadCityRun {
                             {
                                 UdPlayerData.UdActiveMission mission_i = new UdPlayerData.UdActiveMission();
                                 mission_i.missionId = EsStaticData.Instance.MissionDB.Mission(missionToUse).missionId;
-                                // Caps the stage at the number of stages, which is one past the
-                                // last valid index, so a fully finished mission yields an index
-                                // that stages[] cannot serve.
-                                mission_i.stage = Mathf.Min(UdPlayerData.Instance.nextStage(mission_i.missionId, false), EsStaticData.Instance.MissionDB.Mission(missionToUse).stages.Count());
+                                // Caps the stage at the last valid index, so a fully finished
+                                // mission still yields an index that stages[] can serve.
+                                mission_i.stage = Mathf.Min(UdPlayerData.Instance.nextStage(mission_i.missionId, false), EsStaticData.Instance.MissionDB.Mission(missionToUse).stages.Count() - 1);
                                 mission_i.progress = 0f;
 
                                 UdPlayerData.Instance.ActiveMissions[i] = mission_i;
@@ -537,10 +539,18 @@ namespace UndeadCityRun {
         public List<int> RefillMissions()
         {
             List<int> changedSet = new List<int>();
+            List<int> emptySlots = new List<int>();
+            for (int i = 0; i < activeMissions.Count; i++)
+            {
+                if (UdPlayerData.Instance.ActiveMissions[i] == null)
+                {
+                    emptySlots.Add(i);
+                }
+            }
             PickRandomMissions();
             for (int i = 0; i < activeMissions.Count; i++)
             {
-                if (activeMissions[i] == null)
+                if (activeMissions[i] == null && emptySlots.Contains(i))
                 {
                     UdMissionProgress progress = new UdMissionProgress();
                     // Assumes every empty tracking slot now has a player mission; a slot still
