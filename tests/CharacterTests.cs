@@ -75,6 +75,19 @@ namespace Tests
             Assert.Equal("Revolver", Object.FindObjectsOfType<Image>().Single(i => i.name == "Icon" && i.transform.parent.name == "Gun").sprite.name);
         }
 
+        // J34: two carousel steps in one frame (the first art still loading) leave only the last character's art.
+        [Fact]
+        public void TwoQuickStepsLeaveOnlyTheLastCharactersArt()
+        {
+            Boot();
+            Assert.True(host.Click("NextButton"));
+            Assert.True(host.Click("NextButton"));
+            host.Command("wait 2");
+            Assert.Equal("Hipster", UdGameManager.Instance.currentCharacterSettings.Name);
+            Transform art = UdGameManager.Instance.Character.CharacterGO.transform;
+            Assert.Equal(1, art.parent.childCount);
+        }
+
         // J34: a token character is bought with its tokens (not coins); its tokens stop dropping once the count is full.
         [Fact]
         public void TokenCharacterIsBoughtWithItsTokensAndFullTokensStopDropping()

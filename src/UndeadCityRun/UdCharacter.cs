@@ -51,6 +51,10 @@ namespace UndeadCityRun
         private void OnCharacterLoaded(GameObject pCharacterGO, bool pIsNewAsset, AssetBundle pBundle, bool pIsNewBundle)
         {
             KoAssetBundleLoader.LoadShaders(pCharacterGO);
+            if (_characterArtGo != null)
+            {
+                Destroy(_characterArtGo);
+            }
             _characterArtGo = Instantiate(pCharacterGO);
             OnCharacterLoaded(_characterArtGo);
         }
@@ -98,8 +102,8 @@ namespace UndeadCityRun
         }
 
 		/// <summary>
-		/// Each call starts a new load. The previous art is destroyed only once the new load
-		/// begins.
+		/// Each call starts a new load. The previous art is destroyed when the new load begins
+		/// and when new art is instantiated.
 		/// </summary>
 		public void SpawnCharacterArt(int layer)
         {
