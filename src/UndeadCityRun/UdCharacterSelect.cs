@@ -335,13 +335,13 @@ namespace UndeadCityRun
         public void SelectCharacter(int index)
         {
             // A layer index from NameToLayer is passed on as an int; the LayerMask overload below
-            // passes the mask bits instead.
+            // converts its single set bit to a layer index.
             SelectCharacter(index, LayerMask.NameToLayer("Player"));
         }
 
         public void SelectCharacter(int index, LayerMask overrideLayerMask)
         {
-            SelectCharacter(index, overrideLayerMask.value);
+            SelectCharacter(index, Mathf.RoundToInt(Mathf.Log((uint)overrideLayerMask.value, 2)));
         }
 
         public void SelectCharacter(int index, int overrideLayer)
