@@ -731,7 +731,7 @@ namespace UndeadCityRun
             RespawnCharacter(newCharacterName, 0);
         }
         public void RespawnCharacter(string newCharacterName, LayerMask overrideLayer){
-            RespawnCharacter(newCharacterName, overrideLayer.value);
+            RespawnCharacter(newCharacterName, Mathf.RoundToInt(Mathf.Log((uint)overrideLayer.value, 2)));
         }
         public void RespawnCharacter(string newCharacterName, int overrideLayer){
             // Stays true until SetToMenu or CharacterRespawned clears it. Until then, both loaded
@@ -1110,9 +1110,9 @@ namespace UndeadCityRun
 				{
 					if(weapon == null || !weapon.gameObject.activeInHierarchy)
 					{
-						// Unarmed: the zombie misses a player who is airborne for a duck zombie,
-						// or ducking for a jump zombie. Otherwise it attacks.
-						if ((pNeedToDuck && !currentState.IsGrounded) || (pNeedToJump && currentState.IsDucking))
+						// Unarmed: the zombie misses a player who is ducking for a duck zombie,
+						// or airborne for a jump zombie. Otherwise it attacks.
+						if ((pNeedToDuck && currentState.IsDucking) || (pNeedToJump && !currentState.IsGrounded))
 						{
 							pZombie.DeActivate();
 						}
