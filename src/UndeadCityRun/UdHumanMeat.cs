@@ -221,7 +221,7 @@ namespace UndeadCityRun
 			
 			var remainingOffset = LANE_DISTANCE - _previousOffset;
 			// Works out the starting time from how far a lane change already in progress had got.
-			_changeLaneTime = _changeLaneDuration - ((LANE_DISTANCE - remainingOffset) / _changeLaneDuration);
+			_changeLaneTime = _changeLaneDuration - ((LANE_DISTANCE - remainingOffset) / LANE_DISTANCE * _changeLaneDuration);
 			_isChangingLane = true;
 		}
 
