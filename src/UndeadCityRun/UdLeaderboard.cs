@@ -54,6 +54,8 @@ namespace UndeadCityRun
 
         bool isFriendBoard;
 
+        int fillRequestId;
+
         void Awake()
         {
             // Registered in Awake and removed in OnDestroy, so login changes reach the board while
@@ -82,6 +84,7 @@ namespace UndeadCityRun
         /// </summary>
         IEnumerator FillLeaderboard()
         {
+            int requestId = ++fillRequestId;
 
             while (layoutGroup.transform.childCount > 0)
             {
@@ -120,6 +123,11 @@ namespace UndeadCityRun
             while (isLoaded == false)
             {
                 yield return new WaitForEndOfFrame();
+            }
+
+            if (requestId != fillRequestId)
+            {
+                yield break;
             }
 
             PlayerLeaderboardEntry[] entries = null;
@@ -218,7 +226,7 @@ namespace UndeadCityRun
                 KongButton.gameObject.SetActive(false);
 
                 // Run on the Facebook manager so the fetch keeps going if this object is disabled.
-                // Each call starts a new fetch, and fetches running at once can both add rows.
+                // Each call starts a new fetch; only the most recent one adds rows.
                 KoFacebookManager.Get.StartCoroutine(FillLeaderboard());
             }
             else
