@@ -208,7 +208,7 @@ namespace UndeadCityRun
             float percentage = duration / animationTime;
 
             UdPulseUI imagePulser = tokenObject.GetComponent<UdPulseUI>();
-            // The text is set once to the start value, rounded down; the loop does not change it.
+            // The text is set first to the start value, rounded down; the loop moves it towards the target.
             rewardText.UpdateText( Mathf.FloorToInt(start).ToString(), false);
 
             if (imagePulser != null && tokenObject.activeInHierarchy && animateProgressBar)
@@ -224,6 +224,7 @@ namespace UndeadCityRun
                 if (rewardText.gameObject.activeInHierarchy)
                 {
                     float currentAmount = Mathf.Lerp(start, target, percentage);
+                    rewardText.UpdateText( Mathf.FloorToInt(currentAmount).ToString(), false);
                 }
 
                 if (animateProgressBar == true)
