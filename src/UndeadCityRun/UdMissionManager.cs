@@ -86,12 +86,12 @@ namespace UndeadCityRun
         public void ResetSingleRunMissions()
         {
             // Builds fresh progress objects, so zeroing them does not touch the tracked missions;
-            // the list may also hold nulls, which this loop does not skip.
+            // the list may also hold nulls, which this loop skips.
             List<UdMissionProgress> lActiveMissions = GetActiveMissions();
 
             for (int i = 0; i < lActiveMissions.Count; i++)
             {
-                if (lActiveMissions[i].mission.isSingleRun)
+                if (lActiveMissions[i] != null && lActiveMissions[i].mission.isSingleRun)
                 {
                     lActiveMissions[i].currentValue = 0;
                 }
