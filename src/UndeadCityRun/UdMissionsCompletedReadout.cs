@@ -83,7 +83,8 @@ namespace UndeadCityRun
                  {
                     if (KoSingletonPrefab<UdPlayerData>.Instance.CompletedMissions.Count >= valueImage.Length)
                     {
-                        valueImage[i].SetActive(false);
+                        if (i < valueImage.Length)
+                            valueImage[i].SetActive(false);
                         checkMark.SetActive(true);
                     }
 
