@@ -69,6 +69,9 @@ namespace UndeadCityRun{
             if (distanceLeft > 0) {
                 _moveCoroutine.Start(Move(pSpeed, distanceLeft));
             }
+            else {
+                ReturnToPool();
+            }
         }
 
 		private System.Collections.IEnumerator Move(float pSpeed, float pReach){
