@@ -112,9 +112,14 @@ namespace UndeadCityRun
 			if (_vanObject == null)
 			{
 				// When there is no cached van, the parts load into the shared parent
-				// asynchronously rather than into PowerUpGO.
-				vanPartsParent = cacheVanPartsParent;
-				KoSingletonPrefab<UdGameManager>.Instance.StartCoroutine(LoadVanParts());
+				// asynchronously and the van is moved under PowerUpGO once the body has loaded.
+				cacheVanPartsParent = KoSingletonComponent<EsLevelManager>.Instance.WorldParent;
+				KoSingletonPrefab<UdGameManager>.Instance.StartCoroutine(LoadVanParts(false, () =>
+				{
+					vanPartsParent = cacheVanPartsParent;
+					KoTransformExtension.SetParentAndResetTransform(_vanObject.transform, PowerUpGO.transform);
+					_vanObject.SetActive(true);
+				}));
 			}
 			else
 			{
