@@ -7,8 +7,11 @@ namespace UndeadCityRun
 {
     public class UdPausePanel : MonoBehaviour
     {
+        [SerializeField]
         private GameObject _missionsPanel;
+        [SerializeField]
         private GameObject _title;
+        [SerializeField]
         private GameObject _buttonPanel;
 
         private CanvasGroup _mainPanel;
