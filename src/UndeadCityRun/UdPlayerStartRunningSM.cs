@@ -5,7 +5,7 @@ using PrideLin;
 namespace UndeadCityRun
 {
     /// <summary>
-    /// Fires STATE_EXIT once per behaviour instance, on the first update of the animator state.
+    /// Fires STATE_EXIT once per behaviour instance, once the state's normalized time reaches the fire threshold.
     /// Input is turned off around the dispatch so listeners can't act on input during it.
     /// </summary>
     public class UdPlayerStartRunningSM : StateMachineBehaviour
@@ -22,7 +22,7 @@ namespace UndeadCityRun
         public override void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
         {
             base.OnStateUpdate(animator, stateInfo, layerIndex);
-            if (!fired)
+            if (!fired && stateInfo.normalizedTime >= fireThreshold)
             {
                 EsInputManager inputManager = KoSingleton<EsInputManager>.Instance;
                 inputManager.DisableAllInputs();

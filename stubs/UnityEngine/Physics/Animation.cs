@@ -46,10 +46,14 @@ namespace UnityEngine
     {
         private readonly string name;
 
-        internal AnimatorStateInfo(string name)
+        internal AnimatorStateInfo(string name, float normalizedTime = 0f)
         {
             this.name = name;
+            this.normalizedTime = normalizedTime;
         }
+
+        // Time in the state, in passes of its length.
+        public float normalizedTime { get; }
 
         public bool IsName(string name) =>
             this.name != null && (this.name == name || "Base Layer." + this.name == name);
@@ -257,7 +261,7 @@ namespace UnityEngine
             }
             foreach (StateMachineBehaviour b in Behaviours(current))
             {
-                b.OnStateUpdate(this, new AnimatorStateInfo(current.name), 0);
+                b.OnStateUpdate(this, new AnimatorStateInfo(current.name, stateTime / current.length), 0);
             }
         }
 
