@@ -45,7 +45,8 @@ namespace UndeadCityRun
         #region Start
         private void Start()
         {
-            Init();
+            if (_pulseCoroutine == null)
+                Init();
 
             if (_autoStart)
                 StartPulse();
