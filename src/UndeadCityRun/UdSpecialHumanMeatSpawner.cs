@@ -22,8 +22,9 @@ namespace UndeadCityRun
 		{
 			UdSpecialHumanMeatSpawner original = pOriginal as UdSpecialHumanMeatSpawner;
 
-            // Only _sight is copied; _stationary keeps this instance's own serialized value.
+            // Both _sight and _stationary are copied from the original.
             _sight = original._sight;
+            _stationary = original._stationary;
 		}
 
         void Start()
