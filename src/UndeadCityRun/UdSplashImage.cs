@@ -37,6 +37,7 @@ public class UdSplashImage : KoSingletonComponent<UdSplashImage>, KoEventListene
 	[SerializeField] private Texture2D _kongSplash = null;
 	private bool splashFading = false;
 	private bool splashLoading = false;
+	private Coroutine splashFadeRoutine = null;
 
 	[SerializeField]
 	private float splashFadeTime = 0.5f;
@@ -74,11 +75,11 @@ public class UdSplashImage : KoSingletonComponent<UdSplashImage>, KoEventListene
 
         if(splashFading)
         {
-        	// StopCoroutine with a fresh enumerator does not stop the running one; only the
-        	// splashFading flag is reset.
-        	StopCoroutine(SplashFadeToShown());
-			StopCoroutine(SplashFadeToHidden());
+        	// Stops the running fade and resets the splashFading flag; the splash is then
+        	// treated as not yet shown.
+        	StopCoroutine(splashFadeRoutine);
 			splashFading = false;
+			splashShowing = false;
         }
 
         if(splashShowing)
@@ -91,7 +92,7 @@ public class UdSplashImage : KoSingletonComponent<UdSplashImage>, KoEventListene
 			
 			if(withFade)
 			{
-				StartCoroutine(SplashFadeToShown());
+				splashFadeRoutine = StartCoroutine(SplashFadeToShown());
 			}
 			else
 			{
@@ -107,9 +108,9 @@ public class UdSplashImage : KoSingletonComponent<UdSplashImage>, KoEventListene
 	{
 		if(splashFading)
         {
-        	StopCoroutine(SplashFadeToShown());
-			StopCoroutine(SplashFadeToHidden());
+        	StopCoroutine(splashFadeRoutine);
 			splashFading = false;
+			splashShowing = true;
         }
 
         if(!splashShowing)
@@ -122,7 +123,7 @@ public class UdSplashImage : KoSingletonComponent<UdSplashImage>, KoEventListene
 
 			if(withFade)
 			{
-				StartCoroutine(SplashFadeToHidden());
+				splashFadeRoutine = StartCoroutine(SplashFadeToHidden());
 			}
 			else
 			{
