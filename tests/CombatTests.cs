@@ -392,6 +392,25 @@ namespace Tests
             Assert.Equal(1, UdPlayerData.Instance.NumItem("Hipster_token"));
         }
 
+        // J20: with the character's tokens full, a zombie drop whose roll is a token draws again: each drop spot of the
+        // zombies tiles holds its item under one highlight.
+        [Fact]
+        public void FullTokensLeaveNoDropSpotWithoutAnItem()
+        {
+            CombatRig.Build(null, data => data.AddItem("Hipster_token", 3), null, pattern => { });
+            HashSet<UdZombieItemSpawner> spots = new HashSet<UdZombieItemSpawner>();
+            for (int i = 0; i < 40; i++)
+            {
+                foreach (UdZombieItemSpawner spot in UnityEngine.Object.FindObjectsOfType<UdZombieItemSpawner>().Where(spots.Add))
+                {
+                    Assert.Single(spot.GetComponentsInChildren<KoPooledFx>(true));
+                    Assert.Single(spot.GetComponentsInChildren<Component>().OfType<UdIZombiePickUp>());
+                }
+                Engine.RunSeconds(0.5f);
+            }
+            Assert.True(spots.Count >= 12);
+        }
+
         // J22: every quota of humans killed raises the kill-score multiplier, and the next quota grows.
         [Fact]
         public void HumanQuotaRaisesTheKillScoreMultiplier()

@@ -21,8 +21,8 @@ namespace UndeadCityRun
         // Use this for initialization
         void Start()
         {
-            // Every case returns, so the loop body runs once and the while condition is never
-            // reached.
+            // Every case returns except a character token roll that finds no token, which draws
+            // again.
             bool hasSpawned = false;
 
             do
@@ -59,7 +59,11 @@ namespace UndeadCityRun
                         tokenFxs = KoSingletonComponent<UdFxManager>.Instance.CashHighlight.Spawn<KoPooledObject>(this.transform, true);
                         ApplySettings(tokenFxs);
                         hasSpawned = UdZombieItemSpawnerManager.Instance.Spawn(this.transform, E_ZombieItemType.CharacterToken, tokenFxs);
-                        return;
+                        if (!hasSpawned)
+                        {
+                            tokenFxs.ReturnToPool();
+                        }
+                        break;
                 }
             }
             while(!hasSpawned);
