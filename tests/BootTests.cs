@@ -1,4 +1,4 @@
-// Boot and data jobs (J1-J5): the program's boot, the loader order, the static-data download, assets, data lookups, localisation.
+// Boot and data jobs: the program's boot, the loader order, the static-data download, assets, data lookups, localisation.
 using System;
 using System.Collections.Generic;
 using System.IO;

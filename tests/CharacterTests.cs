@@ -1,4 +1,4 @@
-// J34 characters and tokens, J35 language, J36 audio: through the booted game and its main menu.
+// Characters and tokens, language, audio: through the booted game and its main menu.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -35,7 +35,7 @@ namespace Tests
             return Object.FindObjectsOfType<Text>().Single(t => t.gameObject.name == name && (parent == null || t.transform.parent.name == parent)).text;
         }
 
-        // J34: next/previous choose the character the run reads; a locked one cannot launch until bought for coins.
+        // Next/previous choose the character the run reads; a locked one cannot launch until bought for coins.
         [Fact]
         public void CarouselChoosesTheRunCharacterAndALockedOneIsBoughtForCoins()
         {
@@ -61,7 +61,7 @@ namespace Tests
             Assert.Equal(0, player.CurrentCharacter);
         }
 
-        // J34, J13: the carousel steps round both ends; the character's gun shows its image and its description text.
+        // The carousel steps round both ends; the character's gun shows its image and its description text.
         [Fact]
         public void CarouselStepsRoundBothEndsShowingTheGunsImageAndText()
         {
@@ -75,7 +75,7 @@ namespace Tests
             Assert.Equal("Revolver", Object.FindObjectsOfType<Image>().Single(i => i.name == "Icon" && i.transform.parent.name == "Gun").sprite.name);
         }
 
-        // J34: two carousel steps in one frame (the first art still loading) leave only the last character's art.
+        // Two carousel steps in one frame (the first art still loading) leave only the last character's art.
         [Fact]
         public void TwoQuickStepsLeaveOnlyTheLastCharactersArt()
         {
@@ -88,7 +88,7 @@ namespace Tests
             Assert.Equal(1, art.parent.childCount);
         }
 
-        // J34: a token character is bought with its tokens (not coins); its tokens stop dropping once the count is full.
+        // A token character is bought with its tokens (not coins); its tokens stop dropping once the count is full.
         [Fact]
         public void TokenCharacterIsBoughtWithItsTokensAndFullTokensStopDropping()
         {
@@ -114,7 +114,7 @@ namespace Tests
             Assert.Equal(100, player.NumItem("coins"));
         }
 
-        // J35: a settings language button switches the language and the menu texts re-translate; a language the data lacks
+        // A settings language button switches the language and the menu texts re-translate; a language the data lacks
         // changes nothing.
         [Fact]
         public void LanguageButtonRetranslatesTheMenuAndIgnoresALanguageTheDataLacks()
@@ -137,7 +137,7 @@ namespace Tests
             Assert.Equal(("Settings", "Music"), (Text("SettingsTitle"), Text("Label", "MusicToggle")));
         }
 
-        // J36: running into the obstacle tile's barrier plays the crash's sound on the player.
+        // Running into the obstacle tile's barrier plays the crash's sound on the player.
         [Fact]
         public void BarrierCrashPlaysItsSound()
         {
@@ -152,7 +152,7 @@ namespace Tests
             Assert.Contains(body.GetComponents<AudioSource>(), a => a.clip != null && a.clip.name == "sfx_crash");
         }
 
-        // J36: a zombie run from the menu starts the character's dispatcher, its zombie loop playing on the character until
+        // A zombie run from the menu starts the character's dispatcher, its zombie loop playing on the character until
         // the level ends (back to the menu, as the end panel's home button does).
         [Fact]
         public void ZombieModeLoopsTheCharactersDispatcherUntilLevelEnd()
@@ -171,7 +171,7 @@ namespace Tests
             Assert.False(loop.isPlaying);
         }
 
-        // J36: a zombie ahead readies with its event's sound on the enemy mixer.
+        // A zombie ahead readies with its event's sound on the enemy mixer.
         [Fact]
         public void ZombieAheadReadiesWithItsSoundOnTheEnemyMixer()
         {
@@ -187,7 +187,7 @@ namespace Tests
             Assert.Equal("Enemy", ready.outputAudioMixerGroup.name);
         }
 
-        // J36: the menu plays its music track on the music source; a zombie-attack audio event from the test-zombie
+        // The menu plays its music track on the music source; a zombie-attack audio event from the test-zombie
         // button plays on the character after the event's delay; a menu button plays its Tap.
         [Fact]
         public void MenuMusicPlaysAndAnAudioEventWaitsItsDelay()

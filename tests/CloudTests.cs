@@ -1,4 +1,4 @@
-// Cloud jobs (J7, J8, J10, J11, J12): sign-in, cloud save and which copy wins, display name, redeem codes and their
+// Cloud jobs: sign-in, cloud save and which copy wins, display name, redeem codes and their
 // admin tools, leaderboards.
 using System;
 using System.Collections.Generic;
@@ -172,7 +172,7 @@ namespace Tests
             Assert.Equal("Runner--" + UdPlayerData.UUID, UdPlayFabManager.Instance.TitleInfo.DisplayName);
         }
 
-        // J10, J5: a returning player's boot sends the default name (before the language bundle) with the UUID; the menu
+        // A returning player's boot sends the default name (before the language bundle) with the UUID; the menu
         // shows the high score.
         [Fact]
         public void ReturningPlayerIsSentTheDefaultNameAndSeesTheHighScore()

@@ -1,4 +1,4 @@
-// Zombies and combat, guns and specials, pickups, score and cash, the murder van (J18-J20, J22, J23).
+// Zombies and combat, guns and specials, pickups, score and cash, the murder van.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -262,7 +262,7 @@ namespace Tests
             Assert.InRange(CombatRig.Score.FinalScore() - score, 299, 301);
         }
 
-        // J19/J32: the run's gun finds a zombie ahead in its lane and shoots it (a ranged kill: no boombox is on); the last
+        // The run's gun finds a zombie ahead in its lane and shoots it (a ranged kill: no boombox is on); the last
         // bullet drops the gun.
         [Theory]
         [InlineData(6)]
@@ -309,7 +309,7 @@ namespace Tests
             Assert.Equal(E_GameState.Menu, CombatRig.Game.currentGameState);
         }
 
-        // J23: running on reaches the VAN_START zone; its van pick-up (built from the equipped armour, guns and wheels) turns the
+        // Running on reaches the VAN_START zone; its van pick-up (built from the equipped armour, guns and wheels) turns the
         // run into the van: its gun shoots the van road's zombies (it threw on every non-zombie collider in its range),
         // tilt steers it, a pick-up met in the van is taken once (by the van's box; the runner's sphere is off), and when its
         // time ends the run goes on on the secondary path ("AfterVan"), the runner back on its feet.
@@ -360,7 +360,7 @@ namespace Tests
             Assert.IsType<UdRunState>(EsLevelManager.Instance.PlayerPhysic.State);
         }
 
-        // J20: an ammo pack reloads the gun by its pack size (and draws it), up to the gun's ammo.
+        // An ammo pack reloads the gun by its pack size (and draws it), up to the gun's ammo.
         [Fact]
         public void AmmoPickupReloadsThePackUpToTheMax()
         {
@@ -377,7 +377,7 @@ namespace Tests
             Assert.Equal(6, gun.CurrentAmmo);
         }
 
-        // J20: a first-aid kit goes to the stored items and the run's count; a token to "<character>_token".
+        // A first-aid kit goes to the stored items and the run's count; a token to "<character>_token".
         [Fact]
         public void FirstAidKitAndTokenPickupsAddTheirItems()
         {
@@ -392,7 +392,7 @@ namespace Tests
             Assert.Equal(1, UdPlayerData.Instance.NumItem("Hipster_token"));
         }
 
-        // J20: with the character's tokens full, a zombie drop whose roll is a token draws again: each drop spot of the
+        // With the character's tokens full, a zombie drop whose roll is a token draws again: each drop spot of the
         // zombies tiles holds its item under one highlight.
         [Fact]
         public void FullTokensLeaveNoDropSpotWithoutAnItem()
@@ -411,7 +411,7 @@ namespace Tests
             Assert.True(spots.Count >= 12);
         }
 
-        // J22: every quota of humans killed raises the kill-score multiplier, and the next quota grows.
+        // Every quota of humans killed raises the kill-score multiplier, and the next quota grows.
         [Fact]
         public void HumanQuotaRaisesTheKillScoreMultiplier()
         {

@@ -1,4 +1,4 @@
-// The debug console (J40) through the booted game: its key, and its buttons and text field in the immediate-mode GUI.
+// The debug console through the booted game: its key, and its buttons and text field in the immediate-mode GUI.
 using System.IO;
 using System.Linq;
 using EndlessEngine;
@@ -12,7 +12,7 @@ namespace Tests
 {
     public class ConsoleTests : GameTest
     {
-        // J40: the back-quote key opens the console and no run starts while it is open; its buttons put coins and tokens (the
+        // The back-quote key opens the console and no run starts while it is open; its buttons put coins and tokens (the
         // typed character's, then "_token" with the field left empty) in the saved inventory, deal the next missions, equip
         // the van part the next van is built with and raise the cloud conflict popup; the key closes it again.
         [Fact]

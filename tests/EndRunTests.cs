@@ -1,4 +1,4 @@
-// J24-J26 checkpoint and its shop, death and save me, zombie mode, end of run, J39 analytics: through a run started from the
+// Checkpoint and its shop, death and save me, zombie mode, end of run, analytics: through a run started from the
 // booted menu.
 using System;
 using System.IO;
@@ -60,7 +60,7 @@ namespace Tests
             return ((Component)SceneKit.Get(UdHudManager.Instance, field)).gameObject;
         }
 
-        // J25: the first death offers a free revive; its countdown ends back in the run, moving on.
+        // The first death offers a free revive; its countdown ends back in the run, moving on.
         [Fact]
         public void FirstDeathFreeReviveCountsDownBackIntoTheRun()
         {
@@ -77,7 +77,7 @@ namespace Tests
             Assert.True(Mover.z > z + 5f);
         }
 
-        // J25: each first-aid-kit revive costs double the last; without enough kits the button is off.
+        // Each first-aid-kit revive costs double the last; without enough kits the button is off.
         [Fact]
         public void EachFirstAidKitReviveCostsDoubleTheLast()
         {
@@ -102,7 +102,7 @@ namespace Tests
             Assert.Equal(4, Game.FirstAidKitValue);
         }
 
-        // J25: with an ad ready, the save-me panel's ad button plays it and the watched ad revives; later deaths offer no ad.
+        // With an ad ready, the save-me panel's ad button plays it and the watched ad revives; later deaths offer no ad.
         [Fact]
         public void WatchedAdRevivesOncePerRun()
         {
@@ -117,7 +117,7 @@ namespace Tests
             Assert.False(RunIntoObstacle().transform.Find("saveMeButton").gameObject.activeSelf);
         }
 
-        // J25/J26: the save-me countdown runs out into zombie mode; starving ends the run with the best score kept and saved,
+        // The save-me countdown runs out into zombie mode; starving ends the run with the best score kept and saved,
         // the end panel's doubler button goes to billing (unpaid: nothing granted), its home button goes back to
         // the menu, play again straight into a new run.
         [Theory]
@@ -158,7 +158,7 @@ namespace Tests
             Assert.Equal(E_GameMode.Human, Game.GameMode);
         }
 
-        // J39: the session, the run's start and its end (the save-me countdown running out) reach the analytics servers'
+        // The session, the run's start and its end (the save-me countdown running out) reach the analytics servers'
         // stand-ins, which append them to the data folder's analytics.log.
         [Fact]
         public void RunStartAndEndReachTheAnalyticsLog()
@@ -173,7 +173,7 @@ namespace Tests
             Assert.Single(lines, l => l.StartsWith("kongregate AddEvent [\"play_ends\",{") && l.Contains("\"end_type\":\"Obstacle Death\""));
         }
 
-        // J25: the first zombie run starts on the zombie tutorial's tiles: each step waits for its swipe, the last ends the
+        // The first zombie run starts on the zombie tutorial's tiles: each step waits for its swipe, the last ends the
         // tutorial (done and saved, scoring on); then the player eats the level's humans: the brains meter rises and the
         // human counts.
         [Fact]
@@ -207,7 +207,7 @@ namespace Tests
 
         private static float Brains => (float)SceneKit.Get(Game.Character, "_currentBrains");
 
-        // J24, J14: running reaches the checkpoint; its screens lead to the shop, which sells only for enough coins; closing
+        // Running reaches the checkpoint; its screens lead to the shop, which sells only for enough coins; closing
         // the shop gives the input back before the turn, which takes the branch of the lane the player moved to (left: typed
         // just before the turn node, the lane change still under way there).
         [Theory]

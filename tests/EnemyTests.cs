@@ -1,4 +1,4 @@
-// Enemies on the track (J19, J23): the army shooter on its tile and its bazooka shot; the zombie van.
+// Enemies on the track: the army shooter on its tile and its bazooka shot; the zombie van.
 using System.Linq;
 using EndlessEngine;
 using Host.Scenes;
@@ -16,7 +16,7 @@ namespace Tests
 
         private static UdBulletBase ArmyBullet => Object.FindObjectsOfType<UdBulletBase>().FirstOrDefault(b => b.CompareTag("Army Bullet"));
 
-        // J19: the turret on the shooter tile fires a bazooka at the player in its sight (with the default gun sound: only
+        // The turret on the shooter tile fires a bazooka at the player in its sight (with the default gun sound: only
         // bazooka and RPG shooters sound as a bazooka): it kills, a shield lets it through (the shield stays), ducking lets
         // it pass overhead.
         [Theory]
@@ -62,7 +62,7 @@ namespace Tests
             Assert.Equal(defence == "shield", Player.HasShield);
         }
 
-        // J23: the zombie van its tile lays (after the first checkpoint; here the only zone) wakes when the player comes near,
+        // The zombie van its tile lays (after the first checkpoint; here the only zone) wakes when the player comes near,
         // drives off ahead, and is run down:
         // an armed player kills it (a kill paid, the van slides back); an unarmed one is beaten by it.
         [Theory]
@@ -93,7 +93,7 @@ namespace Tests
             Assert.Equal(armed ? CombatRig.KillCash : 0, CombatRig.Score.RunCash - cash);
         }
 
-        // J20, J23: a pick-up the zombie van drives through stays for the player (the layer matrix: pick-ups meet only the
+        // A pick-up the zombie van drives through stays for the player (the layer matrix: pick-ups meet only the
         // player's body).
         [Fact]
         public void ZombieVanLeavesPickUpsForThePlayer()

@@ -1,4 +1,4 @@
-// Guns other than the revolver (laser, bazooka's bombshell, crossbow's arrow) and melee weapons from item spawners (J19).
+// Guns other than the revolver (laser, bazooka's bombshell, crossbow's arrow) and melee weapons from item spawners.
 using System.Linq;
 using EndlessEngine;
 using Host.Scenes;

@@ -12,7 +12,7 @@ namespace Tests
 {
     public class MenuTests : GameTest
     {
-        // J35: the settings' music and sound toggles (shown inverted) mute the booted game's audio and play their button sounds;
+        // The settings' music and sound toggles (shown inverted) mute the booted game's audio and play their button sounds;
         // the choice is kept after a restart.
         [Fact]
         public void AudioTogglesMuteAndPlayTheirButtonSound()
@@ -38,7 +38,7 @@ namespace Tests
             Assert.False(KoAudioManager.Instance.isSFXOn);
         }
 
-        // J41/J29: the menu's popups close last first through the HUD's back queue, and each with its own close control, which
+        // The menu's popups close last first through the HUD's back queue, and each with its own close control, which
         // takes it off the queue; a purchase result replaces the wait screen.
         [Fact]
         public void PopupsCloseLastFirstAndResultsReplaceTheWaitScreen()
@@ -83,7 +83,7 @@ namespace Tests
             Assert.True(UdMainMenu.Instance.closeGame.activeSelf);
         }
 
-        // J35: the settings show the PlayFab id of the logged-in player and the build, and keep restore purchases hidden.
+        // The settings show the PlayFab id of the logged-in player and the build, and keep restore purchases hidden.
         [Fact]
         public void SettingsShowThePlayFabIdAndHideRestorePurchases()
         {
@@ -102,7 +102,7 @@ namespace Tests
             Assert.True(((GameObject[])Host.Scenes.SceneKit.Get(UdMainMenu.Instance, "_menus"))[0].activeSelf);
         }
 
-        // J13/J41: the shop button swaps the menu to the store, the store's back button swaps back to the landing page; the
+        // The shop button swaps the menu to the store, the store's back button swaps back to the landing page; the
         // back key closes the top screen opened from the menu (a screen opened from another goes back to that one), and on
         // the bare menu, after a back button too, asks to quit.
         [Fact]
@@ -154,7 +154,7 @@ namespace Tests
             return Object.FindObjectsOfType<Button>().Any(b => b.name == button);
         }
 
-        // J41: the HUD's floating text shows the value, fades out on its way and goes back to its pool for the next one.
+        // The HUD's floating text shows the value, fades out on its way and goes back to its pool for the next one.
         [Fact]
         public void FloatingTextFadesAndReturnsToItsPool()
         {

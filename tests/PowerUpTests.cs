@@ -1,4 +1,4 @@
-// Power-ups (J21): picked through the pickup trigger, timed by UdPowerUpManager with character and run bonuses.
+// Power-ups: picked through the pickup trigger, timed by UdPowerUpManager with character and run bonuses.
 using System;
 using System.Linq;
 using EndlessEngine;
@@ -64,7 +64,7 @@ namespace Tests
             Assert.Equal(E_GameState.Run, CombatRig.Game.currentGameState);
         }
 
-        // J21: two power-ups overlap: a boombox picked during a double kill runs its own timer, and each ends on its own.
+        // Two power-ups overlap: a boombox picked during a double kill runs its own timer, and each ends on its own.
         [Fact]
         public void TwoDifferentPowerUpsRunSideBySide()
         {
@@ -85,7 +85,7 @@ namespace Tests
             Assert.False(CombatRig.Player.Boombox.gameObject.activeSelf);
         }
 
-        // J19: a tile's item spawner's special weapon (the RollerBlades tier pools roller blades and pushers): the blades speed the
+        // A tile's item spawner's special weapon (the RollerBlades tier pools roller blades and pushers): the blades speed the
         // run up until their timer runs out; the pusher blocks jumping while held.
         [Fact]
         public void SpecialWeaponsFromItemSpawnersSpeedUpTimeOutAndBlockJumps()

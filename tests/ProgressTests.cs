@@ -1,4 +1,4 @@
-// J30 missions, J31 achievements, J32 stats, J33 rewards and the bonus wheel, through the game's managers and events.
+// Missions, achievements, stats, rewards and the bonus wheel, through the game's managers and events.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -35,7 +35,7 @@ namespace Tests
             Assert.Equal(E_GameState.Checkpoint, UdGameManager.Instance.currentGameState);
         }
 
-        // J30/J24: jumps and ducks counted by the stat tracker and the distance run complete the set; at the checkpoint the
+        // Jumps and ducks counted by the stat tracker and the distance run complete the set; at the checkpoint the
         // missions panel shows its claim button in place of continue; the claim pays each mission's reward, deals the next set
         // and gives continue back, with the reward sound.
         [Fact]
@@ -71,7 +71,7 @@ namespace Tests
             Assert.True(host.Click("MissionsContinue"));
         }
 
-        // J24/J19: missions asking for ammo make the checkpoint shop offer the ammo pack (the set is not done: continue, no
+        // Missions asking for ammo make the checkpoint shop offer the ammo pack (the set is not done: continue, no
         // claim); bought for enough coins it refills the gun, with too few it opens the coin-pack offer; either locks the shop.
         [Theory]
         [InlineData(1000, true)]
@@ -103,7 +103,7 @@ namespace Tests
             Assert.Contains("(DoubleKillBuy)", screen);
         }
 
-        // J31: a stat jump past two stages records the lowest first and the next on the following update, so the first
+        // A stat jump past two stages records the lowest first and the next on the following update, so the first
         // stage can be claimed and the next follows.
         [Fact]
         public void AchievementJumpingOverAStageRecordsEachStage()
@@ -123,7 +123,7 @@ namespace Tests
             Assert.Equal(0, world.Player.nextReward("distance_achievement", false));
         }
 
-        // J31: a completed stage goes to Google Play for the signed-in player and is marked reported; signed out, the next
+        // A completed stage goes to Google Play for the signed-in player and is marked reported; signed out, the next
         // stage stays unreported.
         [Fact]
         public void AchievementStageIsReportedToGooglePlayForTheSignedInPlayer()
@@ -143,7 +143,7 @@ namespace Tests
             Assert.Equal(1, world.Player.stageToReport("distance_achievement"));
         }
 
-        // J32: coins earned, bought and spent land in their own stats.
+        // Coins earned, bought and spent land in their own stats.
         [Fact]
         public void CoinChangesAreCountedAsEarnedBoughtOrSpent()
         {
@@ -159,7 +159,7 @@ namespace Tests
             Assert.Equal(500f, world.Player.getStatVal("CoinsWealth"));
         }
 
-        // J32: the menu's stats button opens the stats panel: one tab per stat with its spaced name and value; closed, the tabs go.
+        // The menu's stats button opens the stats panel: one tab per stat with its spaced name and value; closed, the tabs go.
         [Fact]
         public void StatsPanelShowsEachStatWithItsValue()
         {
@@ -178,7 +178,7 @@ namespace Tests
             Assert.Empty(panel.GetComponentsInChildren<UdStatTab>(true));
         }
 
-        // J31: a stage reached shows as claimable on the menu's achievements panel; the claim pays the stage's reward and the
+        // A stage reached shows as claimable on the menu's achievements panel; the claim pays the stage's reward and the
         // tab moves on to the next stage, not yet claimable; the claim outlasts a quit.
         [Fact]
         public void AchievementStageIsClaimedFromTheAchievementsPanel()
@@ -204,7 +204,7 @@ namespace Tests
             Assert.True(UdPlayerData.Instance.isMissionRewardClaimed("distance_achievement", 0));
         }
 
-        // J33: a reward pays its items; an owned coin doubler doubles the coins of later rewards; unknown ids pay nothing.
+        // A reward pays its items; an owned coin doubler doubles the coins of later rewards; unknown ids pay nothing.
         [Fact]
         public void RewardsPayTheirItemsTimesTheCoinMultiplier()
         {
@@ -220,7 +220,7 @@ namespace Tests
             Assert.Equal(300, world.Player.NumItem("coins"));
         }
 
-        // J33: with an ad ready the landing page's wheel button plays it and opens the wheel; the spin points the arrow at the
+        // With an ad ready the landing page's wheel button plays it and opens the wheel; the spin points the arrow at the
         // slot it awards, which becomes the run's bonus; the claim closes the wheel and the page shows the bonus in its place.
         // The test's data makes every bonus a 250-coin reward, so whichever slot the draw picks pays through the reward manager.
         [Fact]
@@ -260,7 +260,7 @@ namespace Tests
             Assert.False(((Button)SceneKit.Get(page, "wheelButton")).gameObject.activeSelf);
         }
 
-        // J33: the run's bonus gives its value by its value type to its own type; any other type gets its neutral value.
+        // The run's bonus gives its value by its value type to its own type; any other type gets its neutral value.
         [Theory]
         [InlineData("shield_duration", "shield_duration", 1.25f)]
         [InlineData("coin_multiplier", "coin_multiplier", 0.5f)]

@@ -1,4 +1,4 @@
-// J13 menu level, J14 track, J15 start a run, J16 moving, J17 spawners on tiles, J27 tutorial and pause: through the booted game.
+// Menu level, track, start a run, moving, spawners on tiles, tutorial and pause: through the booted game.
 using System.IO;
 using System.Linq;
 using EndlessEngine;
@@ -49,7 +49,7 @@ namespace Tests
 
         private static E_CameraType ActiveCamera => (E_CameraType)SceneKit.Get(EsCamera.ActiveInstance, "_cameraType");
 
-        // J13: the level and character wait in the menu; a new player faces the tutorial track with the first-time camera.
+        // The level and character wait in the menu; a new player faces the tutorial track with the first-time camera.
         [Theory]
         [InlineData(false, "tutorial Plain", E_CameraType.Menu_FTUE)]
         [InlineData(true, "straight Plain", E_CameraType.Menu)]
@@ -63,7 +63,7 @@ namespace Tests
             Assert.Same(Camera.main.transform, VacuumShaders.CurvedWorld.CurvedWorld_Controller.get.pivotPoint);
         }
 
-        // J14: tiles stream ahead and are recycled behind, the path staying at the level's start tile count.
+        // Tiles stream ahead and are recycled behind, the path staying at the level's start tile count.
         [Fact]
         public void TrackStreamsTilesAsThePlayerRuns()
         {
@@ -76,7 +76,7 @@ namespace Tests
             Assert.True(Mover.z > Level.Path.GetTile(0).TileGO.transform.position.z);
         }
 
-        // J15: the play button starts the run: run camera, the run moves forward, speed ramps up, distance and score count.
+        // The play button starts the run: run camera, the run moves forward, speed ramps up, distance and score count.
         [Fact]
         public void PlayButtonStartsARun()
         {
@@ -91,7 +91,7 @@ namespace Tests
             Assert.True(UdScoreManager.Instance.TotalScore > 0);
         }
 
-        // J14, J16: the runner goes on from tile to tile over the seams of their grounds, every ground staying under it.
+        // The runner goes on from tile to tile over the seams of their grounds, every ground staying under it.
         [Fact]
         public void RunnerCrossesTheTilesSeamsOnTheGround()
         {
@@ -104,7 +104,7 @@ namespace Tests
             Assert.IsType<UdRunState>(Level.PlayerPhysic.State);
         }
 
-        // J16: lane changes stop at the edge lane.
+        // Lane changes stop at the edge lane.
         [Fact]
         public void LaneChangeStopsAtTheEdgeLane()
         {
@@ -121,7 +121,7 @@ namespace Tests
             Assert.Equal(2.5f, Mover.x, 2);
         }
 
-        // J16: a jump while ducking leaves the duck and rises, then lands back into running.
+        // A jump while ducking leaves the duck and rises, then lands back into running.
         [Fact]
         public void JumpWhileDuckingJumps()
         {
@@ -138,7 +138,7 @@ namespace Tests
             Assert.Equal(E_GameState.Run, Game.currentGameState);
         }
 
-        // J16: the touch sources: a sideways swipe changes lane, an upward one jumps, a downward one ducks.
+        // The touch sources: a sideways swipe changes lane, an upward one jumps, a downward one ducks.
         [Fact]
         public void SwipesChangeLaneJumpAndDuck()
         {
@@ -153,7 +153,7 @@ namespace Tests
             Assert.IsType<UdDuckState>(Level.PlayerPhysic.State);
         }
 
-        // J16: an obstacle met from the side while changing lane is a near miss, not a death: the obstacle tile's barrier,
+        // An obstacle met from the side while changing lane is a near miss, not a death: the obstacle tile's barrier,
         // met from the overhead bar's lane (the bar and the zombie stand further on).
         [Fact]
         public void ObstacleFromTheSideIsANearMiss()
@@ -179,7 +179,7 @@ namespace Tests
             return tile.GetComponentsInChildren<Collider>().Single(c => c.gameObject.layer == LayerMask.NameToLayer("Obstacle") && c.CompareTag("Duck") == duck);
         }
 
-        // J17: the obstacle tile (here right after the two start tiles) lays a barrier across the middle lane and a zombie in
+        // The obstacle tile (here right after the two start tiles) lays a barrier across the middle lane and a zombie in
         // the left one; running on into the barrier kills, a lane change to the right passes it.
         [Theory]
         [InlineData(false, E_GameState.Dead)]
@@ -205,7 +205,7 @@ namespace Tests
             Assert.Equal(!dodge, !barrier.enabled);
         }
 
-        // J30: the obstacle tile's barrier jumped (its jump trigger) and its overhead bar ducked under count for the first
+        // The obstacle tile's barrier jumped (its jump trigger) and its overhead bar ducked under count for the first
         // missions, "Jump 5 times" and "Duck 5 times", shown on the pause screen.
         [Fact]
         public void JumpingTheBarrierAndDuckingTheBarCountForTheMissions()
@@ -236,7 +236,7 @@ namespace Tests
             }
         }
 
-        // J17: a spawner on a tile places its row of pick-ups from the named pool.
+        // A spawner on a tile places its row of pick-ups from the named pool.
         [Fact]
         public void SpawnerOnATileLaysOutItsPoolRow()
         {
@@ -249,7 +249,7 @@ namespace Tests
             Assert.Equal(spawner.transform.position.x, pawns[4].transform.position.x, 3);
         }
 
-        // J27: a tutorial step stops time until its own gesture; another gesture does nothing; the last step ends the tutorial.
+        // A tutorial step stops time until its own gesture; another gesture does nothing; the last step ends the tutorial.
         [Fact]
         public void TutorialStepWaitsForItsGesture()
         {
@@ -272,7 +272,7 @@ namespace Tests
             Assert.Equal(E_GameState.Run, Game.currentGameState);
         }
 
-        // J27: pausing (back button, pause button, or the app coming back) freezes the run; resuming counts down, then runs on.
+        // Pausing (back button, pause button, or the app coming back) freezes the run; resuming counts down, then runs on.
         [Theory]
         [InlineData("escape", false)]
         [InlineData("app", false)]

@@ -1,4 +1,4 @@
-// Saving jobs (J6, J9): progress saved to SaveFormat001.dat and loaded back, with backups and a fresh profile as fallbacks;
+// Saving jobs: progress saved to SaveFormat001.dat and loaded back, with backups and a fresh profile as fallbacks;
 // clear save and restart through "Cobble"; quitting.
 using System.IO;
 using Host;

@@ -61,7 +61,7 @@ namespace Tests
             Assert.True(KoAudioManager.Instance.isMusicOn);
         }
 
-        // J38: the boot's loader signs in the Google player (and loads the friends) or nobody; the default PlayFab display
+        // The boot's loader signs in the Google player (and loads the friends) or nobody; the default PlayFab display
         // name is the Kongregate user's, else the Google player's.
         [Theory]
         [InlineData("g-1", "Ann", null, "Ann")]
@@ -79,7 +79,7 @@ namespace Tests
             Assert.Equal(displayName, UdPlayFabManager.Get.GetDefaultShortDisplayName());
         }
 
-        // J38: back on the menu after a new best score, a player who installed days ago is asked to rate: the stars chosen
+        // Back on the menu after a new best score, a player who installed days ago is asked to rate: the stars chosen
         // enable the rate button; below four stars the prompt turns to the contact view, from four it goes to the store
         // and asks no more.
         [Theory]
@@ -108,7 +108,7 @@ namespace Tests
             Assert.Equal(!contact, KoSingletonComponent<UdMainMenu>.Instance.closeGame.activeSelf);
         }
 
-        // J38: a Facebook sign-in loads the user; the score manager then posts the higher local best, which the graph keeps.
+        // A Facebook sign-in loads the user; the score manager then posts the higher local best, which the graph keeps.
         [Fact]
         public void FacebookLoginPostsTheHigherLocalBestScore()
         {
@@ -130,7 +130,7 @@ namespace Tests
             Assert.Equal(500, KoFacebookManager.Get.GetUser().score);
         }
 
-        // J38: signed out, a Facebook call turns into a login that fails; nobody is loaded.
+        // Signed out, a Facebook call turns into a login that fails; nobody is loaded.
         [Fact]
         public void FacebookCallSignedOutEndsInAFailedLogin()
         {

@@ -1,4 +1,4 @@
-// J28 shop and J29 real-money purchase, through the game's managers as the boot joins them.
+// Shop and real-money purchase, through the game's managers as the boot joins them.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -89,7 +89,7 @@ namespace Tests
             Press(world, "CharactersButton");
         }
 
-        // J28, J22: the store's upgrade panel sells an upgrade for coins and the coin balance follows; with too few coins
+        // The store's upgrade panel sells an upgrade for coins and the coin balance follows; with too few coins
         // nothing is taken or counted and the coin pack offer opens.
         [Fact]
         public void UpgradeIsBoughtForCoinsOnlyWhenThePlayerHasEnough()
@@ -116,7 +116,7 @@ namespace Tests
             Assert.Equal(prices[1].ToString(), Text("BoomboxCost"));
         }
 
-        // J28: the store lists the shop data's products under their category headers, a product only inside its
+        // The store lists the shop data's products under their category headers, a product only inside its
         // visibility window (days since the first play).
         [Theory]
         [InlineData(true, 0, 5, false)]
@@ -139,7 +139,7 @@ namespace Tests
             Assert.Equal(KoSingletonManager<EsStaticData>.Instance.StoreDB.Count - (shown ? 0 : 1), store.GetComponentsInChildren<UdShopEntry>(true).Length);
         }
 
-        // J28: after its number of runs the landing page shows the showcase offer; its popup shows the coin pack, whose
+        // After its number of runs the landing page shows the showcase offer; its popup shows the coin pack, whose
         // purchase billing refuses (nothing granted); the failure popup and then the offer's popup close with their
         // controls, off the back key's queue (the key then asks to quit).
         [Fact]
@@ -166,7 +166,7 @@ namespace Tests
             Assert.True(UdMainMenu.Instance.closeGame.activeSelf);
         }
 
-        // J34: the store's characters button opens the character screen, where a token character is bought with its tokens.
+        // The store's characters button opens the character screen, where a token character is bought with its tokens.
         [Fact]
         public void CharacterScreenSellsATokenCharacterForItsTokens()
         {
@@ -185,7 +185,7 @@ namespace Tests
             Assert.True(world.Runner.Click("StoreBack"));
         }
 
-        // J28, J36: a van part is bought for coins on the character screen's van panel and equipped, with its purchase sound;
+        // A van part is bought for coins on the character screen's van panel and equipped, with its purchase sound;
         // with too few coins the coin pack offer opens and the part stays unowned.
         [Fact]
         public void VanPartIsBoughtForCoinsOnlyWhenThePlayerHasEnough()
@@ -215,7 +215,7 @@ namespace Tests
             Assert.DoesNotContain(world.Errors, e => e.Contains("SoundEntries"));
         }
 
-        // J29, J28: the Extra tab's items are in-app products priced by billing; each buy button goes to billing, which
+        // The Extra tab's items are in-app products priced by billing; each buy button goes to billing, which
         // answers unpaid: the wait screen, then the failed one; nothing is granted and the shop takes the next one.
         [Fact]
         public void RealMoneyPurchaseRefusedByBillingGrantsNothing()
@@ -241,7 +241,7 @@ namespace Tests
             Assert.Equal(0, world.Player.NumItem("coin doubler"));
         }
 
-        // J29: a product billing reports as owned at boot (the coin doubler, not consumed) is restored through PlayFab's
+        // A product billing reports as owned at boot (the coin doubler, not consumed) is restored through PlayFab's
         // receipt check, which refuses it: nothing is granted. The title's catalogue lists it with its real-money price.
         [Fact]
         public void OwnedPurchaseRestoredAtBootIsRefusedByTheReceiptCheck()
