@@ -18,9 +18,9 @@ namespace UndeadCityRun
             base.OnDestroy();
 
             // The spawner may already be gone when scenes are torn down, hence the null check.
-            UdPowerUpSpawnerManager awakePowerUpSpawnDebugger = KoSingleton<UdPowerUpSpawnerManager>.Instance;
-			if(awakePowerUpSpawnDebugger!=null)
-				awakePowerUpSpawnDebugger.Unregister(_powerUpType);
+            UdPowerUpSpawnerManager powerUpSpawnerManager = KoSingleton<UdPowerUpSpawnerManager>.Instance;
+			if(powerUpSpawnerManager!=null)
+				powerUpSpawnerManager.Unregister(_powerUpType);
         }
 
         void Start()
