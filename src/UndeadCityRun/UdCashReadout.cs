@@ -60,7 +60,7 @@ namespace UndeadCityRun {
             float animationTime = epi.GetObjectAtIndex<float>(0);
             int coinAmount = epi.GetObjectAtIndex<int>(1);
 
-            int startCoins = (int) UdPlayerData.Instance.NumItem("coins");
+            int startCoins = UdPlayerData.Instance.NumItem("coins");
 
             int totalCoins = startCoins + coinAmount;
 
