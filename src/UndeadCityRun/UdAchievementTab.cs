@@ -152,7 +152,7 @@ namespace UndeadCityRun
                 // Example: 30 of a target of 120 gives a slider value of 0.25. A target of 0 would
                 // divide by zero.
                 float adjCurrentValue = achievement.currentValue;
-                progress.value = (float)adjCurrentValue / target;
+                progress.value = adjCurrentValue / target;
 
                 // The fill is hidden below 2% so that a bar that has barely started doesn't draw
                 // as a sliver.
