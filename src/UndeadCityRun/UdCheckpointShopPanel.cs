@@ -119,7 +119,7 @@ namespace UndeadCityRun
 			}
 					
 			// load the list of powerups
-			for ( int i = 0; i < (int)CHECKPOINT_POWERUPS_LENGTH; ++i )
+			for ( int i = 0; i < CHECKPOINT_POWERUPS_LENGTH; ++i )
 			{
 				UdWeightedPurchase tmpPP = new UdWeightedPurchase ();
 				tmpPP.type = (E_CheckpointPowerups)i;
@@ -205,11 +205,11 @@ namespace UndeadCityRun
 			int totalWeights = 0;
 			
 			// find potential powerups
-			for ( int i = 0; i < (int)CHECKPOINT_POWERUPS_LENGTH; ++i )
+			for ( int i = 0; i < CHECKPOINT_POWERUPS_LENGTH; ++i )
 			{
 				// Weights are rebuilt on each call so items excluded on earlier picks are not
 				// carried over.
-				possiblePurchases[ i ].weight = (int)0;
+				possiblePurchases[ i ].weight = 0;
 			}
 			int missionNumber = KoSingletonPrefab<UdPlayerData>.Instance.ActiveMissions.Count;
 
@@ -279,12 +279,12 @@ namespace UndeadCityRun
 			// pick a powerup weighted by the active missions
 			if ( totalWeights > 0 ) 
 			{
-				int tmpLastWeight = (int)0;
+				int tmpLastWeight = 0;
 				// Range's int form excludes the max, so this yields 1..totalWeights. Example:
 				// weights Ammo 2, Shield 1 make total 3; a draw of 1 or 2 picks Ammo, 3 picks
 				// Shield.
 				int pickNumber = UnityEngine.Random.Range( 1, totalWeights + 1 );
-				for ( int i = 0; i < (int)CHECKPOINT_POWERUPS_LENGTH; ++i )
+				for ( int i = 0; i < CHECKPOINT_POWERUPS_LENGTH; ++i )
 				{
 					tmpLastWeight += possiblePurchases[ i ].weight;
 					if ( tmpLastWeight >= pickNumber ) 
@@ -299,10 +299,10 @@ namespace UndeadCityRun
 			// if we didn't find any possible purchases, pick a random powerup from those that we haven't picked already
 			if ( totalWeights == 0 || retVal == (int)E_CheckpointPowerups.Random ) 
 			{	
-				retVal = UnityEngine.Random.Range(0, (int)CHECKPOINT_POWERUPS_LENGTH-2 );
+				retVal = UnityEngine.Random.Range(0, CHECKPOINT_POWERUPS_LENGTH-2 );
 				while ( pickedPowerups.Contains (retVal)) 
 				{
-					retVal = UnityEngine.Random.Range(0, (int)CHECKPOINT_POWERUPS_LENGTH-2 );
+					retVal = UnityEngine.Random.Range(0, CHECKPOINT_POWERUPS_LENGTH-2 );
 				}
 			}
 
