@@ -32,7 +32,7 @@ namespace UndeadCityRun
             UdPowerUp powerUp = KoSingleton<UdPowerUpSpawnerManager>.Instance.Spawn(_powerUpType,
                                                                                     KoSingletonComponent<EndlessEngine.EsLevelManager>.Instance.WorldParent, null);
 
-            UdPlayerCharacter character = KoSingletonPrefab<UdGameManager>.Instance.Character as UdPlayerCharacter;
+            UdPlayerCharacter character = KoSingletonPrefab<UdGameManager>.Instance.Character;
 
             powerUp.transform.position = character.transform.position;
 
@@ -50,7 +50,7 @@ namespace UndeadCityRun
             // Spend is reported as a negative amount, e.g. price 50 is sent as -50.
             KoEvents.DispatchEvent("In_Game_Economy", "Powerup Purchase", _powerUpType.ToString(), -1 * _price, 0, "Checkpoint Menu");
 
-            (KoSingletonPrefab<UdGameManager>.Instance.Character as UdPlayerCharacter).EnterCheckpoint();
+            KoSingletonPrefab<UdGameManager>.Instance.Character.EnterCheckpoint();
         }
 
         protected override int GetPrice()
