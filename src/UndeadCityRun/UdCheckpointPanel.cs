@@ -32,8 +32,8 @@ namespace UndeadCityRun
             float duration = gameplaySettings.CheckpointMissionDuration + (gameplaySettings.CheckpointPanelDuration * (_panels.Length - 1));
             // The speeds cover a fixed distance of 28 units over the checkpoint time, for example
             // 28 / (3 + 2 × 2) = 4 with a mission time of 3, a panel time of 2 and 3 panels.
-            gameManager.MissionCompletedCheckpointSpeed = 28f / duration;
-            gameManager.NormalCheckpointSpeed = 28f / (gameplaySettings.CheckpointPanelDuration * _panels.Length);
+            gameManager.MissionCompletedCheckpointSpeed = UdConstants.CHECKPOINT_LENGTH / duration;
+            gameManager.NormalCheckpointSpeed = UdConstants.CHECKPOINT_LENGTH / (gameplaySettings.CheckpointPanelDuration * _panels.Length);
         }
 
         public override void Show()
