@@ -916,10 +916,10 @@ namespace UndeadCityRun
 		{
 			_weaponTier++;
 			// Both tiers cap at 6, but level difficulty keeps rising with no cap here.
-			if (_weaponTier > 6) _weaponTier = 6;
+			if (_weaponTier > UdConstants.MAX_TIER) _weaponTier = UdConstants.MAX_TIER;
 
 			_zombieTier++;
-			if (_zombieTier > 6) _zombieTier = 6;
+			if (_zombieTier > UdConstants.MAX_TIER) _zombieTier = UdConstants.MAX_TIER;
 
 			KoSingletonComponent<EsLevelManager>.Instance.Difficulty++;
 		}
