@@ -46,7 +46,7 @@ namespace UndeadCityRun
 			
 			// Level 5 is the cap, so the settings array is indexed only for levels 0 to 4 and
 			// needs at least five entries.
-			if (vCurLevel < 5) 
+			if (vCurLevel < UdConstants.NB_UPGRADES) 
 			{
 				_price = GetUpgradeSettings()[vCurLevel].Price;
 			} 
@@ -106,7 +106,7 @@ namespace UndeadCityRun
 		protected void RefreshItem(UnityEngine.UI.Image[] pBars, int pUpgradeLevel, UnityEngine.UI.Button pButton, UnityEngine.UI.Text pPriceText, GameObject pMaxPanel)
 		{
 			// At level 5 or above the buy button is hidden and the max panel is shown instead.
-			bool vHasMax = pUpgradeLevel >= 5;
+			bool vHasMax = pUpgradeLevel >= UdConstants.NB_UPGRADES;
 
 			pButton.gameObject.SetActive(!vHasMax);
 			pMaxPanel.SetActive(vHasMax);
