@@ -145,7 +145,7 @@ public class UdPlayerData : KoSingletonPrefab<UdPlayerData>, ISavableSystem
     private int daysLoggedIn;
     
     private string language;
-    private int _scoreMultiplier = 100;
+    private int _scoreMultiplier = UdConstants.START_SCORE_MULTIPLIER;
     private int _lastLeaderboardScore;
     private int _lastLeaderboardRank;
     
