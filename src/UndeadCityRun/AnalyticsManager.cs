@@ -638,8 +638,7 @@ namespace UndeadCityRun
 
             parameters.Add(IAP_HARD_CURRENCY_CHANGE, 0);
 
-            string type = currencyName;
-            parameters.Add(IAP_TYPE, type);
+            parameters.Add(IAP_TYPE, currencyName);
 
             parameters.Add(IAP_PRODUCT_ID, productId);
 
