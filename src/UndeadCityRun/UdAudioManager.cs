@@ -835,11 +835,11 @@ namespace UndeadCityRun
 
             // Two pooled emitters are placed at the human so the hurt and pain cries play side by
             // side.
-            KoPooledSfx zombieMeatFada = SoundPool.Spawn<KoPooledSfx>(null);
-            KoPooledSfx zombieMeatPm = SoundPool.Spawn<KoPooledSfx>(null);
+            KoPooledSfx humanHurtSFX = SoundPool.Spawn<KoPooledSfx>(null);
+            KoPooledSfx humanPainSFX = SoundPool.Spawn<KoPooledSfx>(null);
 
-            zombieMeatFada.SetPosition(villager.transform.position, Vector3.zero);
-            zombieMeatPm.SetPosition(villager.transform.position, Vector3.zero);
+            humanHurtSFX.SetPosition(villager.transform.position, Vector3.zero);
+            humanPainSFX.SetPosition(villager.transform.position, Vector3.zero);
 
             PlayAudioEvent(
                     "PlayerAttack",
@@ -864,7 +864,7 @@ namespace UndeadCityRun
                     humanTypes[(int)villagerType],
                     0,
                     true,
-                    zombieMeatFada.gameObject,
+                    humanHurtSFX.gameObject,
                     DEFAULT_PLAYER_ROLLOFF
             );
 
@@ -873,7 +873,7 @@ namespace UndeadCityRun
                     humanTypes[(int)villagerType],
                     0.1f,
                     true,
-                    zombieMeatPm.gameObject,
+                    humanPainSFX.gameObject,
                     DEFAULT_PLAYER_ROLLOFF
             );
         }
