@@ -20,10 +20,10 @@ namespace UndeadCityRun
 		int index;
 
 
-		public void Init(Action<int> x, int i)
+		public void Init(Action<int> callback, int buttonIndex)
 		{
-			index = i;
-			functor = x;
+			index = buttonIndex;
+			functor = callback;
 		}
 
 		/// <summary>
