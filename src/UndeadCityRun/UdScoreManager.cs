@@ -358,9 +358,9 @@ namespace UndeadCityRun
                 {
                     // Both points go through the curved-world transform so the floating text lines
                     // up with the bent geometry.
-                    var v = CurvedWorld_Controller.get.TransformPoint(pPosition);
-                    var _v = CurvedWorld_Controller.get.TransformPoint(pPosition + Vector3.up * _textOffsetY);
-                    KoSingletonComponent<UdHudManager>.Instance.ShowFloatingText(toAdd.ToString(), v, _v);
+                    var textFrom = CurvedWorld_Controller.get.TransformPoint(pPosition);
+                    var textTo = CurvedWorld_Controller.get.TransformPoint(pPosition + Vector3.up * _textOffsetY);
+                    KoSingletonComponent<UdHudManager>.Instance.ShowFloatingText(toAdd.ToString(), textFrom, textTo);
                 }
             }
         }
