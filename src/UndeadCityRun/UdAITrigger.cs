@@ -78,10 +78,10 @@ namespace UndeadCityRun
         /// </summary>
         public void Flip()
         {
-            bool pLeft = _actions[ 0 ];
-            bool pRight = _actions[ 1 ];
-            _actions[ 0 ] = pRight;
-            _actions[ 1 ] = pLeft;
+            bool left = _actions[ 0 ];
+            bool right = _actions[ 1 ];
+            _actions[ 0 ] = right;
+            _actions[ 1 ] = left;
         }
 
         private void OnDrawGizmos()

@@ -163,8 +163,8 @@ namespace UndeadCityRun {
 
         public Transform SpawnSplashFx(Vector3 pPosition, Vector3 pRotation) {
             var tIndex = _randomSplash.Next(false);
-            var pPool = _zombieSmashFxs[tIndex];
-            return SpawnFx(pPool, pPosition, pRotation);
+            var pool = _zombieSmashFxs[tIndex];
+            return SpawnFx(pool, pPosition, pRotation);
         }
 
         public void SpawnSmokeFx(Transform pObstacle) {

@@ -40,11 +40,11 @@ namespace UndeadCityRun
                 return index;
 
             _zonePassed++;
-		    int pZoneBeforeCheckpoint = gameManager.ZonesBeforeCheckpoint;
-            int pZonesBeforeMurderVan = gameManager.ZonesBeforeMurderVan;
+		    int zonesBeforeCheckpoint = gameManager.ZonesBeforeCheckpoint;
+            int zonesBeforeMurderVan = gameManager.ZonesBeforeMurderVan;
             // The counter is reset after passing the limit. With ZonesBeforeCheckpoint = 3, zones
             // 1 to 3 count and the 4th call returns the checkpoint.
-            if (_zonePassed > pZoneBeforeCheckpoint)
+            if (_zonePassed > zonesBeforeCheckpoint)
 			{
 			    _choosingMurderVan = false;
 				gameManager.IncrementTier();
@@ -52,7 +52,7 @@ namespace UndeadCityRun
                 index = ConfirmIndex(KoSingletonComponent<EsLevelManager>.Instance.GetZoneForName(CHECKPOINT_ZONE_NAME), CHECKPOINT_ZONE_NAME);
                 ChasingZombiesManager.Instance.PullbackZombies();
 			}
-            else if (pZonesBeforeMurderVan > 0 && _zonePassed == pZonesBeforeMurderVan)
+            else if (zonesBeforeMurderVan > 0 && _zonePassed == zonesBeforeMurderVan)
             {
                 // The flag stops a second van from being picked before a different zone clears it.
                 if (!_choosingMurderVan)
