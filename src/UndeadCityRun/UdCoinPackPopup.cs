@@ -51,13 +51,13 @@ namespace UndeadCityRun
 				// Only packs granting exactly one coin item count.
 				if(reward != null && reward.items.Count == 1 && reward.items[0].type == "coins")
 				{
-					int pCoins = System.Convert.ToInt32(reward.items[0].value * mult); //double needed for some stores
+					int packCoins = System.Convert.ToInt32(reward.items[0].value * mult); //double needed for some stores
 
 					// Assumes packs are listed smallest first; the first one covering the gap ends
 					// the search, else the largest is kept.
-					if(pCoins > parsedCoins)
+					if(packCoins > parsedCoins)
 					{
-						parsedCoins = pCoins;
+						parsedCoins = packCoins;
 						packToBuy = product;
 
 						// making sure we grab the smallest pack that can cover our amt
