@@ -32,17 +32,17 @@ namespace EndlessEngine
 		
 		public void RegisterInput()
 		{
-			(EsInputManager.Instance as EsInputManager).RegisterInput(INPUT_NAME, this);
+			EsInputManager.Instance.RegisterInput(INPUT_NAME, this);
 		}
 		
 		public void UnregisterInput()
 		{
-			(EsInputManager.Instance as EsInputManager).UnregisterInput(INPUT_NAME);
+			EsInputManager.Instance.UnregisterInput(INPUT_NAME);
 		}
 
 		private void Update()
 		{
-			EsInputManager inputManager = EsInputManager.Instance as EsInputManager;
+			EsInputManager inputManager = EsInputManager.Instance;
 
 			if (Input.GetKeyDown(KeyCode.UpArrow))
 				inputManager.Jump ();

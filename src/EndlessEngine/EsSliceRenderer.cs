@@ -55,12 +55,12 @@ namespace EndlessEngine
 
 		public void RegisterInput()
 		{
-			(EsInputManager.Instance as EsInputManager).RegisterInput(INPUT_NAME, this);
+			EsInputManager.Instance.RegisterInput(INPUT_NAME, this);
 		}
 
 		public void UnregisterInput()
 		{
-			(EsInputManager.Instance as EsInputManager).UnregisterInput(INPUT_NAME);
+			EsInputManager.Instance.UnregisterInput(INPUT_NAME);
 		}
 		
 		public void Enable()

@@ -28,23 +28,23 @@ namespace EndlessEngine
 		protected override void SwipeLeft ()
 		{
 			base.SwipeLeft ();
-			(EsInputManager.Instance as EsInputManager).SwipeLeft ();
+			EsInputManager.Instance.SwipeLeft ();
 		}
 
 		protected override void SwipeRight ()
 		{
 			base.SwipeRight ();
-			(EsInputManager.Instance as EsInputManager).SwipeRight ();
+			EsInputManager.Instance.SwipeRight ();
 		}
 		
 		public void RegisterInput()
 		{
-			(EsInputManager.Instance as EsInputManager).RegisterInput(INPUT_NAME, this);
+			EsInputManager.Instance.RegisterInput(INPUT_NAME, this);
 		}
 		
 		public void UnregisterInput()
 		{
-			(EsInputManager.Instance as EsInputManager).UnregisterInput(INPUT_NAME);
+			EsInputManager.Instance.UnregisterInput(INPUT_NAME);
 		}
 		
 		public void Disable()

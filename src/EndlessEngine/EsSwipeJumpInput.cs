@@ -25,23 +25,23 @@ namespace EndlessEngine
 		protected override void SwipeUp()
 		{
 			base.SwipeUp ();
-			(EsInputManager.Instance as EsInputManager).Jump ();
+			EsInputManager.Instance.Jump ();
 		}
 
 		protected override void SwipeDown()
 		{
 			base.SwipeDown ();
-			(EsInputManager.Instance as EsInputManager).Duck ();
+			EsInputManager.Instance.Duck ();
 		}
 		
 		public void RegisterInput()
 		{
-			(EsInputManager.Instance as EsInputManager).RegisterInput(INPUT_NAME, this);
+			EsInputManager.Instance.RegisterInput(INPUT_NAME, this);
 		}
 		
 		public void UnregisterInput()
 		{
-			(EsInputManager.Instance as EsInputManager).UnregisterInput(INPUT_NAME);
+			EsInputManager.Instance.UnregisterInput(INPUT_NAME);
 		}
 		
 		public void Disable()

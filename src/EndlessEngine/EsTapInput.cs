@@ -24,12 +24,12 @@ namespace EndlessEngine
 		
 		public void RegisterInput()
 		{
-			(EsInputManager.Instance as EsInputManager).RegisterInput(INPUT_NAME, this);
+			EsInputManager.Instance.RegisterInput(INPUT_NAME, this);
 		}
 		
 		public void UnregisterInput()
 		{
-			(EsInputManager.Instance as EsInputManager).UnregisterInput(INPUT_NAME);
+			EsInputManager.Instance.UnregisterInput(INPUT_NAME);
 		}
 		
 		public void Disable()
@@ -53,7 +53,7 @@ namespace EndlessEngine
 		/// </summary>
 		public void OnPointerClick(PointerEventData eventData)
 		{
-			(EsInputManager.Instance as EsInputManager).Tap ();
+			EsInputManager.Instance.Tap ();
 		}
 
 		public bool IsEnabled()

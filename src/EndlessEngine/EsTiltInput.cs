@@ -41,17 +41,17 @@ namespace EndlessEngine
 			Vector3 input = Input.acceleration;
 			input = FlipInputAxisIfNeeded(input);
 
-			(EsInputManager.Instance as EsInputManager).Tilt(input);
+			EsInputManager.Instance.Tilt(input);
 		}
 
 		public void RegisterInput()
 		{
-			(EsInputManager.Instance as EsInputManager).RegisterInput(INPUT_NAME, this);
+			EsInputManager.Instance.RegisterInput(INPUT_NAME, this);
 		}
 		
 		public void UnregisterInput()
 		{
-			(EsInputManager.Instance as EsInputManager).UnregisterInput(INPUT_NAME);
+			EsInputManager.Instance.UnregisterInput(INPUT_NAME);
 		}
 		
 		public void Enable()
