@@ -56,7 +56,7 @@ namespace EndlessEngine
 				KoAssetBundleLoader.LoadShaders(pAsset);
 
 
-			GameObject go = Instantiate(pAsset) as GameObject;
+			GameObject go = Instantiate(pAsset);
 			Transform parent = _parent == null ? transform : _parent;
 			
 			go.transform.SetParent(parent);

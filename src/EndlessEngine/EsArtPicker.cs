@@ -60,7 +60,7 @@ namespace EndlessEngine
 			
 			// randomArt stays null if _pickMethod is neither GlobalRandom nor LocalRandom.
 			int index = randomArt.Next();
-			GameObject o = Instantiate(_artVariations[index]) as GameObject;
+			GameObject o = Instantiate(_artVariations[index]);
 			Transform t = o.transform;
 			t.SetParent(transform);
 			t.localPosition = Vector3.zero;

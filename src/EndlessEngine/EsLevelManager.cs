@@ -346,7 +346,7 @@ namespace EndlessEngine
 
 		public void SpawnPlayerPrefab( GameObject pPlayerPrefab )
 		{
-			GameObject rPlayer = GameObject.Instantiate( pPlayerPrefab ) as GameObject;
+			GameObject rPlayer = GameObject.Instantiate( pPlayerPrefab );
 			rPlayer.transform.SetParent( _worldParent );
 			
 			_splineMover = rPlayer.GetComponent<EsSplineMover>();

@@ -524,7 +524,7 @@ namespace Quavarel.UI {
                 if (obj != null) {
                     // SetParent with worldPositionStays false afterwards resets placement to the
                     // root's local space.
-                    GameObject instance = Instantiate(obj, Vector3.one, Quaternion.identity) as GameObject;
+                    GameObject instance = Instantiate(obj, Vector3.one, Quaternion.identity);
 
                     // The prefab must carry a UIEntityBase component, or handle.entity is null and
                     // the following lines fail.

@@ -41,7 +41,7 @@ namespace Quavarel.Utils
         {
           // A new object is made only when the list is too short. Earlier entries are reused so
           // that repeated calls do not keep allocating.
-          GameObject go = Object.Instantiate(prefab, Vector3.zero, Quaternion.identity) as GameObject;
+          GameObject go = Object.Instantiate(prefab, Vector3.zero, Quaternion.identity);
           go.transform.SetParent(container, false);
           T script = go.GetComponent<T>();
           // The initializer runs before the null check, so it can be handed a null when the prefab
