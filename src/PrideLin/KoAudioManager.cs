@@ -591,7 +591,7 @@ namespace PrideLin
 
 
 				if(!hasBeenFound) {
-					sourceToUse = gameObject.AddComponent<AudioSource>() as AudioSource;
+					sourceToUse = gameObject.AddComponent<AudioSource>();
 					loopingSources.Add(sourceToUse);
 				}
 
@@ -969,7 +969,7 @@ namespace PrideLin
 			AudioSource returnValue = FindEmptySource(sources);
 
 			if(returnValue == null) {
-				returnValue = gameObject.AddComponent<AudioSource>() as AudioSource;
+				returnValue = gameObject.AddComponent<AudioSource>();
 				sources.Add(returnValue);
 			}
 
