@@ -139,7 +139,7 @@ namespace Quavarel
 			if (JsonProperty!=null && Count==0){
 				try
 				{
-					val = (T)(System.Object)JsonProperty.Value.ToObject<T>();
+					val = JsonProperty.Value.ToObject<T>();
 				} 
 				catch {
 					val = default (T);
