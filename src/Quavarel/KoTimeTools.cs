@@ -137,7 +137,7 @@ namespace Quavarel
 					var milliseconds = (intPart * 1000L) + (long)(((ulong)fractPart * 1000) / 0x100000000L);
 					
 					//**UTC** time  
-					InternetTime = new DateTime(1900, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddMilliseconds((long)milliseconds);
+					InternetTime = new DateTime(1900, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddMilliseconds(milliseconds);
 
 					// Delta is measured against UTC, and Now adds it to local time, which is
 					// consistent since the offset between them cancels.
