@@ -496,7 +496,7 @@ namespace EndlessEngine
 		public int GetZoneForName( string name )
 		{
 			// Returns -1 when no zone has that name.
-			int index = -1;
+			int index = EsUtils.NO_ZONE;
 			for( int i = 0; i < Zones.Count; ++i )
 			{
 				if( Zones[i].Name == name )

@@ -231,7 +231,7 @@ namespace EndlessEngine
                 _currentZoneIndex = currentZone.NextZone(this);
             }
 
-            return _currentZoneIndex == -1 ? null : _zones[_currentZoneIndex];
+            return _currentZoneIndex == EsUtils.NO_ZONE ? null : _zones[_currentZoneIndex];
         }
 
         /// <summary>
@@ -491,7 +491,7 @@ namespace EndlessEngine
             {
                 return _zonePicker.PickZone(pIsFirstPath);
             }
-            return -1;
+            return EsUtils.NO_ZONE;
         }
     }
 }

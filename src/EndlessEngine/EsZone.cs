@@ -54,7 +54,7 @@ namespace EndlessEngine
                 pPath.SubPaths = new List<EsPath>(subpaths);
 
                 pPath.StopZonePicker();
-                return -1;                
+                return EsUtils.NO_ZONE;                
             }
             else
             {
