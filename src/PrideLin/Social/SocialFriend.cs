@@ -166,12 +166,12 @@ namespace PrideLin.Social
 
 		public int CompareTo(object obj)
 		{
-			SocialFriend ay = (SocialFriend)obj;
-			if(ay.score > score)
+			SocialFriend other = (SocialFriend)obj;
+			if(other.score > score)
 			{
 				return -1;
 			}
-			else if(ay.score < score)
+			else if(other.score < score)
 			{
 				return 1;
 			}
