@@ -191,10 +191,10 @@ namespace PrideLin
 			var x = (_childCount - 1) * position;
 			for(int i = 0; i < _childCount; i++)
 			{
-				var index = 1f - Mathf.Abs(x - i);
+				var offset = 1f - Mathf.Abs(x - i);
 				if(OnUpdateEffects != null)
 				{
-					OnUpdateEffects(_items[i], index, i);
+					OnUpdateEffects(_items[i], offset, i);
 				}
 			}
 			
