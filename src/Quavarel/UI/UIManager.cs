@@ -314,8 +314,8 @@ namespace Quavarel.UI {
 
             if (criteria.maximimumEntitiesSpawned != null) {
                 criteria.maximimumEntitiesSpawned.ForEach(
-                    delegate(UIEntityType type, int min) {
-                        result &= GetSpawnedEntityCount(type) <= min;
+                    delegate(UIEntityType type, int max) {
+                        result &= GetSpawnedEntityCount(type) <= max;
                     }
                 );
             }
