@@ -262,9 +262,9 @@ namespace Quavarel.Managers
 				Save();
 		}
 
-		protected virtual void OnApplicationFocus(bool wasPaused)
+		protected virtual void OnApplicationFocus(bool hasFocus)
 		{
-			if(!wasPaused && !KoLoader.Get.IsLoading && saveOnFocus)
+			if(!hasFocus && !KoLoader.Get.IsLoading && saveOnFocus)
 				Save();
 		}
 		#endregion
