@@ -138,15 +138,15 @@ namespace Quavarel.Utils
         /// </summary>
         public void GetTitleData(Action<Dictionary<string, string>> callback, List<string> keys = null)
         {
-            GetTitleDataRequest getUserDataRequest = new GetTitleDataRequest();
-            getUserDataRequest.Keys = keys;
+            GetTitleDataRequest getTitleDataRequest = new GetTitleDataRequest();
+            getTitleDataRequest.Keys = keys;
 
             getTitleDataCallback = callback;
 
             PlayFabSettings.TitleId = TitleID;
             PlayFabSettings.DeveloperSecretKey = SecretKey;
 
-            PlayFabServerAPI.GetTitleData(getUserDataRequest, OnGetTitleDataSuccessful, OnGetTitleDataFailed);
+            PlayFabServerAPI.GetTitleData(getTitleDataRequest, OnGetTitleDataSuccessful, OnGetTitleDataFailed);
         }
 
         /// <summary>
