@@ -88,15 +88,15 @@ namespace EndlessEngine
 		/// </summary>
 		public void CopyValues (KoINestedComponent pOriginal)
 		{
-			EsArt originalSpawner = pOriginal as EsArt;
-			_source = originalSpawner._source;
+			EsArt original = pOriginal as EsArt;
+			_source = original._source;
 			
-			if (_parent == null || originalSpawner._parent == null)
+			if (_parent == null || original._parent == null)
 				return;
 			
-			_parent.localPosition = originalSpawner._parent.localPosition;
-			_parent.localRotation = originalSpawner._parent.localRotation;
-			_parent.localScale = originalSpawner._parent.localScale;
+			_parent.localPosition = original._parent.localPosition;
+			_parent.localRotation = original._parent.localRotation;
+			_parent.localScale = original._parent.localScale;
 		}
 
 		/// <summary>

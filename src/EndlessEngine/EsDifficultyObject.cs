@@ -19,12 +19,12 @@ namespace EndlessEngine
 		/// </summary>
 		public void CopyValues (KoINestedComponent pOriginal)
 		{
-			EsDifficultyObject originalSpawner = pOriginal as EsDifficultyObject;
-			_difficultyLevels = new bool[originalSpawner._difficultyLevels.Length];
+			EsDifficultyObject original = pOriginal as EsDifficultyObject;
+			_difficultyLevels = new bool[original._difficultyLevels.Length];
 			
 			for(int i = 0; i < _difficultyLevels.Length; i++)
 			{
-				_difficultyLevels[i] = originalSpawner._difficultyLevels[i];
+				_difficultyLevels[i] = original._difficultyLevels[i];
 			}
 		}
 
