@@ -25,7 +25,7 @@ namespace EndlessEngine {
 
       // Needs an EsJumpArcSpawner on this object, or the next access throws.
       Vector3 position = transform.position + (Vector3.up * 0.5f) + transform.InverseTransformVector(_jumpArcSpawner.Offset);
-      Vector3 right = transform.forward;
+      Vector3 forward = transform.forward;
       Vector3 up = transform.up;
 
       Vector2 vector = new Vector2(_speed, _jumpSpeed);
@@ -40,13 +40,13 @@ namespace EndlessEngine {
       float maxX = Mathf.Pow(v0, 2) * Mathf.Sin(2 * fi) / (g);
       
       // Shifts the start back by half the range so the arc is centred on the object.
-      position -= right * maxX/2;
+      position -= forward * maxX/2;
       
       // Spreads the points evenly across the range; a single instance divides by zero.
       float step = maxX / (_jumpArcSpawner.NumberOfInstances - 1);
       int half = _jumpArcSpawner.NumberOfInstances / 2;
 
-      Gizmos.DrawLine(position, position + right * maxX);
+      Gizmos.DrawLine(position, position + forward * maxX);
 
       // Drawn in three runs around the middle index, which also gets a vertical line to its arc
       // height below.
@@ -54,7 +54,7 @@ namespace EndlessEngine {
       DrawGizmos(position, half, half + 1, step, v0, g, fi);
       DrawGizmos(position, half + 1, _jumpArcSpawner.NumberOfInstances, step, v0, g, fi);
 
-      Vector3 nextPos = right * half * step;
+      Vector3 nextPos = forward * half * step;
       Vector3 curvePos = _jumpArcSpawner.GetPosition(half * step, vector.magnitude, fi, g) * up;
 
       Gizmos.DrawLine(position + nextPos, position + nextPos + curvePos);
@@ -64,11 +64,11 @@ namespace EndlessEngine {
       // Raises the spheres another half unit above the line's base position.
       pPosition += Vector3.up * 0.5f;
 
-      Vector3 right = transform.forward;
+      Vector3 forward = transform.forward;
       Vector3 up = transform.up;
 
       for(int i = pFrom; i < pTo; i++) {
-        Vector3 nextPosition = right * i * pStep;
+        Vector3 nextPosition = forward * i * pStep;
 
         Vector3 curvePosition = _jumpArcSpawner.GetPosition(i * pStep, pSpeed, pAngle, pGravity) * up;
         Gizmos.DrawSphere(pPosition + nextPosition + curvePosition, _sphereRadius);
