@@ -165,7 +165,7 @@ namespace EndlessEngine
             var fromAimPosition = _aim.localPosition;
             var fromCameraPosition = pFrom._cameraOffset;
             var fromCameraRotation = _cameraPivot.localRotation;
-            var camera = _cameraPivot;
+            var cameraPivot = _cameraPivot;
             var toCameraRotation = Quaternion.Euler(_localRotation);
             var fromFov = _camera.fieldOfView;
             var time = pDuration;
@@ -182,7 +182,7 @@ namespace EndlessEngine
 
                 if (!_lookAtTarget)
                 {
-                    camera.localRotation = Quaternion.Lerp(fromCameraRotation, toCameraRotation, percentage);
+                    cameraPivot.localRotation = Quaternion.Lerp(fromCameraRotation, toCameraRotation, percentage);
                 }
 
                 time -= Time.deltaTime;
