@@ -34,15 +34,15 @@ namespace PrideLin
 
         public static float GetScreenSize()
         {
-            float inches = Screen.dpi;
+            float dpi = Screen.dpi;
 
-            if (inches == 0)
-                inches = 96;
+            if (dpi == 0)
+                dpi = 96;
 
             float width = Screen.width;
             float height = Screen.height;
 
-            return Mathf.Sqrt(width * width + height * height) / inches;
+            return Mathf.Sqrt(width * width + height * height) / dpi;
         }
 
         public static void DisableSleepTimeout()
