@@ -59,26 +59,26 @@ namespace Quavarel.UI
 
         public IUIAnimation FallOut(Anchor anchor, IUIEntity entity, float? duration = null)
         {
-            Vector3 start = Vector3.zero;
+            Vector3 end = Vector3.zero;
 
 
             switch (anchor)
             {
                 case Anchor.Top:
-                    start = Vector3.up * (HeightUnits * 1.1f);
+                    end = Vector3.up * (HeightUnits * 1.1f);
                     break;
                 case Anchor.Bottom:
-                    start = Vector3.down * (HeightUnits * 1.1f);
+                    end = Vector3.down * (HeightUnits * 1.1f);
                     break;
                 case Anchor.Left:
-                    start = Vector3.left * (HeightUnits * 1.1f);
+                    end = Vector3.left * (HeightUnits * 1.1f);
                     break;
                 case Anchor.Right:
-                    start = Vector3.right * (HeightUnits * 1.1f);
+                    end = Vector3.right * (HeightUnits * 1.1f);
                     break;
             }
 
-            return UILerpAnimation.LerpTo(entity as UIEntityBase, start, duration ?? animateOutTime);
+            return UILerpAnimation.LerpTo(entity as UIEntityBase, end, duration ?? animateOutTime);
         }
     }
 }
