@@ -18,9 +18,9 @@ namespace EndlessEngine
 		{
 			float height = transform.parent.localPosition.y;
 
-			foreach(EsArtHeight obstacle in _artHeights)
+			foreach(EsArtHeight artHeight in _artHeights)
 			{
-				if (obstacle.PickArt(height, transform))
+				if (artHeight.PickArt(height, transform))
 					return;
 			}
 		}

@@ -18,9 +18,9 @@ namespace EndlessEngine
 		{
 			int closestSplineIndex = KoSingletonComponent<EsLevelManager>.Instance.GetClosestSplineIndex(transform.parent.localPosition);
 
-			foreach(EsArtLane esObstacle in _artLanes)
+			foreach(EsArtLane artLane in _artLanes)
 			{
-				if (esObstacle.PickArt(closestSplineIndex, transform))
+				if (artLane.PickArt(closestSplineIndex, transform))
 					return;
 			}
 		}
