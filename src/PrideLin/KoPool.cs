@@ -52,18 +52,18 @@ namespace PrideLin
 
 		protected virtual GameObject CreateObject()
 		{
-			GameObject trt = Instantiate(_objectToPool);
-			trt.transform.SetParent(transform);
-			trt.transform.localPosition = Vector3.zero;
+			GameObject newObject = Instantiate(_objectToPool);
+			newObject.transform.SetParent(transform);
+			newObject.transform.localPosition = Vector3.zero;
 			// The prefab must carry KoPooledObject, otherwise GetComponent returns null and this
 			// line throws.
-			trt.GetComponent<KoPooledObject>().Pool = transform;
+			newObject.GetComponent<KoPooledObject>().Pool = transform;
 			// Being inactive is what marks the object as free for Spawn.
-			trt.SetActive(false);
+			newObject.SetActive(false);
 
-	        KoAssetBundleLoader.LoadShaders(trt);
+	        KoAssetBundleLoader.LoadShaders(newObject);
 
-			return trt;
+			return newObject;
 		}
 
 		public GameObject Spawn(Transform pParent = null, bool pResetTransform = false)
@@ -87,14 +87,14 @@ namespace PrideLin
 
 			if(_grow)
 			{
-				GameObject trt = CreateObject();
-				trt.SetActive(true);
+				GameObject newObject = CreateObject();
+				newObject.SetActive(true);
 
 				if(isParentSet)
 				{
-					trt.transform.SetParentAndResetTransform(pParent, pResetTransform);
+					newObject.transform.SetParentAndResetTransform(pParent, pResetTransform);
 				}
-				return trt;
+				return newObject;
 			}
 
 			// Null when no child is free and _grow is false, so callers must check.
@@ -147,15 +147,15 @@ namespace PrideLin
 
 			while(length < pNumberOfInstances)
 			{
-				GameObject trt = CreateObject();
-				trt.SetActive(true);
+				GameObject newObject = CreateObject();
+				newObject.SetActive(true);
 
 				if(isParentSet)
 				{
-					trt.transform.SetParentAndResetTransform(pParent, pResetTransform);
+					newObject.transform.SetParentAndResetTransform(pParent, pResetTransform);
 				}
 
-				goList.Add(trt);
+				goList.Add(newObject);
 
 				length++;
 			}
@@ -198,15 +198,15 @@ namespace PrideLin
 
 			while(length < pNumberOfInstances)
 			{
-				GameObject trt = CreateObject();
-				trt.SetActive(true);
+				GameObject newObject = CreateObject();
+				newObject.SetActive(true);
 
 				if(isParentSet)
 				{
-					trt.transform.SetParentAndResetTransform(pParent, pResetTransform);
+					newObject.transform.SetParentAndResetTransform(pParent, pResetTransform);
 				}
 
-				goList.Add(trt.GetComponent<T>());
+				goList.Add(newObject.GetComponent<T>());
 
 				length++;
 			}
