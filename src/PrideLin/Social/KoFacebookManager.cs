@@ -302,15 +302,12 @@ namespace PrideLin.Social {
         /// picture and a score. Both ready flags are set together.
         /// </summary>
         void FriendsLoadedCallback(IGraphResult response) {
-            string if_im_gonna_break = response.RawResult;
-
-            Debug.Log("FRIENDS LOADED: " + if_im_gonna_break);
+            Debug.Log("FRIENDS LOADED: " + response.RawResult);
 
             friends.Clear();
             friendsWithInstall.Clear();
 
-            string responseString = response.RawResult;
-            DeserializedFBFriendInfo deserialized = JsonMapper.ToObject<DeserializedFBFriendInfo>(responseString);
+            DeserializedFBFriendInfo deserialized = JsonMapper.ToObject<DeserializedFBFriendInfo>(response.RawResult);
             friends = new List<FBFriend>(deserialized.data);
 
             Debug.Log("Friends assigned : " + response.RawResult);
