@@ -67,8 +67,7 @@ namespace PrideLin
         /// </summary>
         public T Peek()
         {
-            T frontItem = data[0];
-            return frontItem;
+            return data[0];
         }
 
         public int Count()
