@@ -275,8 +275,7 @@ namespace PrideLin
 			// The language data's culture entry names the culture; without it Translate returns
 			// "culture", which CultureInfo may reject.
 			string cultureName = Translate(CULTURE_KEY);
-			System.Globalization.CultureInfo cultureInfo = new System.Globalization.CultureInfo(cultureName);
-			return cultureInfo;
+			return new System.Globalization.CultureInfo(cultureName);
 		}
 		
 		/// <summary>
