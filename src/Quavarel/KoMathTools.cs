@@ -104,8 +104,7 @@ namespace Quavarel
         var enumValue = enumValues.GetValue(x);
         // This unboxes to the enum type itself, which works because GetValues returns boxed values
         // of T.
-        var convert = (T)enumValue;
-        action.Invoke(convert);
+        action.Invoke((T)enumValue);
       }
     }
 
