@@ -17,9 +17,9 @@ namespace EndlessEngine
 		/// </summary>
 		public bool PickArt(float pHeight, Transform pParent)
 		{
-			bool art = pHeight >= _minHeight && pHeight <= _maxHeight;
+			bool isInRange = pHeight >= _minHeight && pHeight <= _maxHeight;
 			
-			if (!art)
+			if (!isInRange)
 				return false;
 
 			// The prefab's own world position becomes the local offset under pParent.

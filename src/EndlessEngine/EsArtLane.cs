@@ -15,9 +15,9 @@ namespace EndlessEngine
 		/// </summary>
 		public bool PickArt(int pSplineIndex,Transform pParent)
 		{
-			bool art = pSplineIndex == _lane;
+			bool isMatchingLane = pSplineIndex == _lane;
 			
-			if (!art)
+			if (!isMatchingLane)
 				return false;
 			
 			Transform instantiatedArt = GameObject.Instantiate(_art).transform;
