@@ -209,7 +209,6 @@ using UndeadCityRun;
             KoEvents.RegisterEventListener("UUIDChanged", this, OnUUIDChanged);
             Initialize();
             PlayFabSettings.TitleId = TitleID;
-            PlayFabSettings.DeveloperSecretKey = secretKey;
             KoLogger.Log(LOG_CATEGORY, "[UdPlayFabManager] Logging In");
             yield return StartCoroutine(PlatformSpecificLogin());
             if (IsLoggedIn) {
