@@ -19,12 +19,12 @@ namespace EndlessEngine
 		}
 
 		/// <summary>
-		/// Advances one step when the next threshold is at or above pValue; with steps {0,5,10} and
-		/// value 4, index goes 0 to 1. Stops at the last index.
+		/// Advances one step when pValue reaches the next threshold; with steps {0,5,10} and
+		/// value 6, index goes 0 to 1. Stops at the last index.
 		/// </summary>
 		public void OnValueUpdated( float pValue )
 		{
-			if( _currentIndex >= _steps.Length - 1 || _steps[ _currentIndex + 1 ] < pValue )
+			if( _currentIndex >= _steps.Length - 1 || _steps[ _currentIndex + 1 ] > pValue )
 			{
 				return;
 			}
