@@ -119,6 +119,7 @@ namespace PrideLin
                 // for it.
                 if (!string.IsNullOrEmpty(www.error))
                 {
+                    Debug.LogError(string.Format("Failed to load AssetBundle manifest {0}: {1}", pManifestName, www.error));
                     yield break;
                 }
 
@@ -230,19 +231,28 @@ namespace PrideLin
 
             AssetBundle bundle = www.assetBundle;
 
-            // Add throws if the name is already cached, so a bundle must not be downloaded twice.
-            _loadedBundles.Add(pBundleName, bundle);
-            _loadedAssets.Add(bundle, new Dictionary<string, UnityEngine.Object>());
-
-            foreach (KoIAssetBundleObserver iObserver in _assetBundleObservers)
+            // A failed download or data that is no bundle gives no bundle: it is logged, nothing
+            // is cached or handed on, and the loading flag below is still released.
+            if (bundle == null)
             {
-                yield return iObserver.OnAssetBundleLoaded(bundle);
+                Debug.LogError(string.Format("Failed to load AssetBundle {0}: {1}", pBundleName, www.error));
             }
-
-            // Call BundleLoaded callback
-            if (pCallback != null)
+            else
             {
-                pCallback(bundle, true);
+                // Add throws if the name is already cached, so a bundle must not be downloaded twice.
+                _loadedBundles.Add(pBundleName, bundle);
+                _loadedAssets.Add(bundle, new Dictionary<string, UnityEngine.Object>());
+
+                foreach (KoIAssetBundleObserver iObserver in _assetBundleObservers)
+                {
+                    yield return iObserver.OnAssetBundleLoaded(bundle);
+                }
+
+                // Call BundleLoaded callback
+                if (pCallback != null)
+                {
+                    pCallback(bundle, true);
+                }
             }
 
             // Dispose datachunk
@@ -422,12 +432,13 @@ namespace PrideLin
         }
 
         /// <summary>
-        /// Stops every running load, then unloads all bundles except persistent ones, which stay
-        /// cached with their asset lookups.
+        /// Stops every running load and releases the loading flag, then unloads all bundles except
+        /// persistent ones, which stay cached with their asset lookups.
         /// </summary>
         public void Unload(bool includePersistentBundles)
         {
             base.StopAllCoroutines();
+            _isLoadingBundle = false;
 
             if (includePersistentBundles)
             {
