@@ -34,9 +34,8 @@ namespace EndlessEngine
 		/// <param name="pAction">P action.</param>
 		public void InstantiateArt(string pEnvironment, string pTheme, E_ArtType pArtType, Action<GameObject> pAction, bool invertOnZ = false, Transform overridePos = null)
 		{
-			// The overridePos argument is not passed on, so this overload always loads without a
-			// position override.
-			InstantiateArt(gameObject.name, pEnvironment, pTheme, pArtType, pAction, invertOnZ, null);
+			// Loads the art named after this object.
+			InstantiateArt(gameObject.name, pEnvironment, pTheme, pArtType, pAction, invertOnZ, overridePos);
 		}
 
 		public void InstantiateArt(string pArtName, string pEnvironment, string pTheme, E_ArtType pArtType, Action<GameObject> pAction, bool invertOnZ = false, Transform overridePos = null)
