@@ -297,12 +297,10 @@ namespace EndlessEngine {
     }
 
     /// <summary>
-    /// Replaces staticDataDB with the language asset, so the waiting loop counts it as loaded if it
-    /// arrives first.
+    /// Hands the language asset to the localization manager; staticDataDB is left to the static
+    /// data asset.
     /// </summary>
     public void AsyncLanguageDataLoadedHandler(KoStaticDataDatabase pAsset, bool pIsNewAsset, AssetBundle pBundle, bool pIsNewBundle) {
-      staticDataDB = pAsset;
-
       if(pAsset != null) {
         if(KoLocalizationManager.Instance != null) {
           KoLocalizationManager.Instance.LoadLanguage(pAsset);
