@@ -57,6 +57,11 @@ namespace Tests
         {
             Boot.Start();
             Assert.True(UdPlayFabManager.Instance.IsLoggedIn);
+            // A title data download asked for from another one's callback answers its own callback.
+            bool again = false;
+            UdPlayFabManager.Instance.DownloadTitleData(ok => UdPlayFabManager.Instance.DownloadTitleData(ok2 => again = ok2));
+            Engine.RunSeconds(1f);
+            Assert.True(again);
             UdPlayerData.Instance.AddItem(UdPlayerData.COINS, 75);
             UdSerializationManager.Get.SaveToLocalAndCloud();
             Engine.RunSeconds(1f);

@@ -1000,22 +1000,22 @@ namespace Quavarel.Utils
 		}
 
 		/// <summary>
-		/// Fires the pending callback for this request type at most once, then clears its slot so a
-		/// later response of the same type cannot call it again. A missing slot or a null callback
-		/// is skipped silently.
+		/// Clears the slot of this request type, then fires its pending callback, so a later response
+		/// of the same type cannot call it again. A missing slot or a null callback is skipped
+		/// silently.
 		/// </summary>
 		protected void InvokeCallback(RequestType type, bool result)
 		{
 			System.Action<bool> action = null;
 			if (callbacks != null && callbacks.TryGetValue(type, out action))
 			{
+				// The slot is cleared before the callback runs, so a callback that starts a new
+				// request of the same type keeps its new callback.
+				callbacks[type] = null;
 				if (action != null)
 				{
 					action(result);
 				}
-				// The slot is cleared only after the callback has run. A callback that starts a
-				// new request of the same type has its new callback wiped here.
-				callbacks[type] = null;
 			}
 		}
 
